@@ -1,0 +1,1120 @@
+using System;
+using System.IO;
+using System.Reflection;
+using System.Collections;
+using System.Collections.Generic;
+using GalriVan;
+
+namespace GarneVel
+{
+	/// <summary>
+	/// BinaryWriter that writes objects through property descriptors. A full write emits a tag and
+	/// a value for each non-default field. A diff write emits a tag followed by the old and then
+	/// the new value for each changed field.
+	/// </summary>
+	public class ArrayComparer : BinaryWriter
+	{
+		public bool IsCompact;
+		public static bool EnableDiffMode;
+		public static bool SelfWritten;
+		public string TypeName = "";
+
+		public bool IsVersioned { get { return ClassDescriptor.SᗝÊස; } }
+
+		public ArrayComparer(Stream ms) : base(ms) {}
+
+		public List<ParameterSet> _OldPos;
+
+
+		/// <summary>
+		/// 7-bit variable-length encoding: 0 to 127 take one byte, 128 to 16383 take two, and -1
+		/// takes five.
+		/// </summary>
+		public void WriteCount(int value)
+		{
+			Write7BitEncodedInt(value);
+		}
+
+		public List<ParameterSet> ResolvedReferences { get { return ParameterSet.Lᵬçᙝ( BaseStream, _OldPos ); } }
+		public int StreamPosition { get { return (int) BaseStream.Position; } }
+
+
+		/// <summary>
+		/// 0xFF closes a block of key fields; DiffClass writes two after the old key fields.
+		/// </summary>
+		public void WriteEndMarker()
+		{
+			Write((byte) 0xFF);
+		}
+
+		//---------------------------------Full Write Section ----------------------------------
+		public static byte[] Serialize( ClassDescriptor descriptor, object data, bool keysOnly=false )
+		{
+			// The fields of Bᖡమᕡฬ follow the descriptor's own fields with no separator, so a
+			// reader must consume both lists in the same order.
+			MemoryStream ms = new MemoryStream();
+			ArrayComparer bw = new ArrayComparer(ms);
+			bw.WriteFields( descriptor.Dᕡצᙴᕰ, data, keysOnly );
+			if (descriptor.Bᖡమᕡฬ != null)
+				bw.WriteFields( descriptor.Bᖡమᕡฬ.Dᕡצᙴᕰ, data, keysOnly );
+			return ms.ToArray();
+		}
+
+		public void WriteFields(List<PropertyDescriptor> properties, object data)
+		{
+			WriteFields( properties, data, false );
+		}
+
+		public void WriteFields(List<PropertyDescriptor> properties, object data, bool keysOnly)
+		{
+			// With keysOnly set, only properties flagged Iބᐝ are written; DiffClass uses this to
+			// identify an object. A property flagged iધᢥศ takes data itself as its value.
+			foreach ( PropertyDescriptor prop in properties )
+				if ( ! keysOnly || prop.Iބᐝ )				{
+				object value = false;
+				if ( prop.iધᢥศ )
+						value = data;
+					else
+						value = prop.Gᕝ( data );
+				if ( prop.I൦ᖲᐡ )
+					switch ( prop.SధᕡѲᘹศ )	{
+						case SQDataTypeEnum.TByte:	WriteByteArray( prop, value );	break;
+						case SQDataTypeEnum.TChar:	WriteCharArray( prop, value );	break;
+						case SQDataTypeEnum.TInt:	WriteIntArray( prop, value );	break;
+						case SQDataTypeEnum.TString:WriteStringArray( prop, value );break;
+						default: throw new Exception("No Writer defined for Array: "+prop.N᠗ศ );
+					}
+				else
+					switch ( prop.SధᕡѲᘹศ )	{
+						case SQDataTypeEnum.TBoolean:WriteBool( prop, value );	break;
+						case SQDataTypeEnum.TByte:	WriteByteField( prop, value );		break;
+						case SQDataTypeEnum.TChar:	WriteCharField( prop, value );		break;
+						case SQDataTypeEnum.TDecimal:WriteDecimalField( prop, value );		break;
+						case SQDataTypeEnum.TDouble:WriteDoubleField( prop, value );		break;
+						case SQDataTypeEnum.TFloat:	WriteFloatField( prop, value );		break;
+						case SQDataTypeEnum.TGuid:	WriteGuidField( prop, value );		break;
+						case SQDataTypeEnum.TDateTime:WriteDateTimeField( prop, value );	break;
+						case SQDataTypeEnum.TInt:	WriteIntField( prop, value );		break;
+						case SQDataTypeEnum.TLong:	WriteLongField( prop, value );		break;
+						case SQDataTypeEnum.TSByte:	WriteSByteField( prop, value );		break;
+						case SQDataTypeEnum.TShort:	WriteShortField( prop, value );		break;
+						case SQDataTypeEnum.TString:WriteStringField( prop, value );		break;
+						case SQDataTypeEnum.TUInt:	WriteUIntField( prop, value );		break;
+						case SQDataTypeEnum.TULong:	WriteULongField( prop, value );		break;
+						case SQDataTypeEnum.TUShort:WriteUShortField( prop, value );		break;
+						case SQDataTypeEnum.TNullable:WriteNullableField( prop, value );	break;
+						case SQDataTypeEnum.XClass:	WriteClassField( prop, value );		break;
+						case SQDataTypeEnum.XList:	WriteListField( prop, value );		break;
+						default: throw new Exception("No Writer defined for : "+prop.N᠗ศ );
+					}
+			}
+		}
+
+		/// <summary>
+		/// A boxed Nullable holds only the underlying value, so a type tag byte chosen from the
+		/// runtime type name precedes it. A null writes nothing, not even the field tag.
+		/// </summary>
+		private void WriteNullableField(PropertyDescriptor prop, object value)
+		{
+			if (value == null) return;
+			if (prop != null) Write(prop.OĐᗝ);
+			string typeName = value.GetType().Name;
+			switch ( typeName )
+			{
+				case "Guid":
+					Write((byte)15);
+					Write(((Guid)value).ToByteArray());
+					break;
+				case "Byte":
+					Write((byte)2);
+					Write((byte)value);
+					break;
+				case "SByte":
+					Write((byte)9);
+					Write((sbyte)value);
+					break;
+				case "Int16":
+					Write((byte)10);
+					Write((Int16)value);
+					break;
+				case "UInt16":
+					Write((byte)14);
+					Write((UInt16)value);
+					break;
+				case "Int32":
+					Write((byte)7);
+					Write((Int32)value);
+					break;
+				case "UInt32":
+					Write((byte)12);
+					Write((UInt32)value);
+					break;
+				case "Int64":
+					Write((byte)8);
+					Write((Int64)value);
+					break;
+				case "UInt64":
+					Write((byte)13);
+					Write((UInt64)value);
+					break;
+				case "Decimal":
+					Write((byte)4);
+					// Decimal is narrowed to double, so digits beyond double precision are
+					// rounded; 12345678901234567890.5m loses its fraction.
+					double asDouble = Convert.ToDouble((decimal)value);
+					Write(asDouble);
+					break;
+				case "Double":
+					Write((byte)5);
+					Write((double)value);
+					break;
+				case "DateTime":
+					Write((byte)16);
+					Write(((DateTime)value).Ticks);
+					break;
+				case "Boolean":
+					Write((byte)1);
+					Write((bool)value);
+					break;
+				default:
+					throw new Exception(prop.N᠗ศ+" No Writer defined for Nullable: "+value.GetType().Name );
+			}
+		}
+
+		private void WriteListField(PropertyDescriptor prop, object value)	{
+			if (value == null) return;
+			if ((value is IList) || (value is ICollection)) {
+				ICollection il;
+				if (value is IList)
+					il = value as IList;
+				else
+					il = value as ICollection;
+				if ( il.Count > 0 ) {
+					if (prop != null) Write(prop.OĐᗝ);
+					WriteCount(il.Count);
+					// Elements must be non-null, since GetType is called on each one.
+					foreach ( var onj in il ) {
+						if ( onj is ISelfSerializable ) {
+							(onj as ISelfSerializable).T൪ᖲᐡ( this );
+						}
+						else
+						if ( (onj).GetType().IsValueType ) {
+							// Unboxing an enum to byte only works when its underlying type is
+							// byte; other enums throw InvalidCastException. Elements carry no type
+							// tag, so the reader must know the element type.
+							if ( onj.GetType().IsEnum )
+								Write((byte)onj );
+							else
+							switch ( onj.GetType().Name ) {
+								case "Guid": Write(((Guid)onj).ToByteArray()); break;
+								case "Byte": Write((byte)onj); break;
+								case "Int16": Write((Int16)onj); break;
+								case "UInt16": Write((UInt16)onj); break;
+								case "Int32": Write((Int32)onj); break;
+								case "UInt32": Write((UInt32)onj); break;
+								case "Int64": Write((Int64)onj); break;
+								case "UInt64": Write((UInt64)onj); break;
+								case "Decimal": double decimalAsDouble = Convert.ToDouble((decimal)onj);
+										Write(decimalAsDouble);break;
+								case "Double": Write((double)onj); break;
+								default: throw new Exception(prop.N᠗ศ+" No Writer defined for List<ValueType>: "+onj.GetType().Name );
+							}
+						}	else
+							if ( onj is String )
+								Write( onj as String );
+							else
+							if ( onj is byte[] )
+								WriteLengthPrefixedBytes( onj as byte[] );
+							else {	// must be an object
+								WriteClassField( null, onj );
+							}
+					}
+				}
+			} else
+				throw new Exception("No IList found for : "+prop.N᠗ศ );
+		}
+
+		/// <summary>
+		/// ISelfSerializable objects write themselves with no length prefix. Other objects get a
+		/// 7-bit byte count first, and an empty payload is just the count 0.
+		/// </summary>
+		private void WriteClassField(PropertyDescriptor prop, object value)
+		{
+			if (value == null) return;
+			if (prop != null) Write(prop.OĐᗝ);
+
+			if (value is ISelfSerializable) {
+				long oldPos = BaseStream.Position;
+				(value as ISelfSerializable).T൪ᖲᐡ(this);
+				oldPos = BaseStream.Position - oldPos;
+				if ( SelfWritten )
+					return;
+			} else 
+			if ( value is IBytesSerializable ) {
+				Byte[] tabByte = (value as IBytesSerializable).T೩ᔹᖝ();
+				WriteCount(tabByte.Length);
+				if ( tabByte.Length > 0 )
+					Write( tabByte );
+			} else
+			{
+				Byte[] bytes = S_trfUbjabMfU.SᗝǇᦜÖ(value, false);
+				WriteCount(bytes.Length);
+				if ( bytes.Length > 0 )
+					Write( bytes );
+			}
+		}
+
+		private void WriteIntArray(PropertyDescriptor prop, Object value)
+		{
+			int[] xxx = (value as int[]);
+			// A null array writes nothing. An empty one still writes the tag and a count of 0,
+			// unlike scalar fields, whose default is skipped.
+			if (value == null) return;
+			if (prop != null) Write(prop.OĐᗝ);
+			// Elements use 7-bit encoding: 300 takes two bytes (0xAC 0x02), while any negative
+			// value takes five.
+			WriteCount( xxx.Length );
+			for ( int i=0; i<xxx.Length; i++ )
+				WriteCount(xxx[i]);
+		}
+
+		private void WriteStringArray(PropertyDescriptor prop, Object value)
+		{
+			String[] yyy = (value as String[]);
+			if (value == null) return;
+			if (prop != null) Write(prop.OĐᗝ);
+			WriteCount( yyy.Length );
+			for ( int i=0; i<yyy.Length; i++ )
+				Write(yyy[i]);
+		}
+
+		private void WriteCharArray(PropertyDescriptor prop, Object value)
+		{
+			char[] zzz = (value as char[]);
+			if (value == null) return;
+			if (prop != null) Write(prop.OĐᗝ);
+			WriteCount( zzz.Length );
+			if (  zzz.Length > 0 )
+				Write(zzz);
+		}
+
+		private void WriteByteArray(PropertyDescriptor prop, Object value)
+		{
+			byte[] bbb = (value as byte[]);
+			if (value == null) return;
+			if (prop != null) Write(prop.OĐᗝ);
+			WriteCount( bbb.Length );
+			if ( bbb.Length > 0 )
+				Write(bbb);
+		}
+
+		private void WriteUShortField(PropertyDescriptor prop, Object value)
+		{
+			UInt16 yU = (UInt16) value;
+			// Zero is the default and is skipped, so a reader must treat an absent tag as zero.
+			// The other scalar writers follow the same rule.
+			if (yU != 0)
+			{
+				if (prop != null) Write(prop.OĐᗝ);
+				Write(yU);
+			}
+		}
+
+		private void WriteULongField(PropertyDescriptor prop, Object value)
+		{
+			UInt64 yU = (UInt64) value;
+			if (yU != 0)
+			{
+				if (prop != null) Write(prop.OĐᗝ);
+				Write(yU);
+			}
+		}
+
+		private void WriteUIntField(PropertyDescriptor prop, Object value)
+		{
+			UInt32 yU = (UInt32) value;
+			if (yU != 0)
+			{
+				if (prop != null) Write(prop.OĐᗝ);
+				Write(yU);
+			}
+		}
+
+		private void WriteStringField(PropertyDescriptor prop, Object value)
+		{
+			String yU = (String) value;
+			if (!string.IsNullOrEmpty(yU))
+			{
+				if (prop != null) Write(prop.OĐᗝ);
+				Write(yU);
+			}
+		}
+
+		private void WriteShortField(PropertyDescriptor prop, Object value)
+		{
+			Int16 yU = (Int16) value;
+			if (yU != 0)
+			{
+				if (prop != null) Write(prop.OĐᗝ);
+				Write(yU);
+			}
+		}
+
+		private void WriteSByteField(PropertyDescriptor prop, Object value)
+		{
+			SByte yU = (SByte) value;
+			if (yU != 0)
+			{
+				if (prop != null) Write(prop.OĐᗝ);
+				Write(yU);
+			}
+		}
+
+		private void WriteLongField(PropertyDescriptor prop, Object value)
+		{
+			Int64 yU = (Int64) value;
+			if (yU != 0)
+			{
+				if (prop != null) Write(prop.OĐᗝ);
+				Write(yU);
+			}
+		}
+
+		private void WriteIntField(PropertyDescriptor prop, Object value)
+		{
+			int yU = (int) value;
+			if (yU != 0)
+			{
+				if (prop != null) Write(prop.OĐᗝ);
+				Write(yU);
+			}
+		}
+
+		private void WriteGuidField(PropertyDescriptor prop, Object value)
+		{
+			Guid yU = (Guid) value;
+			if (yU != Guid.Empty)
+			{
+				if (prop != null) Write(prop.OĐᗝ);
+				Write(yU.ToByteArray());
+			}
+		}
+
+		private void WriteDateTimeValue(DateTime value)
+		{
+			// A value equal to Defaults.SᠭᴈழᕡѮតศ is written as 0, MinValue as Defaults.SᠭᴈழᕡѮតѮŇᕣ,
+			// and anything else as its ticks. This check comes first, so it wins if the two values
+			// coincide.
+			if (value == Defaults.SᠭᴈழᕡѮតศ) 	{
+				Write((long)0);
+				return;
+			}
+			if (value == DateTime.MinValue) 	{
+				Write(Defaults.SᠭᴈழᕡѮតѮŇᕣ);
+				return;
+			}
+			Write(value.Ticks);
+		}
+
+		private void WriteDateTimeField(PropertyDescriptor prop, Object value)
+		{
+			DateTime yU = (DateTime) value;
+			// DateTime.MinValue is the skipped default here, so the MinValue branch of
+			// WriteDateTimeValue is reached only from the diff path.
+			if (yU != DateTime.MinValue)
+			{
+				if (prop != null) Write(prop.OĐᗝ);
+				WriteDateTimeValue(yU);
+			}
+		}
+
+		private void WriteFloatField(PropertyDescriptor prop, Object value)
+		{
+			float yU = (float) value;
+			if (yU != 0f)
+			{
+				if (prop != null) Write(prop.OĐᗝ);
+				// Widening float to double is exact, so a float round-trips without loss.
+				double asDouble = Convert.ToDouble(yU);
+				Write(asDouble);
+			}
+		}
+
+		private void WriteDoubleField(PropertyDescriptor prop, Object value)
+		{
+			double yU = (double) value;
+			if (yU != 0d)
+			{
+				if (prop != null) Write(prop.OĐᗝ);
+				Write(yU);
+			}
+		}
+
+		private void WriteDecimalField(PropertyDescriptor prop, Object value)
+		{
+			decimal yU = (decimal) value;
+			if (yU != 0m)
+			{
+				if (prop != null) Write(prop.OĐᗝ);
+				double asDouble = Convert.ToDouble(yU);
+				Write(asDouble);
+			}
+		}
+
+		private void WriteCharField(PropertyDescriptor prop, Object value)
+		{
+			char yU = (char) value;
+			// For char the skipped default is a space, not '\0', so '\0' is written and ' ' is
+			// left out.
+			if (yU != ' ')
+			{
+				if (prop != null) Write(prop.OĐᗝ);
+				Write(yU);
+			}
+		}
+
+		private void WriteByteField(PropertyDescriptor prop, Object value)
+		{
+			byte yU = (byte) value;
+			if (yU != 0)
+			{
+				if (prop != null) Write(prop.OĐᗝ);
+				Write(yU);
+			}
+		}
+
+		public void WriteBool(PropertyDescriptor prop, Object value)
+		{
+			bool yU = (bool) value;
+			// Only true is written; false is the absent default.
+			if (yU)
+			{
+				if (prop != null) Write(prop.OĐᗝ);
+				Write(yU);
+			}
+		}
+
+
+		//---------------------------------DIFF Write Section ----------------------------------
+
+		public bool DiffObjects(List<PropertyDescriptor> properties, object data, object original)
+		{
+			bool isChanged = false;
+			long bestPos = BaseStream.Position;
+			bool bestIsChanged = false;
+			// With no original, the full write of data stands in for the diff and counts as a
+			// change. A null data then writes nothing and returns false.
+			if (original == null)
+			{
+				if (data != null) {
+					WriteFields(properties, data);
+					isChanged = true;
+				}
+				return isChanged;
+			}
+
+			// isChanged is passed by reference to every property, so once one property writes a
+			// record the result stays true.
+			foreach (PropertyDescriptor prop in properties)
+			{
+				object value = prop.Gᕝ(data);
+				object oldValue = prop.Gᕝ(original);
+				if ( prop.I൦ᖲᐡ )
+					switch ( prop.SధᕡѲᘹศ ) {
+						case SQDataTypeEnum.TByte: DiffByteArray( prop, ref isChanged, (byte[])value, (byte[])oldValue); break;
+						case SQDataTypeEnum.TChar: DiffCharArray( prop, ref isChanged, (char[])value, (char[])oldValue); break;
+						case SQDataTypeEnum.TInt: DiffIntArray( prop, ref isChanged, (Int32[])value, (Int32[])oldValue); break;
+						default: throw new Exception("No Writer defined for Array: "+prop.N᠗ศ );
+					}
+				else
+				switch ( prop.SధᕡѲᘹศ )
+				{
+					case SQDataTypeEnum.TBoolean: DiffBool(prop, ref isChanged, (bool)value, (bool)oldValue); break;
+					case SQDataTypeEnum.TByte: DiffByte(prop, ref isChanged, (byte)value, (byte)oldValue); break;
+					case SQDataTypeEnum.TChar: DiffChar(prop, ref isChanged, (char)value, (char)oldValue); break;
+					case SQDataTypeEnum.TDecimal: DiffDecimal(prop, ref isChanged, (decimal)value, (decimal)oldValue); break;
+					case SQDataTypeEnum.TDouble: DiffDouble(prop, ref isChanged, (double)value, (double)oldValue); break;
+					case SQDataTypeEnum.TFloat: DiffFloat(prop, ref isChanged, (float)value, (float)oldValue); break;
+					case SQDataTypeEnum.TGuid: DiffGuid(prop, ref isChanged, (Guid)value, (Guid)oldValue); break;
+					case SQDataTypeEnum.TDateTime: DiffDateTime(prop, ref isChanged, (DateTime)value, (DateTime)oldValue); break;
+					case SQDataTypeEnum.TInt: DiffInt(prop, ref isChanged, (int)value, (int)oldValue); break;
+					case SQDataTypeEnum.TLong: DiffLong(prop, ref isChanged, (long)value, (long)oldValue); break;
+					case SQDataTypeEnum.TSByte: DiffSByte(prop, ref isChanged, (sbyte)value, (sbyte)oldValue); break;
+					case SQDataTypeEnum.TShort: DiffShort(prop, ref isChanged, (short)value, (short)oldValue); break;
+					case SQDataTypeEnum.TString: DiffString(prop, ref isChanged, (string)value, (string)oldValue); break;
+					case SQDataTypeEnum.TUInt: DiffUInt(prop, ref isChanged, (uint)value, (uint)oldValue); break;
+					case SQDataTypeEnum.TULong: DiffULong(prop, ref isChanged, (ulong)value, (ulong)oldValue); break;
+					case SQDataTypeEnum.TUShort: DiffUShort(prop, ref isChanged, (ushort)value, (ushort)oldValue); break;
+					case SQDataTypeEnum.TNullable: DiffNullable(prop, ref isChanged, value, oldValue); break;
+					case SQDataTypeEnum.XClass: DiffClass(prop, ref isChanged, value, oldValue); break;
+					// Lists of value types or strings are diffed as a whole, with old and new
+					// written in full. Other lists are diffed element by element by key.
+					case SQDataTypeEnum.XList: if ( prop.GឃᗝŇᐚÌ != null && ( prop.GឃᗝŇᐚÌ.IsValueType || prop.GឃᗝŇǪÁ == "String" ) ) 
+									DiffValueList(prop, ref isChanged, value, oldValue);
+								else DiffList(prop, ref isChanged, value, oldValue); break;
+					default: throw new Exception("No Writer defined for : "+prop.N᠗ศ );
+				}
+				if (EnableDiffMode )
+					if ( isChanged && BaseStream.Position > bestPos ) { bestIsChanged = isChanged; bestPos = BaseStream.Position; }
+			}
+			return isChanged;
+		}
+
+		private void DiffList(PropertyDescriptor prop, ref bool changed, object value, object oldValue)
+		{
+			if ( value == null && oldValue == null)
+				return;
+
+			// When filter on Col Write
+			if ( prop.IବᔦᔩҒᕝ) {
+				bool vA = false;
+				if ( value != null)
+					vA = (bool)value.GetType().GetProperty("HasLoadedOrAssignedValues").GetValue(value, null);
+				bool oA = false;
+				if ( oldValue != null)
+					oA = (bool)oldValue.GetType().GetProperty("HasLoadedOrAssignedValues").GetValue(oldValue, null);
+				if (! vA && ! oA)
+					return;
+			}
+
+		// Old list missing or empty: the record is tag, 0, 52, then the whole new list in
+		// full-write form. Nothing is written if the new list is also empty or EntityBase.EᘥᏠᴏᔫ
+		// returns true for it.
+		if ( oldValue == null || ((oldValue as ICollection).Count == 0 ))	{
+			if (value == null || ((value as ICollection).Count == 0))
+				return;
+			if ( EntityBase.EᘥᏠᴏᔫ( value as ICollection ) )
+				return;
+
+			if (prop != null) Write(prop.OĐᗝ);
+			Write((byte)0);
+			Write((byte)52);
+			WriteListField( null, value );
+			changed = true;
+			return;
+		}
+		if ( value == null || ((value as ICollection).Count == 0))	{	// empty = DELETE all
+			if (prop != null) Write(prop.OĐᗝ);
+			Write((byte)0);
+			Write((byte)0); // DELETE OP
+			changed = true;
+			return;
+		}
+			long oldPos = BaseStream.Position;
+			if (prop != null)
+				Write(prop.OĐᗝ);
+			Write((byte)52);	// (byte)OpChange.Diff
+			// Placeholder for the count of changed elements, patched once the elements are
+			// written. It is a fixed 4-byte int rather than a 7-bit count, so it can be
+			// overwritten in place without shifting the records that follow it.
+			Write((int)0);
+			bool isChanged = false;
+			int nbChanged = 0;
+			List<object> remaining = new List<object>();
+			// Elements whose IChangeTracked.IsSelected is true are left out of the candidates. An
+			// old element that matches only such an element is written as removed, and the
+			// selected one is never written as added.
+			foreach ( var eJ in value as ICollection )
+				if ( ! ( eJ is IChangeTracked ) ||  ! ( eJ as IChangeTracked).IsSelected )
+					remaining.Add(eJ);
+			// Old elements are paired with new ones by CompareTo == 0. A matched element leaves
+			// remaining, so each new element pairs at most once. Example: old [A, B], new [B, C]
+			// gives a removal for A, an addition for C and a diff for B that counts only if B
+			// changed, so nbChanged is 2 or 3.
+			foreach ( var mM in oldValue as ICollection ) {
+				// Every old element must implement IComparable, since its key comparison is the
+				// only matching rule.
+				if ( ! (mM  is IComparable ) )
+					throw new Exception(prop.N᠗ศ +" can not Diff List for lack of IComparable (key)...");
+				int idx = -1;
+				for (int i = 0; i < remaining.Count; i++)
+					if ((mM as IComparable).CompareTo( remaining[i] )==0) {
+						idx = i; break; }
+				if ( idx >= 0) {
+					object vvv = remaining[idx];
+					remaining.RemoveAt(idx);
+					if ( DiffClass(null, ref isChanged, vvv, mM) )
+					{
+						nbChanged++;
+					}
+				}	else
+				{
+					if ( DiffClass(null, ref isChanged, null, mM) )
+						nbChanged++;
+				}
+			}
+			foreach ( object oPo in remaining )
+				{
+				if ( DiffClass(null, ref isChanged, oPo, null) )
+					nbChanged++;
+				}
+			if ( nbChanged > 0 )
+			{
+				// The placeholder sits after the tag and the op byte, so +2 only lands on it if
+				// OĐᗝ is written as a single byte. Without a tag it sits one byte in. When no
+				// element changed, the position goes back to oldPos, so the next write overwrites
+				// this header and any nested records.
+				long savePos = BaseStream.Position;
+				if (prop != null)
+					BaseStream.Position = oldPos + 2;
+				else
+					BaseStream.Position = oldPos + 1;
+				Write(nbChanged);
+				changed = true;
+				BaseStream.Position = savePos;
+			}	else
+				BaseStream.Position = oldPos;
+		}
+
+		private bool DiffClass(PropertyDescriptor prop, ref bool changed, object value, object oldValue)
+		{
+			// An entity for which EᘥᏠõᚬĐ() returns true counts as absent, so against an existing
+			// original it yields a removal record.
+			if ( value is EntityBase && (value as EntityBase).EᘥᏠõᚬĐ() )
+				value = null;
+
+			if ( value == null && oldValue == null)
+				return false;
+			// Addition layout: tag, 0, 51, then the full class write of the new value.
+			if ( oldValue == null )	{
+				if (prop != null) Write(prop.OĐᗝ);
+				Write((byte)0);
+				Write((byte)51);
+				WriteClassField( null, value );
+				changed = true;
+				return true;
+			}
+			// Removal layout: tag, 51, the key fields of the old value, two end markers, then 0
+			// where a change record carries its second 51.
+			if ( value == null ) {
+				if (prop != null) Write(prop.OĐᗝ);
+				Write((byte)51);
+				// oldValue must implement IDiffable; its descriptor supplies the key fields that
+				// identify the removed object.
+				WriteFields( (oldValue as IDiffable).Gᕝңᖬŋ().Dᕡצᙴᕰ, oldValue, true );
+				WriteEndMarker();
+				WriteEndMarker();
+				Write((byte)0);
+				changed = true;
+				return true;
+			}
+ 			// Change layout: tag, 51, old key fields, two end markers, 51, then the nested diff.
+ 			// If the nested diff reports no change, the position goes back so the next write
+ 			// overwrites the whole record.
+ 			long oldPos = BaseStream.Position;
+			if (prop != null)
+				Write(prop.OĐᗝ);
+			Write((byte)51);
+			WriteFields( (oldValue as IDiffable).Gᕝңᖬŋ().Dᕡצᙴᕰ, oldValue, true );
+			WriteEndMarker();
+			WriteEndMarker();
+			Write((byte)51);
+			if ( (value as IDiffable).Gᕝңᖬŋ().D6ٯᦚŻය( this, value, oldValue ) )
+			{
+				changed = true;
+				return true;
+			}
+			BaseStream.Position = oldPos;
+			return false;
+		}
+
+		private void DiffNullable(PropertyDescriptor prop, ref bool changed, object value, object oldValue)
+		{
+			if (value == null && oldValue == null)
+				return;
+			bool isChanged = true;
+			if ( value != null && oldValue != null)
+			switch ( value.GetType().Name ) {
+				case "Guid": if ((Guid)value == (Guid)oldValue) isChanged = false; break;
+				case "Byte": if ((byte)value == (byte)oldValue) isChanged = false; break;
+				case "SByte": if ((sbyte)value == (sbyte)oldValue) isChanged = false; break;
+				case "Int16": if ((Int16)value == (Int16)oldValue) isChanged = false; break;
+				case "UInt16": if ((UInt16)value == (UInt16)oldValue) isChanged = false; break;
+				case "Int32": if ((Int32)value == (Int32)oldValue) isChanged = false; break;
+				case "UInt32": if ((UInt32)value == (UInt32)oldValue) isChanged = false; break;
+				case "Int64": if ((Int64)value == (Int64)oldValue) isChanged = false; break;
+				case "UInt64": if ((UInt64)value == (UInt64)oldValue) isChanged = false; break;
+				case "Decimal": if ((decimal)value == (decimal)oldValue) isChanged = false; break;
+				case "Double": if ((double)value == (double)oldValue) isChanged = false; break;
+				case "DateTime": if ((DateTime)value == (DateTime)oldValue) isChanged = false; break;
+				default: throw new Exception(prop.N᠗ศ+" No Writer defined for Nullable: "+value.GetType().Name );
+			}
+			if ( ! isChanged ) return;
+
+			if (prop != null)
+				Write(prop.OĐᗝ);
+			// A null side is written as a single 0 byte. No type tag used by WriteNullableField is
+			// 0, so a reader can tell null from a value.
+			if (oldValue == null) 	{
+				Write((byte)0);
+			}	else
+				WriteNullableField( null, oldValue );
+			if (value == null) 	{
+				Write((byte)0);
+			}	else
+				WriteNullableField( null, value );
+			changed = true;
+		}
+
+		/// <summary>
+		/// Callers compare Length first; a shorter oldValues would throw IndexOutOfRangeException.
+		/// </summary>
+		public static bool ArrayDiffers(int[] values, int[] oldValues)
+		{
+			for ( int i=0; i<values.Length; i++ )
+				if ( values[ i ] != oldValues[ i ] )
+					return true;
+			return false;
+		}
+
+		public static bool ArrayDiffers(byte[] values, byte[] oldValues)
+		{
+			for ( int i=0; i<values.Length; i++ )
+				if ( values[ i ] != oldValues[ i ] )
+					return true;
+			return false;
+		}
+
+		/// <summary>
+		/// Callers compare Count first. oldValues must hold at least as many elements, and elements
+		/// of values must be non-null because Equals is called on them.
+		/// </summary>
+		public static bool ListDiffers(IList values, IList oldValues)
+		{
+			for ( int i=0; i<values.Count; i++ )
+				if ( ! values[ i ].Equals( oldValues[ i ] ) )
+					return true;
+			return false;
+		}
+
+		private void DiffValueList(PropertyDescriptor prop, ref bool changed, object value, object oldValue)
+		{
+			IList xxxx = (value as IList);
+			IList wwww = (oldValue as IList);
+			if (value == null && oldValue == null)
+				return;
+			// The || chain short-circuits, so Count and ListDiffers are only reached when both
+			// lists are present. A count of -1 marks a null list and 0 an empty one, so a reader
+			// can tell them apart.
+			if ( value == null && oldValue != null || value != null && oldValue == null
+					|| xxxx.Count != wwww.Count || ListDiffers(xxxx, wwww) ) {
+				if (prop != null)
+					Write(prop.OĐᗝ);
+				if (oldValue == null) 	{	// empty = DELETE all
+					WriteCount(-1);
+				}	else {
+					WriteCount(wwww.Count );
+					if ( wwww.Count > 0 )
+						WriteListField( null, wwww );
+				}
+				if (value == null) 	{	// empty = DELETE all
+					WriteCount(-1);
+				}	else {
+					WriteCount(xxxx.Count );
+					if ( xxxx.Count > 0 )
+						WriteListField( null, xxxx );
+				}
+				changed = true;
+			}
+		}
+
+		private void DiffCharArray(PropertyDescriptor prop, ref bool changed, char[] value, char[] oldValue)
+		{
+			if (value == null && oldValue == null)
+				return;
+			if ( value == null && oldValue != null || value != null && oldValue == null
+					|| value.Length != oldValue.Length || ArrayDiffers(value, oldValue) ) {
+				if (prop != null)
+					Write(prop.OĐᗝ);
+				if (oldValue == null) 	{	// empty = DELETE all
+					WriteCount(-1);
+				}	else {
+					WriteCount(oldValue.Length);
+					if ( oldValue.Length > 0 )
+						Write(oldValue);
+				}
+				if (value == null) 	{	// empty = DELETE all
+					WriteCount(-1);
+				}	else {
+					WriteCount(value.Length);
+					if ( value.Length > 0 )
+						Write(value);
+				}
+				changed = true;
+			}
+		}
+
+		private void DiffIntArray(PropertyDescriptor prop, ref bool changed, int[] value, int[] oldValue)
+		{
+			if (value == null && oldValue == null)
+				return;
+			if ( value == null && oldValue != null || value != null && oldValue == null
+					|| value.Length != oldValue.Length || ArrayDiffers(value, oldValue) ) {
+				if (prop != null)
+					Write(prop.OĐᗝ);
+				if (oldValue == null) 	{	// empty = DELETE all
+					WriteCount(-1);
+				}	else
+					WriteIntArray( null, oldValue );
+				if (value == null) 	{	// empty = DELETE all
+					WriteCount(-1);
+				}	else
+					WriteIntArray( null, value );
+				changed = true;
+			}
+		}
+
+		public static bool ArrayDiffers(char[] value, char[] oldValue)
+		{
+			for ( int i=0; i<value.Length; i++ )
+				if ( value[ i ] != oldValue[ i ] )
+					return true;
+			return false;
+		}
+
+		private void DiffByteArray(PropertyDescriptor prop, ref bool changed, byte[] value, byte[] oldValue)
+		{
+			if (value == null && oldValue == null)
+				return;
+			if ( value == null && oldValue != null || value != null && oldValue == null
+					|| value.Length != oldValue.Length || ArrayDiffers(value, oldValue) ) {
+				if (prop != null)
+					Write(prop.OĐᗝ);
+				if (oldValue == null) 	{	// empty = DELETE all
+					WriteCount(-1);
+				}	else {
+					WriteCount(oldValue.Length );
+					if ( oldValue.Length > 0 )
+						Write(oldValue);
+				}
+				if (value == null) 	{	// empty = DELETE all
+					WriteCount(-1);
+				}	else {
+					WriteCount(value.Length);
+					if ( value.Length > 0 )
+						Write(value);
+				}
+				changed = true;
+			}
+		}
+
+		private void DiffUShort(PropertyDescriptor prop, ref bool changed, ushort value, ushort oldValue)
+		{
+			if (value != oldValue)
+			{
+				if (prop != null)
+					Write(prop.OĐᗝ);
+				// Diff records put the old value before the new one, the order every Diff method
+				// keeps so a reader can both apply and undo.
+				Write(oldValue);
+				Write(value);
+				changed = true;
+			}
+		}
+
+		private void DiffULong(PropertyDescriptor prop, ref bool changed, ulong value, ulong oldValue)
+		{
+			if (value != oldValue)
+			{
+				if (prop != null)
+					Write(prop.OĐᗝ);
+				Write(oldValue);
+				Write(value);
+				changed = true;
+			}
+		}
+
+		private void DiffUInt(PropertyDescriptor prop, ref bool changed, uint value, uint oldValue)
+		{
+			if (value != oldValue)
+			{
+				if (prop != null)
+					Write(prop.OĐᗝ);
+				Write(oldValue);
+				Write(value);
+				changed = true;
+			}
+		}
+
+		private void DiffString(PropertyDescriptor prop, ref bool changed, String value, String oldValue)
+		{
+			// null and "" count as equal, and null is written as "", since
+			// BinaryWriter.Write(string) rejects null.
+			if ( oldValue == null)
+				oldValue = "";
+			if ( value == null)
+				value = "";
+			if (value != oldValue)
+			{
+				if (prop != null)
+					Write(prop.OĐᗝ);
+				Write(oldValue);
+				Write(value);
+				changed = true;
+			}
+		}
+
+		private void DiffShort(PropertyDescriptor prop, ref bool changed, Int16 value, Int16 oldValue)
+		{
+			if (value != oldValue)
+			{
+				if (prop != null)
+					Write(prop.OĐᗝ);
+				Write(oldValue);
+				Write(value);
+				changed = true;
+			}
+		}
+
+		private void DiffSByte(PropertyDescriptor prop, ref bool changed, SByte value, SByte oldValue)
+		{
+			if (value != oldValue)
+			{
+				if (prop != null)
+					Write(prop.OĐᗝ);
+				Write(oldValue);
+				Write(value);
+				changed = true;
+			}
+		}
+
+		private void DiffLong(PropertyDescriptor prop, ref bool changed, Int64 value, Int64 oldValue)
+		{
+			if (value != oldValue)
+			{
+				if (prop != null)
+					Write(prop.OĐᗝ);
+				Write(oldValue);
+				Write(value);
+				changed = true;
+			}
+		}
+
+		private void DiffInt(PropertyDescriptor prop, ref bool changed, int value, int oldValue)
+		{
+			if (value != oldValue)
+			{
+				if (prop != null)
+					Write(prop.OĐᗝ);
+				Write(oldValue);
+				Write(value);
+				changed = true;
+			}
+		}
+
+		private void DiffGuid(PropertyDescriptor prop, ref bool changed, Guid value, Guid oldValue)
+		{
+			if (value != oldValue)
+			{
+				if (prop != null)
+					Write(prop.OĐᗝ);
+				Write(oldValue.ToByteArray());
+				Write(value.ToByteArray());
+				changed = true;
+			}
+		}
+
+		private void DiffDateTime(PropertyDescriptor prop, ref bool changed, DateTime value, DateTime oldValue)
+		{
+			if (value != oldValue)
+			{
+				if (prop != null)
+					Write(prop.OĐᗝ);
+				WriteDateTimeValue(oldValue);
+				WriteDateTimeValue(value);
+				changed = true;
+			}
+		}
+
+		private void DiffFloat(PropertyDescriptor prop, ref bool changed, float value, float oldValue)
+		{
+			if (value != oldValue)
+			{
+				if (prop != null)
+					Write(prop.OĐᗝ);
+				double asDouble = Convert.ToDouble(oldValue);
+				Write(asDouble);
+				asDouble = Convert.ToDouble(value);
+				Write(asDouble);
+				changed = true;
+			}
+		}
+
+		private void DiffDouble(PropertyDescriptor prop, ref bool changed, double value, double oldValue)
+		{
+			if (value != oldValue)
+			{
+				if (prop != null)
+					Write(prop.OĐᗝ);
+				Write(oldValue);
+				Write(value);
+				changed = true;
+			}
+		}
+
+		private void DiffDecimal(PropertyDescriptor prop, ref bool changed, decimal value, decimal oldValue)
+		{
+			if (value != oldValue)
+			{
+				if (prop != null)
+					Write(prop.OĐᗝ);
+				double asDouble = Convert.ToDouble(oldValue);
+				Write(asDouble);
+				asDouble = Convert.ToDouble(value);
+				Write(asDouble);
+				changed = true;
+			}
+		}
+
+		private void DiffChar(PropertyDescriptor prop, ref bool changed, char value, char oldValue)
+		{
+			if (value != oldValue)
+			{
+				if (prop != null)
+					Write(prop.OĐᗝ);
+				Write(oldValue);
+				Write(value);
+				changed = true;
+			}
+		}
+
+		private void DiffByte(PropertyDescriptor prop, ref bool changed, byte value, byte oldValue)
+		{
+			if (value != oldValue)
+			{
+				if (prop != null)
+					Write(prop.OĐᗝ);
+				Write(oldValue);
+				Write(value);
+				changed = true;
+			}
+		}
+
+		public void DiffBool(PropertyDescriptor prop, ref bool changed, bool value, bool oldValue)
+		{
+			// A change to a property named IsUpdated is never recorded.
+			if (value != oldValue && prop.N᠗ศ != "IsUpdated" )
+			{
+				if (prop != null)
+					Write(prop.OĐᗝ);
+				Write(oldValue);
+				Write(value);
+				changed = true;
+			}
+		}
+
+		/// <summary>
+		/// Unlike WriteCount, the length here is a fixed 4-byte int, with -1 marking null.
+		/// </summary>
+		public void WriteLengthPrefixedBytes(byte[] data)
+		{
+			if (data == null) {
+				Write((int)-1);
+				return;
+			}
+			Write(data.Length);
+			Write(data);
+			return;
+		}
+	}
+}

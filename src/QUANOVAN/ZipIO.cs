@@ -1,0 +1,465 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.IO;
+using GalriVan;
+
+namespace QUANOVAN
+{
+    public class ZipArchiveFile : VirtualFile
+    {
+        ZipDrive ZIO;
+        ZipEntry zifile;
+        public DateTime LastModified = DateTime.UtcNow;
+
+        public ZipArchiveFile(ZipDrive zIO, string path, ZipEntry zifile)
+        {
+            ZIO = zIO;
+            FullPath = path;
+            this.zifile = zifile;
+        }
+
+        public override StorageHandler Directory { get { return ZIO; } }
+
+        public override bool Exists()
+        {
+            return zifile != null;
+        }
+
+        public bool IsSupportedFile
+        {
+            get { return IsSupportedExtension(FullPath); }
+        }
+
+        /// <summary>
+        /// A path without a dot is treated as a bare extension, so "fbx" and "xml" match, as well
+        /// as full names ending in them.
+        /// </summary>
+        public static bool IsSupportedExtension(string path)
+        {
+            if (path.Contains("."))
+            {
+                if (path.EndsWith(".fbx", StringComparison.CurrentCultureIgnoreCase))
+                    return true;
+                else if (path.EndsWith(".xml", StringComparison.CurrentCultureIgnoreCase))
+                    return true;
+                return false;
+            }
+            else
+                return (path.ToLower() == "fbx" || path.ToLower() == "xml");
+        }
+
+        public override string GetLocalPath()
+        {
+            // The archive's own path and the entry path are joined with "|" so that error messages
+            // can name both.
+            return ZIO.beforePath + "|" + base.GetLocalPath();
+        }
+
+        public override byte[] ReadBytes2(int offset = 0, long maxsize = 0)
+        {
+            if (zifile == null)
+                return null;
+            if (offset > 0 || maxsize > 0)
+                throw new NotSupportedException("ZipIOFile offset or maxsize not supported...");
+            try
+            {
+                // The entry stream is rewound because an earlier read may have left it at the end.
+                // Only whole-entry reads are supported, and the length is cast to int.
+                zifile.Stream.Position = 0;
+                return new BinaryReader(zifile.Stream).ReadBytes((int)zifile.Stream.Length);
+            }
+            catch (Exception e)
+            {
+                throw new Exception("Issue reading: " + GetLocalPath(), e);
+            }
+        }
+
+        public override void Delete()
+        {
+            throw new NotSupportedException("ZipIOFile RemoveFile...");
+        }
+
+        public override void WriteBytes(byte[] bytes, DateTime moddedUsertime, bool useAlreadySaved = true, long maxsize = 0)
+        {
+            // Writing is refused when there is no drive or when it has CreateIfMissing set. The
+            // stored timestamp is LastModified, not moddedUsertime.
+            if (ZIO == null || ZIO.CreateIfMissing)
+                throw new NotSupportedException("ZipIOFile SaveFile...");
+            ZIO.SetValue(FullPath, bytes, LastModified, true);
+        }
+
+        public override void SetLastWriteTime(DateTime moddedUsertime, bool useAlreadySaved = true)
+        {
+            LastModified = moddedUsertime;
+        }
+
+        public override long GetLength()
+        {
+            if (zifile == null)
+                return 0;
+            return zifile.Stream.Length;
+        }
+
+
+        public override DateTime GetLastWriteTime()
+        {
+            if (zifile == null)
+                return DateTime.MinValue;
+            return zifile.LastWriteTime;
+        }
+
+        /// <summary>
+        /// Nothing is resized here. It returns true only when the entry already has this length and
+        /// write time.
+        /// </summary>
+        public override bool SetSize(long length, DateTime moddedUsertime)
+        {
+            if (GetLength() == length && GetLastWriteTime() == moddedUsertime)
+                return true;
+            return false;
+        }
+    }
+
+    public class ObjectMapping
+    {
+        public object ParentInstance;
+        public List<object> Instances;
+        public object CurrentInstance;
+        public ObjectMapping Parent;
+        public bool PropagatesCount;
+        public Type TargetType;
+        public string Name;
+        public List<ObjectMapping> Children;
+        public List<FieldMapping> Fields;
+        public string TableName;
+        public string Tag;
+        public List<TableData> ChildRows;
+        public TableData ParentRow;
+        public TableData CurrentRow;
+        public int RowCount;
+
+        public ObjectMapping()
+        {
+        }
+
+        public ObjectMapping(Type type, string name)
+        {
+            this.TargetType = type;
+            this.Name = name;
+        }
+
+        /// <summary>
+        /// Depth-first pre-order: this mapping comes first, then each child's subtree in order.
+        /// </summary>
+        public List<ObjectMapping> Flatten()
+        {
+            List<ObjectMapping> all = new List<ObjectMapping>();
+            all.Add(this);
+            if (Children != null)
+            {
+                foreach (ObjectMapping child in Children)
+                {
+                    all.AddRange(child.Flatten());
+                }
+            }
+            return all;
+        }
+
+        public void LinkRows(ImportLog log, TableData row, Dictionary<string, List<string>> columnnameAlternates)
+        {
+            this.CurrentRow = row;
+            RowCount = 0;
+            if (Fields != null)
+            {
+                foreach (FieldMapping c in Fields)
+                {
+                    c.Column = row[c.SourceKey];
+                    // The normalized key is tried first. Alternates are looked up by the raw
+                    // SourceName, not the normalized key, and the first alternate that resolves
+                    // wins.
+                    if (c.Column == null && columnnameAlternates.ContainsKey(c.SourceName))
+                    {
+                        foreach (string alt in columnnameAlternates[c.SourceName])
+                        {
+                            c.Column = row[alt];
+                            if (c.Column != null)
+                                break;
+                        }
+                    }
+                    // Metadata marks a column as already claimed by a field. Only the first field
+                    // to link a column counts its rows; any later field gets the "already
+                    // assigned" warning but still keeps the same Column reference.
+                    if (c.Column != null && c.Column.Metadata == null)
+                    {
+                        if (c.Column.RowCount > RowCount)
+                        {
+                            RowCount = c.Column.RowCount;
+                        }
+                        c.Column.Metadata = c;
+                    }
+                    else if (c.Column == null)
+                    {
+                        string N = c.DisplayName == c.SourceName ? c.DisplayName : c.DisplayName + " (" + c.SourceName + ")";
+
+
+                        if (c.IsRequired)
+                        {
+                            log.Warn(Name + " could not find REQUIRED field for " + N);
+                        }
+                        else
+                        {
+                            log.Warn(Name + " could not find OPTIONAL field for " + N);
+                        }
+                    }
+                    else
+                    {
+                        log.Warn(Name + " field " + c.DisplayName + " already assigned!");
+                    }
+
+                    // Without its own type, a mapping writes onto its parent's instance, so the
+                    // property is looked up on the parent's type. This assumes the parent has a
+                    // TargetType.
+                    if (TargetType != null)
+                    {
+                        c.Property = TargetType.GetProperty(c.PropertyName);
+                    }
+                    else if (Parent != null)
+                    {
+                        c.Property = Parent.TargetType.GetProperty(c.PropertyName);
+                    }
+                    if (c.Property == null)
+                    {
+                        log.Warn(Name + " field " + c.DisplayName + " COULD NOT BE FOUND IN DATABASE!");
+                    }
+                }
+            }
+
+            // Hands this mapping's row count up to a parent that found no columns of its own, but
+            // only when the parent opts in through PropagatesCount and has not already set a
+            // count.
+            if (RowCount > 0 && Parent != null && Parent.RowCount == 0 && Parent.PropagatesCount)
+            {
+                Parent.RowCount = RowCount;
+            }
+            int subSheetMaxRowCount = 0;
+            if (Children != null)
+            {
+                foreach (ObjectMapping ks in Children)
+                {
+                    ks.Parent = this;
+                    // A child with no table name reads from this same row. A child with a table
+                    // name is linked separately to each sub-row of the nested column of that name.
+                    if (StringHelper.IsEmpty(ks.TableName))
+                    {
+                        ParentRow = row;
+                        ks.LinkRows(log, row, columnnameAlternates);
+                    }
+                    else
+                    {
+                        ks.ChildRows = new List<TableData>();
+                        Column sub = row[ks.TableName];
+                        if (sub != null)
+                        {
+                            foreach (TableData childRow in sub.Children)
+                            {
+                                // Grows ChildRows with nulls until the row's own Row number is a
+                                // valid index, so sparse or out-of-order sub-rows end up at their
+                                // original positions and the gaps stay null.
+                                while (ks.ChildRows.Count <= childRow.Row)
+                                {
+                                    ks.ChildRows.Add(null);
+                                }
+                                ks.ChildRows[childRow.Row] = childRow;
+                                ks.LinkRows(log, childRow, columnnameAlternates);
+                                // Row is zero-based, so the sub-sheet count is the highest Row
+                                // plus one: sub-rows numbered 0, 3 and 7 give a count of 8, with
+                                // nulls at the missing positions.
+                                if (childRow.Row > subSheetMaxRowCount - 1)
+                                {
+                                    subSheetMaxRowCount = childRow.Row + 1;//so +1 to get the real count
+                                }
+                            }
+                        }
+                    }
+                }
+            }
+            if (subSheetMaxRowCount > RowCount)
+                RowCount = subSheetMaxRowCount;
+        }
+        public object Build(ImportLog log, TableData row, ImportType importType, int index)
+        {
+            // With no rows of its own but a parent row, this builds exactly one instance, and
+            // children inherit the same index that was passed in. Children must not be null on
+            // this path.
+            if (RowCount == 0 && ParentRow != null)
+            {
+                if (TargetType == null)
+                {
+                    CurrentInstance = ParentInstance;
+                }
+                else
+                {
+                    CurrentInstance = Activator.CreateInstance(TargetType);
+                }
+                if (CurrentInstance is IBuildHook)
+                {
+                    ((IBuildHook)CurrentInstance).OnBuild(this, importType);
+                }
+                //Do child properties.
+                foreach (ObjectMapping child in Children)
+                {
+                    if (this.ParentRow != null)
+                    {
+                        child.ParentInstance = CurrentInstance;
+                        child.Build(log, this.ParentRow, importType, index);//Results Ignored
+                    }
+                }
+                if (CurrentInstance is IImportable)
+                {
+                    ((IImportable)CurrentInstance).OnBuildCompleted(this, importType);
+                }
+                return CurrentInstance;
+            }
+
+            for (int i = 0; i < RowCount; i++)
+            {
+                if (TargetType == null)
+                {
+                    CurrentInstance = ParentInstance;
+                }
+                else
+                {
+                    CurrentInstance = Activator.CreateInstance(TargetType);
+                }
+                // When an index is given, the loop processes only that row. Overwriting i here and
+                // returning at the end of the first pass means exactly one instance is built.
+                if (index >= 0)
+                {
+                    i = index;
+                }
+                if (Fields != null)
+                {
+                    foreach (FieldMapping columnmap in Fields)
+                    {
+                        if (columnmap.Property != null && columnmap.Column != null)
+                        {
+                            Column ss = row[columnmap.Column.Id];
+                            object value = ss.ConvertValue(ss.NormalizedName, log, i, columnmap.Property.PropertyType);
+                            if (value != null)
+                            {
+                                columnmap.Property.SetValue(CurrentInstance, value, null);
+                            }
+                        }
+                    }
+                }
+
+                if (CurrentInstance is IBuildHook)
+                {
+                    ((IBuildHook)CurrentInstance).OnBuild(this, importType);
+                }
+
+                if (Children != null)
+                {
+                    foreach (ObjectMapping child in Children)
+                    {
+                        if (child.ChildRows != null)
+                        {
+                            // ChildRows can be shorter than RowCount or contain null gaps, so an
+                            // index with no sub-row is skipped rather than building an empty
+                            // child.
+                            if (child.ChildRows.Count > i && child.ChildRows[i] != null)//if there were missing empty rows, make sure there are no nulls.
+                            {
+                                child.ParentInstance = CurrentInstance;
+                                child.Build(log, child.ChildRows[i], importType, -1);//Results Ignored
+                            }
+                        }
+                        else if (ParentRow != null)
+                        {
+                            child.ParentInstance = CurrentInstance;
+                            child.Build(log, ParentRow, importType, i);//Results Ignored
+                        }
+                    }
+                }
+
+                if (CurrentInstance is IImportable)
+                {
+                    ((IImportable)CurrentInstance).OnBuildCompleted(this, importType);
+                }
+
+                // An indexed build returns its single instance without adding it to Instances.
+                // Only the full-table pass collects instances.
+                if (index >= 0)//Only once
+                {
+                    return CurrentInstance;
+                }
+                if (Instances == null)
+                {
+                    Instances = new List<object>();
+                }
+                Instances.Add(CurrentInstance);
+            }
+            // After a full pass this returns the last instance built, or null when RowCount is 0
+            // and there is no ParentRow.
+            return CurrentInstance;
+        }
+    }
+
+    public class FieldMapping
+    {
+        private string propertyName;
+        public bool IsRequired;
+        public string DisplayName;
+
+        public Column Column;
+        public System.Reflection.PropertyInfo Property;
+
+        private string sourceKey;
+        public string SourceName;
+        public string PropertyName
+        {
+            get { return propertyName; }
+            set { propertyName = value; }
+        }
+
+        public FieldMapping(string propertyName, bool isRequired, string displayName, string sourceName)
+        {
+            PropertyName = propertyName;
+            this.IsRequired = isRequired;
+            // The display name falls back to the source name and then to the property name, so
+            // warnings always have a label.
+            if (StringHelper.IsEmpty(displayName))
+            {
+                if (!StringHelper.IsEmpty(sourceName))
+                {
+                    this.DisplayName = sourceName;
+                }
+                else
+                {
+                    this.DisplayName = propertyName;
+                }
+            }
+            else
+            {
+                this.DisplayName = displayName;
+            }
+            this.SourceName = sourceName;
+            SourceKey = sourceName;
+        }
+
+        public string SourceKey
+        {
+            get
+            {
+                return sourceKey;
+            }
+            set
+            {
+                // Keys are normalized, trimmed, lower-cased and stripped of spaces, so "Part Name"
+                // and "partname" match the same column. A null value depends on
+                // SortHelper.Normalize.
+                this.sourceKey = SortHelper.Normalize(value).Trim().ToLower().Replace(" ", "");
+            }
+        }
+    }
+}

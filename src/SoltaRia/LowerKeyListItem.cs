@@ -1,0 +1,67 @@
+using GalriVan;
+using System;
+using System.Collections.Generic;
+
+namespace SoltaRia
+{
+    /// <summary>
+    /// List variant, mirrored in ContactRegistry.LowerNames under its lower-cased name.
+    /// </summary>
+    public class LowerKeyListItem : IContactItem
+    {
+        private bool isIndexed = false;
+        public bool IsReadOnly => false;
+
+        public int Id { get; }
+
+        public string Name { get; }
+
+        public bool IsIndexed
+        {
+            get => isIndexed;
+            // The list changes on every assignment, even when the value is unchanged. Two trues
+            // add two entries, and one false removes one of them.
+            set
+            {
+                isIndexed = value;
+                if (isIndexed)
+                {
+                    ContactRegistry.LowerNames.Add(Name.ToLower());
+                }
+                else
+                {
+                    ContactRegistry.LowerNames.Remove(Name.ToLower());
+                }
+            }
+        }
+
+        public bool IsPrimary { get; set; }
+
+        public LowerKeyListItem()
+        {
+        }
+
+        public LowerKeyListItem(string name, int id,
+            bool isIndexed, bool isPrimary)
+        {
+            Name = name;
+            Id = id;
+            // This runs after Name is set, because the setter reads Name.
+            IsIndexed = isIndexed;
+            IsPrimary = isPrimary;
+        }
+
+        public override bool Equals(object p)
+        {
+            LowerKeyListItem a
+                = p as LowerKeyListItem;
+            if (a != null && a.Name.Equals(Name))
+            {
+                return a.Id.Equals(Id);
+            }
+            return false;
+        }
+
+        public TplIconEnum Icon { get => TplIconEnum.None; set { } }
+    }
+}

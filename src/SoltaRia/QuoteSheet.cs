@@ -1,0 +1,956 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using GalriVan;
+using QUANOVAN;
+using System.Xml.Linq;
+using TData;
+
+namespace SoltaRia
+{
+    public class QuoteSheet : IImportable, IComparable<QuoteSheet>, IValidatable
+    {
+        public bool IsLocked;
+        public bool IsDirty;
+        public bool ParseFromText;
+        public int SortOrder;
+        public Guid Identifier;
+        public int Revision;
+        public ItemXMLSettings XmlSettings;
+
+        #region Properties
+
+        [ColumnOrder(Order = 0)]
+        public CsvRecord JobInfo { get; set; }
+
+        [ColumnOrder(Order = 1)]
+        public List<UserField> UserFields { get; set; }
+
+        [ColumnOrder(Order = 2)]
+        public List<Remark> Remarks { get; set; }
+
+        [ColumnOrder(Order = 3)]
+        public List<ElectricalItem> ElectricalItems { get; set; }
+
+        [ColumnOrder(Order = 4)]
+        public List<WaterItem> WaterItems { get; set; }
+
+        [ColumnOrder(Order = 5)]
+        public List<DrainItem> DrainItems { get; set; }
+
+        [ColumnOrder(Order = 6)]
+        public List<GasItem> GasItems { get; set; }
+
+        [ColumnOrder(Order = 7)]
+        public List<SteamItem> SteamItems { get; set; }
+
+        [ColumnOrder(Order = 8)]
+        public List<HvacItem> HvacItems { get; set; }
+
+        [ColumnOrder(Order = 9)]
+        public List<DataConnection> DataConnections { get; set; }
+
+        [ColumnOrder(Order = 10)]
+        public List<EquipmentDimension> Dimensions { get; set; }
+
+        #endregion
+
+        #region Values
+
+        public string FormatValue(float pValue, string pText)
+        {
+            if (!StringHelper.IsValid(pText))
+            {
+                // Raw text is returned as entered, except a trailing-space-trimmed "0.0", which is
+                // blanked to match how a numeric zero is shown.
+                if (pText.TrimEnd() == "0.0")
+                    return "";
+                return pText;
+            }
+            // A parsed zero shows as an empty cell rather than "0", so zero and blank look the
+            // same to the user.
+            if (pValue == 0f)
+                return "";
+            return pValue.ToString();
+        }
+
+        /// <summary>
+        /// Float parse that reports the resulting text through pSetText. When ParseFromText is
+        /// false the incoming pValue is returned unchanged after the blank check.
+        /// </summary>
+        public float ParseFloatWithNotify(float pValue, string pStored, ref string pText, Action<string> pSetText)
+        {
+            // Blank or whitespace input always means zero and clears the text, whether or not
+            // ParseFromText is set.
+            if (string.IsNullOrWhiteSpace(pText))
+            {
+                pText = "";
+                pSetText(pText);
+                return 0f;
+            }
+            if (ParseFromText)
+            {
+                // Text holding '/' or '\\' is tried as a fraction first, e.g. "3/4" becomes its
+                // decimal value before the float parse; if that fails the original text falls
+                // through to float.TryParse.
+                if (!StringHelper.IsValid(pText) && (pText.Contains("/") || pText.Contains("\\")))
+                {
+                    Fraction _fraction;
+                    if (Fraction.TryParse(pText, out _fraction))
+                        pText = _fraction.DecimalValue.ToString();
+                }
+                // A stored value of " 0" (leading space) marks a deliberately entered zero; it is
+                // kept as text and not cleared, so it survives later formatting that blanks plain
+                // zeros.
+                if (pText == "0" && pStored == " 0")
+                {
+                    pText = " 0";
+                    return 0f;
+                }
+                // Unparsable text, or a value equal to " 0" after trimming its end, is left in
+                // pText and pushed back through pSetText so the entry stays visible, and 0 is
+                // returned.
+                if (!float.TryParse(pText, out pValue) || pText.TrimEnd() == " 0")
+                {
+                    pSetText(pText);
+                    return 0f;
+                }
+                // On a good parse the pending text is cleared and the callback told, so later
+                // formatting shows the numeric value instead.
+                pText = "";
+                pSetText(pText);
+            }
+            return pValue;
+        }
+
+        /// <summary>
+        /// Float parse that throws ValidationException on bad text instead of keeping it. pText is
+        /// cleared before the throw, so the rejected entry is not kept.
+        /// </summary>
+        public float ParseValue(float pValue, ref string pText)
+        {
+            if (string.IsNullOrWhiteSpace(pText))
+            {
+                pText = "";
+                return 0f;
+            }
+            if (ParseFromText)
+            {
+                if (!StringHelper.IsValid(pText) && (pText.Contains("/") || pText.Contains("\\")))
+                {
+                    Fraction _fraction;
+                    if (Fraction.TryParse(pText, out _fraction))
+                        pText = _fraction.DecimalValue.ToString();
+                }
+                // pValue is overwritten by TryParse even on failure; the throw below keeps that
+                // value from being returned.
+                bool _ok = float.TryParse(pText, out pValue);
+                pText = "";
+                if (!_ok)
+                    throw new ValidationException("Invalid value, pls. update");
+            }
+            return pValue;
+        }
+
+        public string FormatValue(string pValue, string pText)
+        {
+            if (!StringHelper.IsValid(pText))
+                return pText;
+            return pValue;
+        }
+
+        /// <summary>
+        /// With ParseFromText the text is taken as the value verbatim, with no validation;
+        /// otherwise pValue passes through.
+        /// </summary>
+        public string ParseValue(string pValue, ref string pText)
+        {
+            if (ParseFromText)
+            {
+                pValue = pText;
+                pText = "";
+            }
+            return pValue;
+        }
+
+        public string FormatValue(short pValue, string pText)
+        {
+            if (!StringHelper.IsValid(pText))
+                return pText;
+            if (pValue == 0)
+                return "";
+            return pValue.ToString();
+        }
+
+        /// <summary>
+        /// pText must not be null here when ParseFromText is set; on failure it is cleared before
+        /// the ValidationException is thrown.
+        /// </summary>
+        public short ParseValue(short pValue, ref string pText)
+        {
+            if (ParseFromText)
+            {
+                bool _ok = short.TryParse(pText, out pValue);
+                pText = "";
+                if (!_ok)
+                    throw new ValidationException("Invalid value, pls. update");
+            }
+            return pValue;
+        }
+
+        public string FormatValue(int pValue, string pText)
+        {
+            if (!StringHelper.IsValid(pText))
+                return pText;
+            if (pValue == 0)
+                return "";
+            return pValue.ToString();
+        }
+
+        public int ParseValue(int pValue, ref string pText)
+        {
+            if (ParseFromText)
+            {
+                bool _ok = int.TryParse(pText, out pValue);
+                pText = "";
+                if (!_ok)
+                    throw new ValidationException("Invalid value, pls. update");
+            }
+            return pValue;
+        }
+
+        public string FormatValue(bool pValue, string pText)
+        {
+            if (!StringHelper.IsValid(pText))
+                return pText;
+            return pValue ? "Y" : "N";
+        }
+
+        /// <summary>
+        /// Accepts any text starting with t, y, f or n, plus "1", "x", "0" and ""
+        /// (case-insensitive); "yes", "no", "true" all match by first letter. Anything else throws
+        /// and leaves pText lowered but not cleared.
+        /// </summary>
+        public bool ParseValue(bool pValue, ref string pText)
+        {
+            if (ParseFromText)
+            {
+                // ToLower needs pText non-null; a null entry throws here.
+                pText = pText.ToLower();
+                if (pText.StartsWith("t") || pText.StartsWith("y") || pText == "1" || pText == "x")
+                    pValue = true;
+                else if (pText.StartsWith("f") || pText.StartsWith("n") || pText == "0" || pText == "")
+                    pValue = false;
+                else
+                    throw new ValidationException("Invalid value, pls. update");
+                pText = "";
+            }
+            return pValue;
+        }
+
+        #endregion
+
+        #region Item Text
+
+        /// <summary>
+        /// Builds one delimited line per utility group: fields joined by pSeparator, rows by
+        /// pRowSeparator. An unknown group gives "". With no matching rows string.Join returns "".
+        /// </summary>
+        public string BuildItemText(string pGroup, string pSeparator = "~", string pRowSeparator = "^")
+        {
+            StringHelper.Split(pGroup, "~", false, true, false, StringComparison.CurrentCulture);
+            // The group is matched after lowering and trimming, so "Hot Water " selects the hot
+            // water rows.
+            pGroup = pGroup.ToLower().Trim();
+
+            // Null field text stays null, which string.Join writes as an empty field, so column
+            // positions stay fixed.
+            string Clean(string pValue) => pValue == null ? null : SortHelper.TrimZeros(pValue);
+
+            string Join<T>(List<T> pRows, Func<T, string[]> pFields)
+            {
+                return string.Join(pRowSeparator, pRows.Select(r => string.Join(pSeparator, pFields(r))));
+            }
+
+            switch (pGroup)
+            {
+                case "electrical":
+                    // Twelve fields per electrical row in this order; DEC and cord-and-plug flags
+                    // become "X" only when their text is exactly "Y".
+                    return Join(ElectricalItems, e => new[]
+                    {
+                        Clean(e.AmpsText),
+                        Clean(e.KwText),
+                        Clean(e.HpText),
+                        Clean(e.VoltsText),
+                        Clean(e.PhaseText),
+                        Clean(e.HertzText),
+                        e.DecText == "Y" ? "X" : "",
+                        e.CordPlugText == "Y" ? "X" : "",
+                        Clean(e.NemaText),
+                        Clean(e.AfhText),
+                        Clean(e.AchText),
+                        e.RoughIn ?? ""
+                    });
+                case "gas":
+                    return Join(GasItems, g => new[]
+                    {
+                        Clean(g.SizeText),
+                        Clean(g.MbtuhText),
+                        Clean(g.AfhText),
+                        Clean(g.AchText),
+                        g.RoughIn ?? ""
+                    });
+                // Water and drain rows are split by IsHot and IsDirect; hot water adds a GPH
+                // column, so hot rows have five fields and cold rows four.
+                case "cold water":
+                    return Join(WaterItems.Where(t => !t.IsHot).ToList(), w => new[]
+                    {
+                        Clean(w.SizeText),
+                        Clean(w.AfhText),
+                        Clean(w.AchText),
+                        w.RoughIn ?? ""
+                    });
+                case "direct drain":
+                    return Join(DrainItems.Where(t => t.IsDirect).ToList(), d => new[]
+                    {
+                        Clean(d.SizeText),
+                        Clean(d.AfhText),
+                        Clean(d.AchText),
+                        d.RoughIn ?? ""
+                    });
+                case "hot water":
+                    return Join(WaterItems.Where(t => t.IsHot).ToList(), w => new[]
+                    {
+                        Clean(w.SizeText),
+                        Clean(w.GphText),
+                        Clean(w.AfhText),
+                        Clean(w.AchText),
+                        w.RoughIn ?? ""
+                    });
+                case "hvac makeup":
+                    return Join(HvacItems.Where(t => t.IsMakeup).ToList(), h => new[]
+                    {
+                        Clean(h.DuctSizeText),
+                        Clean(h.CfmText),
+                        Clean(h.SpwgText),
+                        Clean(h.HeightText),
+                        h.RoughIn ?? ""
+                    });
+                case "hvac exhaust":
+                    return Join(HvacItems.Where(t => !t.IsMakeup).ToList(), h => new[]
+                    {
+                        Clean(h.DuctSizeText),
+                        Clean(h.CfmText),
+                        Clean(h.SpwgText),
+                        Clean(h.HeightText),
+                        h.RoughIn ?? ""
+                    });
+                case "indirect drain":
+                    return Join(DrainItems.Where(t => !t.IsDirect).ToList(), d => new[]
+                    {
+                        Clean(d.SizeText),
+                        Clean(d.AfhText),
+                        Clean(d.AchText),
+                        d.RoughIn ?? ""
+                    });
+                // Steam inlet rows carry LB/HR and PSIG (six fields); return rows have four.
+                case "steam in":
+                    return Join(SteamItems.Where(t => t.IsInlet).ToList(), s => new[]
+                    {
+                        Clean(s.SizeText),
+                        Clean(s.LbhrText),
+                        Clean(s.PsigText),
+                        Clean(s.AfhText),
+                        Clean(s.AchText),
+                        s.RoughIn ?? ""
+                    });
+                case "steam return":
+                    return Join(SteamItems.Where(t => !t.IsInlet).ToList(), s => new[]
+                    {
+                        SortHelper.TrimZerosSafe(s.SizeText),
+                        Clean(s.AfhText),
+                        Clean(s.AchText),
+                        s.RoughIn ?? ""
+                    });
+                default:
+                    return "";
+            }
+        }
+
+        /// <summary>
+        /// Returns "" rather than throwing when the index is past the end; a negative index still
+        /// throws.
+        /// </summary>
+        public static string ArgumentAt(string[] pArgs, int pIndex)
+        {
+            if (pIndex < pArgs.Length)
+                return pArgs[pIndex];
+            return "";
+        }
+
+        /// <summary>
+        /// After import the sheet is handed to the parent only when IsValid(false) is false,
+        /// together with its dimension summary.
+        /// </summary>
+        void IImportable.AfterImport(ObjectMapping pMapping, ImportType pImportType)
+        {
+            if (IsValid(false))
+                return;
+
+            if (pMapping.ParentInstance is IImportTarget)
+                (pMapping.ParentInstance as IImportTarget).AddImport(this, DimensionsText());
+        }
+
+        /// <summary>
+        /// Summary is taken from the first dimension only. Example: height 30, depth 24, length 48
+        /// in inches gives 30"Hx24"Wx48"L; the depth is written with a W suffix.
+        /// </summary>
+        public string DimensionsText()
+        {
+            if (!CollectionHelper.IsValid(Dimensions))
+            {
+                EquipmentDimension _dim = Dimensions[0];
+                string _unit;
+                if (_dim.DimensionType == QuoteNetDBEntity.EnumDimensionType.Centimeters)
+                    _unit = "cm";
+                else
+                    _unit = "\"";
+
+                // All three measures at zero give "" instead of 0"Hx0"Wx0"L.
+                if (_dim.Height == 0f && _dim.Depth == 0f && _dim.Length == 0f)
+                    return "";
+
+                string _text = _dim.Height + _unit + "H";
+                _text = _text + "x" + _dim.Depth + _unit + "W";
+                _text = _text + "x" + _dim.Length + _unit + "L";
+                return _text;
+            }
+            return "";
+        }
+
+        #endregion
+
+        #region Interface
+
+        /// <summary>
+        /// Orders by Identifier first, then SortOrder; pOther must not be null.
+        /// </summary>
+        int IComparable<QuoteSheet>.CompareTo(QuoteSheet pOther)
+        {
+            int _result = Identifier.CompareTo(pOther.Identifier);
+            if (_result == 0)
+                _result = SortOrder.CompareTo(pOther.SortOrder);
+            return _result;
+        }
+
+        bool IValidatable.IsValid()
+        {
+            return IsValid(false);
+        }
+
+        /// <summary>
+        /// Returns false as soon as any collection check fails, so the checks' order only affects
+        /// which one stops it.
+        /// </summary>
+        public bool IsValid(bool pIncludeUserData = false)
+        {
+            if (!CollectionHelper.IsValid(DataConnections))
+                return false;
+
+            if (!CollectionHelper.IsValid(Dimensions))
+                return false;
+
+            // With user data included, UserEquip remarks are left out of the remark check.
+            if (pIncludeUserData)
+            {
+                if (Remarks != null 
+                    && !CollectionHelper.AreValid(Remarks.Where(r => r.RemarkType != QuoteNetDBEntity.EnumUtilRemarkType.UserEquip).ToList()))
+                    return false;
+            }
+            else if (Remarks != null && !CollectionHelper.AreValid(Remarks))
+                return false;
+
+            if (!CollectionHelper.IsValid(ElectricalItems))
+                return false;
+
+            if (!CollectionHelper.IsValid(HvacItems))
+                return false;
+
+            if (!CollectionHelper.IsValid(DrainItems))
+                return false;
+
+            if (!CollectionHelper.IsValid(GasItems))
+                return false;
+
+            if (!CollectionHelper.IsValid(SteamItems))
+                return false;
+
+            if (!CollectionHelper.IsValid(WaterItems))
+                return false;
+
+            if (!CollectionHelper.AreValid(UserFields))
+                return false;
+
+            return true;
+        }
+
+        /// <summary>
+        /// Writes every utility group to pParent. Owner and UtilityOverride are set on each item
+        /// before BuildItemText runs through ExportItemList, so the summary text sees the
+        /// overrides.
+        /// </summary>
+        public void AppendToXml(XElement pParent, bool pIncludeUserData = false)
+        {
+            #region Remarks
+            if (Remarks != null)
+            {
+                string label = "";
+                foreach (Remark item in Remarks)
+                {
+                    // Category remarks are written under their own name and skip the shared Add;
+                    // unknown remark types are skipped entirely.
+                    switch (item.RemarkType)
+                    {
+                        case QuoteNetDBEntity.EnumUtilRemarkType.Category:
+                            pParent.Add(new XElement("Category", item.RemarkText));
+                            continue;
+                        case QuoteNetDBEntity.EnumUtilRemarkType.UserElectrical:
+                            label = "UserElectricalRemarks";
+                            break;
+                        case QuoteNetDBEntity.EnumUtilRemarkType.UserEquip:
+                            label = "UserEquipmentRemarks";
+                            break;
+                        case QuoteNetDBEntity.EnumUtilRemarkType.UserHVAC:
+                            label = "UserHVACRemarks";
+                            break;
+                        case QuoteNetDBEntity.EnumUtilRemarkType.UserPlumbing:
+                            label = "UserPlumbingRemarks";
+                            break;
+                        case QuoteNetDBEntity.EnumUtilRemarkType.UserRefrigeration:
+                            label = "UserRefrigerationRemarks";
+                            break;
+                        case QuoteNetDBEntity.EnumUtilRemarkType.Electrical:
+                            label = "ElecRemarks";
+                            break;
+                        case QuoteNetDBEntity.EnumUtilRemarkType.Equip:
+                            label = "EquipRemarks";
+                            break;
+                        case QuoteNetDBEntity.EnumUtilRemarkType.HVAC:
+                            label = "HVACRemarks";
+                            break;
+                        case QuoteNetDBEntity.EnumUtilRemarkType.Plumbing:
+                            label = "PlumbRemarks";
+                            break;
+                        case QuoteNetDBEntity.EnumUtilRemarkType.Refrigeration:
+                            label = "RefrigerationRemarks";
+                            break;
+                        default:
+                            continue;
+                    }
+                    pParent.Add(new XElement(label, item.RemarkText));
+                }
+            }
+            #endregion
+
+            #region Electrical
+            if (ElectricalItems != null)
+            {
+                foreach (ElectricalItem _i in ElectricalItems)
+                {
+                    if (XmlSettings != null)
+                        _i.UtilityOverride = XmlSettings.GetUtilOverrideElectric(_i.ItemKey, true);
+                    _i.Owner = this;
+                }
+                ExportItemList(pParent, "electrical");
+
+                List<XElement> _colE = new List<XElement>();
+
+                foreach (ElectricalItem ei in ElectricalItems)
+                {
+                    XElement _e = new XElement("ElecItem");
+                    if (pIncludeUserData)
+                        AddElement(_e, "Elec.User", ei.IsUserDefined);
+                    AddElement(_e, "Elec.Amps", ei.AmpsText);
+                    AddElement(_e, "Elec.KW", ei.KwText);
+                    AddElement(_e, "Elec.HP", ei.HpText);
+                    AddElement(_e, "Elec.Volts", ei.VoltsText);
+                    AddElement(_e, "Elec.Phase", ei.PhaseText);
+                    AddElement(_e, "Elec.Hertz", ei.HertzText);
+                    AddElement(_e, "Elec.DEC", ei.DecText);
+                    AddElement(_e, "Elec.CordPlug", ei.CordPlugText);
+                    AddElement(_e, "Elec.NEMA", ei.NemaText);
+                    AddElement(_e, "Elec.AFH", ei.AfhText);
+                    AddElement(_e, "Elec.ACH", ei.AchText);
+                    AddElement(_e, "Elec.RoughIn", ei.RoughIn);
+                    AddElement(_e, "Elec.BTU", ei.BtuText);
+                    _colE.Add(_e);
+                }
+                if (!CollectionHelper.IsValid(_colE))
+                    pParent.Add(new XElement("ColElec", _colE));
+            }
+
+            #endregion
+
+            #region Water
+            if (WaterItems != null)
+            {
+                foreach (WaterItem np_item in WaterItems)
+                {
+                    if (XmlSettings != null)
+                        np_item.UtilityOverride = XmlSettings.GetUtilOverrideWater(np_item.ItemKey, true, np_item.IsHot);
+                    np_item.Owner = this;
+                }
+
+                ExportItemList(pParent, "hot water");
+                ExportItemList(pParent, "cold water");
+
+                List<XElement> _colHWRaw = new List<XElement>();
+                List<XElement> _colCWRaw = new List<XElement>();
+
+                foreach (WaterItem np_item in WaterItems)
+                {
+                    XElement _hc;
+                    string _hos;
+                    if (np_item.IsHot)
+                    {
+                        _hc = new XElement("HotItem");
+                        _hos = "Hot.";
+                    }
+                    else
+                    {
+                        _hc = new XElement("ColdItem");
+                        _hos = "Cold.";
+                    }
+                    if (pIncludeUserData)
+                        AddElement(_hc, _hos + "User", np_item.IsUserDefined);
+                    AddElement(_hc, _hos + "Size", np_item.SizeText);
+                    if (np_item.IsHot)
+                        AddElement(_hc, _hos + "GPH", np_item.GphText);
+                    AddElement(_hc, _hos + "AFH", np_item.AfhText);
+                    AddElement(_hc, _hos + "ACH", np_item.AchText);
+                    AddElement(_hc, _hos + "RoughIn", np_item.RoughIn);
+
+                    if (np_item.IsHot)
+                        _colHWRaw.Add(_hc);
+                    else
+                        _colCWRaw.Add(_hc);
+                }
+                if (!CollectionHelper.IsValid(_colHWRaw))
+                    pParent.Add(new XElement("ColHot", _colHWRaw));
+
+                if (!CollectionHelper.IsValid(_colCWRaw))
+                    pParent.Add(new XElement("ColCold", _colCWRaw));
+            }
+            #endregion
+
+            #region Drains
+            if (DrainItems != null)
+            {
+                foreach (DrainItem sp_item in DrainItems)
+                {
+                    if (XmlSettings != null)
+                        sp_item.UtilityOverride = XmlSettings.GetUtilOverride(sp_item.ItemKey, true, sp_item.IsDirect);
+                    sp_item.Owner = this;
+                }
+                ExportItemList(pParent, "direct drain");
+                ExportItemList(pParent, "indirect drain");
+
+                List<XElement> _colDRRaw = new List<XElement>();
+                List<XElement> _colDIRaw = new List<XElement>();
+
+                foreach (DrainItem sp_item in DrainItems)
+                {
+                    // Override and Owner are set again here with the same calls as the loop above.
+                    if (XmlSettings != null)
+                        sp_item.UtilityOverride = XmlSettings.GetUtilOverride(sp_item.ItemKey, true, sp_item.IsDirect);
+                    sp_item.Owner = this;
+
+                    XElement _hc;
+                    string _hos;
+                    if (sp_item.IsDirect)
+                    {
+                        _hc = new XElement("DirectItem");
+                        _hos = "Direct.";
+                    }
+                    else
+                    {
+                        _hc = new XElement("IndirectItem");
+                        _hos = "Indirect.";
+                    }
+                    if (pIncludeUserData)
+                        AddElement(_hc, _hos + "User", sp_item.IsUserDefined);
+                    AddElement(_hc, _hos + "Size", sp_item.SizeText);
+                    AddElement(_hc, _hos + "AFH", sp_item.AfhText);
+                    AddElement(_hc, _hos + "ACH", sp_item.AchText);
+                    AddElement(_hc, _hos + "RoughIn", sp_item.RoughIn);
+
+                    if (sp_item.IsDirect)
+                        _colDRRaw.Add(_hc);
+                    else
+                        _colDIRaw.Add(_hc);
+                }
+                if (!CollectionHelper.IsValid(_colDRRaw))
+                    pParent.Add(new XElement("ColDirect", _colDRRaw));
+
+                if (!CollectionHelper.IsValid(_colDIRaw))
+                    pParent.Add(new XElement("ColIndirect", _colDIRaw));
+            }
+            #endregion
+
+            #region Steam
+            if (SteamItems != null)
+            {
+                foreach (SteamItem sp_item in SteamItems)
+                {
+                    if (XmlSettings != null)
+                        sp_item.UtilityOverride = XmlSettings.GetUtilOverrideSteam(sp_item.ItemKey, true, sp_item.IsInlet);
+                    sp_item.Owner = this;
+                }
+                ExportItemList(pParent, "steam in");
+                ExportItemList(pParent, "steam return");
+
+                List<XElement> _colIRaw = new List<XElement>();
+                List<XElement> _colRRaw = new List<XElement>();
+
+                foreach (SteamItem sp_item in SteamItems)
+                {
+                    XElement _hc;
+                    string _hos;
+                    if (sp_item.IsInlet)
+                    {
+                        _hc = new XElement("ItemInlet");
+                        _hos = "Inlet.";
+                    }
+                    else
+                    {
+                        _hc = new XElement("ReturnItem");
+                        _hos = "Return.";
+                    }
+                    if (pIncludeUserData)
+                        AddElement(_hc, _hos + "User", sp_item.IsUserDefined);
+                    AddElement(_hc, _hos + "Size", sp_item.SizeText);
+                    if (sp_item.IsInlet)
+                    {
+                        AddElement(_hc, _hos + "LBHR", sp_item.LbhrText);
+                        AddElement(_hc, _hos + "PSIG", sp_item.PsigText);
+                    }
+                    AddElement(_hc, _hos + "AFH", sp_item.AfhText);
+                    AddElement(_hc, _hos + "ACH", sp_item.AchText);
+                    AddElement(_hc, _hos + "RoughIn", sp_item.RoughIn);
+
+                    if (sp_item.IsInlet)
+                        _colRRaw.Add(_hc);
+                    else
+                        _colIRaw.Add(_hc);
+                }
+                if (!CollectionHelper.IsValid(_colIRaw))
+                    pParent.Add(new XElement("ColReturn", _colIRaw));
+
+                if (!CollectionHelper.IsValid(_colRRaw))
+                    pParent.Add(new XElement("ColInlet", _colRRaw));
+
+            }
+            #endregion
+
+            #region Gas
+            if (GasItems != null)
+            {
+                foreach (GasItem gp_item in GasItems)
+                {
+                    if (XmlSettings != null)
+                        gp_item.UtilityOverride = XmlSettings.GetUtilOverrideGas(gp_item.ItemKey, true);
+                    gp_item.Owner = this;
+                }
+                ExportItemList(pParent, "gas");
+
+                List<XElement> _colG = new List<XElement>();
+
+                foreach (GasItem gasi in GasItems)
+                {
+                    XElement _g = new XElement("GasItem");
+                    if (pIncludeUserData)
+                        AddElement(_g, "Gas.User", gasi.IsUserDefined);
+                    AddElement(_g, "Gas.Size", gasi.SizeText);
+                    AddElement(_g, "Gas.MBTUH", gasi.MbtuhText);
+                    AddElement(_g, "Gas.AFH", gasi.AfhText);
+                    AddElement(_g, "Gas.ACH", gasi.AchText);
+                    AddElement(_g, "Gas.RoughIn", gasi.RoughIn);
+                    _colG.Add(_g);
+                }
+                if (!CollectionHelper.IsValid(_colG))
+                    pParent.Add(new XElement("ColGas", _colG));
+            }
+            #endregion
+
+            #region HVAC
+            if (HvacItems != null)
+            {
+                foreach (HvacItem hv_item in HvacItems)
+                {
+                    if (XmlSettings != null)
+                        hv_item.UtilityOverride = XmlSettings.GetUtilOverrideHVAC(hv_item.ItemKey, true, hv_item.IsMakeup);
+                    hv_item.Owner = this;
+                }
+                ExportItemList(pParent, "hvac exhaust");
+                ExportItemList(pParent, "hvac makeup");
+
+                List<XElement> _colVERaw = new List<XElement>();
+                List<XElement> _colVMRaw = new List<XElement>();
+
+                foreach (HvacItem hv_item in HvacItems)
+                {
+                    XElement _hc;
+                    string _hos;
+                    if (hv_item.IsMakeup)
+                    {
+                        _hc = new XElement("HVMItem");
+                        _hos = "HVM.";
+                    }
+                    else
+                    {
+                        _hc = new XElement("HVEItem");
+                        _hos = "HVE.";
+                    }
+                    if (pIncludeUserData)
+                        AddElement(_hc, _hos + "User", hv_item.IsUserDefined);
+                    AddElement(_hc, _hos + "DuctSize", hv_item.DuctSizeText);
+                    AddElement(_hc, _hos + "CFM", hv_item.CfmText);
+                    AddElement(_hc, _hos + "SPWG", hv_item.SpwgText);
+                    // The AFH element of HVAC items is written from HeightText.
+                    AddElement(_hc, _hos + "AFH", hv_item.HeightText);
+                    AddElement(_hc, _hos + "RoughIn", hv_item.RoughIn);
+
+                    if (hv_item.IsMakeup)
+                        _colVMRaw.Add(_hc);
+                    else
+                        _colVERaw.Add(_hc);
+                }
+                if (!CollectionHelper.IsValid(_colVMRaw))
+                    pParent.Add(new XElement("ColHVM", _colVMRaw));
+                if (!CollectionHelper.IsValid(_colVERaw))
+                    pParent.Add(new XElement("ColHVE", _colVERaw));
+            }
+            #endregion
+
+            #region User Labels
+            if (UserFields != null)
+            {
+                foreach (UserField _l in UserFields)
+                {
+                    // Each user field writes two elements named by its Code, so Code must form a
+                    // valid XML name.
+                    pParent.Add(new XElement("UserLabel" + _l.Code, _l.LookupText));
+                    pParent.Add(new XElement("UserData" + _l.Code, _l.FallbackText));
+                }
+            }
+            #endregion
+
+            #region Data Items
+            if (DataConnections != null)
+            {
+                List<XElement> _colRaw = new List<XElement>();
+                foreach (DataConnection _item in DataConnections)
+                {
+                    _item.Owner = this;
+                    XElement _itemX = new XElement("DataConnectionItem");
+                    if (pIncludeUserData)
+                        AddElement(_itemX, "Data.User", _item.IsUserDefined);
+                    AddElement(_itemX, "Data.Connection", _item.ConnectionText);
+                    AddElement(_itemX, "Data.DedicatedCircuits", _item.DedicatedCircuitsText);
+                    AddElement(_itemX, "Data.UPS", _item.UpsText);
+                    AddElement(_itemX, "Data.EmergencyPower", _item.EmergencyPowerText);
+                    _colRaw.Add(_itemX);
+                }
+
+                if (!CollectionHelper.IsValid(_colRaw))
+                    pParent.Add(new XElement("ColData", _colRaw));
+            }
+            #endregion
+
+            #region Dimension Items
+            if (Dimensions != null)
+            {
+                List<XElement> _colRaw = new List<XElement>();
+                foreach (EquipmentDimension _item in Dimensions)
+                {
+                    _item.Owner = this;
+                    XElement _itemX = new XElement("DimensionItem");
+                    if (pIncludeUserData)
+                        AddElement(_itemX, "Dimension.User", _item.IsUserDefined);
+                    AddElement(_itemX, "Dimension.EquipmentDimensions", _item.EquipmentDimensionsText);
+                    AddElement(_itemX, "Dimension.DimensionType", _item.DimensionTypeText);
+                    AddElement(_itemX, "Dimension.Packaging", _item.PackagingText);
+                    AddElement(_itemX, "Dimension.Length", _item.LengthText);
+                    AddElement(_itemX, "Dimension.Depth", _item.DepthText);
+                    AddElement(_itemX, "Dimension.Height", _item.HeightText);
+                    AddElement(_itemX, "Dimension.Weight", _item.WeightText);
+                    AddElement(_itemX, "Dimension.Cube", _item.CubeText);
+                    _colRaw.Add(_itemX);
+                }
+
+                if (!CollectionHelper.IsValid(_colRaw))
+                    pParent.Add(new XElement("ColDimension", _colRaw));
+            }
+            #endregion
+        }
+        public void ExportItemList(XElement pParent, string pGroup)
+        {
+            // The group name with spaces removed becomes the element name, e.g. "hot water" gives
+            // <hotwater>.
+            var _x = BuildItemText(pGroup);
+            if (!StringHelper.IsValid(_x))
+                pParent.Add(new XElement(pGroup.Replace(" ", ""), _x));
+        }
+
+        /// <summary>
+        /// Values that TryAddElement rejects still produce an empty element, so every item has the
+        /// same child set.
+        /// </summary>
+        public void AddElement(XElement pElement, string pName, object pValue)
+        {
+            if (!TryAddElement(pElement, pName, pValue))
+                pElement.Add(new XElement(pName, ""));
+        }
+        /// <summary>
+        /// Skips null, false, numeric zero, "" and "0"; the match is on the runtime type name, so
+        /// int, double and other types are always written, even when zero.
+        /// </summary>
+        public bool TryAddElement(XElement pElement, string pName, object pValue)
+        {
+            if (pValue == null)
+                return false;
+
+            switch (pValue.GetType().Name)
+            {
+                case "Boolean":
+                    if (((bool)pValue) != true)
+                        return false;
+                    break;
+                case "Byte":
+                    if (((byte)pValue) == 0)
+                        return false;
+                    break;
+                case "Single":
+                    if (((float)pValue) == 0)
+                        return false;
+                    break;
+                case "Int16":
+                    if (((short)pValue) == 0)
+                        return false;
+                    break;
+                case "String":
+                    if (((string)pValue) == "" || ((string)pValue) == "0")
+                        return false;
+                    break;
+                default:
+                    break;
+            }
+
+            pElement.Add(new XElement(pName, pValue));
+            return true;
+        }
+        #endregion
+
+    }
+}

@@ -1,0 +1,205 @@
+using System;
+using System.Collections.Generic;
+using Newtonsoft.Json;
+
+using GalriVan;
+using QuoteNetDBEntity;
+
+namespace SoltaRia
+{
+    public class MarkerAttribute : Attribute
+    {
+        public MarkerAttribute() { }
+    }
+
+    /// <summary>
+    /// The marker attribute carries no data and only tags the type.
+    /// </summary>
+    [MarkerAttribute]
+    public class NestedRecord
+    {
+        public Guid CustomerGUID { get; set; }
+        public Guid ParentId { get; set; }
+        public Guid OwnerId { get; set; }
+        public string Title { get; set; }
+        public string Description { get; set; }
+        public DateTime CreatedOn { get; set; }
+        /// <summary>
+        /// Children nest recursively, so a tree of records can go to any depth.
+        /// </summary>
+        public List<NestedRecord> Children { get; set; }
+        public Guid ExternalId { get; set; }
+        public bool IsActive { get; set; }
+    }
+
+    public class QuoteLineWrapper
+    {
+        public Invoice Record;
+        public QuoteLineWrapper() { }
+        public QuoteLineWrapper(Invoice record)
+        {
+            Record = record;
+        }
+
+        /// <summary>
+        /// The wrapper properties are excluded from JSON so only Record is written and nothing
+        /// appears twice.
+        /// </summary>
+        [JsonIgnore]
+        public short LineNumber
+        {
+            get { return Record.LineNumber; }
+        }
+        [JsonIgnore]
+        public string Label
+        {
+            get
+            {
+                return Record.Description;
+            }
+            set
+            {
+                Record.Description = value;
+            }
+        }
+        [JsonIgnore]
+        public string Notes
+        {
+            get
+            {
+                return Record.Notes;
+            }
+            set
+            {
+                Record.Notes = value;
+            }
+        }
+        [JsonIgnore]
+        public decimal Amount
+        {
+            get
+            {
+                // With no payments the amount reads as 0, and only the first payment is ever read
+                // or written.
+                if (Record.Payments == null || Record.Payments.Count == 0) return 0;
+
+                return Arrays.GetAt<Payment>(Record.Payments, 0).Amount;
+            }
+            set
+            {
+                if (Record.Payments == null) Record.Payments = new List<Payment>();
+
+                if (Record.Payments.Count == 0)
+                {
+                    // Setting zero while no payment exists creates no payment, so a zero amount
+                    // never adds a row.
+                    if (value == 0) return;
+                    Payment f = new Payment();
+
+                    // The new payment takes the line number as its method and inherits the account
+                    // of the line.
+                    f.Method = Record.LineNumber;
+                    f.AccountId = Record.AccountId;
+
+                    f.Sequence = AppInfo.CurrentSequence;
+                    Record.Payments.Add(f);
+                }
+                Arrays.GetAt<Payment>(Record.Payments, 0).Amount = value;
+            }
+        }
+    }
+
+    public class QuoteItemWrapper
+    {
+        public Vendor Record;
+
+        public QuoteItemWrapper() { }
+        public QuoteItemWrapper(Vendor record)
+        {
+            Record = record;
+        }
+
+        [JsonIgnore]
+        public short Sequence
+        {
+            get { return Record.Rank; }
+        }
+        [JsonIgnore]
+        public string Label
+        {
+            get
+            {
+                return Record.Description;
+            }
+            set
+            {
+                Record.Description = value;
+            }
+        }
+        [JsonIgnore]
+        public string TextValue
+        {
+            get
+            {
+                // With no price items the text reads as an empty string.
+                if (Record.PriceItems == null || Record.PriceItems.Count == 0) return "";
+
+                return Arrays.GetAt<VendorPriceItem>(Record.PriceItems, 0).ItemCode;
+            }
+            set
+            {
+                int si = 1;
+                if (Record.PriceItems == null)
+                    Record.PriceItems = new List<VendorPriceItem>();
+
+                if (Record.PriceItems.Count == 0)
+                {
+                    // An empty value creates no price item when none exists yet.
+                    if (string.IsNullOrEmpty(value)) return;
+                    VendorPriceItem f = new VendorPriceItem();
+
+                    f.AccountId = Record.AccountId;
+                    f.Rank = Record.Rank;
+
+                    f.Sequence = AppInfo.CurrentSequence;
+                    Record.PriceItems.Add(f);
+                }
+
+                // The text is parsed as a price, and the code and price on the first item are
+                // updated together.
+                bool err = false;
+                decimal result = StringHelper.ToPrice(value, out err);
+
+                if (err)
+                {
+                    Arrays.GetAt<VendorPriceItem>(Record.PriceItems, 0).ItemCode = "";
+                    Arrays.GetAt<VendorPriceItem>(Record.PriceItems, 0).Price = si;
+                    return;
+                }
+                Arrays.GetAt<VendorPriceItem>(Record.PriceItems, 0).ItemCode = value;
+                Arrays.GetAt<VendorPriceItem>(Record.PriceItems, 0).Price = result;
+            }
+        }
+    }
+
+    public class QuoteRecordWrapper
+    {
+        /// <summary>
+        /// Only one of the two sections is set by each constructor, and the other stays null.
+        /// </summary>
+        public QuoteNote PrimarySection;
+        public Product SecondarySection;
+
+        public QuoteRecordWrapper() { }
+        public QuoteRecordWrapper(QuoteNote note)
+        {
+            PrimarySection = note;
+        }
+        public QuoteRecordWrapper(Product product)
+        {
+            SecondarySection = product;
+        }
+
+    }
+
+}
