@@ -16,6 +16,12 @@ namespace MiscUtil
         {
             return ComparisonBinder<T>.GreaterThan2.Invoke(value1, value2);
         }
+
+        public static bool GreaterThanOrEqual<T>(T value1, T value2) => ComparisonBinder<T>.GreaterThanOrEqual(value1, value2);
+        public static bool LessThan<T>(T value1, T value2) => ComparisonBinder<T>.LessThan(value1, value2);
+        public static bool LessThanOrEqual<T>(T value1, T value2) => ComparisonBinder<T>.LessThanOrEqual(value1, value2);
+        public static bool Equal<T>(T value1, T value2) => ComparisonBinder<T>.Equal(value1, value2);
+        public static bool NotEqual<T>(T value1, T value2) => ComparisonBinder<T>.NotEqual(value1, value2);
     }
 
     /// <summary>

@@ -251,58 +251,58 @@ namespace SoltaRia {
 
 		#endregion
 
-		[ColumnOrder(Index=0)]
+		[ColumnOrder(Order = 0)]
 		public float Gas1{
 			// When either record exists, the value is read from and written to ActiveRecord. The
 			// setter also always updates the backing field.
 			get { return HasOriginal ?	Convert.ToSingle(ActiveRecord.Reading) :		_gas1; }
 			set { if (HasOriginal)	ActiveRecord.Reading =						value; _gas1 = value; }
 		}
-		[ColumnOrder(Index=1)]
+		[ColumnOrder(Order = 1)]
 		public float Gas2 {
 			get { return HasOriginal ?	Convert.ToSingle(ActiveRecord.MinAmount) :	_gas2; }
 			set { if (HasOriginal)	ActiveRecord.MinAmount =					value; _gas2 = value; }
 		}
-		[ColumnOrder(Index=2)]
+		[ColumnOrder(Order = 2)]
 		public float Gas3 {
 			get { return HasOriginal ?	Convert.ToSingle(ActiveRecord.MaxAmount) :	_gas3; }
 			set { if (HasOriginal)	ActiveRecord.MaxAmount =					value; _gas3 = value; }
 		}
-		[ColumnOrder(Index=3)]
+		[ColumnOrder(Order = 3)]
 		public float Gas4 {
 			get { return HasOriginal ?	Convert.ToSingle(ActiveRecord.Tolerance) :		_gas4; }
 			set { if (HasOriginal)	ActiveRecord.Tolerance =							value; _gas4 = value; }
 		}
 
-		[ColumnOrder(Index=4)]
+		[ColumnOrder(Order = 4)]
 		public string Code
 			{ get { return _code; } set { _code = value; } }
 
 
-		[ColumnOrder(Index=5)]
+		[ColumnOrder(Order = 5)]
 		public string Gas4Unit {
 			// With Overrides set, the unit lives on that shared object, so a write here changes it
 			// for every holder of the same instance.
 			get { return Overrides != null ? Overrides.MBTUH : _gas4Unit; }
 			set { if (Overrides != null) Overrides.MBTUH = value; else _gas4Unit = value; }
 		}
-		[ColumnOrder(Index=6)]
+		[ColumnOrder(Order = 6)]
 		public string Gas1Unit {
 			get { return Overrides != null ? Overrides.GasSize : _gas1Unit; }
 			set { if (Overrides != null) Overrides.GasSize = value; else _gas1Unit = value; }
 		}
-		[ColumnOrder(Index=7)]
+		[ColumnOrder(Order = 7)]
 		public string Gas2Label {
 			get { return Overrides != null ? Overrides.AFF : _gas2Label; }
 			set { if (Overrides != null) Overrides.AFF = value; else _gas2Label = value; }
 		}
-		[ColumnOrder(Index=8)]
+		[ColumnOrder(Order = 8)]
 		public string Gas3Label {
 			get { return Overrides != null ? Overrides.ACH : _gas3Label; }
 			set { if (Overrides != null) Overrides.ACH = value; else _gas3Label = value; }
 		}
 
-		[ColumnOrder(Index=9)]
+		[ColumnOrder(Order = 9)]
 		public int Sequence
 			{ get { return _sequence; } set { _sequence = value; } }
 

@@ -111,56 +111,56 @@ namespace SoltaRia
             prefixLength = 0;
             return "";
         }
-        [ColumnOrder(OĐᗝ = 0)]
+        [ColumnOrder(Order = 0)]
         public string Prefix
         {
             get { return _prefix; }
             set { _prefix = value; }
         }
 
-        [ColumnOrder(OĐᗝ = 1)]
+        [ColumnOrder(Order = 1)]
         public string Description
         {
             get { return _description; }
             set { _description = value; }
         }
 
-        [ColumnOrder(OĐᗝ = 2)]
+        [ColumnOrder(Order = 2)]
         public string Material
         {
             get { return _material; }
             set { _material = value; }
         }
 
-        [ColumnOrder(OĐᗝ = 3)]
+        [ColumnOrder(Order = 3)]
         public string Finish
         {
             get { return _finish; }
             set { _finish = value; }
         }
 
-        [ColumnOrder(OĐᗝ = 4)]
+        [ColumnOrder(Order = 4)]
         public string Size
         {
             get { return _size; }
             set { _size = value; }
         }
 
-        [ColumnOrder(OĐᗝ = 5)]
+        [ColumnOrder(Order = 5)]
         public string Color
         {
             get { return _color; }
             set { _color = value; }
         }
 
-        [ColumnOrder(OĐᗝ = 6)]
+        [ColumnOrder(Order = 6)]
         public string Location
         {
             get { return _location; }
             set { _location = value; }
         }
 
-        [ColumnOrder(OĐᗝ = 7)]
+        [ColumnOrder(Order = 7)]
         public string Notes
         {
             get { return _notes; }
@@ -277,35 +277,35 @@ namespace SoltaRia
             }
         }
 
-        [ColumnOrder(OĐᗝ = 1, Iބᐝ = true)]
+        [ColumnOrder(Order = 1, IsKey = true)]
         public Guid Id
         {
             get { return _id; }
             set { _id = value; }
         }
 
-        [ColumnOrder(OĐᗝ = 2)]
+        [ColumnOrder(Order = 2)]
         public string Label
         {
             get { return _label; }
             set { _label = value; }
         }
 
-        [ColumnOrder(OĐᗝ = 3)]
+        [ColumnOrder(Order = 3)]
         public bool IsEnabled
         {
             get { return _isEnabled; }
             set { _isEnabled = value; }
         }
 
-        [ColumnOrder(OĐᗝ = 4)]
+        [ColumnOrder(Order = 4)]
         public List<SoltaRia.CatalogNode> Children
         {
             get { return _children; }
             set { _children = value; }
         }
 
-        [ColumnOrder(OĐᗝ = 5)]
+        [ColumnOrder(Order = 5)]
         public EnumIndexType IndexType
         {
             get { return _indexType; }
@@ -905,35 +905,35 @@ namespace SoltaRia
         [JsonIgnore]
         public List<SoltaRia.RevitFamily> Families { get; set; }
 
-        [ColumnOrder(OĐᗝ = 0)]
+        [ColumnOrder(Order = 0)]
         public EnumSymbolType Kind
         {
             get { return _kind; }
             set { _kind = value; }
         }
 
-        [ColumnOrder(OĐᗝ = 1)]
+        [ColumnOrder(Order = 1)]
         public string Name
         {
             get { return _name; }
             set { _name = value; }
         }
 
-        [ColumnOrder(OĐᗝ = 2)]
+        [ColumnOrder(Order = 2)]
         public byte[] Data
         {
             get { return _data; }
             set { _data = value; }
         }
 
-        [ColumnOrder(OĐᗝ = 3)]
+        [ColumnOrder(Order = 3)]
         public List<string> Tags
         {
             get { return _tags; }
             set { _tags = value; }
         }
 
-        [ColumnOrder(OĐᗝ = 4)]
+        [ColumnOrder(Order = 4)]
         public string SourceFile
         {
             get { return _sourceFile; }
