@@ -10,7 +10,7 @@ namespace GalriVan
     /// Base of the client copies of database rows: date clean-up for the database's date range,
     /// the change flags the serializer keeps, and a walk over the child entities.
     /// </summary>
-    public abstract class EntityBase
+    public abstract class EntityBase : GarneVel.IChangeTracked, GarneVel.ILoadable
     {
         public bool IsDeleted { get; set; }
         public bool IsDirty { get; set; }
@@ -33,6 +33,9 @@ namespace GalriVan
 
         /// <summary>Returns true when the record holds no data; the base record has none of its own.</summary>
         public virtual bool Validate() => false;
+
+        /// <summary>The binary serializer's descriptor of this entity's class.</summary>
+        public GarneVel.ClassDescriptor GetClassDescriptor() => GarneVel.ClassDescriptor.Get(GetType());
 
         /// <summary>True when the entity counts as absent: it was removed.</summary>
         public bool EᘥᏠõᚬĐ() => IsRemoved;

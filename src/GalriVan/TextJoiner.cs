@@ -8,6 +8,15 @@ namespace GalriVan
     public class TextJoiner
     {
         /// <summary>
+        /// The items in list order, separated by '|' as BuildIndex separates its entries; a null
+        /// item counts as empty.
+        /// </summary>
+        public static string Join(IEnumerable<string> items)
+        {
+            return string.Join("|", items);
+        }
+
+        /// <summary>
         /// Words are trimmed and uppercased, and blank ones are skipped. Duplicates count each
         /// time. A null list gives "0" and an empty list gives "0|".
         /// </summary>

@@ -19,7 +19,7 @@ namespace GarneVel
 		public static bool SelfWritten;
 		public string TypeName = "";
 
-		public bool IsVersioned { get { return ClassDescriptor.SᗝÊස; } }
+		public bool IsVersioned { get { return ClassDescriptor.IsTrackingEnabled; } }
 
 		public ArrayComparer(Stream ms) : base(ms) {}
 
@@ -35,7 +35,7 @@ namespace GarneVel
 			Write7BitEncodedInt(value);
 		}
 
-		public List<ParameterSet> ResolvedReferences { get { return ParameterSet.Lᵬçᙝ( BaseStream, _OldPos ); } }
+		public List<ParameterSet> ResolvedReferences { get { return ParameterSet.GetList( BaseStream, _OldPos ); } }
 		public int StreamPosition { get { return (int) BaseStream.Position; } }
 
 
@@ -50,13 +50,13 @@ namespace GarneVel
 		//---------------------------------Full Write Section ----------------------------------
 		public static byte[] Serialize( ClassDescriptor descriptor, object data, bool keysOnly=false )
 		{
-			// The fields of Bᖡమᕡฬ follow the descriptor's own fields with no separator, so a
+			// The fields of BaseClass follow the descriptor's own fields with no separator, so a
 			// reader must consume both lists in the same order.
 			MemoryStream ms = new MemoryStream();
 			ArrayComparer bw = new ArrayComparer(ms);
-			bw.WriteFields( descriptor.Dᕡצᙴᕰ, data, keysOnly );
-			if (descriptor.Bᖡమᕡฬ != null)
-				bw.WriteFields( descriptor.Bᖡమᕡฬ.Dᕡצᙴᕰ, data, keysOnly );
+			bw.WriteFields( descriptor.Properties, data, keysOnly );
+			if (descriptor.BaseClass != null)
+				bw.WriteFields( descriptor.BaseClass.Properties, data, keysOnly );
 			return ms.ToArray();
 		}
 
@@ -67,25 +67,25 @@ namespace GarneVel
 
 		public void WriteFields(List<PropertyDescriptor> properties, object data, bool keysOnly)
 		{
-			// With keysOnly set, only properties flagged Iބᐝ are written; DiffClass uses this to
-			// identify an object. A property flagged iધᢥศ takes data itself as its value.
+			// With keysOnly set, only properties flagged IsKey are written; DiffClass uses this to
+			// identify an object. A property flagged IsSelf takes data itself as its value.
 			foreach ( PropertyDescriptor prop in properties )
-				if ( ! keysOnly || prop.Iބᐝ )				{
+				if ( ! keysOnly || prop.IsKey )				{
 				object value = false;
-				if ( prop.iધᢥศ )
+				if ( prop.IsSelf )
 						value = data;
 					else
-						value = prop.Gᕝ( data );
-				if ( prop.I൦ᖲᐡ )
-					switch ( prop.SధᕡѲᘹศ )	{
+						value = prop.Getter( data );
+				if ( prop.IsArray )
+					switch ( prop.DataType )	{
 						case SQDataTypeEnum.TByte:	WriteByteArray( prop, value );	break;
 						case SQDataTypeEnum.TChar:	WriteCharArray( prop, value );	break;
 						case SQDataTypeEnum.TInt:	WriteIntArray( prop, value );	break;
 						case SQDataTypeEnum.TString:WriteStringArray( prop, value );break;
-						default: throw new Exception("No Writer defined for Array: "+prop.N᠗ศ );
+						default: throw new Exception("No Writer defined for Array: "+prop.Name );
 					}
 				else
-					switch ( prop.SధᕡѲᘹศ )	{
+					switch ( prop.DataType )	{
 						case SQDataTypeEnum.TBoolean:WriteBool( prop, value );	break;
 						case SQDataTypeEnum.TByte:	WriteByteField( prop, value );		break;
 						case SQDataTypeEnum.TChar:	WriteCharField( prop, value );		break;
@@ -105,7 +105,7 @@ namespace GarneVel
 						case SQDataTypeEnum.TNullable:WriteNullableField( prop, value );	break;
 						case SQDataTypeEnum.XClass:	WriteClassField( prop, value );		break;
 						case SQDataTypeEnum.XList:	WriteListField( prop, value );		break;
-						default: throw new Exception("No Writer defined for : "+prop.N᠗ศ );
+						default: throw new Exception("No Writer defined for : "+prop.Name );
 					}
 			}
 		}
@@ -117,7 +117,7 @@ namespace GarneVel
 		private void WriteNullableField(PropertyDescriptor prop, object value)
 		{
 			if (value == null) return;
-			if (prop != null) Write(prop.OĐᗝ);
+			if (prop != null) Write(prop.Order);
 			string typeName = value.GetType().Name;
 			switch ( typeName )
 			{
@@ -177,7 +177,7 @@ namespace GarneVel
 					Write((bool)value);
 					break;
 				default:
-					throw new Exception(prop.N᠗ศ+" No Writer defined for Nullable: "+value.GetType().Name );
+					throw new Exception(prop.Name+" No Writer defined for Nullable: "+value.GetType().Name );
 			}
 		}
 
@@ -190,12 +190,12 @@ namespace GarneVel
 				else
 					il = value as ICollection;
 				if ( il.Count > 0 ) {
-					if (prop != null) Write(prop.OĐᗝ);
+					if (prop != null) Write(prop.Order);
 					WriteCount(il.Count);
 					// Elements must be non-null, since GetType is called on each one.
 					foreach ( var onj in il ) {
-						if ( onj is ISelfSerializable ) {
-							(onj as ISelfSerializable).T൪ᖲᐡ( this );
+						if ( onj is ICustomSerializable ) {
+							(onj as ICustomSerializable).Serialize( this );
 						}
 						else
 						if ( (onj).GetType().IsValueType ) {
@@ -217,7 +217,7 @@ namespace GarneVel
 								case "Decimal": double decimalAsDouble = Convert.ToDouble((decimal)onj);
 										Write(decimalAsDouble);break;
 								case "Double": Write((double)onj); break;
-								default: throw new Exception(prop.N᠗ศ+" No Writer defined for List<ValueType>: "+onj.GetType().Name );
+								default: throw new Exception(prop.Name+" No Writer defined for List<ValueType>: "+onj.GetType().Name );
 							}
 						}	else
 							if ( onj is String )
@@ -231,33 +231,33 @@ namespace GarneVel
 					}
 				}
 			} else
-				throw new Exception("No IList found for : "+prop.N᠗ศ );
+				throw new Exception("No IList found for : "+prop.Name );
 		}
 
 		/// <summary>
-		/// ISelfSerializable objects write themselves with no length prefix. Other objects get a
+		/// ICustomSerializable objects write themselves with no length prefix. Other objects get a
 		/// 7-bit byte count first, and an empty payload is just the count 0.
 		/// </summary>
 		private void WriteClassField(PropertyDescriptor prop, object value)
 		{
 			if (value == null) return;
-			if (prop != null) Write(prop.OĐᗝ);
+			if (prop != null) Write(prop.Order);
 
-			if (value is ISelfSerializable) {
+			if (value is ICustomSerializable) {
 				long oldPos = BaseStream.Position;
-				(value as ISelfSerializable).T൪ᖲᐡ(this);
+				(value as ICustomSerializable).Serialize(this);
 				oldPos = BaseStream.Position - oldPos;
 				if ( SelfWritten )
 					return;
 			} else 
-			if ( value is IBytesSerializable ) {
-				Byte[] tabByte = (value as IBytesSerializable).T೩ᔹᖝ();
+			if ( value is IRawSerializable ) {
+				Byte[] tabByte = (value as IRawSerializable).ToBytes();
 				WriteCount(tabByte.Length);
 				if ( tabByte.Length > 0 )
 					Write( tabByte );
 			} else
 			{
-				Byte[] bytes = S_trfUbjabMfU.SᗝǇᦜÖ(value, false);
+				Byte[] bytes = ObjectSerializer.Serialize(value, false);
 				WriteCount(bytes.Length);
 				if ( bytes.Length > 0 )
 					Write( bytes );
@@ -270,7 +270,7 @@ namespace GarneVel
 			// A null array writes nothing. An empty one still writes the tag and a count of 0,
 			// unlike scalar fields, whose default is skipped.
 			if (value == null) return;
-			if (prop != null) Write(prop.OĐᗝ);
+			if (prop != null) Write(prop.Order);
 			// Elements use 7-bit encoding: 300 takes two bytes (0xAC 0x02), while any negative
 			// value takes five.
 			WriteCount( xxx.Length );
@@ -282,7 +282,7 @@ namespace GarneVel
 		{
 			String[] yyy = (value as String[]);
 			if (value == null) return;
-			if (prop != null) Write(prop.OĐᗝ);
+			if (prop != null) Write(prop.Order);
 			WriteCount( yyy.Length );
 			for ( int i=0; i<yyy.Length; i++ )
 				Write(yyy[i]);
@@ -292,7 +292,7 @@ namespace GarneVel
 		{
 			char[] zzz = (value as char[]);
 			if (value == null) return;
-			if (prop != null) Write(prop.OĐᗝ);
+			if (prop != null) Write(prop.Order);
 			WriteCount( zzz.Length );
 			if (  zzz.Length > 0 )
 				Write(zzz);
@@ -302,7 +302,7 @@ namespace GarneVel
 		{
 			byte[] bbb = (value as byte[]);
 			if (value == null) return;
-			if (prop != null) Write(prop.OĐᗝ);
+			if (prop != null) Write(prop.Order);
 			WriteCount( bbb.Length );
 			if ( bbb.Length > 0 )
 				Write(bbb);
@@ -315,7 +315,7 @@ namespace GarneVel
 			// The other scalar writers follow the same rule.
 			if (yU != 0)
 			{
-				if (prop != null) Write(prop.OĐᗝ);
+				if (prop != null) Write(prop.Order);
 				Write(yU);
 			}
 		}
@@ -325,7 +325,7 @@ namespace GarneVel
 			UInt64 yU = (UInt64) value;
 			if (yU != 0)
 			{
-				if (prop != null) Write(prop.OĐᗝ);
+				if (prop != null) Write(prop.Order);
 				Write(yU);
 			}
 		}
@@ -335,7 +335,7 @@ namespace GarneVel
 			UInt32 yU = (UInt32) value;
 			if (yU != 0)
 			{
-				if (prop != null) Write(prop.OĐᗝ);
+				if (prop != null) Write(prop.Order);
 				Write(yU);
 			}
 		}
@@ -345,7 +345,7 @@ namespace GarneVel
 			String yU = (String) value;
 			if (!string.IsNullOrEmpty(yU))
 			{
-				if (prop != null) Write(prop.OĐᗝ);
+				if (prop != null) Write(prop.Order);
 				Write(yU);
 			}
 		}
@@ -355,7 +355,7 @@ namespace GarneVel
 			Int16 yU = (Int16) value;
 			if (yU != 0)
 			{
-				if (prop != null) Write(prop.OĐᗝ);
+				if (prop != null) Write(prop.Order);
 				Write(yU);
 			}
 		}
@@ -365,7 +365,7 @@ namespace GarneVel
 			SByte yU = (SByte) value;
 			if (yU != 0)
 			{
-				if (prop != null) Write(prop.OĐᗝ);
+				if (prop != null) Write(prop.Order);
 				Write(yU);
 			}
 		}
@@ -375,7 +375,7 @@ namespace GarneVel
 			Int64 yU = (Int64) value;
 			if (yU != 0)
 			{
-				if (prop != null) Write(prop.OĐᗝ);
+				if (prop != null) Write(prop.Order);
 				Write(yU);
 			}
 		}
@@ -385,7 +385,7 @@ namespace GarneVel
 			int yU = (int) value;
 			if (yU != 0)
 			{
-				if (prop != null) Write(prop.OĐᗝ);
+				if (prop != null) Write(prop.Order);
 				Write(yU);
 			}
 		}
@@ -395,7 +395,7 @@ namespace GarneVel
 			Guid yU = (Guid) value;
 			if (yU != Guid.Empty)
 			{
-				if (prop != null) Write(prop.OĐᗝ);
+				if (prop != null) Write(prop.Order);
 				Write(yU.ToByteArray());
 			}
 		}
@@ -423,7 +423,7 @@ namespace GarneVel
 			// WriteDateTimeValue is reached only from the diff path.
 			if (yU != DateTime.MinValue)
 			{
-				if (prop != null) Write(prop.OĐᗝ);
+				if (prop != null) Write(prop.Order);
 				WriteDateTimeValue(yU);
 			}
 		}
@@ -433,7 +433,7 @@ namespace GarneVel
 			float yU = (float) value;
 			if (yU != 0f)
 			{
-				if (prop != null) Write(prop.OĐᗝ);
+				if (prop != null) Write(prop.Order);
 				// Widening float to double is exact, so a float round-trips without loss.
 				double asDouble = Convert.ToDouble(yU);
 				Write(asDouble);
@@ -445,7 +445,7 @@ namespace GarneVel
 			double yU = (double) value;
 			if (yU != 0d)
 			{
-				if (prop != null) Write(prop.OĐᗝ);
+				if (prop != null) Write(prop.Order);
 				Write(yU);
 			}
 		}
@@ -455,7 +455,7 @@ namespace GarneVel
 			decimal yU = (decimal) value;
 			if (yU != 0m)
 			{
-				if (prop != null) Write(prop.OĐᗝ);
+				if (prop != null) Write(prop.Order);
 				double asDouble = Convert.ToDouble(yU);
 				Write(asDouble);
 			}
@@ -468,7 +468,7 @@ namespace GarneVel
 			// left out.
 			if (yU != ' ')
 			{
-				if (prop != null) Write(prop.OĐᗝ);
+				if (prop != null) Write(prop.Order);
 				Write(yU);
 			}
 		}
@@ -478,7 +478,7 @@ namespace GarneVel
 			byte yU = (byte) value;
 			if (yU != 0)
 			{
-				if (prop != null) Write(prop.OĐᗝ);
+				if (prop != null) Write(prop.Order);
 				Write(yU);
 			}
 		}
@@ -489,7 +489,7 @@ namespace GarneVel
 			// Only true is written; false is the absent default.
 			if (yU)
 			{
-				if (prop != null) Write(prop.OĐᗝ);
+				if (prop != null) Write(prop.Order);
 				Write(yU);
 			}
 		}
@@ -517,17 +517,17 @@ namespace GarneVel
 			// record the result stays true.
 			foreach (PropertyDescriptor prop in properties)
 			{
-				object value = prop.Gᕝ(data);
-				object oldValue = prop.Gᕝ(original);
-				if ( prop.I൦ᖲᐡ )
-					switch ( prop.SధᕡѲᘹศ ) {
+				object value = prop.Getter(data);
+				object oldValue = prop.Getter(original);
+				if ( prop.IsArray )
+					switch ( prop.DataType ) {
 						case SQDataTypeEnum.TByte: DiffByteArray( prop, ref isChanged, (byte[])value, (byte[])oldValue); break;
 						case SQDataTypeEnum.TChar: DiffCharArray( prop, ref isChanged, (char[])value, (char[])oldValue); break;
 						case SQDataTypeEnum.TInt: DiffIntArray( prop, ref isChanged, (Int32[])value, (Int32[])oldValue); break;
-						default: throw new Exception("No Writer defined for Array: "+prop.N᠗ศ );
+						default: throw new Exception("No Writer defined for Array: "+prop.Name );
 					}
 				else
-				switch ( prop.SధᕡѲᘹศ )
+				switch ( prop.DataType )
 				{
 					case SQDataTypeEnum.TBoolean: DiffBool(prop, ref isChanged, (bool)value, (bool)oldValue); break;
 					case SQDataTypeEnum.TByte: DiffByte(prop, ref isChanged, (byte)value, (byte)oldValue); break;
@@ -549,10 +549,10 @@ namespace GarneVel
 					case SQDataTypeEnum.XClass: DiffClass(prop, ref isChanged, value, oldValue); break;
 					// Lists of value types or strings are diffed as a whole, with old and new
 					// written in full. Other lists are diffed element by element by key.
-					case SQDataTypeEnum.XList: if ( prop.GឃᗝŇᐚÌ != null && ( prop.GឃᗝŇᐚÌ.IsValueType || prop.GឃᗝŇǪÁ == "String" ) ) 
+					case SQDataTypeEnum.XList: if ( prop.ItemType != null && ( prop.ItemType.IsValueType || prop.ItemTypeName == "String" ) ) 
 									DiffValueList(prop, ref isChanged, value, oldValue);
 								else DiffList(prop, ref isChanged, value, oldValue); break;
-					default: throw new Exception("No Writer defined for : "+prop.N᠗ศ );
+					default: throw new Exception("No Writer defined for : "+prop.Name );
 				}
 				if (EnableDiffMode )
 					if ( isChanged && BaseStream.Position > bestPos ) { bestIsChanged = isChanged; bestPos = BaseStream.Position; }
@@ -566,7 +566,7 @@ namespace GarneVel
 				return;
 
 			// When filter on Col Write
-			if ( prop.IବᔦᔩҒᕝ) {
+			if ( prop.IsDeferred) {
 				bool vA = false;
 				if ( value != null)
 					vA = (bool)value.GetType().GetProperty("HasLoadedOrAssignedValues").GetValue(value, null);
@@ -586,7 +586,7 @@ namespace GarneVel
 			if ( EntityBase.EᘥᏠᴏᔫ( value as ICollection ) )
 				return;
 
-			if (prop != null) Write(prop.OĐᗝ);
+			if (prop != null) Write(prop.Order);
 			Write((byte)0);
 			Write((byte)52);
 			WriteListField( null, value );
@@ -594,7 +594,7 @@ namespace GarneVel
 			return;
 		}
 		if ( value == null || ((value as ICollection).Count == 0))	{	// empty = DELETE all
-			if (prop != null) Write(prop.OĐᗝ);
+			if (prop != null) Write(prop.Order);
 			Write((byte)0);
 			Write((byte)0); // DELETE OP
 			changed = true;
@@ -602,7 +602,7 @@ namespace GarneVel
 		}
 			long oldPos = BaseStream.Position;
 			if (prop != null)
-				Write(prop.OĐᗝ);
+				Write(prop.Order);
 			Write((byte)52);	// (byte)OpChange.Diff
 			// Placeholder for the count of changed elements, patched once the elements are
 			// written. It is a fixed 4-byte int rather than a 7-bit count, so it can be
@@ -625,7 +625,7 @@ namespace GarneVel
 				// Every old element must implement IComparable, since its key comparison is the
 				// only matching rule.
 				if ( ! (mM  is IComparable ) )
-					throw new Exception(prop.N᠗ศ +" can not Diff List for lack of IComparable (key)...");
+					throw new Exception(prop.Name +" can not Diff List for lack of IComparable (key)...");
 				int idx = -1;
 				for (int i = 0; i < remaining.Count; i++)
 					if ((mM as IComparable).CompareTo( remaining[i] )==0) {
@@ -651,7 +651,7 @@ namespace GarneVel
 			if ( nbChanged > 0 )
 			{
 				// The placeholder sits after the tag and the op byte, so +2 only lands on it if
-				// OĐᗝ is written as a single byte. Without a tag it sits one byte in. When no
+				// Order is written as a single byte. Without a tag it sits one byte in. When no
 				// element changed, the position goes back to oldPos, so the next write overwrites
 				// this header and any nested records.
 				long savePos = BaseStream.Position;
@@ -677,7 +677,7 @@ namespace GarneVel
 				return false;
 			// Addition layout: tag, 0, 51, then the full class write of the new value.
 			if ( oldValue == null )	{
-				if (prop != null) Write(prop.OĐᗝ);
+				if (prop != null) Write(prop.Order);
 				Write((byte)0);
 				Write((byte)51);
 				WriteClassField( null, value );
@@ -687,11 +687,11 @@ namespace GarneVel
 			// Removal layout: tag, 51, the key fields of the old value, two end markers, then 0
 			// where a change record carries its second 51.
 			if ( value == null ) {
-				if (prop != null) Write(prop.OĐᗝ);
+				if (prop != null) Write(prop.Order);
 				Write((byte)51);
-				// oldValue must implement IDiffable; its descriptor supplies the key fields that
+				// oldValue must implement ILoadable; its descriptor supplies the key fields that
 				// identify the removed object.
-				WriteFields( (oldValue as IDiffable).Gᕝңᖬŋ().Dᕡצᙴᕰ, oldValue, true );
+				WriteFields( (oldValue as ILoadable).GetClassDescriptor().Properties, oldValue, true );
 				WriteEndMarker();
 				WriteEndMarker();
 				Write((byte)0);
@@ -703,13 +703,13 @@ namespace GarneVel
  			// overwrites the whole record.
  			long oldPos = BaseStream.Position;
 			if (prop != null)
-				Write(prop.OĐᗝ);
+				Write(prop.Order);
 			Write((byte)51);
-			WriteFields( (oldValue as IDiffable).Gᕝңᖬŋ().Dᕡצᙴᕰ, oldValue, true );
+			WriteFields( (oldValue as ILoadable).GetClassDescriptor().Properties, oldValue, true );
 			WriteEndMarker();
 			WriteEndMarker();
 			Write((byte)51);
-			if ( (value as IDiffable).Gᕝңᖬŋ().D6ٯᦚŻය( this, value, oldValue ) )
+			if ( (value as ILoadable).GetClassDescriptor().DiffObject( this, value, oldValue ) )
 			{
 				changed = true;
 				return true;
@@ -737,12 +737,12 @@ namespace GarneVel
 				case "Decimal": if ((decimal)value == (decimal)oldValue) isChanged = false; break;
 				case "Double": if ((double)value == (double)oldValue) isChanged = false; break;
 				case "DateTime": if ((DateTime)value == (DateTime)oldValue) isChanged = false; break;
-				default: throw new Exception(prop.N᠗ศ+" No Writer defined for Nullable: "+value.GetType().Name );
+				default: throw new Exception(prop.Name+" No Writer defined for Nullable: "+value.GetType().Name );
 			}
 			if ( ! isChanged ) return;
 
 			if (prop != null)
-				Write(prop.OĐᗝ);
+				Write(prop.Order);
 			// A null side is written as a single 0 byte. No type tag used by WriteNullableField is
 			// 0, so a reader can tell null from a value.
 			if (oldValue == null) 	{
@@ -799,7 +799,7 @@ namespace GarneVel
 			if ( value == null && oldValue != null || value != null && oldValue == null
 					|| xxxx.Count != wwww.Count || ListDiffers(xxxx, wwww) ) {
 				if (prop != null)
-					Write(prop.OĐᗝ);
+					Write(prop.Order);
 				if (oldValue == null) 	{	// empty = DELETE all
 					WriteCount(-1);
 				}	else {
@@ -825,7 +825,7 @@ namespace GarneVel
 			if ( value == null && oldValue != null || value != null && oldValue == null
 					|| value.Length != oldValue.Length || ArrayDiffers(value, oldValue) ) {
 				if (prop != null)
-					Write(prop.OĐᗝ);
+					Write(prop.Order);
 				if (oldValue == null) 	{	// empty = DELETE all
 					WriteCount(-1);
 				}	else {
@@ -851,7 +851,7 @@ namespace GarneVel
 			if ( value == null && oldValue != null || value != null && oldValue == null
 					|| value.Length != oldValue.Length || ArrayDiffers(value, oldValue) ) {
 				if (prop != null)
-					Write(prop.OĐᗝ);
+					Write(prop.Order);
 				if (oldValue == null) 	{	// empty = DELETE all
 					WriteCount(-1);
 				}	else
@@ -879,7 +879,7 @@ namespace GarneVel
 			if ( value == null && oldValue != null || value != null && oldValue == null
 					|| value.Length != oldValue.Length || ArrayDiffers(value, oldValue) ) {
 				if (prop != null)
-					Write(prop.OĐᗝ);
+					Write(prop.Order);
 				if (oldValue == null) 	{	// empty = DELETE all
 					WriteCount(-1);
 				}	else {
@@ -903,7 +903,7 @@ namespace GarneVel
 			if (value != oldValue)
 			{
 				if (prop != null)
-					Write(prop.OĐᗝ);
+					Write(prop.Order);
 				// Diff records put the old value before the new one, the order every Diff method
 				// keeps so a reader can both apply and undo.
 				Write(oldValue);
@@ -917,7 +917,7 @@ namespace GarneVel
 			if (value != oldValue)
 			{
 				if (prop != null)
-					Write(prop.OĐᗝ);
+					Write(prop.Order);
 				Write(oldValue);
 				Write(value);
 				changed = true;
@@ -929,7 +929,7 @@ namespace GarneVel
 			if (value != oldValue)
 			{
 				if (prop != null)
-					Write(prop.OĐᗝ);
+					Write(prop.Order);
 				Write(oldValue);
 				Write(value);
 				changed = true;
@@ -947,7 +947,7 @@ namespace GarneVel
 			if (value != oldValue)
 			{
 				if (prop != null)
-					Write(prop.OĐᗝ);
+					Write(prop.Order);
 				Write(oldValue);
 				Write(value);
 				changed = true;
@@ -959,7 +959,7 @@ namespace GarneVel
 			if (value != oldValue)
 			{
 				if (prop != null)
-					Write(prop.OĐᗝ);
+					Write(prop.Order);
 				Write(oldValue);
 				Write(value);
 				changed = true;
@@ -971,7 +971,7 @@ namespace GarneVel
 			if (value != oldValue)
 			{
 				if (prop != null)
-					Write(prop.OĐᗝ);
+					Write(prop.Order);
 				Write(oldValue);
 				Write(value);
 				changed = true;
@@ -983,7 +983,7 @@ namespace GarneVel
 			if (value != oldValue)
 			{
 				if (prop != null)
-					Write(prop.OĐᗝ);
+					Write(prop.Order);
 				Write(oldValue);
 				Write(value);
 				changed = true;
@@ -995,7 +995,7 @@ namespace GarneVel
 			if (value != oldValue)
 			{
 				if (prop != null)
-					Write(prop.OĐᗝ);
+					Write(prop.Order);
 				Write(oldValue);
 				Write(value);
 				changed = true;
@@ -1007,7 +1007,7 @@ namespace GarneVel
 			if (value != oldValue)
 			{
 				if (prop != null)
-					Write(prop.OĐᗝ);
+					Write(prop.Order);
 				Write(oldValue.ToByteArray());
 				Write(value.ToByteArray());
 				changed = true;
@@ -1019,7 +1019,7 @@ namespace GarneVel
 			if (value != oldValue)
 			{
 				if (prop != null)
-					Write(prop.OĐᗝ);
+					Write(prop.Order);
 				WriteDateTimeValue(oldValue);
 				WriteDateTimeValue(value);
 				changed = true;
@@ -1031,7 +1031,7 @@ namespace GarneVel
 			if (value != oldValue)
 			{
 				if (prop != null)
-					Write(prop.OĐᗝ);
+					Write(prop.Order);
 				double asDouble = Convert.ToDouble(oldValue);
 				Write(asDouble);
 				asDouble = Convert.ToDouble(value);
@@ -1045,7 +1045,7 @@ namespace GarneVel
 			if (value != oldValue)
 			{
 				if (prop != null)
-					Write(prop.OĐᗝ);
+					Write(prop.Order);
 				Write(oldValue);
 				Write(value);
 				changed = true;
@@ -1057,7 +1057,7 @@ namespace GarneVel
 			if (value != oldValue)
 			{
 				if (prop != null)
-					Write(prop.OĐᗝ);
+					Write(prop.Order);
 				double asDouble = Convert.ToDouble(oldValue);
 				Write(asDouble);
 				asDouble = Convert.ToDouble(value);
@@ -1071,7 +1071,7 @@ namespace GarneVel
 			if (value != oldValue)
 			{
 				if (prop != null)
-					Write(prop.OĐᗝ);
+					Write(prop.Order);
 				Write(oldValue);
 				Write(value);
 				changed = true;
@@ -1083,7 +1083,7 @@ namespace GarneVel
 			if (value != oldValue)
 			{
 				if (prop != null)
-					Write(prop.OĐᗝ);
+					Write(prop.Order);
 				Write(oldValue);
 				Write(value);
 				changed = true;
@@ -1093,10 +1093,10 @@ namespace GarneVel
 		public void DiffBool(PropertyDescriptor prop, ref bool changed, bool value, bool oldValue)
 		{
 			// A change to a property named IsUpdated is never recorded.
-			if (value != oldValue && prop.N᠗ศ != "IsUpdated" )
+			if (value != oldValue && prop.Name != "IsUpdated" )
 			{
 				if (prop != null)
-					Write(prop.OĐᗝ);
+					Write(prop.Order);
 				Write(oldValue);
 				Write(value);
 				changed = true;

@@ -631,6 +631,12 @@ namespace GarneVel
                     return (int?) (ReadInt32());
                 case SQDataTypeEnum.TLong:
                     return (long?) (ReadInt64());
+                case SQDataTypeEnum.TUShort:
+                    return (ushort?) (ReadUInt16());
+                case SQDataTypeEnum.TUInt:
+                    return (uint?) (ReadUInt32());
+                case SQDataTypeEnum.TULong:
+                    return (ulong?) (ReadUInt64());
                 case SQDataTypeEnum.TDecimal:
                     double number = ReadDouble();
                     return (decimal?) (Convert.ToDecimal(number));
@@ -720,7 +726,7 @@ namespace GarneVel
                                 // compared further, so that the following new-value block starts
                                 // at the right position.
                                 var tt = ReadBytes(l);
-                                if (currentValue == null || ArrayComparer.AreDifferent((byte[]) currentValue, tt))
+                                if (currentValue == null || ((byte[]) currentValue).Length != tt.Length || ArrayComparer.ArrayDiffers((byte[]) currentValue, tt))
                                 {
                                     mismatch = MismatchMessage(property);
                                 }
@@ -760,7 +766,7 @@ namespace GarneVel
                             else
                             {
                                 var tt = ReadChars(l);
-                                if (currentValue == null || ArrayComparer.AreDifferent((char[]) currentValue, tt))
+                                if (currentValue == null || ((char[]) currentValue).Length != tt.Length || ArrayComparer.ArrayDiffers((char[]) currentValue, tt))
                                 {
                                     mismatch = MismatchMessage(property);
                                 }
@@ -800,7 +806,7 @@ namespace GarneVel
                             else
                             {
                                 var tt = ReadIntArray(l);
-                                if (currentValue == null || ArrayComparer.AreDifferent((int[]) currentValue, tt))
+                                if (currentValue == null || ((int[]) currentValue).Length != tt.Length || ArrayComparer.ArrayDiffers((int[]) currentValue, tt))
                                 {
                                     mismatch = MismatchMessage(property);
                                 }
@@ -987,15 +993,12 @@ namespace GarneVel
                         }
                         case SQDataTypeEnum.TUShort:
                         {
-                            // The unsigned 16-bit value is read here as a 4-byte UInt32 and then
-                            // narrowed, so the writer must emit four bytes for this field in this
-                            // block.
-                            originalValue = (ushort) ReadUInt32();
+                            originalValue = ReadUInt16();
                             if ((ushort)currentValue != (ushort)originalValue)
                             {
                                 mismatch = MismatchMessage(property);
                             }
-                            newValue = (ushort) ReadUInt32();
+                            newValue = ReadUInt16();
                             break;
                         }
                         case SQDataTypeEnum.TNullable:
@@ -1026,7 +1029,9 @@ namespace GarneVel
                             }
                             else
                             {
-                                originalValue = ReadClass(property, IgnoreTracking);
+                                // The loaded copy is identified by its bare key fields, closed by
+                                // two end markers.
+                                originalValue = ReadClass(property.Create(), IgnoreTracking);
                             }
 
                             // The second presence byte tells whether the saved copy has the nested
@@ -1101,7 +1106,7 @@ namespace GarneVel
                                     else
                                     {
                                         var tt = ReadList(property, IgnoreTracking) as System.Collections.IList;
-                                        if (currentValue == null || ArrayComparer.ListsDiffer((currentValue as System.Collections.IList), tt))
+                                        if (currentValue == null || (currentValue as System.Collections.IList).Count != tt.Count || ArrayComparer.ListDiffers((currentValue as System.Collections.IList), tt))
                                         {
                                             mismatch = MismatchMessage(property);
                                         }
@@ -1286,7 +1291,7 @@ namespace GarneVel
                                             // The item was new in the saved copy. It is only added
                                             // if no current item compares equal, which keeps it
                                             // from being added twice.
-                                            newValue = ReadClass(property.CreateItem(), IgnoreTracking);
+                                            newValue = ObjectDeserializer.Deserialize(property, ReadBytes(ReadCount()), true, IgnoreTracking);
 
                                             //--- added list if '0 is missing
                                             object existing = null;
