@@ -4,6 +4,7 @@ using System.Globalization;
 using System.IO;
 using System.Runtime.CompilerServices;
 using System.Security.Cryptography;
+using SQZip;
 
 namespace GalriVan
 {
@@ -548,6 +549,8 @@ namespace GalriVan
 			long startPosition = outputStream.Position;
 
 			if (mIsCompressed || mMethod == CompressionMethod.Stored) {
+				if (!mIsCompressed)
+					mSize = remaining;
 				mInputStream.Position = 0;
 
 				byte[] buffer = new byte[4096];

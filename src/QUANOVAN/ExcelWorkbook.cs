@@ -11,7 +11,7 @@ namespace QUANOVAN
 {
     public class ExcelWorkbook
     {
-        private ZipReader _zip;
+        private GalriVan.ZipArchive _zip;
         /// <summary>
         /// A list of the cell values in the shared string table, in order.
         /// </summary>
@@ -33,7 +33,7 @@ namespace QUANOVAN
         
         public ExcelWorkbook(byte[] data)
         {
-            _zip = new ZipReader(data);
+            _zip = new GalriVan.ZipArchive(data, false);
         }
 
         private void Load()
@@ -41,14 +41,14 @@ namespace QUANOVAN
             if (_loaded) return;
 			// Shared strings must be loaded before any sheet is parsed, because cells of type "s"
 			// hold indexes into this list.
-			System.IO.Stream sharedStringStream = _zip.ReadEntry("xl\\sharedStrings.xml");
+			System.IO.Stream sharedStringStream = _zip.GetEntry("xl\\sharedStrings.xml", GalriVan.ZIPUtilMatch.NoCase)?.DataStream;
             if (sharedStringStream != null)
             {
                 var sharedStringsXello = XElement.Load(XmlReader.Create(sharedStringStream));
                 LoadSharedStrings(sharedStringsXello);
             }
 
-            sharedStringStream = _zip.ReadEntry("xl\\workbook.xml");
+            sharedStringStream = _zip.GetEntry("xl\\workbook.xml", GalriVan.ZIPUtilMatch.NoCase)?.DataStream;
             if (sharedStringStream != null)
             {
                 var sharedStringsXello = XElement.Load(XmlReader.Create(sharedStringStream));
@@ -108,7 +108,7 @@ namespace QUANOVAN
         public List<ExcelCell> ReadSheetCells(int sheetId, Dictionary<int, List<ExcelCell>> Rows = null, Dictionary<string, List<ExcelCell>> Columns = null)
         {
             Load();
-			System.IO.Stream worksheetStream = _zip.ReadEntry("xl\\worksheets\\sheet" + sheetId + ".xml");
+			System.IO.Stream worksheetStream = _zip.GetEntry("xl\\worksheets\\sheet" + sheetId + ".xml", GalriVan.ZIPUtilMatch.NoCase)?.DataStream;
             if (worksheetStream == null) return null;
             var worksheet = XElement.Load(XmlReader.Create(worksheetStream));
             return ParseCells(worksheet, Rows, Columns);
