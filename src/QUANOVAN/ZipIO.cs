@@ -53,7 +53,7 @@ namespace QUANOVAN
         {
             // The archive's own path and the entry path are joined with "|" so that error messages
             // can name both.
-            return ZIO.beforePath + "|" + base.GetLocalPath();
+            return ZIO.LocalPath + "|" + base.GetLocalPath();
         }
 
         public override byte[] ReadBytes2(int offset = 0, long maxsize = 0)
@@ -66,8 +66,8 @@ namespace QUANOVAN
             {
                 // The entry stream is rewound because an earlier read may have left it at the end.
                 // Only whole-entry reads are supported, and the length is cast to int.
-                zifile.Stream.Position = 0;
-                return new BinaryReader(zifile.Stream).ReadBytes((int)zifile.Stream.Length);
+                zifile.DataStream.Position = 0;
+                return new BinaryReader(zifile.DataStream).ReadBytes((int)zifile.DataStream.Length);
             }
             catch (Exception e)
             {
@@ -86,7 +86,12 @@ namespace QUANOVAN
             // stored timestamp is LastModified, not moddedUsertime.
             if (ZIO == null || ZIO.CreateIfMissing)
                 throw new NotSupportedException("ZipIOFile SaveFile...");
-            ZIO.SetValue(FullPath, bytes, LastModified, true);
+            ZIO.Add(FullPath, bytes, LastModified, true);
+        }
+
+        public override void WriteBytesWithProgress(byte[] bytes, DateTime moddedUsertime, bool useAlreadySaved = true, long maxsize = 0, Action<int> progressReportingCallback = null)
+        {
+            throw new NotSupportedException("ZipIOFile SaveFile with progress...");
         }
 
         public override void SetLastWriteTime(DateTime moddedUsertime, bool useAlreadySaved = true)
@@ -98,7 +103,7 @@ namespace QUANOVAN
         {
             if (zifile == null)
                 return 0;
-            return zifile.Stream.Length;
+            return zifile.DataStream.Length;
         }
 
 
@@ -106,7 +111,7 @@ namespace QUANOVAN
         {
             if (zifile == null)
                 return DateTime.MinValue;
-            return zifile.LastWriteTime;
+            return zifile.LastModified;
         }
 
         /// <summary>
