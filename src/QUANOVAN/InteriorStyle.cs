@@ -1,7 +1,5 @@
 using System.Xml;
 using System.Drawing;
-using QUANOVAN.Lam;
-using QUANOVAN.SerializationMapping;
 
 namespace QUANOVAN
 {
@@ -12,7 +10,7 @@ namespace QUANOVAN
         private const string PatternColorAttribute = "PatternColor";
         private const string PatternAttribute = "Pattern";
 
-        public Color CellColor { get; set; }
+        public Color Color { get; set; }
 
         public Color PatternColor { get; set; }
 
@@ -20,16 +18,16 @@ namespace QUANOVAN
 
         public InteriorStyle()
         {
-            CellColor = ColorDefaults.GetDefault(CellColor);
-            // The pattern colour default is also looked up with CellColor, and WriteXml compares
+            Color = ColorDefaults.GetDefault(Color);
+            // The pattern colour default is also looked up with Color, and WriteXml compares
             // PatternColor against that same value.
-            PatternColor = ColorDefaults.GetDefault(CellColor);
+            PatternColor = ColorDefaults.GetDefault(Color);
             Pattern = Pattern.Solid;
         }
 
         public InteriorStyle(IInteriorStyle source)
         {
-            CellColor = source.CellColor;
+            Color = source.Color;
             PatternColor = source.PatternColor;
             Pattern = source.Pattern; 
         }
@@ -39,7 +37,7 @@ namespace QUANOVAN
         internal bool  IsEqualTo(InteriorStyle other) 
         {
             return (
-                (   CellColor ==    other.CellColor) &&
+                (   Color ==    other.Color) &&
                 (PatternColor == other.PatternColor) &&
                 (     Pattern ==      other.Pattern));
         }
@@ -56,10 +54,10 @@ namespace QUANOVAN
                 switch (s)
                 {
                     case ColorAttribute:
-                        CellColor = ColorConverter.ParseColor(attribute.Value);
+                        Color = ColorDefaults.ParseColor(attribute.Value);
                         break;
                     case PatternColorAttribute:
-                        PatternColor = ColorConverter.ParseColor(attribute.Value);
+                        PatternColor = ColorDefaults.ParseColor(attribute.Value);
                         break;
                     case PatternAttribute:
                         Pattern = CommonExtensions.ParseEnum<Pattern>(attribute.Value);
@@ -72,17 +70,17 @@ namespace QUANOVAN
         {
             // The Interior element is written only when at least one colour differs from its
             // default; otherwise nothing is emitted for this style.
-            if (CellColor != ColorDefaults.GetDefault(CellColor) || PatternColor != ColorDefaults.GetDefault(CellColor))
+            if (Color != ColorDefaults.GetDefault(Color) || PatternColor != ColorDefaults.GetDefault(Color))
             {
                 writer.WriteStartElement(ElementName);
-                if (CellColor != ColorDefaults.GetDefault(CellColor)) 
+                if (Color != ColorDefaults.GetDefault(Color)) 
                 {
-                    writer.WriteAttributeString("ss", ColorAttribute, null, ColorConverter.ToColorString(CellColor));
+                    writer.WriteAttributeString("ss", ColorAttribute, null, ColorDefaults.ToColorString(Color));
                 }
 
-                if (PatternColor != ColorDefaults.GetDefault(CellColor))
+                if (PatternColor != ColorDefaults.GetDefault(Color))
                 {
-                    writer.WriteAttributeString("ss", PatternColorAttribute, null, ColorConverter.ToColorString(PatternColor));
+                    writer.WriteAttributeString("ss", PatternColorAttribute, null, ColorDefaults.ToColorString(PatternColor));
                 }
 
                 // Pattern is written whenever the element is written, even when it is Solid.
