@@ -30,12 +30,12 @@ namespace QUANOVAN
         public static string GetProxyUser()
         {
             string ret = "";
-            ret = PInvokeShared.RegHelper.WriteInstallValue("ProxyUser", ProxyUserName, PInvokeShared.RegHelper.IsAdministrator());
+            ret = PInvokeShared.SystemHelper.WriteInstallValue("ProxyUser", ProxyUserName, PInvokeShared.SystemHelper.IsAdministrator());
             if (!string.IsNullOrEmpty(ret))
             {
                 return ret;
             }
-            ret = PInvokeShared.RegHelper.WriteInstallValue("ProxyPassword", ProxyPassword, PInvokeShared.RegHelper.IsAdministrator());
+            ret = PInvokeShared.SystemHelper.WriteInstallValue("ProxyPassword", ProxyPassword, PInvokeShared.SystemHelper.IsAdministrator());
             return ret;
         }
         /// <summary>
