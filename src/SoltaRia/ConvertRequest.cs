@@ -5,14 +5,14 @@ namespace SoltaRia
     /// </summary>
     public class ConvertRequest
     {
-        public byte[] Data { get; set; }
+        public byte[] DrawingStream { get; set; }
 
-        public bool IsArchived { get; set; }
+        public bool GetInfo { get; set; }
 
-        public string Reference { get; set; }
+        public string OutFile { get; set; }
 
-        public bool IsDeleted { get; set; }
+        public bool ReturnJPG { get; set; }
 
-        public string Name { get; set; }
+        public string Output { get; set; }
     }
 }
