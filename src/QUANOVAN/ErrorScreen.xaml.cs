@@ -47,14 +47,14 @@ namespace QUANOVAN
 
         void CrashReportWindow_Loaded(object sender, RoutedEventArgs e)
         {
-            // handlersAttached is never set in this class, so the handlers are attached again
-            // whenever Loaded fires.
+            // The handlers are attached on the first Loaded only.
             if (!handlersAttached)
             {
                 this.Closing += CrashReportWindow_Closing;
 
                 DetailsToggleButton.Click += DetailsToggleButton_Click;
                 SendReportButton.Click += SendReportButton_Click;
+                handlersAttached = true;
             }
 
             PhoneTextBox.Text = AppInfo.Phone;
@@ -62,11 +62,11 @@ namespace QUANOVAN
 
             LoadIcon();
             LoadInfoText();
-            // titleSet is never set in this class, so the source is appended to the title on every
-            // Loaded event.
+            // The source is appended to the title on the first Loaded only.
             if (!titleSet)
             {
                 this.Title = this.Title + " | " + Source;
+                titleSet = true;
                 string a = ReportedException.Message;
                 // An inner exception message is preferred when present and non-empty; otherwise
                 // the outer message is shown.
@@ -193,7 +193,7 @@ namespace QUANOVAN
 
                 // The email result arrives in the callback; ShowEmailResult closes the window,
                 // which fires the Closing handler.
-                WebServiceClient.Call<ContactInfo, KeyBox>(WSCalls.EmailGeneral, contact, (KeyBox res) =>
+                WebServiceClient.CallAsync<ContactInfo, KeyBox>(WSCalls.EmailGeneral, contact, (KeyBox res) =>
                 {
                     ShowEmailResult(res.Key);
                 }, ConnectTo.OBRINIASelfHost, Protocol.sqbinary, 0, true, null);
@@ -243,12 +243,12 @@ namespace QUANOVAN
             {
                 if (ReportedException != null && !SuppressReport)
                 {
-                    KeyValue crashData = new KeyValue();
+                    MapField4Key crashData = new MapField4Key();
 
                     crashData.Key = WebServiceClient.DumpLog(ReportedException.ToString());
                     crashData.Value = FormatStackTrace(ReportedException);
 
-                    WebServiceClient.Call<KeyValue, KeyBox>(WSCalls.SendCrash, crashData, (KeyBox res) =>
+                    WebServiceClient.CallAsync<MapField4Key, KeyBox>(WSCalls.SendCrash, crashData, (KeyBox res) =>
                     {
                     }, ConnectTo.OBRINIASelfHost, Protocol.sqbinary, 0, true, null);
 

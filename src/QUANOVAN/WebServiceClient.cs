@@ -11,7 +11,6 @@ using System.Windows;
 using System.Threading;
 using System.Threading.Tasks;
 using GalriVan;
-using OBRINIABase;
 
 namespace QUANOVAN
 {
@@ -84,13 +83,30 @@ namespace QUANOVAN
                 int len = 256;
                 if (data.Length < len) len = data.Length;
                 string s = Encoding.UTF8.GetString(data, 0, len);
-                MessageBox.Show("Verify update received an incomplete package or failed, if the error persists reinstall OBRINIA software or contact OBRINIA tech support support@vendor.example." + Environment.NewLine + Environment.NewLine + "Received package: " + s, "Unexpected Update-Check Result", MessageBoxButton.OK);
+                ShowMessage("Verify update received an incomplete package or failed, if the error persists reinstall OBRINIA software or contact OBRINIA tech support support@vendor.example." + Environment.NewLine + Environment.NewLine + "Received package: " + s, "Unexpected Update-Check Result");
                 return null;
             }
             return data;
         }
 
-        public LoginCredentials Credentials { get; set; }
+        // WPF is reached only through the three methods below and only when its assembly loads, so
+        // the client also runs where WPF is absent (Mono); there no Application exists and a message
+        // goes to the trace.
+        static readonly bool wpfAvailable = Type.GetType("System.Windows.Application, PresentationFramework, Version=4.0.0.0, Culture=neutral, PublicKeyToken=31bf3856ad364e35", false) != null;
+        static bool HasApplication() => wpfAvailable && ApplicationExists();
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        static bool ApplicationExists() => Application.Current != null;
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        static void InvokeOnApplication(Action action) => Application.Current.Dispatcher.Invoke(action);
+        static void ShowMessage(string text, string caption)
+        {
+            if (wpfAvailable) ShowMessageBox(text, caption);
+            else System.Diagnostics.Trace.WriteLine(caption + ": " + text);
+        }
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        static void ShowMessageBox(string text, string caption) => MessageBox.Show(text, caption, MessageBoxButton.OK);
+
+        public ProxyUserOptions Credentials { get; set; }
         public HttpWebRequest Request { get; internal set; }
         public HttpWebResponse Response { get; internal set; }
         public static string DumpLog(string s)
@@ -140,13 +156,14 @@ namespace QUANOVAN
             {
                 result = await SendWithRetryAsync<TResult>(call, payload, connectTo, protocol, timeoutMs, sendPost: sendPost, log: log);
                 scws = true;
-                if (onResult != null && Application.Current != null)
+                if (onResult != null && HasApplication())
                 {
-                    Application.Current.Dispatcher.Invoke(() =>
+                    InvokeOnApplication(() =>
                     {
                         onResult(result);
                     });
                 }
+                else if (onResult != null) onResult(result);
                  
             }
             catch (Exception bx)
@@ -596,7 +613,7 @@ namespace QUANOVAN
             }
             return false;
         }
-        internal static string EncodeCredentials(LoginCredentials credentials)
+        internal static string EncodeCredentials(ProxyUserOptions credentials)
         {
             string lKLIUsernameString = string.Format("{0}:{1}", credentials.UserName, credentials.Password);
 
@@ -648,10 +665,10 @@ namespace QUANOVAN
                 request.SendChunked = false;
                 request.AllowWriteStreamBuffering = false;
             }
-            if (ProxySettings.UseProxy)
+            if (ProxyHelper.UseProxy)
             {
                 if (log != null) log.AppendLine("Proxy added");
-                request.Proxy = ProxySettings.CreateProxy();
+                request.Proxy = ProxyHelper.CreateProxy();
                 request.PreAuthenticate = true;
                 request.UseDefaultCredentials = false;
                 request.AllowWriteStreamBuffering = true;
@@ -734,28 +751,28 @@ namespace QUANOVAN
 
                 if (call == WSCalls.GetDWGSync || call == WSCalls.GetMfrTItemBlock)
                 {
-                    return AppSettings.OfflineServerUrl;
+                    return GalriVan.AppSettings.OfflineServerUrl;
                 }
                 else
                 {
-                    return AppSettings.MainServerUrl;
+                    return GalriVan.AppSettings.MainServerUrl;
                 }
 
             }
             else if (connectTo == ConnectTo.OBRINIAWinService)
             {
                  
-                return AppSettings.LocalChatUrl;
+                return GalriVan.AppSettings.LocalChatUrl;
                 
             }
 			else if (connectTo == ConnectTo.KCLCADController)
 			{
-				return AppSettings.LoopbackUrl;
+				return GalriVan.AppSettings.LoopbackUrl;
 				
 			}
 			else if (connectTo == ConnectTo.OBRINIASpecBook)
             {
-                return AppSettings.SpecbookUrl;
+                return GalriVan.AppSettings.SpecbookUrl;
                 
             }
             else if (connectTo == ConnectTo.OBRINIASelfHost)
@@ -763,17 +780,17 @@ namespace QUANOVAN
 
                 if (call == WSCalls.GetDWGSync || call == WSCalls.GetMfrTItemBlock)
                 {
-                    return AppSettings.OfflineServerUrl;
+                    return GalriVan.AppSettings.OfflineServerUrl;
                 }
                 else
                 {
-                    return AppSettings.InstallServerUrl;
+                    return GalriVan.AppSettings.InstallServerUrl;
                 }
             }
             else if (connectTo == ConnectTo.OBRINIADownload)
             {
 
-                return AppSettings.InstallMirrorUrl;
+                return GalriVan.AppSettings.InstallMirrorUrl;
             }
             return null;
         }
