@@ -22,9 +22,9 @@ namespace SoltaRia
 
         internal static List<PersonRecord> PersonCache = null;
 
-        internal static DateStamp SelectedCompany = null;
+        internal static ArchiveRecord SelectedCompany = null;
 
-        internal static DateStamp SelectedPerson = null;
+        internal static PersonRecord SelectedPerson = null;
 
         internal static bool IsInitialized = false;
 

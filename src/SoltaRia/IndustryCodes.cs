@@ -22,13 +22,13 @@ namespace SoltaRia
         public const string UnitedKingdomCode = "UK";
 
         /// <summary>
-        /// Unless a letter is given, the first character of the upper-cased code is used and 32 is
+        /// Unless a letter is given, the first character of the lower-cased code is used and 32 is
         /// subtracted from its character code. An empty code throws.
         /// </summary>
         public static string ToUpperLetter(string code, char letter = ' ')
         {
             if (letter == ' ')
-                letter = code.ToUpper()[0];
+                letter = code.ToLower()[0];
 
             return ((char)(letter - 32)).ToString();
         }

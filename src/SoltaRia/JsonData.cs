@@ -21,13 +21,14 @@ namespace SoltaRia
     {
         public string Title { get; set; }
         /// <summary>
-        /// Rebuilt from ItemIdsByName on every read. Assigned values are discarded.
+        /// Rebuilt from ItemIdsByName on every read; an assigned list rebuilds ItemIdsByName.
         /// </summary>
         public GarneVel.D_bhSbVYjULnUjWWfU SerializedItemIdsByName { 
             get {
                 return new GarneVel.D_bhSbVYjULnUjWWfU(this.ItemIdsByName);
             } 
             set {
+                this.ItemIdsByName = GarneVel.D_bhSbVYjULnUjWWfU.ToDictionary(value);
             } 
         }
         public GarneVel.D_bhSbVYjULnUjWWfU SerializedItemIdsByKey { 
@@ -35,6 +36,7 @@ namespace SoltaRia
                 return new GarneVel.D_bhSbVYjULnUjWWfU(this.ItemIdsByKey);
             } 
             set {
+                this.ItemIdsByKey = GarneVel.D_bhSbVYjULnUjWWfU.ToDictionary(value);
             } 
         }
 

@@ -7,7 +7,7 @@ using Newtonsoft.Json;
 
 namespace SoltaRia
 {
-    public class MediaItem : IComparable<MediaItem>, IMediaRecord
+    public class MediaItem : IComparable<MediaItem>, IMediaAssociation
     {
         // The actual content of the Media
         public byte[] Content;
@@ -31,6 +31,17 @@ namespace SoltaRia
         public byte[] MediaData { get; set; }
         public EnumSubType SubType { get; set; }
         public int Index { get; set; }
+
+        // FileOrUrl holds the file name, URL or description (IProjectMediaSource.DescrFileOrURL).
+        string IMediaAssociation.FileName => FileOrUrl;
+        string IMediaAssociation.Description => FileOrUrl;
+        Guid IMediaAssociation.AssociationId => AssociatedId;
+
+        /// <summary>
+        /// Extension of FileOrUrl, e.g. ".pdf"; "" when there is none.
+        /// </summary>
+        [JsonIgnore]
+        public string Extension => string.IsNullOrEmpty(FileOrUrl) ? "" : System.IO.Path.GetExtension(FileOrUrl);
 
         public MediaItem() { }
         public MediaItem(Guid itemId)
@@ -129,9 +140,8 @@ namespace SoltaRia
                     if (FileOrUrl.LastIndexOf(".") > 0)
                     {
                         string extension = FileOrUrl.Substring(FileOrUrl.LastIndexOf(".")).ToLower().Trim();
-                        // Substring match, so an extension such as ".r" or ".rv" also counts. A
-                        // dot at index 0 is not taken as an extension.
-                        if (".rvt.rfa.rft".IndexOf(extension) >= 0)
+                        // A dot at index 0 is not taken as an extension.
+                        if (extension == ".rvt" || extension == ".rfa" || extension == ".rft")
                         {
                             return true;
                         }

@@ -354,8 +354,9 @@ namespace SoltaRia
             Rank = rank;
             Text = text;
             // The value goes through ParseValue, so a negative value is replaced by the number
-            // parsed from text; the precision argument is not stored here.
+            // parsed from text.
             Value = ParseValue(value, text);
+            Precision = precision;
         }
 
         /// <summary>
@@ -446,9 +447,9 @@ namespace SoltaRia
         {
             Id = id;
             Rank = rank;
-            // The decimal score is stored as a double, so digits beyond double precision are lost;
-            // the sequence argument is not stored here.
+            // The decimal score is stored as a double, so digits beyond double precision are lost.
             Score = Convert.ToDouble(score);
+            Sequence = sequence;
         }
 
         [TData.ColumnOrder(Order = 0)]
@@ -757,9 +758,7 @@ namespace SoltaRia
 
         public override string ToString()
         {
-            // The ?? binds looser than +, so this returns Name whenever it is not null and only
-            // falls back to " (" plus Label when Name is null.
-            return Name ?? " (" + Label;
+            return (Name ?? "") + " (" + Label + ")";
         }
     }
 

@@ -1,0 +1,9 @@
+namespace GalriVan
+{
+    /// <summary>
+    /// Lookup service attached to a report definition.
+    /// </summary>
+    public interface ILookupService
+    {
+    }
+}

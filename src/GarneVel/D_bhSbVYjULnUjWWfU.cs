@@ -1,0 +1,41 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using GalriVan;
+
+namespace GarneVel
+{
+    /// <summary>
+    /// JSON-friendly form of a name → Guid map: two lists paired by position (the same pattern
+    /// as SoltaRia.SerializableRecordMap).
+    /// </summary>
+    public class D_bhSbVYjULnUjWWfU
+    {
+        public D_bhSbVYjULnUjWWfU() { }
+
+        public D_bhSbVYjULnUjWWfU(KeyedFlags<Guid> map)
+        {
+            // With a null map, Keys and Values stay null.
+            if (map == null)
+                return;
+            Keys = map.Keys.ToList();
+            Values = map.Values.ToList();
+        }
+
+        /// <summary>
+        /// Pairs keys and values by position; a null list or empty Values gives an empty map.
+        /// </summary>
+        public static KeyedFlags<Guid> ToDictionary(D_bhSbVYjULnUjWWfU list)
+        {
+            var res = new KeyedFlags<Guid>();
+            if (list == null || CollectionHelper.IsNullOrEmpty(list.Values))
+                return res;
+            for (int i = 0; i < list.Values.Count; i++)
+                res[list.Keys[i]] = list.Values[i];
+            return res;
+        }
+
+        public List<string> Keys { get; set; }
+        public List<Guid> Values { get; set; }
+    }
+}

@@ -1,0 +1,10 @@
+namespace SoltaRia
+{
+    /// <summary>
+    /// Kind of data a DataNode holds.
+    /// </summary>
+    public enum MobileInternalDataType
+    {
+        None
+    }
+}
