@@ -8,5 +8,7 @@ namespace SoltaRia
         public byte[] Content { get; set; }
         public string Title { get; set; }
         public string Location { get; set; }
+        public string MimeType { get; set; }
+        public string Description { get; set; }
     }
 }
