@@ -303,7 +303,7 @@ namespace SoltaRia
                         // empty, or that repeats the name of a stored category, is skipped.
                         if (category.Key.StartsWith("User Category ") && Int32.TryParse(category.Key.Substring(14), out aCatIndex) && !GalriVan.StringHelper.IsNullOrEmpty(category.Value) && !aFinalList.ContainsKey(category.Value))
                         {
-                            var aCat = new CategoryItem();
+                            var aCat = new CategoryItem(this);
                             aCat.Name = category.Value;
                             aCat.IsUserDefined = true;
                             aTemp.Add(aCat);
@@ -315,6 +315,58 @@ namespace SoltaRia
                 // each time. Changes made to its elements are not kept between reads.
                 return aTemp.OrderBy(d => d.Name).ToList();
             }
+        }
+
+        /// <summary>
+        /// Hands this store to every group and category, fills the lookups from Entries, Groups and
+        /// Categories, clears the selections and makes this store the Instance. An entry is listed
+        /// under its group (MrkMfrSeq) and under each of its non-zero categories; one with no
+        /// category goes under NoCategory.
+        /// </summary>
+        public void Load()
+        {
+            EntryList = Entries ?? new List<QuoteEntry>();
+            SelectedGroups = new List<PricingGroup>();
+            SelectedCategories = new List<CategoryItem>();
+            GroupsById = new Dictionary<int, PricingGroup>();
+            CategoriesById = new Dictionary<int, CategoryItem>();
+            EntriesByGroup = new Dictionary<int, List<QuoteEntry>>();
+            EntriesByCategory = new Dictionary<int, List<QuoteEntry>>();
+            AllGroups = new List<PricingGroup>();
+            GroupLookup = new Dictionary<PricingGroup, PricingGroup>();
+            AllCategories = new List<CategoryItem>();
+            NoCategory._store = this;
+            foreach (var group in Groups ?? new List<PricingGroup>())
+            {
+                group._store = this;
+                GroupsById[group.GroupId] = group;
+                GroupLookup[group] = group;
+                AllGroups.Add(group);
+            }
+            foreach (var category in Categories ?? new List<CategoryItem>())
+            {
+                category._store = this;
+                CategoriesById[category.Id] = category;
+                AllCategories.Add(category);
+            }
+            foreach (var entry in EntryList)
+            {
+                AddTo(EntriesByGroup, entry.MrkMfrSeq, entry);
+                var categoryIds = new[] { entry.MrkCatSeqMain, entry.MrkCatSeqExtra1, entry.MrkCatSeqExtra2, entry.MrkCatSeqExtra3, entry.MrkCatSeqExtra4, entry.MrkCatSeqExtra5, entry.MrkCatSeqExtra6, entry.MrkCatSeqExtra7, entry.MrkCatSeqExtra8, entry.MrkCatSeqExtra9, entry.MrkCatSeqExtra10 }.Where(id => id != 0).Distinct().ToList();
+                if (categoryIds.Count == 0)
+                    categoryIds.Add(NoCategory.Id);
+                foreach (var id in categoryIds)
+                    AddTo(EntriesByCategory, id, entry);
+            }
+            Instance = this;
+        }
+
+        private static void AddTo(Dictionary<int, List<QuoteEntry>> map, int key, QuoteEntry entry)
+        {
+            List<QuoteEntry> list;
+            if (!map.TryGetValue(key, out list))
+                map[key] = list = new List<QuoteEntry>();
+            list.Add(entry);
         }
 
         public void RefreshCategoryFlags()
@@ -356,7 +408,16 @@ namespace SoltaRia
 
     public class CategoryItem : ITreeItem
     {
-        private CategoryStore _store;
+        internal CategoryStore _store;
+
+        public CategoryItem()
+        {
+        }
+
+        public CategoryItem(CategoryStore store)
+        {
+            _store = store;
+        }
 
         [JsonIgnore]
         public bool IsUserDefined;
@@ -489,7 +550,7 @@ namespace SoltaRia
     {
         public string DisplayLabel;
 
-        private CategoryStore _store;
+        internal CategoryStore _store;
 
         internal bool isSelected;
 
@@ -520,8 +581,8 @@ namespace SoltaRia
         }
 
         /// <summary>
-        /// _store is set only through this constructor. The parameterless constructor leaves it
-        /// null, and members that use the store would then throw.
+        /// _store is set through this constructor or by CategoryStore.Load. Without either,
+        /// members that use the store throw.
         /// </summary>
         public PricingGroup(CategoryStore store, CaseRecord record = null)
         {

@@ -21,8 +21,10 @@ namespace SoltaRia
     {
         public string Title { get; set; }
         /// <summary>
-        /// Rebuilt from ItemIdsByName on every read; an assigned list rebuilds ItemIdsByName.
+        /// Rebuilt from ItemIdsByName on every read; an assigned list rebuilds ItemIdsByName. Replace
+        /// makes the JSON reader hand a new list to the setter instead of filling the getter's copy.
         /// </summary>
+        [JsonProperty(ObjectCreationHandling = ObjectCreationHandling.Replace)]
         public GarneVel.D_bhSbVYjULnUjWWfU SerializedItemIdsByName { 
             get {
                 return new GarneVel.D_bhSbVYjULnUjWWfU(this.ItemIdsByName);
@@ -31,6 +33,7 @@ namespace SoltaRia
                 this.ItemIdsByName = GarneVel.D_bhSbVYjULnUjWWfU.ToDictionary(value);
             } 
         }
+        [JsonProperty(ObjectCreationHandling = ObjectCreationHandling.Replace)]
         public GarneVel.D_bhSbVYjULnUjWWfU SerializedItemIdsByKey { 
             get {
                 return new GarneVel.D_bhSbVYjULnUjWWfU(this.ItemIdsByKey);
@@ -41,6 +44,7 @@ namespace SoltaRia
         }
 
         //Convert from/to list object
+        [JsonProperty(ObjectCreationHandling = ObjectCreationHandling.Replace)]
         public SerializableRecordMap SerializedRecords { 
             get {
                 return new SerializableRecordMap(this.Records);

@@ -29,7 +29,7 @@ namespace SoltaRia
         private int _level;
         private string _domain = AppInfo.DefaultDomain;
         private string _effectiveConnectionName;
-        private bool _isDemo;
+        private bool _isDemo = true;
         private string _note;
         private List<ProjectGrant> _projects;
         private EnumAuthorization _authorization;

@@ -1,0 +1,112 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using GalriVan;
+using Newtonsoft.Json;
+using QuoteNetDBEntity;
+using SoltaRia;
+using Xunit;
+
+namespace QuoteNet.Tests
+{
+    public class CatalogTests
+    {
+        // Job 5: workspace state saved to JSON and read back with its record maps.
+        [Fact]
+        public void WorkspaceStateRoundTripsThroughJsonWithItsMaps()
+        {
+            Guid a = Guid.NewGuid(), b = Guid.NewGuid(), r = Guid.NewGuid();
+            var state = new WorkspaceState
+            {
+                Title = "Kitchen",
+                ItemIdsByName = new KeyedFlags<Guid> { { "Sink", a }, { "sink", b } },
+                ItemIdsByKey = new KeyedFlags<Guid> { { "K1", b } },
+                Records = new Dictionary<Guid, StoredRecord> { { r, new StoredRecord { Id = r, Kind = 2, Code = "ABC", Label = "Sink", Count = 3 } } }
+            };
+
+            string json = JsonConvert.SerializeObject(state);
+            var back = JsonConvert.DeserializeObject<WorkspaceState>(json);
+
+            Assert.Equal("Kitchen", back.Title);
+            Assert.Equal(a, back.ItemIdsByName["Sink"]);
+            Assert.Equal(b, back.ItemIdsByName["sink"]);
+            Assert.Equal(b, Assert.Single(back.ItemIdsByKey).Value);
+            Assert.Equal("2 ABC Sink 3", back.Records[r].ToString());
+        }
+
+        [Fact]
+        public void WorkspaceStateWithoutMapsReadsBackEmptyMaps()
+        {
+            var back = JsonConvert.DeserializeObject<WorkspaceState>(JsonConvert.SerializeObject(new WorkspaceState()));
+            Assert.Empty(back.ItemIdsByName);
+            Assert.Empty(back.ItemIdsByKey);
+            Assert.Empty(back.Records);
+        }
+
+        // Job 6: the user session with roles and grants; a reset or new session is a demo session.
+        [Fact]
+        public void UserSessionSignsInWithRolesAndGrantsAndResetsToDemo()
+        {
+            var session = new UserSession(true);
+            Guid firstId = session.SessionId;
+            Assert.True(session.IsDemo);
+            Assert.Equal(EnumAuthorization.Demo, session.Authorization);
+            Assert.Equal(SQSessionStatus.Anonymous, session.Status);
+            Assert.Equal("User User", session.GetDisplayName());
+
+            Guid project = Guid.NewGuid();
+            int changes = session.ChangeCount;
+            session.UserName = "ann";
+            session.IsDemo = false;
+            session.Authorization = EnumAuthorization.PowerUser;
+            session.Roles = new List<Role> { new Role { Id = Guid.NewGuid(), Name = "Estimator", IsDefault = true } };
+            session.Projects = new List<ProjectGrant> { new ProjectGrant { ProjectId = project, UserId = session.UserId, AccessLevel = 2 } };
+            session.PackedItems = new List<ulong> { 0x0000000300020001UL };
+            Assert.Equal(changes + 5, session.ChangeCount);
+
+            var back = JsonConvert.DeserializeObject<UserSession>(JsonConvert.SerializeObject(session));
+            Assert.False(back.IsDemo);
+            Assert.Equal("Estimator", back.Roles.Single().DisplayName);
+            Assert.Equal(2, back.Projects.Single(p => p.ProjectId == project).AccessLevel);
+            Assert.Equal(new object[] { (ushort)2, 3 }, session.ItemTable[1]);
+
+            session.Reset(false);
+            Assert.True(session.IsDemo);
+            Assert.Equal(EnumAuthorization.Demo, session.Authorization);
+            Assert.Null(session.Roles);
+            Assert.Null(session.Projects);
+            Assert.NotEqual(firstId, session.SessionId);
+        }
+
+        [Fact]
+        public void NewSessionIsAnonymousDemoAndKeepsItThroughJson()
+        {
+            var session = new UserSession();
+            Assert.True(session.IsDemo);
+            Assert.Equal(EnumAuthorization.Demo, session.Authorization);
+            Assert.Equal(SQSessionStatus.Anonymous, session.Status);
+            Assert.True(JsonConvert.DeserializeObject<UserSession>(JsonConvert.SerializeObject(session)).IsDemo);
+        }
+
+        // Job 7: industry codes and labelled values.
+        [Fact]
+        public void IndustryCodesGiveUpperAndLowerLetters()
+        {
+            Assert.Equal("F", IndustryCodes.FrenchCodeUpper);
+            Assert.Equal("E", IndustryCodes.EnglishCodeUpper);
+            Assert.Equal("u", IndustryCodes.UnitedStatesCodeLower);
+            Assert.Equal("k", IndustryCodes.UnitedKingdomCodeLower);
+            Assert.Equal("U", IndustryCodes.ToUpperLetter(IndustryCodes.UnitedStatesCode));
+            Assert.Equal(1 << 29, IndustryCodes.IndustryBit30);
+        }
+
+        [Fact]
+        public void LabeledValueTextLeavesOutEmptyParts()
+        {
+            Assert.Equal("Door (3) A X1 n", new LabeledValue("Door", 3, "", "n", "A", "X1").ToString());
+            Assert.Equal("Door X1", new LabeledValue("Door", 0, "X1").ToString());
+            Assert.Equal("n A", new LabeledValue("", 0, "", "n", "A", "").Summary);
+            Assert.Equal(typeof(LabeledValue).FullName, new LabeledValue("", 0, "", "n", "", "").ToString());
+        }
+    }
+}
