@@ -263,7 +263,7 @@ namespace QuoteNetDBEntity
                     // Only the first non-deleted warranty entry counts, and deleted entries are
                     // skipped.
                     var File = MediaItems.Where(m => !m.IsDeleted && m.MediaType == EnumMediaType.Warranty).FirstOrDefault();
-                    if (File != null) return File.Content;
+                    if (File != null) return File.Preview;
                 }
                 return null;
             }

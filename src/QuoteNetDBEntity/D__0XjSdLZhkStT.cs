@@ -531,7 +531,7 @@ namespace QuoteNetDBEntity
         public System.Byte[] RowVersion {get; set;}
 
         [Newtonsoft.Json.JsonIgnore]
-        public virtual Group Group {get;set;}
+        public virtual PersonEntity Group {get;set;}
         
         public GroupMember()
         {

@@ -15,7 +15,7 @@ namespace QuoteNetDBEntity
              // media must not be null, or this throws before any field is set.
              MediaId = media.MediaId;
              MediaType = media.MediaType;
-             Extension = media.Extension;
+             Extension = System.IO.Path.GetExtension(media.FileOrUrl);
 
              IsArchived = false;
             if (media.IsArchived == true)
@@ -42,6 +42,8 @@ namespace QuoteNetDBEntity
             get { return _content; } 
             set  {  _content = value;  } 
         }
+        public bool IsArchived { get; set; }
+        public bool IsModified { get; set; }
         private byte[] _thumbnail ;
         public byte[] Thumbnail 
         {

@@ -222,7 +222,7 @@ namespace QuoteNetDBEntity
         {
             this.LinkedRecords = new List<PriceRule>();
             this.Contacts = new List<Friendship>();
-            this.Documents = new List<DocumentRecord>();
+            this.Documents = new List<PersonEntity>();
             this.Memos = new List<AssemblyItem>();
         }
 
@@ -523,7 +523,7 @@ namespace QuoteNetDBEntity
         [Required]
         public virtual CaseRecord OwnerAccount { get; set; }
         [Collection]
-        public virtual IList<DocumentRecord> Documents { get; set; }
+        public virtual IList<PersonEntity> Documents { get; set; }
         [Collection]
         public virtual IList<AssemblyItem> Memos { get; set; }
 
@@ -593,7 +593,7 @@ namespace QuoteNetDBEntity
                 {
                     // Every read rewrites IsExported on every document, deleted ones included, so
                     // reading this property changes the documents.
-                    foreach (DocumentRecord document in this.Documents)
+                    foreach (PersonEntity document in this.Documents)
                     {
                         // The same IsExported rule appears in all three document lists, so they
                         // must be changed together. True only when Revision is 0, the access mode
@@ -616,7 +616,7 @@ namespace QuoteNetDBEntity
                     }
                     // Sorting runs after filtering, so the comparer only ever sees non-deleted
                     // documents.
-                    items.Sort(new DocumentListItemComparer());
+                    items.Sort(new PersonListBoxItemComparer());
                 }
                 return items;
             }
@@ -631,7 +631,7 @@ namespace QuoteNetDBEntity
                 List<System.Windows.Controls.ListBoxItem> items = new List<System.Windows.Controls.ListBoxItem>();
                 if (this.Documents != null)
                 {
-                    foreach (DocumentRecord document in this.Documents)
+                    foreach (PersonEntity document in this.Documents)
                     {
                         if (document.Revision == 0 && eAM != EnumAccessMode.EditPublic && document.QuoteId != SoltaRia.AppInfo.UserId)
                             document.IsExported = true;
@@ -646,7 +646,7 @@ namespace QuoteNetDBEntity
                             items.Add(item);
                         }
                     }
-                    items.Sort(new DocumentListItemComparer());
+                    items.Sort(new PersonListBoxItemComparer());
                 }
                 return items;
             }
@@ -661,7 +661,7 @@ namespace QuoteNetDBEntity
                 List<System.Windows.Controls.ListBoxItem> items = new List<System.Windows.Controls.ListBoxItem>();
                 if (this.Documents != null)
                 {
-                    foreach (DocumentRecord document in this.Documents)
+                    foreach (PersonEntity document in this.Documents)
                     {
                         if (document.Revision == 0 && eAM != EnumAccessMode.EditPublic && document.QuoteId != SoltaRia.AppInfo.UserId)
                             document.IsExported = true;
@@ -679,7 +679,7 @@ namespace QuoteNetDBEntity
                             }
                         }
                     }
-                    items.Sort(new DocumentListItemComparer());
+                    items.Sort(new PersonListBoxItemComparer());
                 }
                 return items;
             }

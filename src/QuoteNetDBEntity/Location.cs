@@ -82,8 +82,8 @@ namespace QuoteNetDBEntity {
 			Contacts = new List<QND.Dimension>();
 			Emails = new List<QND.DimensionDetail>();
 			Calls = new List<QND.QuoteSummary>();
-			Meetings = new List<QND.Meeting>();
-			Tasks = new List<QND.TaskItem>();
+			Meetings = new List<QND.ExtraRemark>();
+			Tasks = new List<QND.WashMethod>();
 			Products = new List<QND.BuildingFloor>();
 			QuoteNotes = new List<QND.QuoteNote>();
 			Conditions = new List<QND.Installation>();
@@ -391,9 +391,9 @@ namespace QuoteNetDBEntity {
 		[KC.Collection]
 		public virtual IList<QND.QuoteSummary> Calls { get; set; }
 		[KC.Collection]
-		public virtual IList<QND.Meeting> Meetings { get; set; }
+		public virtual IList<QND.ExtraRemark> Meetings { get; set; }
 		[KC.Collection]
-		public virtual IList<QND.TaskItem> Tasks { get; set; }
+		public virtual IList<QND.WashMethod> Tasks { get; set; }
 		[KC.Collection]
 		public virtual IList<QND.BuildingFloor> Products { get; set; }
 		/// <summary>

@@ -91,6 +91,9 @@ namespace QuoteNetDBEntity
         [JsonIgnore]
         public virtual CaseRecord Owner { get; set; }
 
+        [JsonIgnore]
+        public string BatchData { get; set; }
+
         /// <summary>
         /// A typed view over MediaTypeCode, left out of JSON so the value is serialized only once,
         /// as the byte. A stored code with no matching enum member reads back as an unnamed enum

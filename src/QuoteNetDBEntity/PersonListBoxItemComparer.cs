@@ -17,8 +17,8 @@ namespace QuoteNetDBEntity
         {
             // Both items must hold a Person; a null x or y, or other Content, leaves a null here
             // and the LastName read throws.
-            Person first = x.Content as Person;
-            Person second = y.Content as Person;
+            PersonEntity first = x.Content as PersonEntity;
+            PersonEntity second = y.Content as PersonEntity;
             // The "NewPerson" marker sorts after everyone; two markers compare equal.
             if (first.LastName == "NewPerson")
             {

@@ -88,6 +88,12 @@ namespace QuoteNetDBEntity
         public static int RowVersionLength = 8;
         public byte[] RowVersion { get; set; }
 
+        /// <summary>
+        /// Read by the quote rows of this group whose own Priority is unset.
+        /// </summary>
+        [JsonIgnore]
+        public int Priority { get; set; }
+
         #region DataLinkControl
         /// <summary>
         /// 报价基础表

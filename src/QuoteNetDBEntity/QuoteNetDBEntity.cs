@@ -322,7 +322,7 @@ namespace QuoteNetDBEntity {
         /// to this class's lengths, for example TypeCode to 2 characters, and dates get the
         /// base-date fallback. Numeric values go through Convert.ToDecimal.
         /// </summary>
-        public ChangeOrder(Guid id, QuoteLine line) {
+        public ChangeOrder(Guid id, SoltaRia.QuoteLine line) {
             Id = id;
             Level = line.Quantity;
             Kind = line.LineType;
@@ -334,7 +334,7 @@ namespace QuoteNetDBEntity {
             Discount = Convert.ToDecimal(line.Retail);
             Tax = Convert.ToDecimal(line.Tax);
             Surcharge = Convert.ToDecimal(line.Surcharge);
-            Fee = Convert.ToDecimal(line.Fee);
+            Fee = Convert.ToDecimal(line.Freight);
             Adjustment = Convert.ToDecimal(line.Total);
             Memo = line.Label;
             Terms = line.Description;
@@ -520,15 +520,15 @@ namespace QuoteNetDBEntity {
         public QuoteNote() {
         }
         /// <summary>
-        /// Throws NullReferenceException if source or source.Text is null.
+        /// Throws NullReferenceException if source or source.Label is null.
         /// </summary>
         public QuoteNote(Guid id, KeyedName source) {
             Id = id;
-            GroupId = source.GroupId;
+            GroupId = source.OwnerId;
             Category = source.Name;
             // Line breaks are removed before the 256-character cut, so they do not use up any of
             // the length.
-            Text = source.Text.Replace(Environment.NewLine, "");
+            Text = source.Label.Replace(Environment.NewLine, "");
             // Cleared after every property has been assigned, so a note built from a source starts
             // out not dirty.
             IsDirty = false;

@@ -15,18 +15,18 @@ namespace QuoteNetDBEntity
 		#region 追加実装
 		/// <summary>
 		/// 本フィールドは、未設定の場合、親エンティティの値を取る。
-		/// （<see cref="ItemDetailEntity.Ordinal" /> 参照）。
+		/// （<see cref="ItemDetailEntity.DisplayOrder" /> 参照）。
 		/// </summary>
 		public int Ordinal
 		{
 			get {
 				// Only a positive value counts as set. Zero or a negative value falls back to the
-				// parent quote's Ordinal, or to 0 when no quote is attached, so assigning 0 clears
+				// parent quote's DisplayOrder, or to 0 when no quote is attached, so assigning 0 clears
 				// an explicit ordinal.
 				if (_ordinal > 0) {
 					return _ordinal;
 				} else if (Quote != null) {
-					return Quote.Ordinal;
+					return Quote.DisplayOrder;
 				} else {
 					return 0;
 				}

@@ -1,0 +1,9 @@
+namespace QuoteNetDBEntity
+{
+    /// <summary>
+    /// An item an IItemProvider lists and holds as its current choice.
+    /// </summary>
+    public interface iܖĻǇᛠᚯ
+    {
+    }
+}
