@@ -21,24 +21,30 @@ namespace SoltaRia
     {
         public string Title { get; set; }
         /// <summary>
-        /// Rebuilt from ItemIdsByName on every read. Assigned values are discarded.
+        /// Rebuilt from ItemIdsByName on every read; an assigned list rebuilds ItemIdsByName. Replace
+        /// makes the JSON reader hand a new list to the setter instead of filling the getter's copy.
         /// </summary>
+        [JsonProperty(ObjectCreationHandling = ObjectCreationHandling.Replace)]
         public GarneVel.D_bhSbVYjULnUjWWfU SerializedItemIdsByName { 
             get {
                 return new GarneVel.D_bhSbVYjULnUjWWfU(this.ItemIdsByName);
             } 
             set {
+                this.ItemIdsByName = GarneVel.D_bhSbVYjULnUjWWfU.ToDictionary(value);
             } 
         }
+        [JsonProperty(ObjectCreationHandling = ObjectCreationHandling.Replace)]
         public GarneVel.D_bhSbVYjULnUjWWfU SerializedItemIdsByKey { 
             get {
                 return new GarneVel.D_bhSbVYjULnUjWWfU(this.ItemIdsByKey);
             } 
             set {
+                this.ItemIdsByKey = GarneVel.D_bhSbVYjULnUjWWfU.ToDictionary(value);
             } 
         }
 
         //Convert from/to list object
+        [JsonProperty(ObjectCreationHandling = ObjectCreationHandling.Replace)]
         public SerializableRecordMap SerializedRecords { 
             get {
                 return new SerializableRecordMap(this.Records);
