@@ -116,8 +116,8 @@ namespace ServiceStub
         }
 
         /// <summary>
-        /// Sends the reply, raw-deflated when the client accepts "zip" (the client's name for deflate)
-        /// or deflate.
+        /// Sends the reply; a successful one is raw-deflated when the client accepts "zip" (the
+        /// client's name for deflate) or deflate.
         /// </summary>
         static void Reply(HttpListenerContext context, byte[] data, string contentType, int status = 200)
         {
@@ -125,7 +125,7 @@ namespace ServiceStub
             response.StatusCode = status;
             response.ContentType = contentType;
             string accept = context.Request.Headers["Accept-Encoding"] ?? "";
-            if (accept.IndexOf("zip", StringComparison.OrdinalIgnoreCase) >= 0 || accept.IndexOf("deflate", StringComparison.OrdinalIgnoreCase) >= 0)
+            if (status == 200 && (accept.IndexOf("zip", StringComparison.OrdinalIgnoreCase) >= 0 || accept.IndexOf("deflate", StringComparison.OrdinalIgnoreCase) >= 0))
             {
                 var ms = new MemoryStream();
                 using (var deflate = new DeflateStream(ms, CompressionMode.Compress, true)) deflate.Write(data, 0, data.Length);
