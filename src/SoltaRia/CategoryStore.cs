@@ -293,9 +293,9 @@ namespace SoltaRia
                     }
                 }
 
-                if (AppConfig.Settings.HasUserCategories)
+                if (AppConfig.Settings.HasCategoryRenames)
                 {
-                    foreach (KeyValuePair<string, string> category in AppConfig.Settings.CategoryLabels)
+                    foreach (KeyValuePair<string, string> category in AppConfig.Settings.RenameCategories)
                     {
                         int aCatIndex;
                         // Only keys of the form "User Category " followed by an integer are used.

@@ -197,9 +197,9 @@ namespace SoltaRia
 
         public KeyedFlags<string> MapManufacturers()
         {
-            // This is the shared static map itself, so the overrides below are written into
-            // AQMfrMap for every caller.
-            KeyedFlags<string> output = AQMfrMap;
+            // A copy of the shared built-in map, so the overrides below do not change AQMfrMap.
+            KeyedFlags<string> output = new KeyedFlags<string>();
+            foreach (var e in AQMfrMap) output[e.Key] = e.Value;
             if (StringHelper.IsEmpty(MapUserManufacturers))
             {
                 return output;

@@ -111,9 +111,19 @@ namespace SoltaRia
             }
             catch (System.Exception y)
             {
-                MessageBox.Show("WFP functions require access to the folder " + GetDataStoreFolder() + ", cannot continue: " + y.Message, "Access failure");
+                ShowAccessFailure("WFP functions require access to the folder " + GetDataStoreFolder() + ", cannot continue: " + y.Message);
                 return false;
             }
+        }
+
+        /// <summary>
+        /// Kept apart, so EnsureFolder also compiles where WPF is absent (Mono): the WPF assembly
+        /// is loaded only when the message is shown.
+        /// </summary>
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        private static void ShowAccessFailure(string message)
+        {
+            MessageBox.Show(message, "Access failure");
         }
 
         public static void DeleteFile(string fileName)

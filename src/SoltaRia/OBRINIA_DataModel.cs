@@ -414,7 +414,7 @@ namespace SoltaRia
             // Only updates the cached field; the list itself comes from the configuration value,
             // not from this result.
             RefreshBalloonStyles();
-            var list = AppConfig.BᡝᙤᛀᐚÌඹ.Split(new[] { '|' }).ToList<string>();
+            var list = SettingsViewModel.BalloonTypeOptions.Split(new[] { '|' }).ToList<string>();
             var text = list.FirstOrDefault((string x) => x.Equals("None"));
             list.Remove(text);
             var list2 = new List<string>();
@@ -458,20 +458,20 @@ namespace SoltaRia
             }
             else
             {
-                text = AppConfig.BᡝᙤᛀᐚÌඹ;
+                text = SettingsViewModel.BalloonTypeOptions;
             }
             return text;
         }
 
         /// <summary>
-        /// Unit names are matched case-sensitively, so metres must be "M" here even though
-        /// UnitNames lists "m". Anything else, including inches, yields "0".
+        /// Unit names are matched case-sensitively, as UnitNames lists them. Anything else,
+        /// including inches, yields "0".
         /// </summary>
         public string ScaleFactor
         {
             get
             {
-                var unit = AppConfig.Sᕝᦤᵣඹ.Bᡝᙤᛀᛤᔩ;
+                var unit = AppConfig.Settings.BalloonUnit;
                 if (unit != null)
                 {
                     switch (unit)
@@ -480,7 +480,7 @@ namespace SoltaRia
                             return "25.4";
                         case "cm":
                             return "2.54";
-                        case "M":
+                        case "m":
                             return "0.0254";
                     }
                 }
@@ -502,7 +502,7 @@ namespace SoltaRia
         {
             get
             {
-                var scale = AppConfig.Sᕝᦤᵣඹ.Bᡝᙤᛀŷᡝศ;
+                var scale = AppConfig.Settings.BalloonScale;
                 if (scale != null)
                 {
                     switch (scale)
@@ -522,19 +522,19 @@ namespace SoltaRia
                     }
                 }
                 // A null scale setting skips the switch but throws here.
-                var num = AppConfig.Sᕝᦤᵣඹ.Bᡝᙤᛀŷᡝศ.IndexOf(":");
+                var num = AppConfig.Settings.BalloonScale.IndexOf(":");
                 // The colon must follow at least one character; a leading colon or no colon
                 // returns "0".
                 if (num > 0)
                 {
-                    var s = AppConfig.Sᕝᦤᵣඹ.Bᡝᙤᛀŷᡝศ.Substring(0, num);
+                    var s = AppConfig.Settings.BalloonScale.Substring(0, num);
                     var num2 = 0;
                     if (int.TryParse(s, out num2))
                     {
                         // Inches and unknown unit names keep the factor 1, so "50:1" in inches
                         // gives "50".
                         var num3 = 1f;
-                        var unit = AppConfig.Sᕝᦤᵣඹ.Bᡝᙤᛀᛤᔩ;
+                        var unit = AppConfig.Settings.BalloonUnit;
                         if (unit != null)
                         {
                             switch (unit)
@@ -545,7 +545,7 @@ namespace SoltaRia
                                 case "cm":
                                     num3 = 2.54f;
                                     break;
-                                case "M":
+                                case "m":
                                     num3 = 0.0254f;
                                     break;
                             }

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Reflection;
-using System.Windows.Media;
 using System.Xml.Serialization;
 using GalriVan;
 
@@ -244,10 +243,11 @@ namespace SoltaRia
         public int NapkinSketchDimensionColor { get; set; } = 255;
 
         /// <summary>
-        /// A WPF brush kept as a setting; it defaults to Brushes.Black.
+        /// The sketch background as WPF colour text (ColorConverter form, "#AARRGGBB"); it defaults
+        /// to black. Kept as text, as a WPF brush neither serializes nor loads without WPF.
         /// </summary>
         [XmlElement]
-        public SolidColorBrush BackgroundColor { get; set; } = Brushes.Black;
+        public string BackgroundColor { get; set; } = "#FF000000";
 
         [XmlElement]
         public bool NapkinLeftMousePanning { get; set; }

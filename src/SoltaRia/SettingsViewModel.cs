@@ -92,17 +92,16 @@ namespace SoltaRia
         public bool LogEnabled;
 
         /// <summary>
-        /// Works out the settings folder on first use and caches it in SettingsFolder. The entry
-        /// assembly must be managed, because GetEntryAssembly returns null otherwise and the
-        /// Location access throws. A folder set from outside before the first call is used as it
-        /// is.
+        /// Works out the settings folder on first use and caches it in SettingsFolder. Without a
+        /// managed entry assembly (a native host, a test runner) the application base folder is
+        /// used. A folder set from outside before the first call is used as it is.
         /// </summary>
         public string GetSettingsFilePath(string fileName)
         {
             if (SettingsFolder == null)
             {
-                string location = Assembly.GetEntryAssembly().Location;
-                SettingsFolder = StringHelper.LeftOfLast(location, "\\", true, true, false, StringComparison.CurrentCulture);
+                string location = Assembly.GetEntryAssembly()?.Location ?? AppDomain.CurrentDomain.BaseDirectory;
+                SettingsFolder = StringHelper.LeftOfLast(location, System.IO.Path.DirectorySeparatorChar.ToString(), true, true, false, StringComparison.CurrentCulture);
             }
             // Plain concatenation adds no separator. SettingsFolder must already end with the path
             // separator, or the file name is glued onto the folder name.
@@ -1138,7 +1137,7 @@ namespace SoltaRia
         }
 
         /// <summary>
-        /// Only an exact, case-sensitive "Inch" or an empty value counts as inches. The four unit
+        /// Only an exact, case-sensitive "in" or an empty value counts as inches. The four unit
         /// checks test disjoint values, so at most one is true. For any other stored value, all
         /// four are false.
         /// </summary>
@@ -1146,12 +1145,17 @@ namespace SoltaRia
         {
             get
             {
-                return StringHelper.IsEmptyString(PersonalConfig.BalloonUnit) || PersonalConfig.BalloonUnit == "Inch";
+                return StringHelper.IsEmptyString(PersonalConfig.BalloonUnit) || PersonalConfig.BalloonUnit == "in";
             }
             set
             {
             }
         }
+
+        /// <summary>
+        /// Inch balloons take fractional scales such as 1/4", the metric units ratios such as 100:1.
+        /// </summary>
+        public bool Imperial => BalloonUnitIsInch;
 
         public bool BalloonUnitIsMm
         {
@@ -1179,7 +1183,7 @@ namespace SoltaRia
         {
             get
             {
-                return PersonalConfig.BalloonUnit == "M";
+                return PersonalConfig.BalloonUnit == "m";
             }
             set
             {
@@ -1734,6 +1738,28 @@ namespace SoltaRia
         protected LocalSettings LocalConfig = new LocalSettings();
         private string defaultNumberTextOptions = "Open Number|Spare Number|N.I.C.|Existing|By Owner|By KEC|By Others";
 
+        /// <summary>
+        /// Reads back each store that has a saved file in the settings folder. A folder given here
+        /// is used as it is; null takes the executable's folder.
+        /// </summary>
+        public SettingsViewModel(string settingsFolder = null)
+        {
+            SettingsFolder = settingsFolder;
+            CompanyConfig = LoadSettings(CompanySettingsPath, CompanyConfig);
+            PersonalConfig = LoadSettings(PersonalSettingsPath, PersonalConfig);
+            LocalConfig = LoadSettings(ProgramSettingsPath, LocalConfig);
+            IsLoaded = true;
+        }
+
+        private static T LoadSettings<T>(string settingsFilePath, T settings) where T : XMLSettings
+        {
+            if (!LocalFileStore.FileExists(settingsFilePath))
+            {
+                return settings;
+            }
+            return XMLSettings.Create<T>(Encoding.UTF8.GetString(LocalFileStore.ReadCachedFile(settingsFilePath)));
+        }
+
         #endregion // Misc.
 
         #region Save Settings
@@ -1760,9 +1786,9 @@ namespace SoltaRia
         /// </summary>
         private void SaveSettings(string settingsFilePath, XMLSettings settings)
         {
-            if (FileHelper.FileExists(settingsFilePath))
+            if (LocalFileStore.FileExists(settingsFilePath))
             {
-                FileHelper.DeleteFile(settingsFilePath);
+                LocalFileStore.DeleteFile(settingsFilePath);
             }
             // Serialization happens only after the old file is gone. An empty result skips writing
             // altogether.
@@ -1772,7 +1798,7 @@ namespace SoltaRia
                 // Encoding.UTF8.GetBytes emits no byte order mark, so the file is UTF-8 without a
                 // BOM.
                 byte[] bytes = Encoding.UTF8.GetBytes(s);
-                FileHelper.SaveFile(settingsFilePath, bytes);
+                LocalFileStore.SaveFile(settingsFilePath, bytes);
             }
         }
         #endregion

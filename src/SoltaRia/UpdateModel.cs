@@ -322,7 +322,7 @@ WOODSTON,Wood Stone";
                     content = System.Text.Encoding.UTF8.GetString(data, 0, data.Length);
                 // Loading any embedded template other than KCLATLST makes it the remembered
                 // default template.
-                if (resourceFile != "KCLATLST.TXT" && resourceFile != DefaultTemplate)
+                if (resourceFile != "KCLATLST" && resourceFile != DefaultTemplate)
                     DefaultTemplate = resourceFile;
             }
             else if (File.Exists(resourceFile))
@@ -676,7 +676,7 @@ WOODSTON,Wood Stone";
        public void SetUserHeaderText()
         {
             //update the header text for user-defined columns
-            string[] values = AppConfig.Sᕝᦤᵣඹ.GᕝଓÅĂǰĀᕤ().Split(new string[] { Environment.NewLine }, StringSplitOptions.None);
+            string[] values = AppConfig.Settings.GetUserFieldLabelsText().Split(new string[] { Environment.NewLine }, StringSplitOptions.None);
             // A user column is renamed only while its header text still equals the name with every
             // space turned into '?'. So a header the user has already edited is left alone.
             if (values.Count() > 0 &&
