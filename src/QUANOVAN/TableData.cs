@@ -259,7 +259,7 @@ namespace QUANOVAN
             {
                 // Check to see if the names exists in our table (we need to crate it if
                 // it's the first row).
-                if (row == 0) AddColumn(-1, c.Name.ToString());
+                if (row == 0 && this[c.Name.ToString()] == null) AddColumn(-1, c.Name.ToString());
                 Column col = this[c.Name.ToString()];
                 if (c.HasElements == false)
                 {
@@ -323,7 +323,7 @@ namespace QUANOVAN
                         {
                             // Simple nested values are sanitized here, unlike top-level values,
                             // which are stored as read.
-                            table2.AddColumn(-1, xn.Name.ToString()).Values.Add(SortHelper.Sanitize(xn.Value.ToString()));
+                            (table2[xn.Name.ToString()] ?? table2.AddColumn(-1, xn.Name.ToString())).Values.Add(SortHelper.Sanitize(xn.Value.ToString()));
                         }
                     }
 

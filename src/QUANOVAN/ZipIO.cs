@@ -290,8 +290,7 @@ namespace QUANOVAN
         public object Build(ImportLog log, TableData row, ImportType importType, int index)
         {
             // With no rows of its own but a parent row, this builds exactly one instance, and
-            // children inherit the same index that was passed in. Children must not be null on
-            // this path.
+            // children inherit the same index that was passed in.
             if (RowCount == 0 && ParentRow != null)
             {
                 if (TargetType == null)
@@ -307,6 +306,7 @@ namespace QUANOVAN
                     ((IBuildHook)CurrentInstance).OnBuild(this, importType);
                 }
                 //Do child properties.
+                if (Children != null)
                 foreach (ObjectMapping child in Children)
                 {
                     if (this.ParentRow != null)
@@ -317,7 +317,11 @@ namespace QUANOVAN
                 }
                 if (CurrentInstance is IImportable)
                 {
-                    ((IImportable)CurrentInstance).OnBuildCompleted(this, importType);
+                    ((IImportable)CurrentInstance).AfterImport(this, importType);
+                }
+                if (CurrentInstance is IImportable2)
+                {
+                    ((IImportable2)CurrentInstance).AfterImport(this, importType);
                 }
                 return CurrentInstance;
             }
@@ -384,7 +388,11 @@ namespace QUANOVAN
 
                 if (CurrentInstance is IImportable)
                 {
-                    ((IImportable)CurrentInstance).OnBuildCompleted(this, importType);
+                    ((IImportable)CurrentInstance).AfterImport(this, importType);
+                }
+                if (CurrentInstance is IImportable2)
+                {
+                    ((IImportable2)CurrentInstance).AfterImport(this, importType);
                 }
 
                 // An indexed build returns its single instance without adding it to Instances.

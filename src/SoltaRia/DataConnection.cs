@@ -38,7 +38,7 @@ namespace SoltaRia
 		public Guid Id;
 		public int Position;
 
-		bool GalriVan.IValidatable.Validate()
+		bool GalriVan.IValidatable.IsValid()
 		{
 			return Validate();
 		}
@@ -158,7 +158,7 @@ namespace SoltaRia
 				return OverrideDetail;
 			}
 		}
-		bool IUtilityHolder.IsDetailed
+		bool IUtilityHolder.UseDraft
 		{
 			get
 			{
@@ -228,7 +228,7 @@ namespace SoltaRia
 		}
 
 		/// <summary>
-		/// Code, Quantity, Rank and Weight are stored in the record's Name, Width, Rank and Depth.
+		/// Code, Quantity, Rank and Weight are stored in the record's Name, Width, UnitPrice and Depth.
 		/// Reads prefer the active record, and writes update both it and the local field.
 		/// </summary>
 		[TData.ColumnOrder(Order = 0)]
@@ -238,7 +238,7 @@ namespace SoltaRia
 		public int Quantity { get { if (HasDetail) return ActiveDetail.Width; return quantity; } set { if (HasDetail) ActiveDetail.Width = value; quantity = value; } }
 		int quantity;
 		[TData.ColumnOrder(Order = 2)]
-		public int Rank { get { if (HasDetail) return ActiveDetail.Rank; return rank; } set { if (HasDetail) ActiveDetail.Rank = value; rank = value; } }
+		public int Rank { get { if (HasDetail) return ActiveDetail.UnitPrice; return rank; } set { if (HasDetail) ActiveDetail.UnitPrice = value; rank = value; } }
 		int rank;
 		[TData.ColumnOrder(Order = 3)]
 		public int Weight { get { if (HasDetail) return ActiveDetail.Depth; return weight; } set { if (HasDetail) ActiveDetail.Depth = value; weight = value; } }

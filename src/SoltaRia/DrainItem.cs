@@ -45,7 +45,7 @@ namespace SoltaRia
                 Model = value;
             }
         }
-        Boolean IValidatable.Validate()
+        Boolean IValidatable.IsValid()
         {
             return Validate();
         }
@@ -207,7 +207,7 @@ namespace SoltaRia
             }
         }
 
-        Boolean IUtilityHolder.UseOverride
+        Boolean IUtilityHolder.UseDraft
         {
             get
             {
@@ -230,16 +230,16 @@ namespace SoltaRia
                 return (OverrideEntity != null && !UseOverride ? false : true);
             }
         }
-        void QUANOVAN.IImportable2.OnImported(QUANOVAN.ObjectMapping mapping, QUANOVAN.ImportType importType)
+        void QUANOVAN.IImportable2.AfterImport(QUANOVAN.ObjectMapping mapping, QUANOVAN.ImportType importType)
         {
             QuoteSheet quoteSheet = mapping.ParentInstance as QuoteSheet;
             if (quoteSheet != null)
             {
                 // The item joins the sheet's DrainItems only when Validate returns false. The list
-                // is created on first use, and the "Direct" tag sets IsDirect before the add.
+                // is created on first use, and a mapping named "Direct" sets IsDirect before the add.
                 if (!Validate())
                 {
-                    if (mapping.Tag == "Direct")
+                    if (mapping.Name == "Direct")
                     {
                         IsDirect = true;
                     }

@@ -93,7 +93,7 @@ namespace SoltaRia
 			}
 		}
 
-		bool IValidatable.Validate()
+		bool IValidatable.IsValid()
 		{
 			return Validate();
 		}
@@ -443,7 +443,7 @@ namespace SoltaRia
 			}
 		}
 
-		bool IUtilityHolder.IsOverridden
+		bool IUtilityHolder.UseDraft
 		{
 			get
 			{
@@ -560,7 +560,7 @@ namespace SoltaRia
 		{
 			if (values != null && values.Length == 13)
 			{
-				Array.Copy(values, 0, values, 0, 12);
+				Array.Copy(values, 1, values, 0, 12);
 			}
 			Book = book;
 			if (values == null)
@@ -663,7 +663,7 @@ namespace SoltaRia
 			{
 				if (HasBase)
 				{
-					return Convert.ToSingle(ActiveEntity.Kw);
+					return Convert.ToSingle(ActiveEntity.Maximum);
 				}
 				return _kw;
 			}
@@ -671,7 +671,7 @@ namespace SoltaRia
 			{
 				if (HasBase)
 				{
-					ActiveEntity.Kw = value;
+					ActiveEntity.Maximum = value;
 				}
 				_kw = value;
 			}
@@ -684,7 +684,7 @@ namespace SoltaRia
 			{
 				if (HasBase)
 				{
-					return Convert.ToSingle(ActiveEntity.Hp);
+					return Convert.ToSingle(ActiveEntity.Average);
 				}
 				return _hp;
 			}
@@ -692,7 +692,7 @@ namespace SoltaRia
 			{
 				if (HasBase)
 				{
-					ActiveEntity.Hp = value;
+					ActiveEntity.Average = value;
 				}
 				_hp = value;
 			}
@@ -726,7 +726,7 @@ namespace SoltaRia
 			{
 				if (HasBase)
 				{
-					return ActiveEntity.Poles;
+					return ActiveEntity.Axis;
 				}
 				return _poles;
 			}
@@ -734,7 +734,7 @@ namespace SoltaRia
 			{
 				if (HasBase)
 				{
-					ActiveEntity.Poles = Convert.ToByte(value);
+					ActiveEntity.Axis = Convert.ToByte(value);
 				}
 				_poles = value;
 			}
@@ -747,7 +747,7 @@ namespace SoltaRia
 			{
 				if (HasBase)
 				{
-					return ActiveEntity.Circuits;
+					return ActiveEntity.Direction;
 				}
 				return _circuits;
 			}
@@ -755,7 +755,7 @@ namespace SoltaRia
 			{
 				if (HasBase)
 				{
-					ActiveEntity.Circuits = Convert.ToByte(value);
+					ActiveEntity.Direction = Convert.ToByte(value);
 				}
 				_circuits = value;
 			}

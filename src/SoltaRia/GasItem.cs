@@ -15,7 +15,7 @@ namespace SoltaRia {
         internal QuoteSheet Document;
         QuoteSheet IUtilityHolder.Utility { get { return Document; } set { Document = value; } }
 
-        bool IValidatable.Validate() => Validate();
+        bool IValidatable.IsValid() => Validate();
         /// <summary>
         /// Returns true only when the line is blank: any positive Gas value, or any non-empty unit,
         /// label or code, makes it false. A zero or negative value with an empty unit still counts
@@ -149,11 +149,11 @@ namespace SoltaRia {
 
 		EntityBase IUtilityHolder.SourceSymbol { get { return Original; } }
 		EntityBase IUtilityHolder.TargetSymbol { get { return Edited; } }
-		bool IUtilityHolder.EditedEnabled { get { return EditedEnabled; } set { EditedEnabled = value; } }
+		bool IUtilityHolder.UseDraft { get { return EditedEnabled; } set { EditedEnabled = value; } }
 		[JsonIgnore]
 		public bool IsSynced { get { return (Edited == null || EditedEnabled); } }
 
-		void IImportable2.OnImported(ObjectMapping mapping, ImportType importType)
+		void IImportable2.AfterImport(ObjectMapping mapping, ImportType importType)
 		{
 			if (mapping.ParentInstance is QuoteSheet sheet)
 			{

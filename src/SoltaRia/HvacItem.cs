@@ -39,7 +39,7 @@ namespace SoltaRia
 		public Guid Id;
 		public int Position;
 
-		bool GalriVan.IValidatable.Validate()
+		bool GalriVan.IValidatable.IsValid()
 		{
 			return Validate();
 		}
@@ -185,7 +185,7 @@ namespace SoltaRia
 				return OverrideDetail;
 			}
 		}
-		bool IUtilityHolder.IsDetailed
+		bool IUtilityHolder.UseDraft
 		{
 			get
 			{
@@ -295,14 +295,14 @@ namespace SoltaRia
 		}
 
 		[TData.ColumnOrder(Order = 0)]
-		public float Airflow { get { return airflow; } set { airflow = value; airflowCode = value.ToString(); } }
+		public float Airflow { get { return airflow; } set { airflow = value; AirflowCode = value.ToString(); } }
 		float airflow;
 		/// <summary>
-		/// Length, Height and Depth are stored in the record's Length, Power and Voltage. Reads
+		/// Length, Height and Depth are stored in the record's Pressure, Power and Voltage. Reads
 		/// prefer the record, and writes go to both the record and the local field.
 		/// </summary>
 		[TData.ColumnOrder(Order = 1)]
-		public float Length { get { if (HasDetail) return Convert.ToSingle(ActiveDetail.Length); return length; } set { if (HasDetail) ActiveDetail.Length = value; length = value; } }
+		public float Length { get { if (HasDetail) return Convert.ToSingle(ActiveDetail.Pressure); return length; } set { if (HasDetail) ActiveDetail.Pressure = value; length = value; } }
 		float length;
 		[TData.ColumnOrder(Order = 2)]
 		public float Height { get { if (HasDetail) return Convert.ToSingle(ActiveDetail.Power); return height; } set { if (HasDetail) ActiveDetail.Power = value; height = value; } }

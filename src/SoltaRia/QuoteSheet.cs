@@ -5,6 +5,7 @@ using GalriVan;
 using QUANOVAN;
 using System.Xml.Linq;
 using TData;
+using ValidationException = System.ComponentModel.DataAnnotations.ValidationException;
 
 namespace SoltaRia
 {
@@ -21,13 +22,13 @@ namespace SoltaRia
         #region Properties
 
         [ColumnOrder(Order = 0)]
-        public CsvRecord JobInfo { get; set; }
+        public JobInfo JobInfo { get; set; }
 
         [ColumnOrder(Order = 1)]
-        public List<UserField> UserFields { get; set; }
+        public List<QuoteSheetCodedRemark> UserFields { get; set; }
 
         [ColumnOrder(Order = 2)]
-        public List<Remark> Remarks { get; set; }
+        public List<QuoteSheetRemark> Remarks { get; set; }
 
         [ColumnOrder(Order = 3)]
         public List<ElectricalItem> ElectricalItems { get; set; }
@@ -279,99 +280,99 @@ namespace SoltaRia
                     // become "X" only when their text is exactly "Y".
                     return Join(ElectricalItems, e => new[]
                     {
-                        Clean(e.AmpsText),
-                        Clean(e.KwText),
-                        Clean(e.HpText),
-                        Clean(e.VoltsText),
-                        Clean(e.PhaseText),
-                        Clean(e.HertzText),
-                        e.DecText == "Y" ? "X" : "",
-                        e.CordPlugText == "Y" ? "X" : "",
-                        Clean(e.NemaText),
-                        Clean(e.AfhText),
-                        Clean(e.AchText),
-                        e.RoughIn ?? ""
+                        Clean(e.AmpsDisplay),
+                        Clean(e.KwDisplay),
+                        Clean(e.HpDisplay),
+                        Clean(e.LabelDisplay),
+                        Clean(e.PolesDisplay),
+                        Clean(e.CircuitsDisplay),
+                        e.EnabledFlag == "Y" ? "X" : "",
+                        e.LockedFlag == "Y" ? "X" : "",
+                        Clean(e.NoteDisplay),
+                        Clean(e.RatingDisplay),
+                        Clean(e.DeratingDisplay),
+                        e.Tag ?? ""
                     });
                 case "gas":
                     return Join(GasItems, g => new[]
                     {
-                        Clean(g.SizeText),
-                        Clean(g.MbtuhText),
-                        Clean(g.AfhText),
-                        Clean(g.AchText),
-                        g.RoughIn ?? ""
+                        Clean(g.Gas1Display),
+                        Clean(g.Gas4Display),
+                        Clean(g.Gas2Display),
+                        Clean(g.Gas3Display),
+                        g.Code ?? ""
                     });
                 // Water and drain rows are split by IsHot and IsDirect; hot water adds a GPH
                 // column, so hot rows have five fields and cold rows four.
                 case "cold water":
                     return Join(WaterItems.Where(t => !t.IsHot).ToList(), w => new[]
                     {
-                        Clean(w.SizeText),
-                        Clean(w.AfhText),
-                        Clean(w.AchText),
-                        w.RoughIn ?? ""
+                        Clean(w.AmountText),
+                        Clean(w.PressureText),
+                        Clean(w.TemperatureText),
+                        w.Code ?? ""
                     });
                 case "direct drain":
                     return Join(DrainItems.Where(t => t.IsDirect).ToList(), d => new[]
                     {
-                        Clean(d.SizeText),
-                        Clean(d.AfhText),
-                        Clean(d.AchText),
-                        d.RoughIn ?? ""
+                        Clean(d.PrimaryLevelText),
+                        Clean(d.SecondaryLevelText),
+                        Clean(d.TertiaryLevelText),
+                        d.Code ?? ""
                     });
                 case "hot water":
                     return Join(WaterItems.Where(t => t.IsHot).ToList(), w => new[]
                     {
-                        Clean(w.SizeText),
-                        Clean(w.GphText),
-                        Clean(w.AfhText),
-                        Clean(w.AchText),
-                        w.RoughIn ?? ""
+                        Clean(w.AmountText),
+                        Clean(w.DepthText),
+                        Clean(w.PressureText),
+                        Clean(w.TemperatureText),
+                        w.Code ?? ""
                     });
                 case "hvac makeup":
-                    return Join(HvacItems.Where(t => t.IsMakeup).ToList(), h => new[]
+                    return Join(HvacItems.Where(t => t.IsMakeUp).ToList(), h => new[]
                     {
-                        Clean(h.DuctSizeText),
-                        Clean(h.CfmText),
-                        Clean(h.SpwgText),
+                        Clean(h.AirflowText),
+                        Clean(h.LengthText),
                         Clean(h.HeightText),
-                        h.RoughIn ?? ""
+                        Clean(h.DepthText),
+                        h.Label ?? ""
                     });
                 case "hvac exhaust":
-                    return Join(HvacItems.Where(t => !t.IsMakeup).ToList(), h => new[]
+                    return Join(HvacItems.Where(t => !t.IsMakeUp).ToList(), h => new[]
                     {
-                        Clean(h.DuctSizeText),
-                        Clean(h.CfmText),
-                        Clean(h.SpwgText),
+                        Clean(h.AirflowText),
+                        Clean(h.LengthText),
                         Clean(h.HeightText),
-                        h.RoughIn ?? ""
+                        Clean(h.DepthText),
+                        h.Label ?? ""
                     });
                 case "indirect drain":
                     return Join(DrainItems.Where(t => !t.IsDirect).ToList(), d => new[]
                     {
-                        Clean(d.SizeText),
-                        Clean(d.AfhText),
-                        Clean(d.AchText),
-                        d.RoughIn ?? ""
+                        Clean(d.PrimaryLevelText),
+                        Clean(d.SecondaryLevelText),
+                        Clean(d.TertiaryLevelText),
+                        d.Code ?? ""
                     });
                 // Steam inlet rows carry LB/HR and PSIG (six fields); return rows have four.
                 case "steam in":
                     return Join(SteamItems.Where(t => t.IsInlet).ToList(), s => new[]
                     {
-                        Clean(s.SizeText),
-                        Clean(s.LbhrText),
-                        Clean(s.PsigText),
-                        Clean(s.AfhText),
-                        Clean(s.AchText),
-                        s.RoughIn ?? ""
+                        Clean(s.StartValueDisplay),
+                        Clean(s.PressureInDisplay),
+                        Clean(s.PressureOutDisplay),
+                        Clean(s.EndValueDisplay),
+                        Clean(s.MidValueDisplay),
+                        s.Code ?? ""
                     });
                 case "steam return":
                     return Join(SteamItems.Where(t => !t.IsInlet).ToList(), s => new[]
                     {
-                        SortHelper.TrimZerosSafe(s.SizeText),
-                        Clean(s.AfhText),
-                        Clean(s.AchText),
-                        s.RoughIn ?? ""
+                        SortHelper.TrimZerosSafe(s.StartValueDisplay),
+                        Clean(s.EndValueDisplay),
+                        Clean(s.MidValueDisplay),
+                        s.Code ?? ""
                     });
                 default:
                     return "";
@@ -498,7 +499,8 @@ namespace SoltaRia
         /// <summary>
         /// Writes every utility group to pParent. Owner and UtilityOverride are set on each item
         /// before BuildItemText runs through ExportItemList, so the summary text sees the
-        /// overrides.
+        /// overrides. An override edited on a row that XmlSettings does not hold yet is first
+        /// stored there under the row's key.
         /// </summary>
         public void AppendToXml(XElement pParent, bool pIncludeUserData = false)
         {
@@ -506,7 +508,7 @@ namespace SoltaRia
             if (Remarks != null)
             {
                 string label = "";
-                foreach (Remark item in Remarks)
+                foreach (QuoteSheetRemark item in Remarks)
                 {
                     // Category remarks are written under their own name and skip the shared Add;
                     // unknown remark types are skipped entirely.
@@ -559,8 +561,11 @@ namespace SoltaRia
                 foreach (ElectricalItem _i in ElectricalItems)
                 {
                     if (XmlSettings != null)
-                        _i.UtilityOverride = XmlSettings.GetUtilOverrideElectric(_i.ItemKey, true);
-                    _i.Owner = this;
+                    {
+                        StoreOverride(XmlSettings.CatalogOverridesElectric, _i.Electric, o => XmlSettings.Update(o, _i.Index));
+                        _i.Electric = XmlSettings.GetUtilOverrideElectric(_i.Index, true);
+                    }
+                    _i.Book = this;
                 }
                 ExportItemList(pParent, "electrical");
 
@@ -570,20 +575,20 @@ namespace SoltaRia
                 {
                     XElement _e = new XElement("ElecItem");
                     if (pIncludeUserData)
-                        AddElement(_e, "Elec.User", ei.IsUserDefined);
-                    AddElement(_e, "Elec.Amps", ei.AmpsText);
-                    AddElement(_e, "Elec.KW", ei.KwText);
-                    AddElement(_e, "Elec.HP", ei.HpText);
-                    AddElement(_e, "Elec.Volts", ei.VoltsText);
-                    AddElement(_e, "Elec.Phase", ei.PhaseText);
-                    AddElement(_e, "Elec.Hertz", ei.HertzText);
-                    AddElement(_e, "Elec.DEC", ei.DecText);
-                    AddElement(_e, "Elec.CordPlug", ei.CordPlugText);
-                    AddElement(_e, "Elec.NEMA", ei.NemaText);
-                    AddElement(_e, "Elec.AFH", ei.AfhText);
-                    AddElement(_e, "Elec.ACH", ei.AchText);
-                    AddElement(_e, "Elec.RoughIn", ei.RoughIn);
-                    AddElement(_e, "Elec.BTU", ei.BtuText);
+                        AddElement(_e, "Elec.User", ei.IsOverridden);
+                    AddElement(_e, "Elec.Amps", ei.AmpsDisplay);
+                    AddElement(_e, "Elec.KW", ei.KwDisplay);
+                    AddElement(_e, "Elec.HP", ei.HpDisplay);
+                    AddElement(_e, "Elec.Volts", ei.LabelDisplay);
+                    AddElement(_e, "Elec.Phase", ei.PolesDisplay);
+                    AddElement(_e, "Elec.Hertz", ei.CircuitsDisplay);
+                    AddElement(_e, "Elec.DEC", ei.EnabledFlag);
+                    AddElement(_e, "Elec.CordPlug", ei.LockedFlag);
+                    AddElement(_e, "Elec.NEMA", ei.NoteDisplay);
+                    AddElement(_e, "Elec.AFH", ei.RatingDisplay);
+                    AddElement(_e, "Elec.ACH", ei.DeratingDisplay);
+                    AddElement(_e, "Elec.RoughIn", ei.Tag);
+                    AddElement(_e, "Elec.BTU", ei.PositionDisplay);
                     _colE.Add(_e);
                 }
                 if (!CollectionHelper.IsValid(_colE))
@@ -598,8 +603,11 @@ namespace SoltaRia
                 foreach (WaterItem np_item in WaterItems)
                 {
                     if (XmlSettings != null)
-                        np_item.UtilityOverride = XmlSettings.GetUtilOverrideWater(np_item.ItemKey, true, np_item.IsHot);
-                    np_item.Owner = this;
+                    {
+                        StoreOverride(XmlSettings.CatalogOverridesWater, np_item.OverrideWater, o => XmlSettings.Update(o, np_item.IsHot, np_item.Position));
+                        np_item.OverrideWater = XmlSettings.GetUtilOverrideWater(np_item.Position, true, np_item.IsHot);
+                    }
+                    np_item.SheetRef = this;
                 }
 
                 ExportItemList(pParent, "hot water");
@@ -623,13 +631,13 @@ namespace SoltaRia
                         _hos = "Cold.";
                     }
                     if (pIncludeUserData)
-                        AddElement(_hc, _hos + "User", np_item.IsUserDefined);
-                    AddElement(_hc, _hos + "Size", np_item.SizeText);
+                        AddElement(_hc, _hos + "User", np_item.UseDraft);
+                    AddElement(_hc, _hos + "Size", np_item.AmountText);
                     if (np_item.IsHot)
-                        AddElement(_hc, _hos + "GPH", np_item.GphText);
-                    AddElement(_hc, _hos + "AFH", np_item.AfhText);
-                    AddElement(_hc, _hos + "ACH", np_item.AchText);
-                    AddElement(_hc, _hos + "RoughIn", np_item.RoughIn);
+                        AddElement(_hc, _hos + "GPH", np_item.DepthText);
+                    AddElement(_hc, _hos + "AFH", np_item.PressureText);
+                    AddElement(_hc, _hos + "ACH", np_item.TemperatureText);
+                    AddElement(_hc, _hos + "RoughIn", np_item.Code);
 
                     if (np_item.IsHot)
                         _colHWRaw.Add(_hc);
@@ -650,8 +658,11 @@ namespace SoltaRia
                 foreach (DrainItem sp_item in DrainItems)
                 {
                     if (XmlSettings != null)
-                        sp_item.UtilityOverride = XmlSettings.GetUtilOverride(sp_item.ItemKey, true, sp_item.IsDirect);
-                    sp_item.Owner = this;
+                    {
+                        StoreOverride(XmlSettings.CatalogOverrides, sp_item.Overrides, o => XmlSettings.Update(o, sp_item.IsDirect, sp_item.Slot));
+                        sp_item.Overrides = XmlSettings.GetUtilOverride(sp_item.Slot, true, sp_item.IsDirect);
+                    }
+                    sp_item.Model = this;
                 }
                 ExportItemList(pParent, "direct drain");
                 ExportItemList(pParent, "indirect drain");
@@ -663,8 +674,8 @@ namespace SoltaRia
                 {
                     // Override and Owner are set again here with the same calls as the loop above.
                     if (XmlSettings != null)
-                        sp_item.UtilityOverride = XmlSettings.GetUtilOverride(sp_item.ItemKey, true, sp_item.IsDirect);
-                    sp_item.Owner = this;
+                        sp_item.Overrides = XmlSettings.GetUtilOverride(sp_item.Slot, true, sp_item.IsDirect);
+                    sp_item.Model = this;
 
                     XElement _hc;
                     string _hos;
@@ -679,11 +690,11 @@ namespace SoltaRia
                         _hos = "Indirect.";
                     }
                     if (pIncludeUserData)
-                        AddElement(_hc, _hos + "User", sp_item.IsUserDefined);
-                    AddElement(_hc, _hos + "Size", sp_item.SizeText);
-                    AddElement(_hc, _hos + "AFH", sp_item.AfhText);
-                    AddElement(_hc, _hos + "ACH", sp_item.AchText);
-                    AddElement(_hc, _hos + "RoughIn", sp_item.RoughIn);
+                        AddElement(_hc, _hos + "User", sp_item.UseOverride);
+                    AddElement(_hc, _hos + "Size", sp_item.PrimaryLevelText);
+                    AddElement(_hc, _hos + "AFH", sp_item.SecondaryLevelText);
+                    AddElement(_hc, _hos + "ACH", sp_item.TertiaryLevelText);
+                    AddElement(_hc, _hos + "RoughIn", sp_item.Code);
 
                     if (sp_item.IsDirect)
                         _colDRRaw.Add(_hc);
@@ -704,8 +715,11 @@ namespace SoltaRia
                 foreach (SteamItem sp_item in SteamItems)
                 {
                     if (XmlSettings != null)
-                        sp_item.UtilityOverride = XmlSettings.GetUtilOverrideSteam(sp_item.ItemKey, true, sp_item.IsInlet);
-                    sp_item.Owner = this;
+                    {
+                        StoreOverride(XmlSettings.CatalogOverridesSteam, sp_item.Overrides, o => XmlSettings.Update(o, sp_item.IsInlet, sp_item.Index));
+                        sp_item.Overrides = XmlSettings.GetUtilOverrideSteam(sp_item.Index, true, sp_item.IsInlet);
+                    }
+                    sp_item.Network = this;
                 }
                 ExportItemList(pParent, "steam in");
                 ExportItemList(pParent, "steam return");
@@ -728,16 +742,16 @@ namespace SoltaRia
                         _hos = "Return.";
                     }
                     if (pIncludeUserData)
-                        AddElement(_hc, _hos + "User", sp_item.IsUserDefined);
-                    AddElement(_hc, _hos + "Size", sp_item.SizeText);
+                        AddElement(_hc, _hos + "User", sp_item.UseDraft);
+                    AddElement(_hc, _hos + "Size", sp_item.StartValueDisplay);
                     if (sp_item.IsInlet)
                     {
-                        AddElement(_hc, _hos + "LBHR", sp_item.LbhrText);
-                        AddElement(_hc, _hos + "PSIG", sp_item.PsigText);
+                        AddElement(_hc, _hos + "LBHR", sp_item.PressureInDisplay);
+                        AddElement(_hc, _hos + "PSIG", sp_item.PressureOutDisplay);
                     }
-                    AddElement(_hc, _hos + "AFH", sp_item.AfhText);
-                    AddElement(_hc, _hos + "ACH", sp_item.AchText);
-                    AddElement(_hc, _hos + "RoughIn", sp_item.RoughIn);
+                    AddElement(_hc, _hos + "AFH", sp_item.EndValueDisplay);
+                    AddElement(_hc, _hos + "ACH", sp_item.MidValueDisplay);
+                    AddElement(_hc, _hos + "RoughIn", sp_item.Code);
 
                     if (sp_item.IsInlet)
                         _colRRaw.Add(_hc);
@@ -759,8 +773,11 @@ namespace SoltaRia
                 foreach (GasItem gp_item in GasItems)
                 {
                     if (XmlSettings != null)
-                        gp_item.UtilityOverride = XmlSettings.GetUtilOverrideGas(gp_item.ItemKey, true);
-                    gp_item.Owner = this;
+                    {
+                        StoreOverride(XmlSettings.CatalogOverridesGas, gp_item.Overrides, o => XmlSettings.Update(o, gp_item.LineNumber));
+                        gp_item.Overrides = XmlSettings.GetUtilOverrideGas(gp_item.LineNumber, true);
+                    }
+                    gp_item.Document = this;
                 }
                 ExportItemList(pParent, "gas");
 
@@ -770,12 +787,12 @@ namespace SoltaRia
                 {
                     XElement _g = new XElement("GasItem");
                     if (pIncludeUserData)
-                        AddElement(_g, "Gas.User", gasi.IsUserDefined);
-                    AddElement(_g, "Gas.Size", gasi.SizeText);
-                    AddElement(_g, "Gas.MBTUH", gasi.MbtuhText);
-                    AddElement(_g, "Gas.AFH", gasi.AfhText);
-                    AddElement(_g, "Gas.ACH", gasi.AchText);
-                    AddElement(_g, "Gas.RoughIn", gasi.RoughIn);
+                        AddElement(_g, "Gas.User", gasi.EditedEnabled);
+                    AddElement(_g, "Gas.Size", gasi.Gas1Display);
+                    AddElement(_g, "Gas.MBTUH", gasi.Gas4Display);
+                    AddElement(_g, "Gas.AFH", gasi.Gas2Display);
+                    AddElement(_g, "Gas.ACH", gasi.Gas3Display);
+                    AddElement(_g, "Gas.RoughIn", gasi.Code);
                     _colG.Add(_g);
                 }
                 if (!CollectionHelper.IsValid(_colG))
@@ -789,8 +806,11 @@ namespace SoltaRia
                 foreach (HvacItem hv_item in HvacItems)
                 {
                     if (XmlSettings != null)
-                        hv_item.UtilityOverride = XmlSettings.GetUtilOverrideHVAC(hv_item.ItemKey, true, hv_item.IsMakeup);
-                    hv_item.Owner = this;
+                    {
+                        StoreOverride(XmlSettings.CatalogOverridesHVAC, hv_item.UtilOverride, o => XmlSettings.Update(o, hv_item.IsMakeUp, hv_item.Position));
+                        hv_item.UtilOverride = XmlSettings.GetUtilOverrideHVAC(hv_item.Position, true, hv_item.IsMakeUp);
+                    }
+                    hv_item.owner = this;
                 }
                 ExportItemList(pParent, "hvac exhaust");
                 ExportItemList(pParent, "hvac makeup");
@@ -802,7 +822,7 @@ namespace SoltaRia
                 {
                     XElement _hc;
                     string _hos;
-                    if (hv_item.IsMakeup)
+                    if (hv_item.IsMakeUp)
                     {
                         _hc = new XElement("HVMItem");
                         _hos = "HVM.";
@@ -813,15 +833,14 @@ namespace SoltaRia
                         _hos = "HVE.";
                     }
                     if (pIncludeUserData)
-                        AddElement(_hc, _hos + "User", hv_item.IsUserDefined);
-                    AddElement(_hc, _hos + "DuctSize", hv_item.DuctSizeText);
-                    AddElement(_hc, _hos + "CFM", hv_item.CfmText);
-                    AddElement(_hc, _hos + "SPWG", hv_item.SpwgText);
-                    // The AFH element of HVAC items is written from HeightText.
-                    AddElement(_hc, _hos + "AFH", hv_item.HeightText);
-                    AddElement(_hc, _hos + "RoughIn", hv_item.RoughIn);
+                        AddElement(_hc, _hos + "User", hv_item.IsDetailed);
+                    AddElement(_hc, _hos + "DuctSize", hv_item.AirflowText);
+                    AddElement(_hc, _hos + "CFM", hv_item.LengthText);
+                    AddElement(_hc, _hos + "SPWG", hv_item.HeightText);
+                    AddElement(_hc, _hos + "AFH", hv_item.DepthText);
+                    AddElement(_hc, _hos + "RoughIn", hv_item.Label);
 
-                    if (hv_item.IsMakeup)
+                    if (hv_item.IsMakeUp)
                         _colVMRaw.Add(_hc);
                     else
                         _colVERaw.Add(_hc);
@@ -836,7 +855,7 @@ namespace SoltaRia
             #region User Labels
             if (UserFields != null)
             {
-                foreach (UserField _l in UserFields)
+                foreach (QuoteSheetCodedRemark _l in UserFields)
                 {
                     // Each user field writes two elements named by its Code, so Code must form a
                     // valid XML name.
@@ -852,14 +871,14 @@ namespace SoltaRia
                 List<XElement> _colRaw = new List<XElement>();
                 foreach (DataConnection _item in DataConnections)
                 {
-                    _item.Owner = this;
+                    _item.owner = this;
                     XElement _itemX = new XElement("DataConnectionItem");
                     if (pIncludeUserData)
-                        AddElement(_itemX, "Data.User", _item.IsUserDefined);
-                    AddElement(_itemX, "Data.Connection", _item.ConnectionText);
-                    AddElement(_itemX, "Data.DedicatedCircuits", _item.DedicatedCircuitsText);
-                    AddElement(_itemX, "Data.UPS", _item.UpsText);
-                    AddElement(_itemX, "Data.EmergencyPower", _item.EmergencyPowerText);
+                        AddElement(_itemX, "Data.User", _item.IsDetailed);
+                    AddElement(_itemX, "Data.Connection", _item.CodeText);
+                    AddElement(_itemX, "Data.DedicatedCircuits", _item.QuantityText);
+                    AddElement(_itemX, "Data.UPS", _item.RankText);
+                    AddElement(_itemX, "Data.EmergencyPower", _item.WeightText);
                     _colRaw.Add(_itemX);
                 }
 
@@ -893,6 +912,15 @@ namespace SoltaRia
                     pParent.Add(new XElement("ColDimension", _colRaw));
             }
             #endregion
+        }
+        /// <summary>
+        /// Hands a row's override to pUpdate when the stored list does not hold it yet; Update
+        /// keeps it unless it is blank.
+        /// </summary>
+        void StoreOverride<T>(List<T> pStored, T pOverride, Action<T> pUpdate) where T : UtilOverrideBase
+        {
+            if (pOverride != null && (pStored == null || !pStored.Contains(pOverride)))
+                pUpdate(pOverride);
         }
         public void ExportItemList(XElement pParent, string pGroup)
         {

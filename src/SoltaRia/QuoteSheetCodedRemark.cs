@@ -21,8 +21,8 @@ namespace SoltaRia
 
         public bool UsesDraft = false;
 
-        public QuoteNetDBEntity.CodedRemarkRecord CommittedRow;
-        public QuoteNetDBEntity.CodedRemarkRecord DraftRow;
+        public QuoteNetDBEntity.WashMethod CommittedRow;
+        public QuoteNetDBEntity.WashMethod DraftRow;
 
         public bool IsActive = true;
 
@@ -33,7 +33,7 @@ namespace SoltaRia
         QuoteSheet IRemarkEntry.Owner { get { return Owner; } set { Owner = value; } }
         bool IValidatable.IsValid() { return IsValid(); }
         public bool IsValid() { return StringHelper.HasText(FallbackText); }
-        public void Reset() { CommittedRow = null; DraftRow = new QuoteNetDBEntity.CodedRemarkRecord(); UsesDraft = true; }
+        public void Reset() { CommittedRow = null; DraftRow = new QuoteNetDBEntity.WashMethod(); UsesDraft = true; }
         void IRemarkEntry.Reset( QuoteSheet sheet) { Reset(); }
         EntityBase IRemarkEntry.CommittedRow { get { return CommittedRow; } }
         EntityBase IRemarkEntry.DraftRow { get { return DraftRow; } }
@@ -63,15 +63,18 @@ namespace SoltaRia
             LookupText = lookupText;
         }
 
-        public QuoteSheetCodedRemark(QuoteSheet owner, int depth, QuoteNetDBEntity.CodedRemarkRecord row ,bool asDraft)
+        public QuoteSheetCodedRemark(QuoteSheet owner, int depth, QuoteNetDBEntity.WashMethod row ,bool asDraft)
         {
             Owner = owner;
             CommittedRow = null;
-            // With asDraft false, neither row is set here, so HasRow stays false and property
-            // values live only in the fields.
+            // With asDraft the row is the active draft; otherwise it is the saved row.
             if (asDraft)
             {
                 DraftRow = row; UsesDraft = true;
+            }
+            else
+            {
+                CommittedRow = row;
             }
 
             RemarkId = row.Id;
@@ -87,8 +90,8 @@ namespace SoltaRia
         {
             // With a lookup present, the field is never read and the shared text is returned. The
             // setter still keeps a copy in the field.
-            get { if (TextLookup != null) { return TextLookup.GetText(Code); } return _lookupText; }
-            set { if (TextLookup != null) { TextLookup.SetText(Code ,value); } _lookupText = value; }
+            get { if (TextLookup != null) { return TextLookup.GetItem(Code); } return _lookupText; }
+            set { if (TextLookup != null) { TextLookup.SetItem(Code ,value); } _lookupText = value; }
         }
 
         [TData.ColumnOrderAttribute(Order = 2)]
@@ -98,7 +101,7 @@ namespace SoltaRia
         public bool HasRow { get { return CommittedRow != null || DraftRow != null; } }
 
         [JsonIgnore]
-        public QuoteNetDBEntity.CodedRemarkRecord ActiveRow { get { return (UsesDraft == false || DraftRow == null) ? CommittedRow : DraftRow; } }
+        public QuoteNetDBEntity.WashMethod ActiveRow { get { return (UsesDraft == false || DraftRow == null) ? CommittedRow : DraftRow; } }
 
         int IComparable<QuoteSheetCodedRemark>.CompareTo(QuoteSheetCodedRemark other)
         {

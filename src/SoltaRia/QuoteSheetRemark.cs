@@ -20,8 +20,8 @@ namespace SoltaRia
         public bool IsActive = false;
 
         public bool UsesDraft = false;
-        public QuoteNetDBEntity.RemarkRecord CommittedRow;
-        public QuoteNetDBEntity.RemarkRecord DraftRow;
+        public QuoteNetDBEntity.ExtraRemark CommittedRow;
+        public QuoteNetDBEntity.ExtraRemark DraftRow;
 
         public int Sequence;
         /// <summary>
@@ -37,7 +37,7 @@ namespace SoltaRia
         /// Drops the saved row and makes a new empty draft the active row, so later writes go only
         /// to the draft.
         /// </summary>
-        public void Reset() { CommittedRow = null; DraftRow = new QuoteNetDBEntity.RemarkRecord(); UsesDraft = true; }
+        public void Reset() { CommittedRow = null; DraftRow = new QuoteNetDBEntity.ExtraRemark(); UsesDraft = true; }
         void IRemarkEntry.Reset( QuoteSheet sheet) { Reset(); }
         EntityBase IRemarkEntry.CommittedRow { get { return CommittedRow; } }
         EntityBase IRemarkEntry.DraftRow { get { return DraftRow; } }
@@ -67,7 +67,7 @@ namespace SoltaRia
             RemarkText = remarkText;
         }
 
-        public QuoteSheetRemark( QuoteSheet owner,int depth, QuoteNetDBEntity.RemarkRecord row ,bool asDraft)
+        public QuoteSheetRemark( QuoteSheet owner,int depth, QuoteNetDBEntity.ExtraRemark row ,bool asDraft)
         {
             Owner = owner;
             DraftRow = null; CommittedRow = null; UsesDraft = false;
@@ -97,7 +97,7 @@ namespace SoltaRia
         public bool HasRow { get { return CommittedRow != null || DraftRow != null; } }
 
         [JsonIgnore]
-        public QuoteNetDBEntity.RemarkRecord ActiveRow { get { return (UsesDraft == false || DraftRow == null) ? CommittedRow : DraftRow; } }
+        public QuoteNetDBEntity.ExtraRemark ActiveRow { get { return (UsesDraft == false || DraftRow == null) ? CommittedRow : DraftRow; } }
 
         int IComparable<QuoteSheetRemark>.CompareTo(QuoteSheetRemark other)
         {

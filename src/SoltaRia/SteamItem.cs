@@ -44,7 +44,7 @@ namespace SoltaRia
             UseDraft = true;
             if (sheet.XmlSettings != null)
             {
-                Overrides = sheet.XmlSettings.GetUtilOverrideSteam(-1, true);
+                Overrides = sheet.XmlSettings.GetUtilOverrideSteam(-1, true, false);
             }
         }
         EntityBase IUtilityHolder.SourceSymbol => Record;
@@ -55,7 +55,7 @@ namespace SoltaRia
         /// </summary>
         public bool IsCurrent => (Draft != null && !UseDraft) ? false : true;
 
-        bool IValidatable.Validate() => Validate();
+        bool IValidatable.IsValid() => Validate();
         /// <summary>
         /// Returns true only when every amount is zero or less and every unit and the code are
         /// empty, so true means the entry holds nothing.
@@ -243,6 +243,7 @@ namespace SoltaRia
             EndValue = Convert.ToSingle(endValue);
             MidValue = Convert.ToSingle(midValue);
             PressureIn = Convert.ToSingle(pressureIn);
+            PressureOut = Convert.ToSingle(pressureOut);
             IsInlet = (steamType == EnumSteamType.Inlet);
             Priority = priority;
         }

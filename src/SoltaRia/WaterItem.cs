@@ -62,7 +62,7 @@ namespace SoltaRia
 		public Guid Key;
 		public int Position;
 
-		bool IValidatable.Validate() { return Validate(); }
+		bool IValidatable.IsValid() { return Validate(); }
 
 		/// <summary>
 		/// Returns true only when the line holds nothing: every number zero or below and every
@@ -191,7 +191,7 @@ namespace SoltaRia
 			}
 		}
 
-		void IImportable2.OnImported(ObjectMapping mapping, ImportType importType)
+		void IImportable2.AfterImport(ObjectMapping mapping, ImportType importType)
 		{
 				var sheet = mapping.ParentInstance as QuoteSheet;
 				// Lines that Validate reports as empty are not added to the sheet. Items read

@@ -48,7 +48,7 @@ namespace SoltaRia
         [JsonIgnore]
         public short LineNumber
         {
-            get { return Record.LineNumber; }
+            get { return Record.Depth; }
         }
         [JsonIgnore]
         public string Label
@@ -67,11 +67,11 @@ namespace SoltaRia
         {
             get
             {
-                return Record.Notes;
+                return Record.Title;
             }
             set
             {
-                Record.Notes = value;
+                Record.Title = value;
             }
         }
         [JsonIgnore]
@@ -81,15 +81,15 @@ namespace SoltaRia
             {
                 // With no payments the amount reads as 0, and only the first payment is ever read
                 // or written.
-                if (Record.Payments == null || Record.Payments.Count == 0) return 0;
+                if (Record.Items == null || Record.Items.Count == 0) return 0;
 
-                return Arrays.GetAt<Payment>(Record.Payments, 0).Amount;
+                return Arrays.GetAt<Payment>(Record.Items, 0).Amount;
             }
             set
             {
-                if (Record.Payments == null) Record.Payments = new List<Payment>();
+                if (Record.Items == null) Record.Items = new List<Payment>();
 
-                if (Record.Payments.Count == 0)
+                if (Record.Items.Count == 0)
                 {
                     // Setting zero while no payment exists creates no payment, so a zero amount
                     // never adds a row.
@@ -98,13 +98,13 @@ namespace SoltaRia
 
                     // The new payment takes the line number as its method and inherits the account
                     // of the line.
-                    f.Method = Record.LineNumber;
-                    f.AccountId = Record.AccountId;
+                    f.Method = Record.Depth;
+                    f.AccountId = Record.Id;
 
                     f.Sequence = AppInfo.CurrentSequence;
-                    Record.Payments.Add(f);
+                    Record.Items.Add(f);
                 }
-                Arrays.GetAt<Payment>(Record.Payments, 0).Amount = value;
+                Arrays.GetAt<Payment>(Record.Items, 0).Amount = value;
             }
         }
     }
@@ -188,14 +188,14 @@ namespace SoltaRia
         /// Only one of the two sections is set by each constructor, and the other stays null.
         /// </summary>
         public QuoteNote PrimarySection;
-        public Product SecondarySection;
+        public QuoteNetDBEntity.Product SecondarySection;
 
         public QuoteRecordWrapper() { }
         public QuoteRecordWrapper(QuoteNote note)
         {
             PrimarySection = note;
         }
-        public QuoteRecordWrapper(Product product)
+        public QuoteRecordWrapper(QuoteNetDBEntity.Product product)
         {
             SecondarySection = product;
         }
