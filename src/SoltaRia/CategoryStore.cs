@@ -593,10 +593,10 @@ namespace SoltaRia
                 GroupTitle = record.Owner.ShortName;
                 GroupName = record.Code;
                 ExternalId = record.ExternalId;
-                GroupId = record.Summary.MrkMfrSeq;
-                Description = record.Remark;
+                GroupId = record.Summary.Grade;
+                Description = record.Description;
                 SortOrder = record.Sequence;
-                Rank = record.Owner.Rank;
+                Rank = record.Owner.DisplayOrder;
             }
         }
 
