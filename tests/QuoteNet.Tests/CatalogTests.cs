@@ -9,7 +9,7 @@ using Xunit;
 
 namespace QuoteNet.Tests
 {
-    public class CatalogTests
+    public partial class CatalogTests
     {
         // Job 5: workspace state saved to JSON and read back with its record maps.
         [Fact]
