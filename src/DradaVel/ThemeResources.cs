@@ -328,6 +328,8 @@ namespace DradaVel
             public static ImageSource ResourceImage197 => GetImage("pᙨᙬᕽùÂᏦ");
             public static ImageSource ResourceImage198 => GetImage("mᠩᦤ");
             public static ImageSource ResourceImage081 => GetImage("tᚃǂÕස");
+            public static ImageSource CheckedIcon => GetImage("CheckedIcon");
+            public static ImageSource UncheckedIcon => GetImage("UncheckedIcon");
             public static ImageSource ResourceImage199 => GetImage("lᚺᴚǃÃ");
             public static ImageSource ResourceImage082 => GetImage("rᑯěᡙᕝศ");
             public static ImageSource ResourceImage200 => GetImage("oධ");

@@ -39,8 +39,8 @@ namespace LorlaDor
             // needed.
             AssemblyPreloader.Preload(resourcePrefix, resourceNames);
 
-            InstallState.IsDirectoryCheckDisabled = args != null && args.Length > 0 && args[0].Contains("cp");
-            InstallState.IsSilentMode = args != null && args.Length > 0 && args[0].Contains("md");
+            InstallState.IsUninstallFromControlPanel = args != null && args.Length > 0 && args[0].Contains("cp");
+            InstallState.IsFromControlPanel = args != null && args.Length > 0 && args[0].Contains("md");
 
             InstallState.DetectRevitAddinPaths();
 
@@ -185,7 +185,7 @@ namespace LorlaDor
                 }
 
                 // Subscribe before the install starts so no progress message is lost.
-                InstallState.UpdateProgressHandler += UpdateProgress;
+                InstallState.UpdateProgress += UpdateProgress;
 
                 // This is deliberately not awaited (CS4014 is disabled above). No window is opened
                 // in quiet mode, so WPF never shuts down on its own, and the process ends only

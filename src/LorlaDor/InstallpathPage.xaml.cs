@@ -74,19 +74,19 @@ namespace LorlaDor {
         }
 
         private void DesktopIconCheckBox_Unchecked(object sender, RoutedEventArgs e) {
-            ObriniaInstaller.CreateStartMenuIcon = false;
-        }
-
-        private void DesktopIconCheckBox_Checked(object sender, RoutedEventArgs e) {
-            ObriniaInstaller.CreateStartMenuIcon = true;
-        }
-
-        private void StartMenuCheckBox_Unchecked(object sender, RoutedEventArgs e) {
             ObriniaInstaller.CreateDesktopShortcut = false;
         }
 
-        private void StartMenuCheckBox_Checked(object sender, RoutedEventArgs e) {
+        private void DesktopIconCheckBox_Checked(object sender, RoutedEventArgs e) {
             ObriniaInstaller.CreateDesktopShortcut = true;
+        }
+
+        private void StartMenuCheckBox_Unchecked(object sender, RoutedEventArgs e) {
+            ObriniaInstaller.CreateStartMenuIcon = false;
+        }
+
+        private void StartMenuCheckBox_Checked(object sender, RoutedEventArgs e) {
+            ObriniaInstaller.CreateStartMenuIcon = true;
         }
 
         /// <summary>

@@ -344,7 +344,7 @@ namespace LorlaDor
 				{
 					this.backButton.Visibility = Visibility.Visible;
 
-					if (this._currentPageIndex < this._installPages.Count - 1)
+					if (this._currentPageIndex < this._uninstallPages.Count - 1)
 					{
 						this.nextButton.Visibility = Visibility.Visible;
 					}

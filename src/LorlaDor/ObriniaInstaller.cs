@@ -87,7 +87,7 @@ namespace LorlaDor
               Uninstaller.AllUsers = true;
               Uninstaller.UninstallDesktop = true;
               Uninstaller.UninstallController = true;
-              Uninstaller.RevitVersions = InstallState.GetInstalledRevitPlugins(false);
+              Uninstaller.RevitVersions = InstallState.GetInstalledRevitPlugins(true);
               Uninstaller.StartUninstall(false);
               Uninstaller.UninstallDesktop = false;
               Uninstaller.UninstallController = false;
@@ -147,7 +147,7 @@ namespace LorlaDor
         if (RevitVersions.Count > 0)
           await InstallRevitPluginsAsync();
         //add desktop icon for OBRINIA 5 Desktop
-        if (CreateDesktopShortcut)
+        if (CreateDesktopShortcut && InstallDesktop)
         {
           InstallState.UpdateProgress.Invoke("Creating Desktop Shortcut for OBRINIA 5 Desktop...", 0);
           string desktop = AllUsers ? 
@@ -157,7 +157,7 @@ namespace LorlaDor
           InstallState.UpdateProgress.Invoke("Desktop Shortcut for OBRINIA 5 Desktop created!", 0);
         }
         //add start menu icon for OBRINIA 5 Desktop
-        if (CreateStartMenuIcon)
+        if (CreateStartMenuIcon && InstallDesktop)
         {
           InstallState.UpdateProgress.Invoke("Creating Start Menu Icon for OBRINIA 5 Desktop...", 0);
           //Shortcut folder: In Programs folder of Start menu, create folder "OBRINIA 5"
@@ -384,6 +384,7 @@ namespace LorlaDor
         {
           string addInFilePath = InstallState.GetPluginFolder(version, AllUsers);
           string addInFile = addInFilePath + "\\OBRINIARevit" + version + ".zip";
+          Directory.CreateDirectory(addInFilePath);
           //store the binary data as file, for use with auto-updater
           try
           {

@@ -12,13 +12,13 @@ namespace LorlaDor
 			try
 			{
 				ResetProgressSteps();
-				InstallState.UĎᕡעᙴᖧᖝඹ("Uninstallation is in progress...", InstallState.CᖭÎᔦᗎᵬÎᕫ * -1.0);
+				InstallState.UpdateProgress("Uninstallation is in progress...", InstallState.CurrentProgress * -1.0);
 				if (Uninstaller.UninstallDesktop || Uninstaller.UninstallController)
 				{
-					InstallState.IᕦǊᠠᕡᙩգᕡබ = InstallState.GᕝᛠᔫᡝǂᦤᛀǬᴩᗄផõᦟᔫᏦ(Uninstaller.AllUsers);
-					if (System.IO.Directory.Exists(InstallState.IᕦǊᠠᕡᙩգᕡබ))
+					InstallState.InstallFolder = InstallState.GetInstallFolderFromRegistry(Uninstaller.AllUsers);
+					if (System.IO.Directory.Exists(InstallState.InstallFolder))
 					{
-						string text = InstallState.IᕦǊᠠᕡᙩգᕡබ;
+						string text = InstallState.InstallFolder;
 						if (!text.EndsWith("\\"))
 						{
 							text += "\\";
@@ -29,9 +29,12 @@ namespace LorlaDor
 						}
 						if (Uninstaller.UninstallDesktop)
 						{
-							InstallState.UᦞᕦǊᠠĻçᡧᙬශ = true;
+							InstallState.IsUninstallingDesktop = true;
 							string text2 = System.IO.Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, System.AppDomain.CurrentDomain.FriendlyName);
 							string text3 = System.IO.Path.Combine(System.IO.Path.GetTempPath(), System.AppDomain.CurrentDomain.FriendlyName);
+							// showThanks is false only when InstallAsync removes the install of the other
+							// scope: the running installer is then neither moved away nor ended.
+							if (showThanks)
 							try
 							{
 								if (System.IO.File.Exists(text3))
@@ -44,35 +47,38 @@ namespace LorlaDor
 							{
 							}
 							Uninstaller.UninstallDesktopApp(text);
-							Uninstaller.CleanupInstallWizard(text);
+							if (showThanks)
+							{
+								Uninstaller.CleanupInstallWizard(text);
+							}
 							Uninstaller.CleanupDataFolder(text);
 						}
 					}
-					Uninstaller.RemoveLocalAppDataFolder(string.Empty);
-					PInvokeShared.ObriniaUpdater.ClearInstallSettings(InstallState.IᕦǊᠠᕡᙩգᕡබ, Uninstaller.AllUsers);
+					Uninstaller.RemoveLocalAppDataFolder("OBRINIA5");
+					PInvokeShared.ObriniaUpdater.ClearInstallSettings(InstallState.InstallFolder, Uninstaller.AllUsers);
 					Uninstaller.RemoveProxySettings();
-					if (InstallState.IϼᦞᕦǊᠠᚺણᙴషᛀᖬᠫǬÂන)
+					if (InstallState.IsUninstallFromControlPanel)
 					{
 						Uninstaller.RemoveUninstallRegistryEntries();
 					}
 				}
 				Uninstaller.UninstallRevitPlugins();
-				InstallState.UĎᕡעᙴᖧᖝඹ("Uninstallation is complete!", InstallState.R᠓ᴞᦞᵣᗎᵬÎᕫ);
+				InstallState.UpdateProgress("Uninstallation is complete!", InstallState.MaxProgress);
 				if (showThanks)
 				{
-					InstallState.UĎᕡעᙴᖧᖝඹ("Thank you for using OBRINIA!", 0.0);
+					InstallState.UpdateProgress("Thank you for using OBRINIA!", 0.0);
 				}
 			}
 			catch (System.Exception ex)
 			{
-				InstallState.UĎᕡעᙴᖧᖝඹ("Failed to uninstall: " + ex.Message, 0.0);
+				InstallState.UpdateProgress("Failed to uninstall: " + ex.Message, 0.0);
 			}
 		}
 
 		private static void ResetProgressSteps()
 		{
-			InstallState.CᖭÎᔦᗎᵬÎᕫ = 0.0;
-			InstallState.R᠓ᴞᦞᵣᗎᵬÎᕫ = 100.0;
+			InstallState.CurrentProgress = 0.0;
+			InstallState.MaxProgress = 100.0;
 			int num = 0;
 			if (Uninstaller.UninstallDesktop)
 			{
@@ -86,83 +92,84 @@ namespace LorlaDor
 			{
 				num++;
 			}
-			InstallState.Kݢçᡧᙬխᙴᖧᖝඹ = 100.0 / (double)num;
-			InstallState.KݢᚕᔦᙴᠠᗝᗎᵬÎᕫ = (100.0 - InstallState.Kݢçᡧᙬխᙴᖧᖝඹ) / (double)num;
-			InstallState.Kݢõᦦթᓤᦟգᙴᖧᖝඹ = (100.0 - InstallState.Kݢçᡧᙬխᙴᖧᖝඹ - InstallState.KݢᚕᔦᙴᠠᗝᗎᵬÎᕫ) / (double)num;
+			InstallState.DesktopProgressStep = 100.0 / (double)num;
+			InstallState.ControllerProgressStep = (100.0 - InstallState.DesktopProgressStep) / (double)num;
+			InstallState.PluginProgressStep = (100.0 - InstallState.DesktopProgressStep - InstallState.ControllerProgressStep) / (double)num;
 		}
 
 		private static void UninstallDesktopApp(string installDir)
 		{
-			InstallState.UĎᕡעᙴᖧᖝඹ("Uninstalling OBRINIA 5 Desktop...", 0.0);
+			InstallState.UpdateProgress("Uninstalling OBRINIA 5 Desktop...", 0.0);
 			string text = "OBRINIA5.exe";
 			bool flag = System.AppDomain.CurrentDomain.FriendlyName.Equals("obrinia5.exe", System.StringComparison.CurrentCultureIgnoreCase);
 			if (!flag)
 			{
-				InstallState.Kᠥաᙴùᕫ(text);
+				InstallState.KillProcess(text);
 				Thread.Sleep(1000);
 			}
 			IWshRuntimeLibrary.WshShell wshShell = (IWshRuntimeLibrary.WshShell)System.Activator.CreateInstance(System.Runtime.InteropServices.Marshal.GetTypeFromCLSID(new System.Guid("72C24DD5-D70A-438B-8A42-98424B88AFB8")));
 			string text2 = Uninstaller.AllUsers ? (System.Environment.GetFolderPath(System.Environment.SpecialFolder.CommonDesktopDirectory) + "\\OBRINIA56.lnk") : (System.Environment.GetFolderPath(System.Environment.SpecialFolder.DesktopDirectory) + "\\OBRINIA56.lnk");
-			if (InstallState.TᏦçÀÈᴁÀ(text2))
+			if (InstallState.TryDeleteFile(text2))
 			{
-				InstallState.UĎᕡעᙴᖧᖝඹ("Deleted " + text2 + "...", 0.0);
+				InstallState.UpdateProgress("Deleted " + text2 + "...", 0.0);
 			}
-			string text3 = System.IO.Path.Combine(System.IO.Path.Combine(Uninstaller.AllUsers ? System.Environment.GetFolderPath(System.Environment.SpecialFolder.CommonStartMenu) : System.Environment.GetFolderPath(System.Environment.SpecialFolder.StartMenu), "Programs", "OBRINIA56"), "OBRINIA56.lnk");
-			if (InstallState.TᏦçÀÈᴁÀ(text3))
+			string text3 = System.IO.Path.Combine(System.IO.Path.Combine(Uninstaller.AllUsers ? System.Environment.GetFolderPath(System.Environment.SpecialFolder.CommonStartMenu) : System.Environment.GetFolderPath(System.Environment.SpecialFolder.StartMenu), "Programs", "OBRINIA 5"), "OBRINIA 5.lnk");
+			if (InstallState.TryDeleteFile(text3))
 			{
-				InstallState.UĎᕡעᙴᖧᖝඹ("Deleted " + text3 + "...", 0.0);
+				InstallState.UpdateProgress("Deleted " + text3 + "...", 0.0);
 			}
-			if (!flag && InstallState.TᏦçÀÈᴁÀ(installDir + text))
+			InstallState.TryDeleteFolder(System.IO.Path.GetDirectoryName(text3), false);
+			if (!flag && InstallState.TryDeleteFile(installDir + text))
 			{
-				InstallState.UĎᕡעᙴᖧᖝඹ("Deleted " + installDir + text + "...", 0.0);
+				InstallState.UpdateProgress("Deleted " + installDir + text + "...", 0.0);
 			}
-			if (InstallState.TᏦçÀÈᴁÀ(installDir + text.Substring(0, text.Length - 4) + "_bu.exe"))
+			if (InstallState.TryDeleteFile(installDir + text.Substring(0, text.Length - 4) + "_bu.exe"))
 			{
-				InstallState.UĎᕡעᙴᖧᖝඹ("Deleted " + installDir + text.Substring(0, text.Length - 4) + "_bu.exe...", 0.0);
+				InstallState.UpdateProgress("Deleted " + installDir + text.Substring(0, text.Length - 4) + "_bu.exe...", 0.0);
 			}
-			if (InstallState.TᏦçÀÈᴁÀ(installDir + text.Substring(0, text.Length - 4) + ".ini"))
+			if (InstallState.TryDeleteFile(installDir + text.Substring(0, text.Length - 4) + ".ini"))
 			{
-				InstallState.UĎᕡעᙴᖧᖝඹ("Deleted " + installDir + text.Substring(0, text.Length - 4) + ".ini...", 0.0);
+				InstallState.UpdateProgress("Deleted " + installDir + text.Substring(0, text.Length - 4) + ".ini...", 0.0);
 			}
-			if (InstallState.TᏦçÀÈᴇÎᕛᖯค(installDir + "DataStore", true))
+			if (InstallState.TryDeleteFolder(installDir + "DataStore", true))
 			{
-				InstallState.UĎᕡעᙴᖧᖝඹ("Deleted " + installDir + "DataStore...", 0.0);
+				InstallState.UpdateProgress("Deleted " + installDir + "DataStore...", 0.0);
 			}
-			if (InstallState.TᏦçÀÈᴇÎᕛᖯค(installDir + "OBRINIATemp", true))
+			if (InstallState.TryDeleteFolder(installDir + "OBRINIATemp", true))
 			{
-				InstallState.UĎᕡעᙴᖧᖝඹ("Deleted " + installDir + "OBRINIATemp...", 0.0);
+				InstallState.UpdateProgress("Deleted " + installDir + "OBRINIATemp...", 0.0);
 			}
-			InstallState.UĎᕡעᙴᖧᖝඹ("OBRINIA 5 Desktop is uninstalled!", InstallState.Kݢçᡧᙬխᙴᖧᖝඹ);
+			InstallState.UpdateProgress("OBRINIA 5 Desktop is uninstalled!", InstallState.DesktopProgressStep);
 		}
 
 		private static void UninstallControllerApp(string installDir)
 		{
 			string text = "OBRINIA5.CADController.exe";
-			InstallState.Kᠥաᙴùᕫ(text);
+			InstallState.KillProcess(text);
 			Thread.Sleep(1000);
 			IWshRuntimeLibrary.WshShell wshShell = (IWshRuntimeLibrary.WshShell)System.Activator.CreateInstance(System.Runtime.InteropServices.Marshal.GetTypeFromCLSID(new System.Guid("72C24DD5-D70A-438B-8A42-98424B88AFB8")));
 			wshShell.Exec("netsh http delete urlacl url=http://127.0.0.1:4529/");
 			string text2 = Uninstaller.AllUsers ? (System.Environment.GetFolderPath(System.Environment.SpecialFolder.CommonStartup) + "\\OBRINIA5Controller.lnk") : (System.Environment.GetFolderPath(System.Environment.SpecialFolder.Startup) + "\\OBRINIA5Controller.lnk");
-			if (InstallState.TᏦçÀÈᴁÀ(text2))
+			if (InstallState.TryDeleteFile(text2))
 			{
-				InstallState.UĎᕡעᙴᖧᖝඹ("Deleted " + text2 + "...", 0.0);
+				InstallState.UpdateProgress("Deleted " + text2 + "...", 0.0);
 			}
-			if (InstallState.TᏦçÀÈᴁÀ(installDir + text))
+			if (InstallState.TryDeleteFile(installDir + text))
 			{
-				InstallState.UĎᕡעᙴᖧᖝඹ("Deleted " + installDir + text + "...", 0.0);
+				InstallState.UpdateProgress("Deleted " + installDir + text + "...", 0.0);
 			}
-			if (InstallState.TᏦçÀÈᴁÀ(installDir + text.Substring(0, text.Length - 4) + "_bu.exe"))
+			if (InstallState.TryDeleteFile(installDir + text.Substring(0, text.Length - 4) + "_bu.exe"))
 			{
-				InstallState.UĎᕡעᙴᖧᖝඹ("Deleted " + installDir + text.Substring(0, text.Length - 4) + "_bu.exe...", 0.0);
+				InstallState.UpdateProgress("Deleted " + installDir + text.Substring(0, text.Length - 4) + "_bu.exe...", 0.0);
 			}
-			InstallState.UĎᕡעᙴᖧᖝඹ("OBRINIA 5 Controller is uninstalled!", InstallState.KݢᚕᔦᙴᠠᗝᗎᵬÎᕫ);
+			InstallState.UpdateProgress("OBRINIA 5 Controller is uninstalled!", InstallState.ControllerProgressStep);
 		}
 
 		private static void UninstallRevitPlugins()
 		{
-			if (Uninstaller.RevitVersions.Count > 0 && InstallState.TᏦᡅᕯӶᓝᔩᗎផᔰ())
+			if (Uninstaller.RevitVersions.Count > 0 && InstallState.IsRevitRunning())
 			{
-				InstallState.UĎᕡעᙴᖧᖝඹ("Open instances of Revit are preventing uninstallation of OBRINIA Add-Ins!", 0.0);
+				InstallState.UpdateProgress("Open instances of Revit are preventing uninstallation of OBRINIA Add-Ins!", 0.0);
 				return;
 			}
 			foreach (string text in Uninstaller.RevitVersions)
@@ -173,16 +180,16 @@ namespace LorlaDor
 
 		private static void UninstallRevitPlugin(string version)
 		{
-			InstallState.UĎᕡעᙴᖧᖝඹ("Checking OBRINIA Plugin for Revit " + version + "...", 0.0);
-			if (!InstallState.DËӄᓝᔩᡊᵪᚺᑃᕩය(version, Uninstaller.AllUsers))
+			InstallState.UpdateProgress("Checking OBRINIA Plugin for Revit " + version + "...", 0.0);
+			if (!InstallState.IsRevitPluginInstalled(version, Uninstaller.AllUsers))
 			{
-				InstallState.UĎᕡעᙴᖧᖝඹ("OBRINIA Plugin for Revit " + version + " does not appear to be installed! Skipping...", 0.0);
+				InstallState.UpdateProgress("OBRINIA Plugin for Revit " + version + " does not appear to be installed! Skipping...", 0.0);
 				return;
 			}
-			string text = InstallState.Gᕝõᦦթᓤᦟգᕡබ(version, Uninstaller.AllUsers);
-			if (InstallState.Hᖡಡඟĺᚺ(text))
+			string text = InstallState.GetPluginFolder(version, Uninstaller.AllUsers);
+			if (InstallState.HasFolder(text))
 			{
-				InstallState.UĎᕡעᙴᖧᖝඹ("Uninstalling OBRINIA Revit " + version + " Plugin...", 0.0);
+				InstallState.UpdateProgress("Uninstalling OBRINIA Revit " + version + " Plugin...", 0.0);
 				List<string> list = new List<string>();
 				foreach (string text2 in System.IO.Directory.GetFiles(text, "OBRINIA*.*"))
 				{
@@ -200,7 +207,7 @@ namespace LorlaDor
 						{
 							try
 							{
-								InstallState.TᏦçÀÈᴁÀ(text3);
+								InstallState.TryDeleteFile(text3);
 							}
 							catch
 							{
@@ -208,26 +215,26 @@ namespace LorlaDor
 						}
 						if (System.IO.File.Exists(text3))
 						{
-							InstallState.UĎᕡעᙴᖧᖝඹ("Unable to remove file " + text3 + "!", 0.0);
+							InstallState.UpdateProgress("Unable to remove file " + text3 + "!", 0.0);
 						}
 					}
 				}
 				Uninstaller.RemoveLocalAppDataFolder("OBRINIARevit" + version);
-				InstallState.UĎᕡעᙴᖧᖝඹ("OBRINIA Revit " + version + " Plugin uninstalled!", InstallState.Kݢõᦦթᓤᦟգᙴᖧᖝඹ);
+				InstallState.UpdateProgress("OBRINIA Revit " + version + " Plugin uninstalled!", InstallState.PluginProgressStep);
 			}
 		}
 
 		private static void CleanupInstallWizard(string installDir)
 		{
-			InstallState.UĎᕡעᙴᖧᖝඹ("Cleaning up install wizard...", 0.0);
+			InstallState.UpdateProgress("Cleaning up install wizard...", 0.0);
 			string path = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "LorlaDor.exe.old");
-			InstallState.TᏦçÀÈᴁÀ(path);
+			InstallState.TryDeleteFile(path);
 			bool flag = System.IO.File.Exists(System.IO.Path.Combine(installDir, "LorlaDor.exe"));
 			if (flag)
 			{
 				System.IO.File.Move(System.IO.Path.Combine(installDir, "LorlaDor.exe"), path);
 			}
-			if (!InstallState.TᏦçÀÈᴇÎᕛᖯค(installDir, true))
+			if (!InstallState.TryDeleteFolder(installDir, true))
 			{
 				string folderPath = System.Environment.GetFolderPath(System.Environment.SpecialFolder.DesktopDirectory);
 				string text = System.IO.Path.Combine(folderPath, "OBRINIACleanup.bat");
@@ -255,20 +262,20 @@ namespace LorlaDor
 
 		private static void RemoveProxySettings()
 		{
-			PInvokeShared.K_70ufdbRSUL.DeleteInstallValue("UseProxy", Uninstaller.AllUsers);
-			PInvokeShared.K_70ufdbRSUL.DeleteInstallValue("ProxyHost", Uninstaller.AllUsers);
-			PInvokeShared.K_70ufdbRSUL.DeleteInstallValue("ProxyPort", Uninstaller.AllUsers);
-			PInvokeShared.K_70ufdbRSUL.DeleteInstallValue("ProxyUser", Uninstaller.AllUsers);
-			PInvokeShared.K_70ufdbRSUL.DeleteInstallValue("ProxyPassword", Uninstaller.AllUsers);
+			PInvokeShared.SystemHelper.DeleteInstallValue("UseProxy", Uninstaller.AllUsers);
+			PInvokeShared.SystemHelper.DeleteInstallValue("ProxyHost", Uninstaller.AllUsers);
+			PInvokeShared.SystemHelper.DeleteInstallValue("ProxyPort", Uninstaller.AllUsers);
+			PInvokeShared.SystemHelper.DeleteInstallValue("ProxyUser", Uninstaller.AllUsers);
+			PInvokeShared.SystemHelper.DeleteInstallValue("ProxyPassword", Uninstaller.AllUsers);
 		}
 
 		private static void RemoveUninstallRegistryEntries()
 		{
-			PInvokeShared.K_70ufdbRSUL.DeleteUninstallValue("DisplayName", Uninstaller.AllUsers);
-			PInvokeShared.K_70ufdbRSUL.DeleteUninstallValue("UninstallString", Uninstaller.AllUsers);
-			PInvokeShared.K_70ufdbRSUL.DeleteUninstallValue("ModifyPath", Uninstaller.AllUsers);
-			PInvokeShared.K_70ufdbRSUL.DeleteUninstallValue("Publisher", Uninstaller.AllUsers);
-			PInvokeShared.K_70ufdbRSUL.DeleteUninstallValue("HelpLink", Uninstaller.AllUsers);
+			PInvokeShared.SystemHelper.DeleteUninstallValue("DisplayName", Uninstaller.AllUsers);
+			PInvokeShared.SystemHelper.DeleteUninstallValue("UninstallString", Uninstaller.AllUsers);
+			PInvokeShared.SystemHelper.DeleteUninstallValue("ModifyPath", Uninstaller.AllUsers);
+			PInvokeShared.SystemHelper.DeleteUninstallValue("Publisher", Uninstaller.AllUsers);
+			PInvokeShared.SystemHelper.DeleteUninstallValue("HelpLink", Uninstaller.AllUsers);
 		}
 
 		private static void CleanupDataFolder(string installDir)
@@ -284,14 +291,14 @@ namespace LorlaDor
 				{
 					try
 					{
-						if (InstallState.TᏦçÀÈᴁÀ(text))
+						if (InstallState.TryDeleteFile(text))
 						{
-							InstallState.UĎᕡעᙴᖧᖝඹ("Deleted " + text, 0.0);
+							InstallState.UpdateProgress("Deleted " + text, 0.0);
 						}
 					}
 					catch
 					{
-						InstallState.UĎᕡעᙴᖧᖝඹ("Failed to remove file '" + text + "' in SoltaRia folder.", 0.0);
+						InstallState.UpdateProgress("Failed to remove file '" + text + "' in SoltaRia folder.", 0.0);
 					}
 				}
 			}
@@ -299,14 +306,14 @@ namespace LorlaDor
 			{
 				try
 				{
-					if (InstallState.TᏦçÀÈᴇÎᕛᖯค(text2, false))
+					if (InstallState.TryDeleteFolder(text2, false))
 					{
-						InstallState.UĎᕡעᙴᖧᖝඹ("Deleted " + text2, 0.0);
+						InstallState.UpdateProgress("Deleted " + text2, 0.0);
 					}
 				}
 				catch
 				{
-					InstallState.UĎᕡעᙴᖧᖝඹ("Failed to remove directory '" + text2 + "' in SoltaRia folder.", 0.0);
+					InstallState.UpdateProgress("Failed to remove directory '" + text2 + "' in SoltaRia folder.", 0.0);
 				}
 			}
 		}
@@ -321,9 +328,9 @@ namespace LorlaDor
 				{
 					return;
 				}
-				if (InstallState.TᏦçÀÈᴇÎᕛᖯค(path, true))
+				if (InstallState.TryDeleteFolder(path, true))
 				{
-					InstallState.UĎᕡעᙴᖧᖝඹ("Deleted " + path, 0.0);
+					InstallState.UpdateProgress("Deleted " + path, 0.0);
 				}
 			}
 			catch (System.Exception)
