@@ -222,6 +222,10 @@ namespace LorlaDor
       string self = System.Reflection.Assembly.GetEntryAssembly().Location;
       if (File.Exists(self) && !self.ToLower().StartsWith(regKey.Trim().ToLower()))
         File.Copy(self, regKey + "LorlaDor.exe", true); //overwite any prev.
+      //...with the libraries it loads, so the Control Panel entry can start it
+      foreach (string lib in new[] { "QuoteNet.dll", "Newtonsoft.Json.dll" })
+        if (File.Exists(Path.Combine(Path.GetDirectoryName(self), lib)) && !self.ToLower().StartsWith(regKey.Trim().ToLower()))
+          File.Copy(Path.Combine(Path.GetDirectoryName(self), lib), regKey + lib, true);
       //Write registry keys for the Control Panel entry...
       string res = PInvokeShared.SystemHelper.WriteUninstallValue("DisplayName", "OBRINIA 5 Programs", AllUsers);
       if (!string.IsNullOrEmpty(res))
