@@ -28,12 +28,12 @@ namespace GalriVan
         public static bool MapJDrive()
         {
             if (Directory.Exists("J:\\")) return true;
-            string driveLetter ="J:", jMapSetting = QUANOVAN.ConfigManager.Settings["JMap"];
+            string driveLetter ="J:", jMapSetting = QUANOVAN.AppResources.Config["JMap"];
             if (string.IsNullOrEmpty(jMapSetting))
             {
                 throw new Exception("Need JMap Config setting to complete one-time mapping!");
             }
-            string credentialSetting = QUANOVAN.ConfigManager.Settings["JMapCredentials"];
+            string credentialSetting = QUANOVAN.AppResources.Config["JMapCredentials"];
             if (string.IsNullOrEmpty(credentialSetting))
             {
                 throw new Exception("Need JMapCredentials Config setting to complete one-time mapping!");

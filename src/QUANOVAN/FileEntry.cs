@@ -312,11 +312,11 @@ namespace QUANOVAN
 
         public override bool Exists(bool refresh = false)
         {
-            var wuri = this.UrlPrefix + this.BasePath;
+            var wuri = this.UrlPrefix + this.WebPath;
             byte[] res;
             var ifCatchError = true;
 
-            SendWithRetry(wuri, Caller, "DEX", null, false, out res, ref ifCatchError);
+            SendWithRetry(wuri, DisplayName, "DEX", null, false, out res, ref ifCatchError);
             // A missing reply, an empty one or a first byte of 0 all mean "does not exist", so a
             // network failure also reports false.
             if (ifCatchError || res == null || res.Length < 1 || res[0] == 0)
@@ -327,11 +327,11 @@ namespace QUANOVAN
 
         public override bool Exists(string path)
         {
-            var wuri = this.UrlPrefix + this.BasePath + NormalizePath(path);
+            var wuri = this.UrlPrefix + this.WebPath + NormalizePath(path);
             byte[] res;
             var ifCatchError = true;
 
-            SendWithRetry(wuri, Caller, "DEX", null, false, out res, ref ifCatchError);
+            SendWithRetry(wuri, DisplayName, "DEX", null, false, out res, ref ifCatchError);
             if (ifCatchError || res == null || res.Length < 1 || res[0] == 0)
                 return false;
 
@@ -349,7 +349,7 @@ namespace QUANOVAN
             string acmd = "DEN" + ticks;
             if (countOnly) acmd = "DEC";
             else if (!string.IsNullOrEmpty(filter)) acmd = acmd + "$" + GalriVan.StringHelper.UrlEncode(filter);
-            string wuri = this.UrlPrefix + this.BasePath;
+            string wuri = this.UrlPrefix + this.WebPath;
             byte[] res;
             var ifCatchError = true;
             int cnt = -1;
@@ -381,7 +381,7 @@ namespace QUANOVAN
         // index: zero based index of file listing in previously requested EnumerateDirectories(...))
         public override string GetEntryKey(string who, int index)
         {
-            string uri = this.UrlPrefix + this.BasePath;
+            string uri = this.UrlPrefix + this.WebPath;
             string acmd = "DEG" + index;
             byte[] res;
             var ifCatchError = true;
@@ -393,23 +393,23 @@ namespace QUANOVAN
 
         public override string ReadText(string path, string filter)
         {
-            var wuri = this.UrlPrefix + this.BasePath + NormalizePath(path);
+            var wuri = this.UrlPrefix + this.WebPath + NormalizePath(path);
             byte[] res;
             var ifCatchError = true;
 
             string acmd = "DLF" + GalriVan.StringHelper.UrlEncode(filter);
-            string rv = SendWithRetry(wuri, Caller, acmd, null, false, out res, ref ifCatchError);
+            string rv = SendWithRetry(wuri, DisplayName, acmd, null, false, out res, ref ifCatchError);
 
             return rv;
         }
 
         public override void CreateDirectory(string path, bool forcePath = false)
         {
-            var wuri = this.UrlPrefix + this.BasePath + NormalizePath(path);
+            var wuri = this.UrlPrefix + this.WebPath + NormalizePath(path);
             byte[] res;
             var ifCatchError = true;
 
-            SendWithRetry(wuri, Caller, "DCR", null, false, out res, ref ifCatchError);
+            SendWithRetry(wuri, DisplayName, "DCR", null, false, out res, ref ifCatchError);
         }
 
         public static string NormalizePath(string path)
@@ -423,30 +423,30 @@ namespace QUANOVAN
         public override void SetLastWriteTime(string path, System.DateTime utc)
         {
             string acmd = "DST" + utc.ToBinary().ToString();
-            var wuri = this.UrlPrefix + this.BasePath + NormalizePath(path);
+            var wuri = this.UrlPrefix + this.WebPath + NormalizePath(path);
             byte[] res;
             var ifCatchError = true;
 
-            SendWithRetry(wuri, Caller, acmd, null, false, out res, ref ifCatchError);
+            SendWithRetry(wuri, DisplayName, acmd, null, false, out res, ref ifCatchError);
         }
 
         public override void DeleteDirectory(string path)
         {
-            var wuri = this.UrlPrefix + this.BasePath + NormalizePath(path);
+            var wuri = this.UrlPrefix + this.WebPath + NormalizePath(path);
             byte[] res;
             var ifCatchError = true;
 
-            SendWithRetry(wuri, Caller, "DRM", null, false, out res, ref ifCatchError);
+            SendWithRetry(wuri, DisplayName, "DRM", null, false, out res, ref ifCatchError);
         }
 
         public override string[] GetFiles(string path, string searchPattern)
         {
             string uri = "DLS" + GalriVan.StringHelper.UrlEncode(searchPattern);
-            var wuri = this.UrlPrefix + this.BasePath + NormalizePath(path);
+            var wuri = this.UrlPrefix + this.WebPath + NormalizePath(path);
             byte[] res;
             var ifCatchError = true;
 
-            var resStr = SendWithRetry(wuri, Caller, uri, null, false, out res, ref ifCatchError);
+            var resStr = SendWithRetry(wuri, DisplayName, uri, null, false, out res, ref ifCatchError);
 
             // resStr is null when every retry fails, so this split then throws.
             string[] pathSplit = resStr.Split(new char[1] { '|' }, StringSplitOptions.RemoveEmptyEntries);
@@ -485,11 +485,11 @@ namespace QUANOVAN
 
         public override bool Exists()
         {
-            var wuri = Drive.UrlPrefix + Drive.BasePath + GalriVan.StringHelper.UrlEncode(WebName);
+            var wuri = Drive.UrlPrefix + Drive.WebPath + GalriVan.StringHelper.UrlEncode(WebName);
             byte[] res;
             var ifCatchError = true;
 
-            WebDrive.SendWithRetry(wuri, Directory.Caller, CommandPrefix + "EX", null, false, out res, ref ifCatchError);
+            WebDrive.SendWithRetry(wuri, Directory.DisplayName, CommandPrefix + "EX", null, false, out res, ref ifCatchError);
             if (ifCatchError || res == null || res.Length < 1 || res[0] == 0)
                 return false;
 
@@ -503,22 +503,22 @@ namespace QUANOVAN
             if (maxSize > 0)
                 acmd += maxSize.ToString() + "$" + offset.ToString();
 
-            var wuri = Drive.UrlPrefix + Drive.BasePath + GalriVan.StringHelper.UrlEncode(WebName);
+            var wuri = Drive.UrlPrefix + Drive.WebPath + GalriVan.StringHelper.UrlEncode(WebName);
             byte[] res;
             var ifCatchError = true;
 
-            WebDrive.SendWithRetry(wuri, Directory.Caller, acmd, null, false, out res, ref ifCatchError);
+            WebDrive.SendWithRetry(wuri, Directory.DisplayName, acmd, null, false, out res, ref ifCatchError);
 
             return res;
         }
 
         public override void Delete()
         {
-            var wuri = Drive.UrlPrefix + Drive.BasePath + GalriVan.StringHelper.UrlEncode(WebName);
+            var wuri = Drive.UrlPrefix + Drive.WebPath + GalriVan.StringHelper.UrlEncode(WebName);
             byte[] res;
             var ifCatchError = true;
 
-            WebDrive.SendWithRetry(wuri, Directory.Caller, CommandPrefix + "RM", null, false, out res, ref ifCatchError);
+            WebDrive.SendWithRetry(wuri, Directory.DisplayName, CommandPrefix + "RM", null, false, out res, ref ifCatchError);
         }
 
         public override void WriteBytes(byte[] data, System.DateTime utc, bool setTime = true, long offset = 0)
@@ -529,13 +529,13 @@ namespace QUANOVAN
             if (offset > 0)
                 acmd += "$" + offset.ToString();
 
-            var wuri = Drive.UrlPrefix + Drive.BasePath + GalriVan.StringHelper.UrlEncode(WebName);
+            var wuri = Drive.UrlPrefix + Drive.WebPath + GalriVan.StringHelper.UrlEncode(WebName);
             byte[] res;
             // The date travels as DateTime.ToBinary text, so the server's value keeps its Kind and
             // round-trips through FromBinary.
             var ifCatchError = true;
 
-            WebDrive.SendWithRetry(wuri, Directory.Caller, acmd, data, false, out res, ref ifCatchError);
+            WebDrive.SendWithRetry(wuri, Directory.DisplayName, acmd, data, false, out res, ref ifCatchError);
         }
 
         public override void WriteBytesWithProgress(byte[] data, System.DateTime utc, bool setTime = true, long offset = 0, Action<int> progressCallback = null)
@@ -545,21 +545,21 @@ namespace QUANOVAN
 
         public override void SetLastWriteTime(System.DateTime utc, bool setTime = true)
         {
-            var wuri = Drive.UrlPrefix + Drive.BasePath + GalriVan.StringHelper.UrlEncode(WebName);
+            var wuri = Drive.UrlPrefix + Drive.WebPath + GalriVan.StringHelper.UrlEncode(WebName);
             string acmd = CommandPrefix + "ST" + utc.ToBinary().ToString();
             byte[] res;
             var ifCatchError = true;
-            WebDrive.SendWithRetry(wuri, Directory.Caller, acmd, null, false, out res, ref ifCatchError);
+            WebDrive.SendWithRetry(wuri, Directory.DisplayName, acmd, null, false, out res, ref ifCatchError);
         }
 
         public override long GetLength()
         {
             string acmd = CommandPrefix + "LN";
-            var wuri = Drive.UrlPrefix + Drive.BasePath + GalriVan.StringHelper.UrlEncode(WebName);
+            var wuri = Drive.UrlPrefix + Drive.WebPath + GalriVan.StringHelper.UrlEncode(WebName);
             byte[] res;
             var ifCatchError = true;
 
-            var resStr = WebDrive.SendWithRetry(wuri, Directory.Caller, acmd, null, true, out res, ref ifCatchError);
+            var resStr = WebDrive.SendWithRetry(wuri, Directory.DisplayName, acmd, null, true, out res, ref ifCatchError);
 
             long len = 0;
             // A failed call returns null, TryParse leaves 0, so a failure looks like an empty
@@ -571,11 +571,11 @@ namespace QUANOVAN
         public override DateTime GetLastWriteTime()
         {
             string acmd = CommandPrefix + "DT";
-            var wuri = Drive.UrlPrefix + Drive.BasePath + GalriVan.StringHelper.UrlEncode(WebName);
+            var wuri = Drive.UrlPrefix + Drive.WebPath + GalriVan.StringHelper.UrlEncode(WebName);
             byte[] res;
             var ifCatchError = true;
 
-            var resStr = WebDrive.SendWithRetry(wuri, Directory.Caller, acmd, null, true, out res, ref ifCatchError);
+            var resStr = WebDrive.SendWithRetry(wuri, Directory.DisplayName, acmd, null, true, out res, ref ifCatchError);
 
             long len = 0;
             long.TryParse(resStr, out len);
@@ -589,11 +589,11 @@ namespace QUANOVAN
         public override bool SetSize(long size, DateTime utc)
         {
             string acmd = CommandPrefix + "MT" + utc.ToBinary().ToString() + "$" + size.ToString();
-            var wuri = Drive.UrlPrefix + Drive.BasePath + GalriVan.StringHelper.UrlEncode(WebName);
+            var wuri = Drive.UrlPrefix + Drive.WebPath + GalriVan.StringHelper.UrlEncode(WebName);
             byte[] res;
             var ifCatchError = true;
 
-            WebDrive.SendWithRetry(wuri, Directory.Caller, acmd, null, false, out res, ref ifCatchError);
+            WebDrive.SendWithRetry(wuri, Directory.DisplayName, acmd, null, false, out res, ref ifCatchError);
             if (ifCatchError || res == null || res.Length < 1 || res[0] == 0)
                 return false;
 

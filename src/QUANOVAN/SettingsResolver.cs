@@ -51,6 +51,9 @@ namespace QUANOVAN
             }
         }
 
+        /// <summary>The machine's name, shown before a storage handler's own name.</summary>
+        public string Prefix => MachineName;
+
         public string MachineName
         {
             get

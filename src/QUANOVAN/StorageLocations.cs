@@ -44,7 +44,7 @@ namespace QUANOVAN
             {
                 if (_downloads == null)
                 {
-                    _downloads = AppResources.Config.GetStorage(StorageRoot.DownloadFiles, StorageFolder.None);
+                    _downloads = AppResources.Config.OpenStorage(StorageRoot.DownloadFiles, StorageFolder.None);
                 }
                 return _downloads;
             }
@@ -56,7 +56,7 @@ namespace QUANOVAN
             {
                 if (_web == null)
                 {
-                    _web = AppResources.Config.GetStorage(StorageRoot.Web, StorageFolder.None);
+                    _web = AppResources.Config.OpenStorage(StorageRoot.Web, StorageFolder.None);
                 }
                 return _web;
             }
@@ -70,7 +70,7 @@ namespace QUANOVAN
                 {
                     // Files missing from this area are looked up in ImageSymbols, which is created
                     // here if needed.
-                    _symbols2004 = new CadFallbackStorage(AppResources.Config.GetStorage(StorageRoot.OBRINIAFiles, StorageFolder.Symbols2004), ImageSymbols);
+                    _symbols2004 = new CadFallbackStorage(AppResources.Config.OpenStorage(StorageRoot.OBRINIAFiles, StorageFolder.Symbols2004), ImageSymbols);
                 }
                 return _symbols2004;
             }
@@ -82,7 +82,7 @@ namespace QUANOVAN
             {
                 if (_localSymbols == null)
                 {
-                    _localSymbols = AppResources.Config.GetStorage(StorageRoot.LocalFiles, StorageFolder.Symbols);
+                    _localSymbols = AppResources.Config.OpenStorage(StorageRoot.LocalFiles, StorageFolder.Symbols);
                 }
                 return _localSymbols;
             }
@@ -94,7 +94,7 @@ namespace QUANOVAN
             {
                 if (_imageSymbols == null)
                 {
-                    _imageSymbols = AppResources.Config.GetStorage(StorageRoot.ImagesFiles, StorageFolder.Symbols);
+                    _imageSymbols = AppResources.Config.OpenStorage(StorageRoot.ImagesFiles, StorageFolder.Symbols);
                 }
                 return _imageSymbols;
             }
@@ -106,7 +106,7 @@ namespace QUANOVAN
             {
                 if (_userMedia == null)
                 {
-                    _userMedia = AppResources.Config.GetStorage(StorageRoot.OBRINIAUser, StorageFolder.UserMedia);
+                    _userMedia = AppResources.Config.OpenStorage(StorageRoot.OBRINIAUser, StorageFolder.UserMedia);
                 }
                 return _userMedia;
             }
@@ -118,7 +118,7 @@ namespace QUANOVAN
             {
                 if (_userMediaWithFallback == null)
                 {
-                    _userMediaWithFallback = new CadFallbackStorage(AppResources.Config.GetStorage(StorageRoot.OBRINIAUser, StorageFolder.UserMedia), ImageSymbols);
+                    _userMediaWithFallback = new CadFallbackStorage(AppResources.Config.OpenStorage(StorageRoot.OBRINIAUser, StorageFolder.UserMedia), ImageSymbols);
                 }
                 return _userMediaWithFallback;
             }
@@ -130,7 +130,7 @@ namespace QUANOVAN
             {
                 if (_media == null)
                 {
-                    _media = AppResources.Config.GetStorage(StorageRoot.OBRINIAFiles, StorageFolder.Media);
+                    _media = AppResources.Config.OpenStorage(StorageRoot.OBRINIAFiles, StorageFolder.Media);
                 }
                 return _media;
             }
@@ -142,7 +142,7 @@ namespace QUANOVAN
             {
                 if (_manufacturers == null)
                 {
-                    _manufacturers = AppResources.Config.GetStorage(StorageRoot.OBRINIAFiles, StorageFolder.Mfr);
+                    _manufacturers = AppResources.Config.OpenStorage(StorageRoot.OBRINIAFiles, StorageFolder.Mfr);
                 }
                 return _manufacturers;
             }
@@ -173,7 +173,7 @@ namespace QUANOVAN
                 }
                 if (_maintenanceManufacturers == null)
                 {
-                    _maintenanceManufacturers = AppResources.Config.GetStorage(StorageRoot.OBRINIAFilesMaint, StorageFolder.Mfr);
+                    _maintenanceManufacturers = AppResources.Config.OpenStorage(StorageRoot.OBRINIAFilesMaint, StorageFolder.Mfr);
                 }
                 return _maintenanceManufacturers;
             }
@@ -185,7 +185,7 @@ namespace QUANOVAN
             {
                 if (_projectMedia == null)
                 {
-                    _projectMedia = AppResources.Config.GetStorage(StorageRoot.OBRINIAUser, StorageFolder.ProjectMedia);
+                    _projectMedia = AppResources.Config.OpenStorage(StorageRoot.OBRINIAUser, StorageFolder.ProjectMedia);
                 }
                 return _projectMedia;
             }
@@ -197,7 +197,7 @@ namespace QUANOVAN
             {
                 if (_revit == null)
                 {
-                    _revit = AppResources.Config.GetStorage(StorageRoot.OBRINIAFiles, StorageFolder.Revit);
+                    _revit = AppResources.Config.OpenStorage(StorageRoot.OBRINIAFiles, StorageFolder.Revit);
                 }
                 return _revit;
             }
@@ -209,7 +209,7 @@ namespace QUANOVAN
             {
                 if (_mdbSymbols == null)
                 {
-                    _mdbSymbols = AppResources.Config.GetStorage(StorageRoot.OBRINIAFiles, StorageFolder.MDBSymbols);
+                    _mdbSymbols = AppResources.Config.OpenStorage(StorageRoot.OBRINIAFiles, StorageFolder.MDBSymbols);
                 }
                 return _mdbSymbols;
             }
@@ -221,7 +221,7 @@ namespace QUANOVAN
             {
                 if (_userViewer == null)
                 {
-                    _userViewer = AppResources.Config.GetStorage(StorageRoot.OBRINIAUser, StorageFolder.Viewer);
+                    _userViewer = AppResources.Config.OpenStorage(StorageRoot.OBRINIAUser, StorageFolder.Viewer);
                     // The subfolder is created only on first creation of the handler, not on later
                     // reads.
                     _userViewer.CreateDirectory("User\\", false);
@@ -236,7 +236,7 @@ namespace QUANOVAN
             {
                 if (_userPdf == null)
                 {
-                    _userPdf = AppResources.Config.GetStorage(StorageRoot.OBRINIAUser, StorageFolder.PDF);
+                    _userPdf = AppResources.Config.OpenStorage(StorageRoot.OBRINIAUser, StorageFolder.PDF);
                     _userPdf.CreateDirectory("User\\", false);
                 }
                 return _userPdf;
@@ -249,7 +249,7 @@ namespace QUANOVAN
             {
                 if (_specbookDocs == null)
                 {
-                    _specbookDocs = AppResources.Config.GetStorage(StorageRoot.SpecbookFiles, StorageFolder.Doc);
+                    _specbookDocs = AppResources.Config.OpenStorage(StorageRoot.SpecbookFiles, StorageFolder.Doc);
                     // These subfolders are created once, when the handler is first built.
                     _specbookDocs.CreateDirectory("BadXML\\", false);
                     _specbookDocs.CreateDirectory("Logo\\", false);
@@ -264,7 +264,7 @@ namespace QUANOVAN
             {
                 if (_localDocs == null)
                 {
-                    _localDocs = AppResources.Config.GetStorage(StorageRoot.LocalFiles, StorageFolder.Doc);
+                    _localDocs = AppResources.Config.OpenStorage(StorageRoot.LocalFiles, StorageFolder.Doc);
                 }
                 return _localDocs;
             }
@@ -276,7 +276,7 @@ namespace QUANOVAN
             {
                 if (_viewer == null)
                 {
-                    _viewer = AppResources.Config.GetStorage(StorageRoot.OBRINIAUser, StorageFolder.Viewer);
+                    _viewer = AppResources.Config.OpenStorage(StorageRoot.OBRINIAUser, StorageFolder.Viewer);
                 }
                 return _viewer;
             }
@@ -289,7 +289,7 @@ namespace QUANOVAN
                 if (_crashReports == null)
                 {
                     // The folder name comes from the CrashReports setting, under the Web root.
-                    _crashReports = AppResources.Config.GetStorage(StorageRoot.Web, AppResources.Config["CrashReports"], "");
+                    _crashReports = AppResources.Config.OpenStorage(StorageRoot.Web, AppResources.Config["CrashReports"], "");
                 }
                 // Unlike the other areas, the directory is ensured and counted on every read, not
                 // just the first.

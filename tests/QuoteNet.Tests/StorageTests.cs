@@ -1,0 +1,113 @@
+using System;
+using System.Configuration;
+using System.IO;
+using System.Linq;
+using System.Text;
+using QUANOVAN;
+using Xunit;
+
+namespace QuoteNet.Tests
+{
+    public class StorageTests
+    {
+        private static string NewFolder()
+        {
+            string path = Path.Combine(Path.GetTempPath(), "storage-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(path);
+            return path + "\\";
+        }
+
+        private static readonly string MachineFolder = NewFolder(), SectionFolder = NewFolder();
+
+        static StorageTests()
+        {
+            // A machine-name key and a section key for this machine, beside the plain keys of the
+            // shipped app.config.
+            string machine = Environment.MachineName.ToLower().Trim();
+            var map = new ExeConfigurationFileMap { ExeConfigFilename = AppDomain.CurrentDomain.SetupInformation.ConfigurationFile };
+            Configuration config = ConfigurationManager.OpenMappedExeConfiguration(map, ConfigurationUserLevel.None);
+            config.AppSettings.Settings.Remove(machine + ":ImagesFiles");
+            config.AppSettings.Settings.Add(machine + ":ImagesFiles", MachineFolder);
+            config.AppSettings.Settings.Remove("section:" + machine);
+            config.AppSettings.Settings.Add("section:" + machine, "nosuchsection,teststorage");
+            config.AppSettings.Settings.Remove("teststorage:DownloadFiles");
+            config.AppSettings.Settings.Add("teststorage:DownloadFiles", SectionFolder);
+            config.Save();
+            ConfigurationManager.RefreshSection("appSettings");
+        }
+
+        private static readonly DateTime Stamp = new DateTime(2024, 5, 6, 7, 8, 9, DateTimeKind.Utc);
+
+        [Fact]
+        public void DirectoryStoreWritesReadsListsAndDeletes()
+        {
+            string root = NewFolder();
+            StorageHandler store = StorageHandler.CreateFromPath(root);
+            Assert.IsType<DirectoryStore>(store);
+
+            VirtualFile file = store.OpenFile("docs\\a.txt");
+            file.WriteBytes(Encoding.UTF8.GetBytes("hello"), Stamp);
+            store.OpenFile("docs\\b.bak").WriteText("skipped");
+            store.CreateDirectory("docs\\sub");
+
+            Assert.True(file.Exists());
+            Assert.Equal("hello", Encoding.UTF8.GetString(file.ReadBytes2()));
+            Assert.Equal("ll", Encoding.UTF8.GetString(store.OpenFile("docs\\a.txt").ReadBytes2(2, 2)));
+            Assert.Equal(5, file.GetLength());
+            Assert.Equal(Stamp, file.GetLastWriteTime());
+            Assert.True(store.Exists("docs\\a.txt"));
+            Assert.Equal(new[] { "a.txt" }, store.GetFiles("docs", "*.txt"));
+            Assert.Equal(2, store.GetFileCount("docs\\*.*"));
+
+            // The listing has "name||time" for folders and "name|length|time" for files; the
+            // configured media filter leaves out *.bak.
+            string[] lines = store.ReadText("docs", "").Split(new[] { Environment.NewLine }, StringSplitOptions.RemoveEmptyEntries);
+            Assert.Contains(lines, l => l.StartsWith("sub||"));
+            Assert.Contains("a.txt|5|" + Stamp.ToBinary(), lines);
+            Assert.DoesNotContain(lines, l => l.StartsWith("b.bak"));
+
+            // SetSize only tells whether the file already has that size and time.
+            Assert.True(file.SetSize(5, Stamp));
+            Assert.False(file.SetSize(6, Stamp));
+
+            file.Delete();
+            Assert.False(file.Exists());
+            store.DeleteDirectory("docs");
+            Assert.False(store.Exists("docs"));
+        }
+
+        [Fact]
+        public void MirrorStoreWritesBothSidesAndReadsTheLocalCopy()
+        {
+            string master = NewFolder(), cache = NewFolder();
+            StorageHandler store = StorageHandler.CreateFromPath(master + "|" + cache);
+            Assert.IsType<MirrorStore>(store);
+
+            store.OpenFile("m.txt").WriteBytes(Encoding.UTF8.GetBytes("both"), Stamp);
+            Assert.Equal("both", File.ReadAllText(Path.Combine(master.TrimEnd('\\'), "m.txt")));
+            Assert.Equal("both", File.ReadAllText(Path.Combine(cache.TrimEnd('\\'), "m.txt")));
+
+            // A cache copy with the master's size and time is the one read; another is passed over.
+            string cached = Path.Combine(cache.TrimEnd('\\'), "m.txt");
+            File.WriteAllText(cached, "LOCL");
+            File.SetLastWriteTimeUtc(cached, Stamp);
+            Assert.Equal("LOCL", Encoding.UTF8.GetString(store.OpenFile("m.txt").ReadBytes2()));
+            File.WriteAllText(cached, "stale copy");
+            Assert.Equal("both", Encoding.UTF8.GetString(store.OpenFile("m.txt").ReadBytes2()));
+        }
+    
+        [Fact]
+        public void NamedAreasResolveFromMachineSectionAndPlainKeys()
+        {
+            StorageLocations.ImageSymbols.OpenFile("s.txt").WriteText("machine");
+            Assert.True(File.Exists(Path.Combine(MachineFolder.TrimEnd('\\'), "Symbols", "s.txt")));
+
+            StorageLocations.Downloads.OpenFile("d.txt").WriteText("section");
+            Assert.True(File.Exists(Path.Combine(SectionFolder.TrimEnd('\\'), "d.txt")));
+
+            // SpecbookFiles has only the plain key of app.config.
+            Assert.Equal("StorageData\\Specbook\\Doc\\", StorageLocations.SpecbookDocs.GetOriginalPath());
+            Assert.Same(StorageLocations.Downloads, StorageLocations.Downloads);
+        }
+    }
+}
