@@ -6,9 +6,12 @@ namespace QuoteNetDBEntity
     /// <summary>
     /// A detail row of a quote bundle's company totals.
     /// </summary>
-    public class ArchiveDetail
+    public class ArchiveDetail : IComparable
     {
         [ColumnOrder(Order = 0, IsKey = true)]
         public Guid CompanyId { get; set; }
+
+        /// <summary>Rows are matched by key when a list is diffed.</summary>
+        public int CompareTo(object other) => CompanyId.CompareTo(((ArchiveDetail)other).CompanyId);
     }
 }

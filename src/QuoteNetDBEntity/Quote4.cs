@@ -7,7 +7,7 @@ using Newtonsoft.Json;
 
 namespace QuoteNetDBEntity
 {
-   public class Quote4 : EntityBase, IComparable<Quote4>
+   public class Quote4 : EntityBase, IComparable<Quote4>, IComparable
    {
       private int _priority;
       private string _title;
@@ -175,6 +175,8 @@ namespace QuoteNetDBEntity
          // directly.
          return Id.CompareTo(other.Id);
       }
+
+      int IComparable.CompareTo(object other) => ((IComparable<Quote4>)this).CompareTo(other as Quote4);
 
       //-------------------------------------------------------
 

@@ -5,7 +5,7 @@ using SoltaRia;
 using SydaRia;
 
 namespace QuoteNetDBEntity {
-    public class QuoteItem2 : EntityBase, IComparable<QuoteItem2> {
+    public class QuoteItem2 : EntityBase, IComparable<QuoteItem2>, IComparable {
         private string _notes;
         private string _code;
         private string _currency;
@@ -24,6 +24,7 @@ namespace QuoteNetDBEntity {
         int IComparable<QuoteItem2>.CompareTo(QuoteItem2 other) {
             return Id.CompareTo(other.Id);
         }
+        int IComparable.CompareTo(object other) => ((IComparable<QuoteItem2>)this).CompareTo(other as QuoteItem2);
         /// <summary>
         /// The only key column. Two items with equal Ids compare as equal.
         /// </summary>

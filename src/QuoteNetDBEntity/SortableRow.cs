@@ -7,7 +7,7 @@ namespace QuoteNetDBEntity
     /// <summary>
     /// 序号
     /// </summary>
-    public class SortableRow : IComparable<SortableRow>
+    public class SortableRow : IComparable<SortableRow>, IComparable
     {
         /// <summary>
         /// Rank bounds 1 to 200; nothing in this class enforces them.
@@ -91,6 +91,9 @@ namespace QuoteNetDBEntity
             }
             return compareVal;
         }
+
+        // The list diff of the binary writer matches rows through the non-generic interface.
+        int IComparable.CompareTo(object other) => ((IComparable<SortableRow>)this).CompareTo(other as SortableRow);
         #endregion IComparable<> implementation
     }
 
