@@ -108,5 +108,43 @@ namespace QuoteNet.Tests
             Assert.Equal("n A", new LabeledValue("", 0, "", "n", "A", "").Summary);
             Assert.Equal(typeof(LabeledValue).FullName, new LabeledValue("", 0, "", "n", "", "").ToString());
         }
+
+        // Job 4: index entry paths, names and order; an index item finds its parent.
+        [Fact]
+        public void IndexEntriesBuildPathsNamesAndOrder()
+        {
+            var b = new IndexEntry(new IndexEntry(Guid.NewGuid(), "B", EnumIndexType.SubCategory, 2), 70000);
+            var a = new IndexEntry(new IndexItem { Id = Guid.NewGuid(), Name = "A", Kind = EnumIndexType.SubCategory, Level = 1 }, 0, 12);
+            a.Children.Add(b);
+            a.Children.Add(new IndexEntry(Guid.NewGuid(), "Colour", EnumIndexType.Property, 2));
+            var root = new IndexEntry(new IndexItem { Name = "All", Kind = EnumIndexType.Category });
+            root.Children.Add(a);
+
+            Assert.Equal(new[] { "", "A", "A/B" }, root.BuildPaths("/"));
+            Assert.Equal(new[] { "A", "A/B" }, a.BuildPaths("/"));
+            Assert.Equal("A (12)", a.DisplayName);
+            Assert.Equal(1, a.SortOrder);
+            Assert.Equal("B (>65535)", b.DisplayName);
+            Assert.Equal("All", root.DisplayName);
+
+            var names = new List<IndexEntry> { new IndexEntry("Item 10"), new IndexEntry("item 2"), new IndexEntry("Apple") };
+            names.Sort((IComparer<IndexEntry>)new IndexEntry());
+            Assert.Equal(new[] { "Apple", "item 2", "Item 10" }, names.Select(n => n.Name));
+        }
+
+        [Fact]
+        public void IndexItemFindsItsParentAndRegistersItsName()
+        {
+            Guid p1 = new Guid("00000000-0000-0000-0000-000000000001"), p2 = new Guid("00000000-0000-0000-0000-000000000002");
+            var items = new List<IndexItem> { new IndexItem(1, p1, "Sinks", EnumIndexType.Category, 1, 0, null), new IndexItem(2, p2, "Tables", EnumIndexType.Category, 1, 0, null) };
+            var options = new AccessOptions(true, true, 0);
+
+            var child = new IndexItem(7, Guid.NewGuid(), "Steel", EnumIndexType.SubCategory, 2, p2, options, items);
+            var value = new IndexItem(8, Guid.NewGuid(), "Red", EnumIndexType.Value, 3, Guid.NewGuid(), options, items);
+
+            Assert.Equal(2, child.ParentNumber);
+            Assert.Equal(0, value.ParentNumber);
+            Assert.Equal("Steel", Assert.Single(options.Names).Value);
+        }
     }
 }
