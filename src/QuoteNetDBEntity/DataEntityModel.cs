@@ -15,7 +15,7 @@ namespace QuoteNetDBEntity
              // media must not be null, or this throws before any field is set.
              MediaId = media.MediaId;
              MediaType = media.MediaType;
-             Extension = System.IO.Path.GetExtension(media.FileOrUrl);
+             Extension = media.Extension;
 
              IsArchived = false;
             if (media.IsArchived == true)
