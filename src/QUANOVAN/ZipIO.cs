@@ -295,7 +295,8 @@ namespace QUANOVAN
         public object Build(ImportLog log, TableData row, ImportType importType, int index)
         {
             // With no rows of its own but a parent row, this builds exactly one instance, and
-            // children inherit the same index that was passed in.
+            // children inherit the same index that was passed in. Children must not be null on
+            // this path.
             if (RowCount == 0 && ParentRow != null)
             {
                 if (TargetType == null)
@@ -311,7 +312,6 @@ namespace QUANOVAN
                     ((IBuildHook)CurrentInstance).OnBuild(this, importType);
                 }
                 //Do child properties.
-                if (Children != null)
                 foreach (ObjectMapping child in Children)
                 {
                     if (this.ParentRow != null)
