@@ -87,6 +87,8 @@ namespace ServiceStub
                 switch (call)
                 {
                     case "GetNewPlugin": GetNewPlugin(context, body); break;
+                    case "EmailGeneral": EmailGeneral(context, body); break;
+                    case "SendCrash": SendCrash(context, body); break;
                     case "DrawingToJPG": DrawingToJpg(context, body); break;
                     default: throw new NotSupportedException("unknown call '" + call + "'");
                 }
