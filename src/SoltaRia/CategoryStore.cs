@@ -293,9 +293,9 @@ namespace SoltaRia
                     }
                 }
 
-                if (AppConfig.Settings.HasUserCategories)
+                if (AppConfig.Settings.HasCategoryRenames)
                 {
-                    foreach (KeyValuePair<string, string> category in AppConfig.Settings.CategoryLabels)
+                    foreach (KeyValuePair<string, string> category in AppConfig.Settings.RenameCategories)
                     {
                         int aCatIndex;
                         // Only keys of the form "User Category " followed by an integer are used.
@@ -593,10 +593,10 @@ namespace SoltaRia
                 GroupTitle = record.Owner.ShortName;
                 GroupName = record.Code;
                 ExternalId = record.ExternalId;
-                GroupId = record.Summary.MrkMfrSeq;
-                Description = record.Remark;
+                GroupId = record.Summary.Grade;
+                Description = record.Description;
                 SortOrder = record.Sequence;
-                Rank = record.Owner.Rank;
+                Rank = record.Owner.DisplayOrder;
             }
         }
 
