@@ -910,7 +910,9 @@ namespace GarneVel
                         case SQDataTypeEnum.TDateTime:
                         {
                             originalValue = new DateTime(ReadInt64());
-                            if ((DateTime)currentValue != (DateTime)originalValue)
+                            // The writer swaps Defaults.SᠭᴈழᕡѮតศ and DateTime.MinValue, so both
+                            // count as the same date here.
+                            if (EntityBase.NormalizeDate((DateTime)currentValue) != EntityBase.NormalizeDate((DateTime)originalValue))
                             {
                                 mismatch = MismatchMessage(property);
                             }

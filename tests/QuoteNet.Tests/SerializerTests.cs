@@ -54,6 +54,7 @@ namespace QuoteNet.Tests
             [Column] public ushort Rev { get; set; }
             [Column] public uint? Ref { get; set; }
             [Column] public int[] Widths { get; set; }
+            [Column] public DateTime Due { get; set; } = Defaults.DefaultDate;
             [GalriVan.Collection] public List<Part> Parts { get; set; }
             [Required] public Part Main { get; set; }
         }
@@ -111,6 +112,7 @@ namespace QuoteNet.Tests
             Job original = NewJob(id, Copy(a), Copy(b));
             Job edited = NewJob(id, Copy(a), Copy(b));
             edited.Title = "job 2"; edited.Rev = 65000; edited.Ref = 4000000000u; edited.Widths = new[] { 1, 2, 3 };
+            edited.Due = new DateTime(2025, 1, 2);
             edited.Parts.RemoveAt(0); edited.Parts[0].Qty = 20;
             Part c = new Part { Id = Guid.NewGuid(), Label = "C", Qty = 3 };
             edited.Parts.Add(c);
@@ -127,6 +129,7 @@ namespace QuoteNet.Tests
             Assert.Equal("", message);
             Assert.Equal("job 2", clean.Title); Assert.Equal((ushort)65000, clean.Rev); Assert.Equal(4000000000u, clean.Ref);
             Assert.Equal(new[] { 1, 2, 3 }, clean.Widths); Assert.Equal("m2", clean.Main.Label);
+            Assert.Equal(new DateTime(2025, 1, 2), clean.Due);
             Assert.Equal(new[] { "B20", "C3" }, clean.Parts.Select(p => p.Label + p.Qty));
 
             // A copy where someone else changed the title, the widths and removed B keeps those and reports them.
