@@ -87,7 +87,7 @@ namespace LorlaDor
               Uninstaller.AllUsers = true;
               Uninstaller.UninstallDesktop = true;
               Uninstaller.UninstallController = true;
-              Uninstaller.RevitVersions = InstallState.GetInstalledRevitPlugins(false);
+              Uninstaller.RevitVersions = InstallState.GetInstalledRevitPlugins(true);
               Uninstaller.StartUninstall(false);
               Uninstaller.UninstallDesktop = false;
               Uninstaller.UninstallController = false;
@@ -147,7 +147,7 @@ namespace LorlaDor
         if (RevitVersions.Count > 0)
           await InstallRevitPluginsAsync();
         //add desktop icon for OBRINIA 5 Desktop
-        if (CreateDesktopShortcut)
+        if (CreateDesktopShortcut && InstallDesktop)
         {
           InstallState.UpdateProgress.Invoke("Creating Desktop Shortcut for OBRINIA 5 Desktop...", 0);
           string desktop = AllUsers ? 
@@ -157,7 +157,7 @@ namespace LorlaDor
           InstallState.UpdateProgress.Invoke("Desktop Shortcut for OBRINIA 5 Desktop created!", 0);
         }
         //add start menu icon for OBRINIA 5 Desktop
-        if (CreateStartMenuIcon)
+        if (CreateStartMenuIcon && InstallDesktop)
         {
           InstallState.UpdateProgress.Invoke("Creating Start Menu Icon for OBRINIA 5 Desktop...", 0);
           //Shortcut folder: In Programs folder of Start menu, create folder "OBRINIA 5"
@@ -222,6 +222,10 @@ namespace LorlaDor
       string self = System.Reflection.Assembly.GetEntryAssembly().Location;
       if (File.Exists(self) && !self.ToLower().StartsWith(regKey.Trim().ToLower()))
         File.Copy(self, regKey + "LorlaDor.exe", true); //overwite any prev.
+      //...with the libraries it loads, so the Control Panel entry can start it
+      foreach (string lib in new[] { "QuoteNet.dll", "Newtonsoft.Json.dll" })
+        if (File.Exists(Path.Combine(Path.GetDirectoryName(self), lib)) && !self.ToLower().StartsWith(regKey.Trim().ToLower()))
+          File.Copy(Path.Combine(Path.GetDirectoryName(self), lib), regKey + lib, true);
       //Write registry keys for the Control Panel entry...
       string res = PInvokeShared.SystemHelper.WriteUninstallValue("DisplayName", "OBRINIA 5 Programs", AllUsers);
       if (!string.IsNullOrEmpty(res))
@@ -384,6 +388,7 @@ namespace LorlaDor
         {
           string addInFilePath = InstallState.GetPluginFolder(version, AllUsers);
           string addInFile = addInFilePath + "\\OBRINIARevit" + version + ".zip";
+          Directory.CreateDirectory(addInFilePath);
           //store the binary data as file, for use with auto-updater
           try
           {
