@@ -55,6 +55,7 @@ namespace QuoteNet.Tests
             [Column] public uint? Ref { get; set; }
             [Column] public int[] Widths { get; set; }
             [Column] public DateTime Due { get; set; } = Defaults.DefaultDate;
+            [Column] public List<string> Notes { get; set; } = new List<string> { "x" };
             [GalriVan.Collection] public List<Part> Parts { get; set; }
             [Required] public Part Main { get; set; }
         }
@@ -112,7 +113,7 @@ namespace QuoteNet.Tests
             Job original = NewJob(id, Copy(a), Copy(b));
             Job edited = NewJob(id, Copy(a), Copy(b));
             edited.Title = "job 2"; edited.Rev = 65000; edited.Ref = 4000000000u; edited.Widths = new[] { 1, 2, 3 };
-            edited.Due = new DateTime(2025, 1, 2);
+            edited.Due = new DateTime(2025, 1, 2); edited.Notes.Add("y");
             edited.Parts.RemoveAt(0); edited.Parts[0].Qty = 20;
             Part c = new Part { Id = Guid.NewGuid(), Label = "C", Qty = 3 };
             edited.Parts.Add(c);
@@ -129,12 +130,12 @@ namespace QuoteNet.Tests
             Assert.Equal("", message);
             Assert.Equal("job 2", clean.Title); Assert.Equal((ushort)65000, clean.Rev); Assert.Equal(4000000000u, clean.Ref);
             Assert.Equal(new[] { 1, 2, 3 }, clean.Widths); Assert.Equal("m2", clean.Main.Label);
-            Assert.Equal(new DateTime(2025, 1, 2), clean.Due);
+            Assert.Equal(new DateTime(2025, 1, 2), clean.Due); Assert.Equal(new[] { "x", "y" }, clean.Notes);
             Assert.Equal(new[] { "B20", "C3" }, clean.Parts.Select(p => p.Label + p.Qty));
 
             // A copy where someone else changed the title, the widths and removed B keeps those and reports them.
             Job third = NewJob(id, Copy(a), Copy(b));
-            third.Title = "other"; third.Widths = new[] { 1 }; third.Parts.RemoveAt(1);
+            third.Title = "other"; third.Widths = new[] { 1 }; third.Notes.Add("z"); third.Notes.Add("w"); third.Parts.RemoveAt(1);
             message = "";
             diff.Position = 0;
             third.GetClassDescriptor().CompareObject(new ObjectReader(diff), third, ref message);
@@ -142,6 +143,7 @@ namespace QuoteNet.Tests
             {
                 "[Value mismatch] The field Title was changed before you saved (verify and redo).",
                 "[Value mismatch] The field Widths was changed before you saved (verify and redo).",
+                "[Value mismatch] The field Notes was changed before you saved (verify and redo).",
                 "[Value mismatch] The data group Parts was removed before you saved (verify and redo).",
             }, message.Split(new[] { Environment.NewLine }, StringSplitOptions.None));
             Assert.Equal("other", third.Title); Assert.Equal(new[] { 1 }, third.Widths); Assert.Equal((ushort)65000, third.Rev);
