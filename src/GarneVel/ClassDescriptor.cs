@@ -14,7 +14,8 @@ namespace GarneVel
 	/// [Collection] (list) and [Required] (nested object) properties, numbered from 0 in
 	/// declaration order; EntityBase adds the tracking flags IsUpdated, IsNew and IsRemoved as
 	/// base fields numbered from TrackingOrder, above any entity field. A class with neither
-	/// serializes all its public readable properties, numbered from 0 in declaration order.
+	/// serializes all its public properties with both accessors (as the JSON resolver does),
+	/// numbered from 0 in declaration order.
 	/// </summary>
 	public class ClassDescriptor
 	{
@@ -81,7 +82,7 @@ namespace GarneVel
 			else
 			{
 				byte order = 0;
-				foreach (PropertyInfo p in own)
+				foreach (PropertyInfo p in own.Where(p => p.CanWrite))
 					Properties.Add(new PropertyDescriptor(p, order++, false));
 			}
 			Properties.Sort();

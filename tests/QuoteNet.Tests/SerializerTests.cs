@@ -164,9 +164,11 @@ namespace QuoteNet.Tests
             Assert.Null(DataConverter.Deserialize<string>(new byte[0]));
             Assert.Null(DataConverter.Deserialize<byte[]>(new MemoryStream()));
 
-            Sheet sheet = NewSheet();
-            AssertSame(sheet, DataConverter.Deserialize<Sheet>(DataConverter.SerializeToBytes(sheet, true), true));
-            Assert.Equal(ObjectSerializer.Serialize(sheet, false), DataConverter.SerializeToBytes(sheet));
+            // A wire DTO with no attributes: its properties in declaration order, defaults left out.
+            ContactInfo contact = new ContactInfo { City = "c", Description = "d", IsActive = true };
+            Assert.Equal(new byte[] { 3, 1, (byte)'c', 5, 1, (byte)'d', 6, 1 }, DataConverter.SerializeToBytes(contact));
+            ContactInfo contactBack = DataConverter.Deserialize<ContactInfo>(DataConverter.SerializeToBytes(contact, true), true);
+            Assert.Equal("c|d|True|", contactBack.City + "|" + contactBack.Description + "|" + contactBack.IsActive + "|" + contactBack.Name);
 
             Pair p = new Pair { Name = "p", Hidden = 4 };
             p.Other = new Pair { Name = "q", Other = p };
