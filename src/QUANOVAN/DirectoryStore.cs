@@ -10,7 +10,9 @@ namespace QUANOVAN {
     /// end with one.
     /// </summary>
     public class DirectoryStore : StorageHandler {
-        public static GalriVan.KeyedFlags<AssemblyResourceSource> PathMappings = new GalriVan.KeyedFlags<AssemblyResourceSource>();
+        public static GalriVan.KeyedFlags<AssemblyResourceSource> PathMappings = new GalriVan.KeyedFlags<AssemblyResourceSource>() {
+            // "Resources\name" is read from this library's embedded Resources folder.
+            { "Resources", new AssemblyResourceSource("Resources", typeof(DirectoryStore), "QuoteNet") } };
 
         public override bool SupportsUpload {
             get { return true; }

@@ -3,6 +3,7 @@ namespace QUANOVAN
     using GalriVan;
     using System;
     using System.Collections.Generic;
+    using System.Linq;
     using System.Reflection;
 
     #region EmbeddedResourceFile
@@ -76,6 +77,19 @@ namespace QUANOVAN
                 _assemblyResourceBuffer[assembly].TryGetValue(pyPathBase, out k);
                 return k;
             }
+        }
+
+        /// <summary>
+        /// The bytes of the resource with that name, or whose name ends in "." and that name (the
+        /// assembly's root namespace comes first); null when there is none. Without an assembly
+        /// this library's own is searched.
+        /// </summary>
+        public static byte[] ReadResource(string name, Assembly assembly)
+        {
+            assembly = assembly ?? typeof(EmbeddedResourceFile).Assembly;
+            string found = FindResourceName(assembly, name)
+                ?? assembly.GetManifestResourceNames().FirstOrDefault(n => n.EndsWith("." + name, StringComparison.OrdinalIgnoreCase));
+            return found == null ? null : StreamUtils.ReadToEnd(assembly.GetManifestResourceStream(found), 4096);
         }
 
         #region Fields

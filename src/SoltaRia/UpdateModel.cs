@@ -317,7 +317,7 @@ WOODSTON,Wood Stone";
             if (!isFile)
             {
                 // Embedded templates are looked up as "Resources.<name>.TXT".
-                byte[] data = QUANOVAN.ConfigManager.GᕝឩĀĺĻõᙫᖭù("Resources." + resourceFile + ".TXT", null);
+                byte[] data = QUANOVAN.EmbeddedResourceFile.ReadResource("Resources." + resourceFile + ".TXT", null);
                 if (data != null)
                     content = System.Text.Encoding.UTF8.GetString(data, 0, data.Length);
                 // Loading any embedded template other than KCLATLST makes it the remembered
