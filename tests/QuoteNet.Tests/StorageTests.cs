@@ -2,6 +2,7 @@ using System;
 using System.Configuration;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Text;
 using QUANOVAN;
 using Xunit;
@@ -34,6 +35,9 @@ namespace QuoteNet.Tests
             config.AppSettings.Settings.Add("teststorage:DownloadFiles", SectionFolder);
             config.Save();
             ConfigurationManager.RefreshSection("appSettings");
+            // The resolver reads the machine's section list once per process; another test may
+            // have read it before these keys were written.
+            typeof(SettingsResolver).GetField("_section", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
         }
 
         private static readonly DateTime Stamp = new DateTime(2024, 5, 6, 7, 8, 9, DateTimeKind.Utc);
