@@ -1,9 +1,8 @@
 using System;
-using System.Configuration;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Text;
+using System.Xml.Linq;
 using QUANOVAN;
 using Xunit;
 
@@ -16,28 +15,6 @@ namespace QuoteNet.Tests
             string path = Path.Combine(Path.GetTempPath(), "storage-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(path);
             return path + "\\";
-        }
-
-        private static readonly string MachineFolder = NewFolder(), SectionFolder = NewFolder();
-
-        static StorageTests()
-        {
-            // A machine-name key and a section key for this machine, beside the plain keys of the
-            // shipped app.config.
-            string machine = Environment.MachineName.ToLower().Trim();
-            var map = new ExeConfigurationFileMap { ExeConfigFilename = AppDomain.CurrentDomain.SetupInformation.ConfigurationFile };
-            Configuration config = ConfigurationManager.OpenMappedExeConfiguration(map, ConfigurationUserLevel.None);
-            config.AppSettings.Settings.Remove(machine + ":ImagesFiles");
-            config.AppSettings.Settings.Add(machine + ":ImagesFiles", MachineFolder);
-            config.AppSettings.Settings.Remove("section:" + machine);
-            config.AppSettings.Settings.Add("section:" + machine, "nosuchsection,teststorage");
-            config.AppSettings.Settings.Remove("teststorage:DownloadFiles");
-            config.AppSettings.Settings.Add("teststorage:DownloadFiles", SectionFolder);
-            config.Save();
-            ConfigurationManager.RefreshSection("appSettings");
-            // The resolver reads the machine's section list once per process; another test may
-            // have read it before these keys were written.
-            typeof(SettingsResolver).GetField("_section", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
         }
 
         private static readonly DateTime Stamp = new DateTime(2024, 5, 6, 7, 8, 9, DateTimeKind.Utc);
@@ -103,15 +80,38 @@ namespace QuoteNet.Tests
         [Fact]
         public void NamedAreasResolveFromMachineSectionAndPlainKeys()
         {
+            // The app.config read in a fresh domain: the shipped keys, plus a machine-name key and
+            // a section key for this machine.
+            string machineFolder = NewFolder(), sectionFolder = NewFolder();
+            string machine = Environment.MachineName.ToLower().Trim();
+            XDocument config = XDocument.Load(AppDomain.CurrentDomain.SetupInformation.ConfigurationFile);
+            config.Root.Element("appSettings").Add(
+                new XElement("add", new XAttribute("key", machine + ":ImagesFiles"), new XAttribute("value", machineFolder)),
+                new XElement("add", new XAttribute("key", "section:" + machine), new XAttribute("value", "nosuchsection,teststorage")),
+                new XElement("add", new XAttribute("key", "teststorage:DownloadFiles"), new XAttribute("value", sectionFolder)));
+            string configFile = Path.Combine(NewFolder().TrimEnd('\\'), "areas.config");
+            config.Save(configFile);
+
+            AppDomain domain = AppDomain.CreateDomain("areas", null, new AppDomainSetup { ApplicationBase = AppDomain.CurrentDomain.BaseDirectory, ConfigurationFile = configFile });
+            try
+            {
+                domain.DoCallBack(OpenAreas);
+                // SpecbookFiles has only the plain key of app.config.
+                Assert.Equal("StorageData\\Specbook\\Doc\\", domain.GetData("specbook"));
+            }
+            finally
+            {
+                AppDomain.Unload(domain);
+            }
+            Assert.True(File.Exists(Path.Combine(machineFolder.TrimEnd('\\'), "Symbols", "s.txt")));
+            Assert.True(File.Exists(Path.Combine(sectionFolder.TrimEnd('\\'), "d.txt")));
+        }
+
+        private static void OpenAreas()
+        {
             StorageLocations.ImageSymbols.OpenFile("s.txt").WriteText("machine");
-            Assert.True(File.Exists(Path.Combine(MachineFolder.TrimEnd('\\'), "Symbols", "s.txt")));
-
             StorageLocations.Downloads.OpenFile("d.txt").WriteText("section");
-            Assert.True(File.Exists(Path.Combine(SectionFolder.TrimEnd('\\'), "d.txt")));
-
-            // SpecbookFiles has only the plain key of app.config.
-            Assert.Equal("StorageData\\Specbook\\Doc\\", StorageLocations.SpecbookDocs.GetOriginalPath());
-            Assert.Same(StorageLocations.Downloads, StorageLocations.Downloads);
+            AppDomain.CurrentDomain.SetData("specbook", StorageLocations.SpecbookDocs.GetOriginalPath());
         }
     }
 }
