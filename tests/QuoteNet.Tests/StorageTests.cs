@@ -78,6 +78,31 @@ namespace QuoteNet.Tests
         }
     
         [Fact]
+        public void WebStoreKeepsFilesOnTheServer()
+        {
+            using (var server = new ServiceStub.StubServer(ServiceStub.StubServer.FreePort(), NewFolder().TrimEnd('\\')))
+            {
+                server.Start();
+                StorageHandler store = StorageHandler.CreateFromPath(server.BaseUrl + "/");
+                Assert.IsType<WebDrive>(store);
+
+                VirtualFile file = store.OpenFile("docs\\w.txt");
+                file.WriteBytes(Encoding.UTF8.GetBytes("on the web"), Stamp);
+                Assert.True(file.Exists());
+                Assert.Equal("on the web", Encoding.UTF8.GetString(store.OpenFile("docs\\w.txt").ReadBytes2()));
+                Assert.Equal(10, file.GetLength());
+                Assert.Equal(Stamp, file.GetLastWriteTime());
+                Assert.True(store.Exists("docs"));
+                Assert.Contains("w.txt|10|" + Stamp.ToBinary(), store.ReadText("docs", ""));
+
+                file.Delete();
+                Assert.False(file.Exists());
+                store.DeleteDirectory("docs");
+                Assert.False(store.Exists("docs"));
+            }
+        }
+
+        [Fact]
         public void NamedAreasResolveFromMachineSectionAndPlainKeys()
         {
             // The app.config read in a fresh domain: the shipped keys, plus a machine-name key and
