@@ -361,6 +361,15 @@ namespace SoltaRia
             Instance = this;
         }
 
+        /// <summary>
+        /// A store read from JSON is loaded as soon as its lists are in.
+        /// </summary>
+        [System.Runtime.Serialization.OnDeserialized]
+        internal void OnDeserialized(System.Runtime.Serialization.StreamingContext context)
+        {
+            Load();
+        }
+
         private static void AddTo(Dictionary<int, List<QuoteEntry>> map, int key, QuoteEntry entry)
         {
             List<QuoteEntry> list;
