@@ -252,10 +252,16 @@ namespace QuoteNet.Tests
         }
 
         [Fact]
-        public void PdfWrappersReadAndWriteTheirRecords()
+        public void PdfWrappersOfAQuotesLinesItemsAndRecords()
         {
+            var quote = new CaseRecord();
             var file = new Invoice { Id = Guid.NewGuid(), Depth = 4 };
-            var line = new QuoteLineWrapper(file);
+            quote.Occurrences.Add(file);
+            quote.Occurrences.Add(new Invoice { Depth = 2, Title = "first" });
+            quote.Occurrences.Add(new Invoice { Depth = 1, IsDeleted = true });
+            Assert.Equal(new[] { "first", null }, quote.VisibleFiles.Select(f => f.Notes));
+
+            QuoteLineWrapper line = quote.VisibleFiles[1];
             line.Amount = 0m;
             Assert.Empty(file.Items);
             line.Amount = 12.5m;
@@ -263,7 +269,9 @@ namespace QuoteNet.Tests
             Assert.Equal(new object[] { file.Id, (short)4, 12.5m }, new object[] { payment.AccountId, payment.Method, line.Amount });
 
             var vendor = new Vendor { AccountId = Guid.NewGuid(), Rank = 2 };
-            var item = new QuoteItemWrapper(vendor) { TextValue = "$1,250.00" };
+            quote.Dependencies.Add(vendor);
+            QuoteItemWrapper item = quote.VisibleRecords.Single();
+            item.TextValue = "$1,250.00";
             VendorPriceItem price = vendor.PriceItems.Single();
             Assert.Equal(1250m, price.Price);
             Assert.Equal((short)2, price.Rank);
@@ -272,7 +280,8 @@ namespace QuoteNet.Tests
             Assert.Equal(1m, price.Price);
 
             var product = new QuoteNetDBEntity.Product { Name = "Fryer" };
-            Assert.Same(product, new QuoteRecordWrapper(product).SecondarySection);
+            quote.Links.Add(product);
+            Assert.Same(product, quote.VisibleLinks.Single().SecondarySection);
         }
     }
 }
