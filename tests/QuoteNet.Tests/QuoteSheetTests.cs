@@ -45,6 +45,7 @@ namespace QuoteNet.Tests
             data.CodeText = "RJ45";
             data.QuantityText = "2";
             sheet.DataConnections = new List<DataConnection> { data };
+            sheet.Dimensions = new List<EquipmentDimension> { new EquipmentDimension(sheet, new DimensionDetail { Height = 30, Depth = 24, Length = 48, Label = "Crate" }) };
             return sheet;
         }
 
@@ -126,6 +127,10 @@ namespace QuoteNet.Tests
             Assert.Equal("0.5", (string)root.Element("ColHVM").Element("HVMItem").Element("HVM.SPWG"));
             Assert.Equal("RJ45", (string)root.Element("ColData").Element("DataConnectionItem").Element("Data.Connection"));
             Assert.Single(root.Element("ColInlet").Elements("ItemInlet"));
+            XElement dim = root.Element("ColDimension").Element("DimensionItem");
+            Assert.Equal("30\"Hx24\"Wx48\"L", (string)dim.Element("Dimension.EquipmentDimensions"));
+            Assert.Equal(new[] { "Crate", "48" }, new[] { (string)dim.Element("Dimension.Packaging"), (string)dim.Element("Dimension.Length") });
+            Assert.Equal("30\"Hx24\"Wx48\"L", sheet.DimensionsText());
         }
 
         private static TableData ReadTable(XElement sheetXml)
@@ -135,6 +140,12 @@ namespace QuoteNet.Tests
             var copy = new TableData();
             copy.Deserialize(table.Serialize());
             return copy;
+        }
+
+        private class Target : IImportTarget
+        {
+            public readonly List<object> Items = new List<object>();
+            public void AddImport(object item, string summary) => Items.Add(item);
         }
 
         [Fact]
@@ -147,10 +158,13 @@ namespace QuoteNet.Tests
             var drain = new ObjectMapping(typeof(DrainItem), "Direct") { TableName = "Drain", Fields = new List<FieldMapping> { new FieldMapping("PrimaryLevel", true, null, "Primary Level"), new FieldMapping("Code", false, null, "Code") } };
             var root = new ObjectMapping(typeof(QuoteSheet), "Sheet") { Children = new List<ObjectMapping> { gas, drain } };
             var log = new ImportLog();
+            var target = new Target();
+            root.ParentInstance = target;
 
             root.LinkRows(log, ReadTable(xml), new Dictionary<string, List<string>>());
             var sheet = (QuoteSheet)root.Build(log, null, ImportType.Xml, -1);
 
+            Assert.Same(sheet, target.Items.Single());
             Assert.Equal(new[] { "G1", "G2" }, sheet.GasItems.Select(g => g.Code));
             Assert.Equal(2f, sheet.GasItems[0].Gas1);
             Assert.Equal(0f, sheet.GasItems[1].Gas1);
