@@ -103,6 +103,26 @@ namespace QuoteNet.Tests
         }
 
         [Fact]
+        public void RevitStoreReadsMissingFamilyFilesFromTheCacheZip()
+        {
+            string root = NewFolder();
+            StorageHandler revit = StorageHandler.CreateHandler(StorageRoot.OBRINIAFiles, "Revit", root, "Revit");
+            var zip = new GalriVan.ZipArchive();
+            zip.Add("doors/fam/a.txt", Encoding.UTF8.GetBytes("from the zip"), Stamp);
+            Directory.CreateDirectory(root + "Revit\\Lib\\Out");
+            zip.Save(root + "Revit\\Lib\\Out\\Fam.zip", true);
+
+            // Lib\Doors\Fam.rfa\A.txt is not on disk: it is read from Lib\Out\Fam.zip.
+            VirtualFile file = revit.OpenFile("Lib\\Doors\\Fam.rfa\\A.txt");
+            Assert.IsType<ZipArchiveFile>(file);
+            Assert.True(file.Exists());
+            Assert.Equal("from the zip", Encoding.UTF8.GetString(file.ReadBytes2()));
+            Assert.Equal(12, file.GetLength());
+            // An entry the zip lacks leaves the plain (missing) disk file.
+            Assert.False(revit.OpenFile("Lib\\Doors\\Fam.rfa\\Missing.txt").Exists());
+        }
+
+        [Fact]
         public void NamedAreasResolveFromMachineSectionAndPlainKeys()
         {
             // The app.config read in a fresh domain: the shipped keys, plus a machine-name key and
