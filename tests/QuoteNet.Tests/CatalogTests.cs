@@ -24,8 +24,8 @@ namespace QuoteNet.Tests
                 Records = new Dictionary<Guid, StoredRecord> { { r, new StoredRecord { Id = r, Kind = 2, Code = "ABC", Label = "Sink", Count = 3 } } }
             };
 
-            string json = JsonConvert.SerializeObject(state);
-            var back = JsonConvert.DeserializeObject<WorkspaceState>(json);
+            string json = DataConverter.SerializeToJson(state);
+            var back = DataConverter.DeserializeFromJson<WorkspaceState>(json);
 
             Assert.Equal("Kitchen", back.Title);
             Assert.Equal(a, back.ItemIdsByName["Sink"]);
@@ -37,7 +37,7 @@ namespace QuoteNet.Tests
         [Fact]
         public void WorkspaceStateWithoutMapsReadsBackEmptyMaps()
         {
-            var back = JsonConvert.DeserializeObject<WorkspaceState>(JsonConvert.SerializeObject(new WorkspaceState()));
+            var back = DataConverter.DeserializeFromJson<WorkspaceState>(DataConverter.SerializeToJson(new WorkspaceState()));
             Assert.Empty(back.ItemIdsByName);
             Assert.Empty(back.ItemIdsByKey);
             Assert.Empty(back.Records);
