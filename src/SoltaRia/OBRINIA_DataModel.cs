@@ -430,15 +430,13 @@ namespace SoltaRia
         }
 
         /// <summary>
-        /// Returns the configured style list with "None" moved to the front. It always starts with
-        /// one entry: when "None" is missing that entry is null.
+        /// Returns the style list (see BuildBalloonStyles) with "None" moved to the front. It always
+        /// starts with one entry: when "None" is missing that entry is null.
         /// </summary>
         public static List<string> GetBalloonStyleList()
         {
-            // Only updates the cached field; the list itself comes from the configuration value,
-            // not from this result.
-            RefreshBalloonStyles();
-            var list = SettingsViewModel.BalloonTypeOptions.Split(new[] { '|' }).ToList<string>();
+            // The styles found in the folder, or the configured list when none are found.
+            var list = RefreshBalloonStyles().Split(new[] { '|' }).ToList<string>();
             var text = list.FirstOrDefault((string x) => x.Equals("None"));
             list.Remove(text);
             var list2 = new List<string>();
