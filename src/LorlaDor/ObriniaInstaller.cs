@@ -442,6 +442,11 @@ namespace LorlaDor
       try
       {
         PInvokeShared.SystemHelper.WriteInstallValue("UseProxy", UseProxy.ToString(), AllUsers);
+        // The installer's own downloads go through the same proxy.
+        QUANOVAN.ProxyHelper.UseProxy = UseProxy;
+        QUANOVAN.ProxyHelper.ProxyAddress = ProxyHost + ":" + ProxyPort;
+        QUANOVAN.ProxyHelper.ProxyUserName = ProxyUser;
+        QUANOVAN.ProxyHelper.ProxyPassword = ProxyPassword;
         if (UseProxy)
         {
           PInvokeShared.SystemHelper.WriteInstallValue("ProxyHost", ProxyHost, AllUsers);
