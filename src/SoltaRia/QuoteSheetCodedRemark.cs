@@ -12,9 +12,10 @@ namespace SoltaRia
 
         /// <summary>
         /// Static, so one lookup is shared by every coded remark; wording is keyed by Code, and two
-        /// entries with the same code read and write the same text.
+        /// entries with the same code read and write the same text. It starts as the program's
+        /// settings view model, which serves the company's user field labels.
         /// </summary>
-        public static IRemarkTextLookup TextLookup;
+        public static IRemarkTextLookup TextLookup = SettingsViewModel.Instance;
         private byte _code;
         private string _lookupText;
         private string _fallbackText;

@@ -241,6 +241,8 @@ namespace QuoteNet.Tests
             Assert.Equal("Vent to roof", (string)xml.Element("HVACRemarks"));
             Assert.Equal("Owner supplies stand", (string)xml.Element("UserEquipmentRemarks"));
 
+            IRemarkTextLookup saved = QuoteSheetCodedRemark.TextLookup;
+            Assert.IsAssignableFrom<SettingsViewModel>(saved);
             var labels = new Labels();
             QuoteSheetCodedRemark.TextLookup = labels;
             try
@@ -261,7 +263,7 @@ namespace QuoteNet.Tests
             }
             finally
             {
-                QuoteSheetCodedRemark.TextLookup = null;
+                QuoteSheetCodedRemark.TextLookup = saved;
             }
         }
 
