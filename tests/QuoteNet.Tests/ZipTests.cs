@@ -140,6 +140,25 @@ namespace QuoteNet.Tests
             Assert.Throws<ZipException>(() => bytesOnly.GetEntry("big.bin", ZIPUtilMatch.Exact).DataStream);
         }
 
+        // Job 2: a file inside a zip through the VirtualFile interface of ZipDrive's ZipArchiveFile.
+        [Fact]
+        public void ZipArchiveFileWritesReadsAndListsThroughVirtualFile()
+        {
+            string path = Path.Combine(dir, "drive.zip");
+            VirtualFile file = new ZipDrive(path, null, false).OpenFile("docs\\a.txt", true, true);
+            Assert.False(file.Exists());
+            file.SetLastWriteTime(new DateTime(2023, 1, 2, 3, 4, 6));
+            file.WriteBytes(Encoding.UTF8.GetBytes("hello zip"), DateTime.MinValue);
+
+            VirtualFile back = new ZipDrive(path, null, true).OpenFile("DOCS\\A.TXT", false, false);
+            Assert.True(back.Exists());
+            Assert.Equal(9, back.GetLength());
+            Assert.Equal(new DateTime(2023, 1, 2, 3, 4, 6), back.GetLastWriteTime());
+            Assert.Equal("hello zip", Encoding.UTF8.GetString(back.ReadBytes2()));
+            Assert.Throws<NotSupportedException>(() => back.WriteBytes(new byte[1], DateTime.Now));
+            Assert.Equal("hello zip", Python("import sys,zipfile; print(zipfile.ZipFile(sys.argv[1]).read('docs/a.txt').decode())", path));
+        }
+
         // Job 3: cells and sheet names of an .xlsx made here with the framework's zip writer.
         [Fact]
         public void ExcelWorkbookReadsSheetNamesAndCells()
