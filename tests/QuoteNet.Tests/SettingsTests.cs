@@ -160,7 +160,10 @@ namespace QuoteNet.Tests
             Assert.Empty(ScheduleSettings.GetScheduleSettings(out err, dir + "other.xml", isXML: true).ItemColumns);
             Assert.NotEqual("", err);
 
-            Assert.Equal("Short Equipment List", ScheduleSettings.InitDefault("KCLATLST").DefaultTemplate);
+            ScheduleSettings kclatlst = ScheduleSettings.InitDefault("KCLATLST");
+            Assert.Equal("Short Equipment List", kclatlst.DefaultTemplate);
+            // The embedded template of the library gives the columns.
+            Assert.Equal("Item", kclatlst.IncludeItems[0].Name);
             Assert.Equal("Long Equipment List", ScheduleSettings.InitDefault("Long Equipment List").DefaultTemplate);
         }
     }

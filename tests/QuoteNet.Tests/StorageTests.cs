@@ -123,6 +123,19 @@ namespace QuoteNet.Tests
         }
 
         [Fact]
+        public void LibraryResourcesReadAsFilesOfAnyDirectoryStore()
+        {
+            StorageHandler store = StorageHandler.CreateFromPath(NewFolder());
+            VirtualFile template = store.OpenFile("Resources\\KCLATLST.TXT");
+            Assert.IsType<EmbeddedResourceFile>(template);
+            Assert.True(template.Exists());
+            Assert.StartsWith("1,Item,", Encoding.UTF8.GetString(template.ReadBytes2()));
+            Assert.Throws<NotSupportedException>(() => template.WriteText("read only"));
+            // A name the library does not hold is looked up on disk.
+            Assert.IsType<DirectoryFile>(store.OpenFile("Resources\\NOSUCH.TXT"));
+        }
+
+        [Fact]
         public void NamedAreasResolveFromMachineSectionAndPlainKeys()
         {
             // The app.config read in a fresh domain: the shipped keys, plus a machine-name key and
