@@ -672,7 +672,7 @@ namespace SoltaRia
 
                 foreach (DrainItem sp_item in DrainItems)
                 {
-                    // Override and Owner are set again here with the same calls as the loop above.
+                    // Override and Owner are set again here with the same GetUtilOverride call as the loop above.
                     if (XmlSettings != null)
                         sp_item.Overrides = XmlSettings.GetUtilOverride(sp_item.Slot, true, sp_item.IsDirect);
                     sp_item.Model = this;
