@@ -65,7 +65,7 @@ namespace QUANOVAN
 
             // if the path doesn't have "webio=", add the http directive
             int x = path.ToLower().IndexOf("webio=");
-            if (x < 0 && path.ToLower().StartsWith("http:"))
+            if (x < 0 && path.ToLower().StartsWith("http"))
             {
                 if (!path.EndsWith("/")) path += "/";
                 path += "ImageHandler.ashx?";
@@ -118,7 +118,7 @@ namespace QUANOVAN
                     throw new Exception("Invalid setup drive1|drive2 for a dual drive.");
                 }
                 StorageHandler io1;
-                if (vs[0].StartsWith("http:"))
+                if (vs[0].StartsWith("http"))
                     io1 = new WebDrive(vs[0], access);
                 else
                 {
@@ -129,7 +129,7 @@ namespace QUANOVAN
                 io1.OriginalPath = vs[0];
                 io1.LowerPath = vs[0].ToLower();
                 StorageHandler io2;
-                if (vs[1].StartsWith("http:"))
+                if (vs[1].StartsWith("http"))
                     io2 = new WebDrive(vs[1], access);
                 else
                 {
@@ -147,7 +147,7 @@ namespace QUANOVAN
             }
 
             // if not a dual drive, assume a single drive
-            if (mpLower.StartsWith("http:"))
+            if (mpLower.StartsWith("http"))
             {
                 mpIO = new WebDrive (szTP, access);
             }

@@ -85,6 +85,7 @@ namespace QuoteNet.Tests
                 server.Start();
                 StorageHandler store = StorageHandler.CreateFromPath(server.BaseUrl + "/");
                 Assert.IsType<WebDrive>(store);
+                Assert.IsType<WebDrive>(StorageHandler.CreateFromPath("https://127.0.0.1:1/"));
 
                 VirtualFile file = store.OpenFile("docs\\w.txt");
                 file.WriteBytes(Encoding.UTF8.GetBytes("on the web"), Stamp);
