@@ -34,11 +34,11 @@ namespace QuoteNet.Tests
             [ColumnOrder(Order = 12)] public Shade Tone { get; set; }
             [ColumnOrder(Order = 13)] public char Mark { get; set; }
             [ColumnOrder(Order = 14)] public decimal Price { get; set; }
-            [ColumnOrder(Order = 15)] public Part Main { get; set; }
+            [ColumnOrder(Order = 15)] public QuoteGroup Group { get; set; }
             public string NotSerialized { get; set; }
         }
 
-        /// <summary>An entity: fields from the Key/Column/Collection/Required attributes.</summary>
+        /// <summary>A keyed entity for list diffs: fields from the Key/Column attributes.</summary>
         public class Part : EntityBase, IComparable
         {
             [Key] public Guid Id { get; set; }
@@ -66,7 +66,11 @@ namespace QuoteNet.Tests
             Due = new DateTime(2024, 5, 6, 7, 8, 9), Widths = new[] { 300, -1, 0 }, Tags = new List<string> { "a", "b" },
             Counts = new List<int> { 1, 2, 3 }, Rows = new List<SortableRow> { new SortableRow { Rank = 3, IsPinned = true, Label = "r3" }, new SortableRow { Rank = 9, Label = "r9" } },
             Layout = new ColumnLayout { Offset = 4, Style = 2, Span = 3 }, Tone = Shade.Light, Mark = 'x', Price = 12.5m,
-            Main = new Part { Id = Guid.NewGuid(), Label = "main", Qty = 2, IsNew = true },
+            Group = new QuoteGroup
+            {
+                GroupId = Guid.NewGuid(), GroupName = "g", ReferenceId = Guid.NewGuid(), Label = "l", IsNew = true,
+                Charges = { new QuoteCharge { ChargeId = Guid.NewGuid(), LineId = Guid.NewGuid(), Amount = 2.5, ChargeCode = "X" } }
+            },
             NotSerialized = "dropped"
         };
 
@@ -78,8 +82,10 @@ namespace QuoteNet.Tests
             Assert.Equal(a.Rows.Select(r => r.Rank + r.Label + r.IsPinned), b.Rows.Select(r => r.Rank + r.Label + r.IsPinned));
             Assert.Equal(new[] { a.Layout.Offset, a.Layout.Style, a.Layout.Span }, new[] { b.Layout.Offset, b.Layout.Style, b.Layout.Span });
             Assert.Equal(a.Tone, b.Tone); Assert.Equal(a.Mark, b.Mark); Assert.Equal(a.Price, b.Price);
-            Assert.Equal(a.Main.Id, b.Main.Id); Assert.Equal(a.Main.Label, b.Main.Label); Assert.Equal(a.Main.Qty, b.Main.Qty);
-            Assert.Equal(a.Main.IsNew, b.Main.IsNew);
+            Assert.Equal(new object[] { a.Group.GroupId, a.Group.GroupName, a.Group.ReferenceId, a.Group.Label, true },
+                new object[] { b.Group.GroupId, b.Group.GroupName, b.Group.ReferenceId, b.Group.Label, b.Group.IsNew });
+            QuoteCharge ca = a.Group.Charges[0], cb = b.Group.Charges.Single();
+            Assert.Equal(new object[] { ca.ChargeId, ca.LineId, ca.Amount, ca.ChargeCode }, new object[] { cb.ChargeId, cb.LineId, cb.Amount, cb.ChargeCode });
         }
 
         // Job 1: an object graph to bytes and back, plain and gzipped.
