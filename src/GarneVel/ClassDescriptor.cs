@@ -11,11 +11,11 @@ namespace GarneVel
 	/// class, whose fields follow the class's own in a record.
 	/// Field rule: a class with [TData.ColumnOrder] properties serializes those, with the
 	/// attribute's Order and IsKey. An entity (no ColumnOrder) serializes its [Key], [Column],
-	/// [Collection] (list) and [Required] (nested object) properties, numbered from 0 in
-	/// declaration order; EntityBase adds the tracking flags IsUpdated, IsNew and IsRemoved as
+	/// [Collection] (list) and [Required] (nested object) properties, numbered in declaration
+	/// order after the fields the class inherits; EntityBase adds the tracking flags IsUpdated, IsNew and IsRemoved as
 	/// base fields numbered from TrackingOrder, above any entity field. A class with neither
 	/// serializes all its public properties with both accessors (as the JSON resolver does),
-	/// numbered from 0 in declaration order.
+	/// numbered the same way.
 	/// </summary>
 	public class ClassDescriptor
 	{
@@ -52,6 +52,12 @@ namespace GarneVel
 				.Where(p => p.CanRead && p.GetIndexParameters().Length == 0)
 				.OrderBy(p => p.MetadataToken).ToArray();
 
+			// Framework base classes carry no fields of the record. A class's own fields are
+			// numbered after those it inherits, so a record never holds two with one number.
+			Type baseType = type.BaseType;
+			ClassDescriptor parent = baseType != null && baseType != typeof(object) && !(baseType.Namespace ?? "").StartsWith("System") ? Get(baseType) : null;
+			byte first = (byte)(parent == null ? 0 : parent.AllProperties.Count(p => p.Order < TrackingOrder));
+
 			if (own.Any(p => p.IsDefined(typeof(TData.ColumnOrderAttribute), true)))
 			{
 				foreach (PropertyInfo p in own)
@@ -68,7 +74,7 @@ namespace GarneVel
 			}
 			else if (typeof(EntityBase).IsAssignableFrom(type))
 			{
-				byte order = 0;
+				byte order = first;
 				foreach (PropertyInfo p in own)
 				{
 					if (p.IsDefined(typeof(CollectionAttribute), true))
@@ -81,19 +87,13 @@ namespace GarneVel
 			}
 			else
 			{
-				byte order = 0;
+				byte order = first;
 				foreach (PropertyInfo p in own.Where(p => p.CanWrite))
 					Properties.Add(new PropertyDescriptor(p, order++, false));
 			}
 			Properties.Sort();
-
-			// Framework base classes carry no fields of the record.
-			Type baseType = type.BaseType;
-			if (baseType != null && baseType != typeof(object) && !(baseType.Namespace ?? "").StartsWith("System"))
-			{
-				ClassDescriptor parent = Get(baseType);
+			if (parent != null)
 				BaseClass = parent.Properties.Count > 0 ? parent : parent.BaseClass;
-			}
 		}
 
 		/// <summary>The class's own properties followed by those of its base classes.</summary>

@@ -60,6 +60,9 @@ namespace QuoteNet.Tests
             [Required] public Part Main { get; set; }
         }
 
+        public class Base { public int P0 { get; set; } public int P1 { get; set; } }
+        public class Derived : Base { public int Q0 { get; set; } public int Q1 { get; set; } }
+
         private static Sheet NewSheet() => new Sheet
         {
             Id = Guid.NewGuid(), Title = "Sheet ü", Rev = 65535, Ref = 4000000000u, Big = ulong.MaxValue, Small = 7,
@@ -100,6 +103,9 @@ namespace QuoteNet.Tests
                 AssertSame(sheet, back);
                 Assert.Null(back.NotSerialized);
             }
+            // A plain class numbers its own fields after the ones it inherits.
+            Derived d = ObjectSerializer.Deserialize<Derived>(new MemoryStream(ObjectSerializer.Serialize(new Derived { Q0 = 5, P1 = 7 }, false)), false);
+            Assert.Equal(new[] { 0, 7, 5, 0 }, new[] { d.P0, d.P1, d.Q0, d.Q1 });
         }
 
         private static Job NewJob(Guid id, Part a, Part b) => new Job
