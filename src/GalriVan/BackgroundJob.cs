@@ -9,7 +9,7 @@ namespace GalriVan
     {
         public object Tag { get; set; }
         public DateTime StartedUtc { get; private set; }
-        /// <summary>The thread running DoWork; null before the start and after the end.</summary>
+        /// <summary>The thread that ran DoWork; null before the start.</summary>
         public Thread WorkerThread { get; private set; }
         public bool IsDone { get; private set; }
 
@@ -24,7 +24,7 @@ namespace GalriVan
         {
             WorkerThread = Thread.CurrentThread;
             try { base.OnDoWork(e); }
-            finally { WorkerThread = null; IsDone = true; }
+            finally { IsDone = true; }
         }
     }
 }

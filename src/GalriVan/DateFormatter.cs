@@ -6,7 +6,7 @@ namespace GalriVan
     public static class DateFormatter
     {
         /// <summary>A date below the database's range becomes Defaults.MinDate.</summary>
-        public static DateTime Normalize(DateTime value) => value < Defaults.MinDate ? Defaults.MinDate : value;
+        public static DateTime Normalize(DateTime value) => EntityBase.NormalizeDate(value);
 
         /// <summary>Date and time to the second, e.g. ("", "", "_") gives 20240115_103000.</summary>
         public static string Format(DateTime value, string dateSep, string timeSep, string between) =>

@@ -25,6 +25,12 @@ namespace QUANOVAN
                 szp += "\\";
             return szp;
         }
+
+        /// <summary>An http: or https: root, kept by a WebDrive.</summary>
+        internal static bool IsWebPath(this string path)
+        {
+            return path.StartsWith("http:", StringComparison.OrdinalIgnoreCase) || path.StartsWith("https:", StringComparison.OrdinalIgnoreCase);
+        }
     }
 
     public abstract class StorageHandler
@@ -65,7 +71,7 @@ namespace QUANOVAN
 
             // if the path doesn't have "webio=", add the http directive
             int x = path.ToLower().IndexOf("webio=");
-            if (x < 0 && path.ToLower().StartsWith("http"))
+            if (x < 0 && path.IsWebPath())
             {
                 if (!path.EndsWith("/")) path += "/";
                 path += "ImageHandler.ashx?";
@@ -118,7 +124,7 @@ namespace QUANOVAN
                     throw new Exception("Invalid setup drive1|drive2 for a dual drive.");
                 }
                 StorageHandler io1;
-                if (vs[0].StartsWith("http"))
+                if (vs[0].IsWebPath())
                     io1 = new WebDrive(vs[0], access);
                 else
                 {
@@ -129,7 +135,7 @@ namespace QUANOVAN
                 io1.OriginalPath = vs[0];
                 io1.LowerPath = vs[0].ToLower();
                 StorageHandler io2;
-                if (vs[1].StartsWith("http"))
+                if (vs[1].IsWebPath())
                     io2 = new WebDrive(vs[1], access);
                 else
                 {
@@ -147,7 +153,7 @@ namespace QUANOVAN
             }
 
             // if not a dual drive, assume a single drive
-            if (mpLower.StartsWith("http"))
+            if (mpLower.IsWebPath())
             {
                 mpIO = new WebDrive (szTP, access);
             }

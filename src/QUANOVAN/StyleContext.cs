@@ -33,11 +33,13 @@ namespace QUANOVAN
             this.context = context;
         }
 
-        /// <summary>The field's value when every cell of the range has the same one, else null.</summary>
+        /// <summary>
+        /// The field's value for the range: that of its first cell (a new style's for an empty
+        /// range), so value-type fields always come back boxed.
+        /// </summary>
         protected object GetPropertyValue(Func<CellStyle, object> getter)
         {
-            List<object> values = context.Cells.Select(c => getter(c.Style)).Distinct().ToList();
-            return values.Count == 1 ? values[0] : null;
+            return getter(context.Cells.Count > 0 ? context.Cells[0].Style : new CellStyle());
         }
 
         protected void SetPropertyValue(Action<CellStyle> setter)

@@ -29,9 +29,10 @@ namespace QuoteNet.Tests
             Assert.Equal(Color.Red, range.Interior.Color);
             Assert.Equal(Pattern.Solid, range.Interior.Pattern);
 
-            // Cells that disagree have no single value for the range.
-            range.Cells[0].Style.Font.Name = "Courier";
-            Assert.Null(range.Font.Name);
+            // Cells that disagree read as the first cell; an empty range as a new style.
+            range.Cells[1].Style.Font.Bold = false;
+            Assert.True(range.Font.Bold);
+            Assert.Equal(Pattern.Solid, Range(0).Interior.Pattern);
         }
 
         [Fact]
