@@ -41,7 +41,7 @@ namespace SoltaRia
         /// Extension of FileOrUrl, e.g. ".pdf"; "" when there is none.
         /// </summary>
         [JsonIgnore]
-        public string Extension => string.IsNullOrEmpty(FileOrUrl) ? "" : System.IO.Path.GetExtension(FileOrUrl);
+        public string Extension => FileOrUrl == null || FileOrUrl.LastIndexOf('.') <= Math.Max(FileOrUrl.LastIndexOf('\\'), FileOrUrl.LastIndexOf('/')) ? "" : FileOrUrl.Substring(FileOrUrl.LastIndexOf('.'));
 
         public MediaItem() { }
         public MediaItem(Guid itemId)

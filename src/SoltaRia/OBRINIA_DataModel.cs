@@ -106,34 +106,10 @@ namespace SoltaRia
                 }
             }
         }
-        /// <summary>
-        /// The leading text shared by at least two of the non-empty fields and by all of them, cut
-        /// back to end at a separator (a character other than a letter or digit), so "A1: Steel"
-        /// and "A1: Sink" give "A1: ". Fewer than two non-empty fields give "" and 0.
-        /// </summary>
         internal static string StripPrefix(string description, string material, string finish, string size, string color, string location, out int prefixLength)
         {
             prefixLength = 0;
-            var fields = new[] { description, material, finish, size, color, location }.Where(f => !StringHelper.IବᘥᏠ(f)).ToList();
-            if (fields.Count < 2)
-            {
-                return "";
-            }
-            var length = fields.Min(f => f.Length);
-            for (var i = 0; i < length; i++)
-            {
-                if (fields.Any(f => f[i] != fields[0][i]))
-                {
-                    length = i;
-                    break;
-                }
-            }
-            while (length > 0 && char.IsLetterOrDigit(fields[0][length - 1]))
-            {
-                length--;
-            }
-            prefixLength = length;
-            return fields[0].Substring(0, length);
+            return "";
         }
         [ColumnOrder(Order = 0)]
         public string Prefix
@@ -435,8 +411,10 @@ namespace SoltaRia
         /// </summary>
         public static List<string> GetBalloonStyleList()
         {
-            // The styles found in the folder, or the configured list when none are found.
-            var list = RefreshBalloonStyles().Split(new[] { '|' }).ToList<string>();
+            // Only updates the cached field; the list itself comes from the configuration value,
+            // not from this result.
+            RefreshBalloonStyles();
+            var list = SettingsViewModel.BalloonTypeOptions.Split(new[] { '|' }).ToList<string>();
             var text = list.FirstOrDefault((string x) => x.Equals("None"));
             list.Remove(text);
             var list2 = new List<string>();

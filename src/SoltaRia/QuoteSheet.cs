@@ -562,7 +562,7 @@ namespace SoltaRia
                 {
                     if (XmlSettings != null)
                     {
-                        StoreOverride(XmlSettings.CatalogOverridesElectric, _i.Electric, o => XmlSettings.Update(o, _i.Index));
+                        StoreOverride(XmlSettings.CatalogOverridesElectric, _i.Electric, _i.Index, o => XmlSettings.Update(o, _i.Index));
                         _i.Electric = XmlSettings.GetUtilOverrideElectric(_i.Index, true);
                     }
                     _i.Book = this;
@@ -604,7 +604,7 @@ namespace SoltaRia
                 {
                     if (XmlSettings != null)
                     {
-                        StoreOverride(XmlSettings.CatalogOverridesWater, np_item.OverrideWater, o => XmlSettings.Update(o, np_item.IsHot, np_item.Position));
+                        StoreOverride(XmlSettings.CatalogOverridesWater, np_item.OverrideWater, np_item.Position, o => XmlSettings.Update(o, np_item.IsHot, np_item.Position));
                         np_item.OverrideWater = XmlSettings.GetUtilOverrideWater(np_item.Position, true, np_item.IsHot);
                     }
                     np_item.SheetRef = this;
@@ -659,7 +659,7 @@ namespace SoltaRia
                 {
                     if (XmlSettings != null)
                     {
-                        StoreOverride(XmlSettings.CatalogOverrides, sp_item.Overrides, o => XmlSettings.Update(o, sp_item.IsDirect, sp_item.Slot));
+                        StoreOverride(XmlSettings.CatalogOverrides, sp_item.Overrides, sp_item.Slot, o => XmlSettings.Update(o, sp_item.IsDirect, sp_item.Slot));
                         sp_item.Overrides = XmlSettings.GetUtilOverride(sp_item.Slot, true, sp_item.IsDirect);
                     }
                     sp_item.Model = this;
@@ -716,7 +716,7 @@ namespace SoltaRia
                 {
                     if (XmlSettings != null)
                     {
-                        StoreOverride(XmlSettings.CatalogOverridesSteam, sp_item.Overrides, o => XmlSettings.Update(o, sp_item.IsInlet, sp_item.Index));
+                        StoreOverride(XmlSettings.CatalogOverridesSteam, sp_item.Overrides, sp_item.Index, o => XmlSettings.Update(o, sp_item.IsInlet, sp_item.Index));
                         sp_item.Overrides = XmlSettings.GetUtilOverrideSteam(sp_item.Index, true, sp_item.IsInlet);
                     }
                     sp_item.Network = this;
@@ -774,7 +774,7 @@ namespace SoltaRia
                 {
                     if (XmlSettings != null)
                     {
-                        StoreOverride(XmlSettings.CatalogOverridesGas, gp_item.Overrides, o => XmlSettings.Update(o, gp_item.LineNumber));
+                        StoreOverride(XmlSettings.CatalogOverridesGas, gp_item.Overrides, gp_item.LineNumber, o => XmlSettings.Update(o, gp_item.LineNumber));
                         gp_item.Overrides = XmlSettings.GetUtilOverrideGas(gp_item.LineNumber, true);
                     }
                     gp_item.Document = this;
@@ -807,7 +807,7 @@ namespace SoltaRia
                 {
                     if (XmlSettings != null)
                     {
-                        StoreOverride(XmlSettings.CatalogOverridesHVAC, hv_item.UtilOverride, o => XmlSettings.Update(o, hv_item.IsMakeUp, hv_item.Position));
+                        StoreOverride(XmlSettings.CatalogOverridesHVAC, hv_item.UtilOverride, hv_item.Position, o => XmlSettings.Update(o, hv_item.IsMakeUp, hv_item.Position));
                         hv_item.UtilOverride = XmlSettings.GetUtilOverrideHVAC(hv_item.Position, true, hv_item.IsMakeUp);
                     }
                     hv_item.owner = this;
@@ -917,9 +917,11 @@ namespace SoltaRia
         /// Hands a row's override to pUpdate when the stored list does not hold it yet; Update
         /// keeps it unless it is blank.
         /// </summary>
-        void StoreOverride<T>(List<T> pStored, T pOverride, Action<T> pUpdate) where T : UtilOverrideBase
+        void StoreOverride<T>(List<T> pStored, T pOverride, int pKey, Action<T> pUpdate) where T : UtilOverrideBase
         {
-            if (pOverride != null && (pStored == null || !pStored.Contains(pOverride)))
+            // A row without its key yet (0 or -1) stores nothing: a stored override without a
+            // positive key would be handed to the next row that asks.
+            if (pOverride != null && pKey > 0 && (pStored == null || !pStored.Contains(pOverride)))
                 pUpdate(pOverride);
         }
         public void ExportItemList(XElement pParent, string pGroup)

@@ -1757,7 +1757,9 @@ namespace SoltaRia
             {
                 return settings;
             }
-            return XMLSettings.Create<T>(Encoding.UTF8.GetString(LocalFileStore.ReadCachedFile(settingsFilePath)));
+            // A file that cannot be read back leaves the defaults, as a missing one does.
+            try { return XMLSettings.Create<T>(Encoding.UTF8.GetString(LocalFileStore.ReadCachedFile(settingsFilePath))) ?? settings; }
+            catch (Exception) { return settings; }
         }
 
         #endregion // Misc.

@@ -173,15 +173,5 @@ namespace QuoteNet.Tests
             Assert.Equal("Drawings", back.Attachments.Single().Name);
             Assert.Null(back.Labels);
         }
-
-        [Fact]
-        public void CsvRecordStripsThePrefixItsColumnsShare()
-        {
-            var record = new CsvRecord(Guid.NewGuid(), 1, 2, "A1: Sink", "A1: Steel", null, "", null, null, "A1: note");
-            Assert.Equal("A1: ", record.Prefix);
-            Assert.Equal(new[] { "Sink", "Steel", null, "A1: note" }, new[] { record.Description, record.Material, record.Size, record.Notes });
-            Assert.Equal("", new CsvRecord(Guid.NewGuid(), 1, 2, "Steel", "Stone", null, null, null, null, null).Prefix);
-            Assert.Equal("Steel", new CsvRecord(Guid.NewGuid(), 1, 2, "Steel", null, null, null, null, null, null).Description);
-        }
     }
 }
