@@ -110,6 +110,8 @@ namespace QUANOVAN
             Load();
 			System.IO.Stream worksheetStream = _zip.GetEntry("xl\\worksheets\\sheet" + sheetId + ".xml", GalriVan.ZIPUtilMatch.NoCase)?.DataStream;
             if (worksheetStream == null) return null;
+            // The entry's stream is left at its end by an earlier read of the same sheet.
+            worksheetStream.Position = 0;
             var worksheet = XElement.Load(XmlReader.Create(worksheetStream));
             return ParseCells(worksheet, Rows, Columns);
         }

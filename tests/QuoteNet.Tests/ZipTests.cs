@@ -185,6 +185,7 @@ namespace QuoteNet.Tests
             ExcelCell widget = sheet.Rows[5][0];
             Assert.Equal(1, widget.RowIndex);
             Assert.Equal(0, widget.ColumnIndex);
+            Assert.Equal(sheet.Cells.Select(c => c.ToString()), book.ReadSheetCells(1).Select(c => c.ToString()));
             Assert.Null(book.Sheets[1].Cells);
         }
     }
