@@ -87,6 +87,7 @@ namespace QUANOVAN
             if (ZIO == null || ZIO.CreateIfMissing)
                 throw new NotSupportedException("ZipIOFile SaveFile...");
             ZIO.Add(FullPath, bytes, LastModified, true);
+            zifile = ZIO.Zip.GetEntry(FullPath, ZIPUtilMatch.NoCase);
         }
 
         public override void WriteBytesWithProgress(byte[] bytes, DateTime moddedUsertime, bool useAlreadySaved = true, long maxsize = 0, Action<int> progressReportingCallback = null)

@@ -149,6 +149,9 @@ namespace QuoteNet.Tests
             Assert.False(file.Exists());
             file.SetLastWriteTime(new DateTime(2023, 1, 2, 3, 4, 6));
             file.WriteBytes(Encoding.UTF8.GetBytes("hello zip"), DateTime.MinValue);
+            Assert.True(file.Exists());
+            Assert.Equal("hello zip", Encoding.UTF8.GetString(file.ReadBytes2()));
+            Assert.Equal(new DateTime(2023, 1, 2, 3, 4, 6), file.GetLastWriteTime());
 
             VirtualFile back = new ZipDrive(path, null, true).OpenFile("DOCS\\A.TXT", false, false);
             Assert.True(back.Exists());
