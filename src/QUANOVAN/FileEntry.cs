@@ -651,6 +651,7 @@ namespace QUANOVAN
         public ZipDrive(string zipPath, string innerName, bool readExisting = true, bool create = false)
         {
             this.ZipPath = zipPath;
+            this.LocalPath = zipPath;
             // A create cannot also read, so readExisting is forced off and the archive opens
             // without its old contents.
             if (create)

@@ -158,6 +158,7 @@ namespace QuoteNet.Tests
             Assert.Equal(9, back.GetLength());
             Assert.Equal(new DateTime(2023, 1, 2, 3, 4, 6), back.GetLastWriteTime());
             Assert.Equal("hello zip", Encoding.UTF8.GetString(back.ReadBytes2()));
+            Assert.Equal(path + "|DOCS\\A.TXT", back.GetLocalPath());
             Assert.Throws<NotSupportedException>(() => back.WriteBytes(new byte[1], DateTime.Now));
             Assert.Equal("hello zip", Python("import sys,zipfile; print(zipfile.ZipFile(sys.argv[1]).read('docs/a.txt').decode())", path));
         }
