@@ -684,6 +684,7 @@ namespace QUANOVAN
             this.ZipFile = zipFile;
             if (zipFile == null || !zipFile.Exists())
                 throw new Exception("ZipIO only supported for pre-existing zip files!");
+            this.ZipPath = zipFile.ResolvedPath;
             try
             {
                 this.Zip = new GalriVan.ZipArchive(this.ZipFile.ResolvedPath, innerName, true);

@@ -119,6 +119,9 @@ namespace QuoteNet.Tests
             Assert.True(file.Exists());
             Assert.Equal("from the zip", Encoding.UTF8.GetString(file.ReadBytes2()));
             Assert.Equal(12, file.GetLength());
+            // A write goes into the cache zip.
+            file.WriteText("changed");
+            Assert.Equal("changed", Encoding.UTF8.GetString(revit.OpenFile("Lib\\Doors\\Fam.rfa\\A.txt").ReadBytes2()));
             // An entry the zip lacks leaves the plain (missing) disk file.
             Assert.False(revit.OpenFile("Lib\\Doors\\Fam.rfa\\Missing.txt").Exists());
         }
