@@ -105,6 +105,8 @@ namespace QUANOVAN
                 }
             }
             if (!path.EndsWith("\\")) path += "\\";
+            // a relative folder is taken from the current folder, as the file calls would take it
+            if (!path.IsWebPath()) path = Path.Combine(Environment.CurrentDirectory, path);
             return path;
         }
 

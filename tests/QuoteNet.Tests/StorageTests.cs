@@ -158,8 +158,8 @@ namespace QuoteNet.Tests
             try
             {
                 domain.DoCallBack(OpenAreas);
-                // SpecbookFiles has only the plain key of app.config.
-                Assert.Equal("StorageData\\Specbook\\Doc\\", domain.GetData("specbook"));
+                // SpecbookFiles has only the plain key of app.config, a folder below the current one.
+                Assert.Equal(Path.Combine(Environment.CurrentDirectory, "StorageData\\Specbook\\Doc\\"), domain.GetData("specbook"));
             }
             finally
             {
@@ -167,12 +167,14 @@ namespace QuoteNet.Tests
             }
             Assert.True(File.Exists(Path.Combine(machineFolder.TrimEnd('\\'), "Symbols", "s.txt")));
             Assert.True(File.Exists(Path.Combine(sectionFolder.TrimEnd('\\'), "d.txt")));
+            Assert.True(File.Exists(Path.Combine("StorageData", "User", "UserMedia", "u.txt")));
         }
 
         private static void OpenAreas()
         {
             StorageLocations.ImageSymbols.OpenFile("s.txt").WriteText("machine");
             StorageLocations.Downloads.OpenFile("d.txt").WriteText("section");
+            StorageLocations.UserMedia.OpenFile("u.txt").WriteText("shipped");
             AppDomain.CurrentDomain.SetData("specbook", StorageLocations.SpecbookDocs.GetOriginalPath());
         }
     }
