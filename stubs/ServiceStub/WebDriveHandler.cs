@@ -37,9 +37,11 @@ namespace ServiceStub
                     {
                         string[] parts = args.Split(new[] { '$' }, 2);
                         long ticks = parts[0].Length == 0 ? 0 : long.Parse(parts[0]);
+                        // a DateTime.ToBinary() value, as StorageHandler.LoadDirectory reads it
+                        DateTime since = ticks > 0 ? DateTime.FromBinary(ticks) : DateTime.MinValue;
                         string filter = parts.Length > 1 && parts[1].Length > 0 ? parts[1] : "*";
                         var entries = !Directory.Exists(path) ? new List<string>() : Directory.EnumerateFiles(path, filter, SearchOption.AllDirectories)
-                            .Where(f => File.GetLastWriteTimeUtc(f).Ticks > ticks).OrderBy(f => f, StringComparer.Ordinal)
+                            .Where(f => File.GetLastWriteTimeUtc(f) > since).OrderBy(f => f, StringComparer.Ordinal)
                             .Select(f => f.Substring(path.TrimEnd(Path.DirectorySeparatorChar).Length + 1).Replace(Path.DirectorySeparatorChar, '\\') + "|" + File.GetLastWriteTimeUtc(f).ToBinary())
                             .ToList();
                         listings[path] = entries;
@@ -59,9 +61,11 @@ namespace ServiceStub
                     }
                 case "DLF":
                     {
-                        string filter = args.Length > 0 ? args : "*";
-                        var lines = Directory.EnumerateDirectories(path).Select(d => Path.GetFileName(d) + "||" + Directory.GetLastWriteTimeUtc(d).ToBinary())
-                            .Concat(Directory.EnumerateFiles(path, filter).Select(f => Path.GetFileName(f) + "|" + new FileInfo(f).Length + "|" + File.GetLastWriteTimeUtc(f).ToBinary()));
+                        // a list to leave out, as DirectoryStore.ReadText: "*.ext" and ".ext" of files, other names of folders
+                        var skip = args.ToLower().Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
+                        var extensions = skip.Where(s => s.StartsWith(".") || s.StartsWith("*.")).ToList();
+                        var lines = Directory.EnumerateDirectories(path).Where(d => !skip.Except(extensions).Contains(Path.GetFileName(d).ToLower())).Select(d => Path.GetFileName(d) + "||" + Directory.GetLastWriteTimeUtc(d).ToBinary())
+                            .Concat(Directory.EnumerateFiles(path).Where(f => !extensions.Any(s => s.TrimStart('*') == Path.GetExtension(f))).Select(f => Path.GetFileName(f) + "|" + new FileInfo(f).Length + "|" + File.GetLastWriteTimeUtc(f).ToBinary()));
                         Text(context, string.Join("\r\n", lines));
                         break;
                     }
@@ -70,7 +74,7 @@ namespace ServiceStub
                     break;
                 case "DCR": Directory.CreateDirectory(path); Bytes(context, true); break;
                 case "DRM": if (Directory.Exists(path)) Directory.Delete(path, true); Bytes(context, true); break;
-                case "DST": Directory.SetLastWriteTimeUtc(path, Time(args)); Bytes(context, true); break;
+                case "DST": if (!NoTime(args)) Directory.SetLastWriteTimeUtc(path, Time(args)); Bytes(context, true); break;
                 case "FEX": Bytes(context, File.Exists(path)); break;
                 case "FRB":
                     {
@@ -95,12 +99,12 @@ namespace ServiceStub
                             file.Position = offset;
                             file.Write(body, 0, body.Length);
                         }
-                        if (parts[0].Length > 0) File.SetLastWriteTimeUtc(path, Time(parts[0]));
+                        if (parts[0].Length > 0 && !NoTime(parts[0])) File.SetLastWriteTimeUtc(path, Time(parts[0]));
                         Bytes(context, true);
                         break;
                     }
                 case "FRM": if (File.Exists(path)) File.Delete(path); Bytes(context, true); break;
-                case "FST": File.SetLastWriteTimeUtc(path, Time(args)); Bytes(context, true); break;
+                case "FST": if (!NoTime(args)) File.SetLastWriteTimeUtc(path, Time(args)); Bytes(context, true); break;
                 case "FLN": Text(context, File.Exists(path) ? new FileInfo(path).Length.ToString() : "0"); break;
                 case "FDT": Text(context, File.Exists(path) ? File.GetLastWriteTimeUtc(path).ToBinary().ToString() : "0"); break;
                 case "FMT":
@@ -117,6 +121,9 @@ namespace ServiceStub
 
         /// <summary>A DateTime.ToBinary() value as a UTC time.</summary>
         static DateTime Time(string binary) => DateTime.FromBinary(long.Parse(binary)).ToUniversalTime();
+
+        /// <summary>DateTime.MinValue: no time, which leaves the time alone (as DirectoryStore does).</summary>
+        static bool NoTime(string binary) => DateTime.FromBinary(long.Parse(binary)) == DateTime.MinValue;
 
         static void Bytes(HttpListenerContext context, bool yes) => Reply(context, new[] { (byte)(yes ? 1 : 0) }, "application/octet-stream");
 

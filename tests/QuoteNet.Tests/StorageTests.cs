@@ -95,6 +95,14 @@ namespace QuoteNet.Tests
                 Assert.Equal(Stamp, file.GetLastWriteTime());
                 Assert.True(store.Exists("docs"));
                 Assert.Contains("w.txt|10|" + Stamp.ToBinary(), store.ReadText("docs", ""));
+                // As the library's own stores: the filter leaves names out, a listing since a
+                // ToBinary time holds what changed after it, and no time leaves the time alone.
+                Assert.DoesNotContain("w.txt", store.ReadText("docs", "*.txt"));
+                Assert.Equal(1, store.EnumerateDirectories("k", Stamp.AddDays(-1).ToBinary(), false, false, null));
+                file.SetLastWriteTime(DateTime.MinValue);
+                Assert.Equal(Stamp, file.GetLastWriteTime());
+                store.OpenFile("docs\\n.txt").WriteText("no time");
+                Assert.True(DateTime.UtcNow - store.OpenFile("docs\\n.txt").GetLastWriteTime() < TimeSpan.FromMinutes(1));
 
                 file.Delete();
                 Assert.False(file.Exists());
