@@ -7,7 +7,7 @@ namespace QuoteNetDBEntity
     /// <summary>
     /// 序号
     /// </summary>
-    public class SortableRow : IComparable<SortableRow>, IComparable
+    public class SortableRow : IComparable<SortableRow>, IComparable, GarneVel.ILoadable
     {
         /// <summary>
         /// Rank bounds 1 to 200; nothing in this class enforces them.
@@ -95,6 +95,8 @@ namespace QuoteNetDBEntity
         // The list diff of the binary writer matches rows through the non-generic interface.
         int IComparable.CompareTo(object other) => ((IComparable<SortableRow>)this).CompareTo(other as SortableRow);
         #endregion IComparable<> implementation
+
+        public GarneVel.ClassDescriptor GetClassDescriptor() => GarneVel.ClassDescriptor.Get(GetType());
     }
 
 }

@@ -163,6 +163,27 @@ namespace QuoteNet.Tests
             Assert.Equal("m2", third.Main.Label);
         }
 
+        // Job 2 on rows that are not entities: a bundle's changed and added rows are diffed and merged back.
+        [Fact]
+        public void DiffOfPlainRowListsMergesBack()
+        {
+            Guid item = Guid.NewGuid(), added = Guid.NewGuid();
+            Func<QuoteBundle> bundle = () => new QuoteBundle { CurrentItems = { new QuoteItem4 { Id = item } }, TaxLineDetails = new List<SortableRow> { new SortableRow { Label = "old" } } };
+            QuoteBundle original = bundle(), edited = bundle(), target = bundle();
+            edited.TaxLineDetails[0].Label = "new";
+            edited.CurrentItems.Add(new QuoteItem4 { Id = added });
+
+            ClassDescriptor descriptor = ClassDescriptor.Get(typeof(QuoteBundle));
+            MemoryStream diff = new MemoryStream();
+            Assert.True(descriptor.DiffObject(new ArrayComparer(diff), edited, original));
+            string message = "";
+            diff.Position = 0;
+            descriptor.CompareObject(new ObjectReader(diff), target, ref message);
+            Assert.Equal("", message);
+            Assert.Equal("new", target.TaxLineDetails.Single().Label);
+            Assert.Equal(new[] { item, added }, target.CurrentItems.Select(i => i.Id));
+        }
+
         public class Pair { public string Name { get; set; } public Pair Other { get; set; } public int Hidden; }
 
         // Job 3: DataConverter passes bytes and strings through, sends objects through GarneVel, JSON keeps references.
