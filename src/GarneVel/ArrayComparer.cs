@@ -652,8 +652,8 @@ namespace GarneVel
 			{
 				// The placeholder sits after the tag and the op byte, so +2 only lands on it if
 				// Order is written as a single byte. Without a tag it sits one byte in. When no
-				// element changed, the position goes back to oldPos, so the next write overwrites
-				// this header and any nested records.
+				// element changed, the stream is cut back to oldPos, dropping this header and any
+				// nested records.
 				long savePos = BaseStream.Position;
 				if (prop != null)
 					BaseStream.Position = oldPos + 2;
@@ -663,7 +663,7 @@ namespace GarneVel
 				changed = true;
 				BaseStream.Position = savePos;
 			}	else
-				BaseStream.Position = oldPos;
+				BaseStream.SetLength(BaseStream.Position = oldPos);
 		}
 
 		private bool DiffClass(PropertyDescriptor prop, ref bool changed, object value, object oldValue)
@@ -699,8 +699,8 @@ namespace GarneVel
 				return true;
 			}
  			// Change layout: tag, 51, old key fields, two end markers, 51, then the nested diff.
- 			// If the nested diff reports no change, the position goes back so the next write
- 			// overwrites the whole record.
+ 			// If the nested diff reports no change, the stream is cut back over the whole
+ 			// record.
  			long oldPos = BaseStream.Position;
 			if (prop != null)
 				Write(prop.Order);
@@ -714,7 +714,7 @@ namespace GarneVel
 				changed = true;
 				return true;
 			}
-			BaseStream.Position = oldPos;
+			BaseStream.SetLength(BaseStream.Position = oldPos);
 			return false;
 		}
 

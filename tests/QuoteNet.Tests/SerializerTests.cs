@@ -133,6 +133,10 @@ namespace QuoteNet.Tests
 
             MemoryStream diff = new MemoryStream();
             Assert.True(edited.GetClassDescriptor().DiffObject(new ArrayComparer(diff), edited, original));
+            // Two equal versions leave nothing in the stream.
+            MemoryStream none = new MemoryStream();
+            Assert.False(original.GetClassDescriptor().DiffObject(new ArrayComparer(none), original, NewJob(id, Copy(a), Copy(b))));
+            Assert.Equal(0, none.Length);
 
             // A copy nobody else touched takes every change.
             Job clean = NewJob(id, Copy(a), Copy(b));
