@@ -1273,9 +1273,9 @@ namespace GarneVel
                                             {
                                                 DeleteFromContext(property, currentList[foundIndex]);
 
-                                                if (newValue is EntityBase)
+                                                if (originalValue is EntityBase)
                                                 {
-                                                    (newValue as EntityBase).IsRemoved = true;
+                                                    (originalValue as EntityBase).IsRemoved = true;
                                                 }
                                             }
 

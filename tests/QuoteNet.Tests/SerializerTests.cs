@@ -60,6 +60,10 @@ namespace QuoteNet.Tests
             [Required] public Part Main { get; set; }
         }
 
+        public class DbContext { }
+        public class StoreContext : DbContext { }
+        public class JobContext : StoreContext { }
+
         public class Base { public int P0 { get; set; } public int P1 { get; set; } }
         public class Derived : Base { public int Q0 { get; set; } public int Q1 { get; set; } }
 
@@ -165,6 +169,15 @@ namespace QuoteNet.Tests
             Assert.Equal("other", third.Title); Assert.Equal(new[] { 1 }, third.Widths); Assert.Equal((ushort)65000, third.Rev);
             Assert.Equal(new[] { "C3" }, third.Parts.Select(p => p.Label + p.Qty));
             Assert.Equal("m2", third.Main.Label);
+
+            // With tracking on and a DbContext-style context, the removed part stays in the list, flagged.
+            Job tracked = NewJob(id, Copy(a), Copy(b));
+            message = "";
+            diff.Position = 0;
+            ClassDescriptor.IsTrackingEnabled = true;
+            try { tracked.GetClassDescriptor().CompareObject(new ObjectReader(diff) { DataContext = new JobContext() }, tracked, ref message); }
+            finally { ClassDescriptor.IsTrackingEnabled = false; }
+            Assert.Equal(new[] { "A True", "B False", "C False" }, tracked.Parts.Select(p => p.Label + " " + p.IsRemoved));
         }
 
         // Job 2 on rows that are not entities: a bundle's changed and added rows are diffed and merged back.
