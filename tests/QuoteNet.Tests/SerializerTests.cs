@@ -60,6 +60,10 @@ namespace QuoteNet.Tests
             [Required] public Part Main { get; set; }
         }
 
+        public class DbContext { }
+        public class StoreContext : DbContext { }
+        public class JobContext : StoreContext { }
+
         public class Base { public int P0 { get; set; } public int P1 { get; set; } }
         public class Derived : Base { public int Q0 { get; set; } public int Q1 { get; set; } }
 
@@ -133,6 +137,10 @@ namespace QuoteNet.Tests
 
             MemoryStream diff = new MemoryStream();
             Assert.True(edited.GetClassDescriptor().DiffObject(new ArrayComparer(diff), edited, original));
+            // Two equal versions leave nothing in the stream.
+            MemoryStream none = new MemoryStream();
+            Assert.False(original.GetClassDescriptor().DiffObject(new ArrayComparer(none), original, NewJob(id, Copy(a), Copy(b))));
+            Assert.Equal(0, none.Length);
 
             // A copy nobody else touched takes every change.
             Job clean = NewJob(id, Copy(a), Copy(b));
@@ -161,6 +169,36 @@ namespace QuoteNet.Tests
             Assert.Equal("other", third.Title); Assert.Equal(new[] { 1 }, third.Widths); Assert.Equal((ushort)65000, third.Rev);
             Assert.Equal(new[] { "C3" }, third.Parts.Select(p => p.Label + p.Qty));
             Assert.Equal("m2", third.Main.Label);
+
+            // With tracking on and a DbContext-style context, the removed part stays in the list, flagged.
+            Job tracked = NewJob(id, Copy(a), Copy(b));
+            message = "";
+            diff.Position = 0;
+            ClassDescriptor.IsTrackingEnabled = true;
+            try { tracked.GetClassDescriptor().CompareObject(new ObjectReader(diff) { DataContext = new JobContext() }, tracked, ref message); }
+            finally { ClassDescriptor.IsTrackingEnabled = false; }
+            Assert.Equal(new[] { "A True", "B False", "C False" }, tracked.Parts.Select(p => p.Label + " " + p.IsRemoved));
+        }
+
+        // Job 2 on rows that are not entities: a bundle's changed and added rows are diffed and merged back.
+        [Fact]
+        public void DiffOfPlainRowListsMergesBack()
+        {
+            Guid item = Guid.NewGuid(), added = Guid.NewGuid();
+            Func<QuoteBundle> bundle = () => new QuoteBundle { CurrentItems = { new QuoteItem4 { Id = item } }, TaxLineDetails = new List<SortableRow> { new SortableRow { Label = "old" } } };
+            QuoteBundle original = bundle(), edited = bundle(), target = bundle();
+            edited.TaxLineDetails[0].Label = "new";
+            edited.CurrentItems.Add(new QuoteItem4 { Id = added });
+
+            ClassDescriptor descriptor = ClassDescriptor.Get(typeof(QuoteBundle));
+            MemoryStream diff = new MemoryStream();
+            Assert.True(descriptor.DiffObject(new ArrayComparer(diff), edited, original));
+            string message = "";
+            diff.Position = 0;
+            descriptor.CompareObject(new ObjectReader(diff), target, ref message);
+            Assert.Equal("", message);
+            Assert.Equal("new", target.TaxLineDetails.Single().Label);
+            Assert.Equal(new[] { item, added }, target.CurrentItems.Select(i => i.Id));
         }
 
         public class Pair { public string Name { get; set; } public Pair Other { get; set; } public int Hidden; }
