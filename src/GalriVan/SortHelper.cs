@@ -14,9 +14,9 @@ namespace GalriVan
             text == null ? "" : new string(text.Select(c => char.IsControl(c) ? ' ' : c).ToArray());
         public static string Normalize(string text) => Sanitize(text);
 
-        /// <summary>Drops trailing decimal zeros: "1.500" gives "1.5", "2.0" gives "2"; text without '.' is unchanged.</summary>
+        /// <summary>Drops trailing decimal zeros of a number: "1.500" gives "1.5", "2.0" gives "2"; other text is unchanged.</summary>
         public static string TrimZeros(string text) =>
-            text.IndexOf('.') < 0 || !char.IsDigit(text[text.Length - 1]) ? text : text.TrimEnd('0').TrimEnd('.');
+            !Regex.IsMatch(text, @"^-?\d*\.\d+$") ? text : text.TrimEnd('0').TrimEnd('.');
         public static string TrimZerosSafe(string text) => text == null ? "" : TrimZeros(text);
     }
 }

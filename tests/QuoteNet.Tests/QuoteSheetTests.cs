@@ -27,7 +27,7 @@ namespace QuoteNet.Tests
             };
             sheet.HvacItems = new List<HvacItem>
             {
-                new HvacItem(sheet, Parts("10x12~400~0.5~96~M1"), true),
+                new HvacItem(sheet, Parts("12.5x20~400~0.5~96~M1"), true),
                 new HvacItem(sheet, Parts("8~250~~90~X1"), false)
             };
             sheet.WaterItems = new List<WaterItem>
@@ -109,7 +109,7 @@ namespace QuoteNet.Tests
 
             Assert.Equal("20~1.5~~120~1~60~X~~~18~~E1", sheet.BuildItemText("Electrical "));
             Assert.Equal("0.75~100~~~G1", sheet.BuildItemText("gas"));
-            Assert.Equal("10x12~400~0.5~96~M1", sheet.BuildItemText("hvac makeup"));
+            Assert.Equal("12.5x20~400~0.5~96~M1", sheet.BuildItemText("hvac makeup"));
             Assert.Equal("8~250~~90~X1", sheet.BuildItemText("hvac exhaust"));
             Assert.Equal("0.75~5~18~~H1", sheet.BuildItemText("hot water"));
             Assert.Equal("1.5~12~~I1", sheet.BuildItemText("indirect drain"));
@@ -120,6 +120,7 @@ namespace QuoteNet.Tests
             var root = new XElement("Sheet");
             sheet.AppendToXml(root, true);
             Assert.Equal("20~1.5~~120~1~60~X~~~18~~E1", (string)root.Element("electrical"));
+            Assert.Equal("12.5x20~400~0.5~96~M1", (string)root.Element("hvacmakeup"));
             XElement elec = root.Element("ColElec").Element("ElecItem");
             Assert.Equal("20", (string)elec.Element("Elec.Amps"));
             Assert.Equal("E1", (string)elec.Element("Elec.RoughIn"));
