@@ -164,6 +164,8 @@ namespace QuoteNet.Tests
             Assert.Equal("Short Equipment List", kclatlst.DefaultTemplate);
             // The embedded template of the library gives the columns.
             Assert.Equal("Item", kclatlst.IncludeItems[0].Name);
+            // With no name the library's default template gives the columns.
+            Assert.Equal(new[] { "Item", "Quantity", "Description", "Manufacturer", "Model" }, ScheduleSettings.GetScheduleSettings(out err).IncludeItems.ConvertAll(c => c.Name));
             Assert.Equal("Long Equipment List", ScheduleSettings.InitDefault("Long Equipment List").DefaultTemplate);
         }
     }
