@@ -1740,11 +1740,11 @@ namespace SoltaRia
 
         /// <summary>
         /// Reads back each store that has a saved file in the settings folder. A folder given here
-        /// is used as it is; null takes the executable's folder.
+        /// gets the path separator it lacks; null takes the executable's folder.
         /// </summary>
         public SettingsViewModel(string settingsFolder = null)
         {
-            SettingsFolder = settingsFolder;
+            SettingsFolder = settingsFolder == null ? null : StringHelper.EnsureEndsWith(settingsFolder, System.IO.Path.DirectorySeparatorChar.ToString());
             CompanyConfig = LoadSettings(CompanySettingsPath, CompanyConfig);
             PersonalConfig = LoadSettings(PersonalSettingsPath, PersonalConfig);
             LocalConfig = LoadSettings(ProgramSettingsPath, LocalConfig);

@@ -63,7 +63,7 @@ namespace QuoteNet.Tests
         [Fact]
         public void OptionsViewModelSavesAndTheNextStartReadsThem()
         {
-            var options = new SettingsViewModel(dir);
+            var options = new SettingsViewModel(dir.TrimEnd(Path.DirectorySeparatorChar));
             options.LocalTheme = "Dark";
             options.BalloonNumber = "12";
             options.DwgViewerMode = 2;
