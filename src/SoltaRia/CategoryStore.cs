@@ -334,7 +334,7 @@ namespace SoltaRia
             EntriesByCategory = new Dictionary<int, List<QuoteEntry>>();
             AllGroups = new List<PricingGroup>();
             GroupLookup = new Dictionary<PricingGroup, PricingGroup>();
-            AllCategories = new List<CategoryItem>();
+            AllCategories = new List<CategoryItem> { NoCategory };
             NoCategory._store = this;
             foreach (var group in Groups ?? new List<PricingGroup>())
             {

@@ -73,11 +73,11 @@ namespace QuoteNet.Tests
             Assert.Same(e4, store.EntriesByCategory[-1].Single());
 
             c10.IsSelected = true;
-            Assert.Equal(new[] { true, false, true, true }, new[] { e1, e2, e3, e4 }.Select(e => e.IsSelected));
+            Assert.Equal(new[] { true, false, true, false }, new[] { e1, e2, e3, e4 }.Select(e => e.IsSelected));
             Assert.Equal(2, g1.Count);
             c20.IsSelected = true;
             Assert.Equal(new[] { c10, c20 }, store.SelectedCategories);
-            Assert.Equal(new[] { 5, 12 }, new[] { g1.Count, g2.Count });
+            Assert.Equal(new[] { 5, 5 }, new[] { g1.Count, g2.Count });
             c10.IsSelected = false;
             Assert.Equal(new[] { false, true, false }, new[] { e1, e2, e3 }.Select(e => e.IsSelected));
             c20.IsSelected = false;
