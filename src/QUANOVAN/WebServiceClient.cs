@@ -281,7 +281,7 @@ namespace QUANOVAN
                         log.AppendLine("URL Timeout after (mSec): " + timeoutMs);
                     throw new Exception("URL Timeout after (mSec): " + timeoutMs +" on " +callName);
                 }
-                Response = (HttpWebResponse)responseTask.Result;
+                Response = (HttpWebResponse)await responseTask;
             }
             else
             {

@@ -75,6 +75,7 @@ namespace QuoteNet.Tests
             // a server error reaches the caller as the WebException, with the SOAP fault in its body
             var sync = Assert.Throws<WebException>(() => WebServiceClient.CallSync<string, byte[]>(WSCalls.GetNewPlugin, "missing.00", ConnectTo.OBRINIADownload));
             await Assert.ThrowsAsync<WebException>(() => WebServiceClient.CallAsync<string, byte[]>(WSCalls.GetNewPlugin, "missing.00", ConnectTo.OBRINIADownload));
+            await Assert.ThrowsAsync<WebException>(() => WebServiceClient.CallAsync<string, byte[]>(WSCalls.GetNewPlugin, "missing.00", ConnectTo.OBRINIADownload, Protocol.sqbinary, 30000));
             Assert.Equal(HttpStatusCode.InternalServerError, ((HttpWebResponse)sync.Response).StatusCode);
             string body = new StreamReader(sync.Response.GetResponseStream()).ReadToEnd();
             Assert.Equal("(FileNotFoundException Exception) package 'missing.00' not found", ErrorReporter.ExtractSoapFault(body, out bool isFault));
