@@ -8,7 +8,7 @@ using System.Runtime.InteropServices;
 
 namespace IWshRuntimeLibrary
 {
-    [ComImport, Guid("41904400-BE18-11D3-A28B-00104BC35C4F"), InterfaceType(ComInterfaceType.InterfaceIsIDispatch)]
+    [ComImport, Guid("41904400-BE18-11D3-A28B-00104BD35090"), InterfaceType(ComInterfaceType.InterfaceIsIDispatch)]
     public interface IWshShell3
     {
         /// <summary>Returns an IWshShortcut for a .lnk path (saved by its Save).</summary>
@@ -20,7 +20,7 @@ namespace IWshRuntimeLibrary
         object Exec([MarshalAs(UnmanagedType.BStr)] string Command);
     }
 
-    [ComImport, Guid("41904400-BE18-11D3-A28B-00104BC35C4F"), CoClass(typeof(WshShellClass))]
+    [ComImport, Guid("41904400-BE18-11D3-A28B-00104BD35090"), CoClass(typeof(WshShellClass))]
     public interface WshShell : IWshShell3
     {
     }
