@@ -35,7 +35,8 @@ namespace LorlaDor
 
         public static bool IsUninstallRequested { get; set; }
 
-        public static bool IsUpdate { get; set; }
+        /// <summary>Modify: an install exists (the welcome page then offers Modify; /md comes from its entry).</summary>
+        public static bool IsUpdate => HasExistingInstallation;
 
         /// <summary>Set while the uninstaller removes the desktop program.</summary>
         public static bool IsUninstallingDesktop { get; set; }
@@ -192,10 +193,10 @@ namespace LorlaDor
                 .Any(folder => !string.IsNullOrEmpty(folder) && File.Exists(Path.Combine(folder, ControllerExeName)));
         }
 
-        /// <summary>True when a network (all-users) install is present, or, for false, a current-user install.</summary>
+        /// <summary>True when no network (all-users) install is present, or, for false, no current-user install.</summary>
         public static bool CheckNetworkInstall(bool allUsers)
         {
-            return !string.IsNullOrEmpty(GetInstallFolderFromRegistry(allUsers));
+            return string.IsNullOrEmpty(GetInstallFolderFromRegistry(allUsers));
         }
 
         /// <summary>
