@@ -230,6 +230,8 @@ namespace LorlaDor
 		/// </summary>
 		private async void Finish()
 		{
+			// The window refuses closing until the job has ended.
+			InstallState.WindowClosing = force => false;
 			if (this._isInstalling)
 			{
 				// This moves from the terms page to the progress page before the job starts, so
@@ -237,6 +239,7 @@ namespace LorlaDor
 				this.NextPage();
 
 				bool succeeded = await ObriniaInstaller.InstallAsync();
+				InstallState.WindowClosing = null;
 				// The job may have changed the page through ChangePage while it ran. In that case
 				// only the buttons are refreshed and Close is not shown.
 				if (!(this._installPages[this._currentPageIndex] is ProgressPage))
@@ -256,6 +259,7 @@ namespace LorlaDor
 			{
 				this.NextPage();
 				await Task.Run(() => Uninstaller.StartUninstall(true));
+				InstallState.WindowClosing = null;
 			}
 
 			// Close is reached after a successful install or after any uninstall.
