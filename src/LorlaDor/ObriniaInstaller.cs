@@ -442,8 +442,8 @@ namespace LorlaDor
       try
       {
         PInvokeShared.SystemHelper.WriteInstallValue("UseProxy", UseProxy.ToString(), AllUsers);
-        // The installer's own downloads go through the same proxy.
-        QUANOVAN.ProxyHelper.UseProxy = UseProxy;
+        // The installer's own downloads go through the same proxy, when it has a host.
+        QUANOVAN.ProxyHelper.UseProxy = UseProxy && !string.IsNullOrEmpty(ProxyHost);
         QUANOVAN.ProxyHelper.ProxyAddress = ProxyHost + ":" + ProxyPort;
         QUANOVAN.ProxyHelper.ProxyUserName = ProxyUser;
         QUANOVAN.ProxyHelper.ProxyPassword = ProxyPassword;
