@@ -240,9 +240,10 @@ namespace LorlaDor
 
 				bool succeeded = await ObriniaInstaller.InstallAsync();
 				InstallState.WindowClosing = null;
-				// The job may have changed the page through ChangePage while it ran. In that case
-				// only the buttons are refreshed and Close is not shown.
-				if (!(this._installPages[this._currentPageIndex] is ProgressPage))
+				// The job may have changed the page through ChangePage while it ran (the shown page is
+				// checked, as the index stays on the FinishPage and is -1 outside the lists). In that
+				// case only the buttons are refreshed and Close is not shown.
+				if (!(this.pageHost.Content is ProgressPage))
 				{
 					this.UpdateButtons();
 					return;
