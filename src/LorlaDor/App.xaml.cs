@@ -189,10 +189,17 @@ namespace LorlaDor
 
                 // This is deliberately not awaited (CS4014 is disabled above). No window is opened
                 // in quiet mode, so WPF never shuts down on its own, and the process ends only
-                // through the Environment.Exit call below.
+                // through the Environment.Exit call below, which an escaping exception must not skip.
                 Task.Run(async () => {
-                    //do commandline mode
-                    await ObriniaInstaller.InstallAsync();
+                    try
+                    {
+                        //do commandline mode
+                        await ObriniaInstaller.InstallAsync();
+                    }
+                    catch (Exception ex)
+                    {
+                        Console.WriteLine("Failed to install: " + ex.Message);
+                    }
 
                     // Detach from the parent console before the process exits.
                     FreeConsole();
