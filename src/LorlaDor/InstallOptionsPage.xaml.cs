@@ -172,11 +172,12 @@ namespace LorlaDor
                     ObriniaInstaller.AllUsers = true;
                 else
                     LocalInstallRadio.IsChecked = true;
-                // This refresh and the data folder reset run only on the failed folder check; when
-                // the check passes, neither runs in this handler.
-                RefreshRevitVersions();
+                // The data folder reset runs only on the failed folder check.
                 InstallState.DataFolder = "";
             }
+            // The year list is refreshed for the location now chosen, whether the check passed or
+            // not, because the detected years can differ between local and network installs.
+            RefreshRevitVersions();
         }
 
         private void NetworkInstallRadio_Unchecked(object sender, RoutedEventArgs e)
