@@ -56,7 +56,7 @@ namespace LorlaDor {
         }
 
         private void BrowseButton_Click(object sender, RoutedEventArgs e) {
-            Forms.FolderBrowserDialog dialog = new Forms.FolderBrowserDialog();
+            using Forms.FolderBrowserDialog dialog = new Forms.FolderBrowserDialog();
             dialog.Description = "Select Folder for Installation of OBRINIA 5.6 and Data";
             dialog.SelectedPath = InstallState.InstallPath;
             dialog.ShowNewFolderButton = true;
