@@ -382,6 +382,8 @@ namespace GalriVan
 
 						stream.Position -= 3;
 					}
+					else if (value < 0)
+						throw new ZipException ("End of file reached - wrong file format or file is corrupt.");
 
 					if (reading)
 						data.WriteByte((byte)value);

@@ -84,6 +84,15 @@ namespace QuoteNet.Tests
             Assert.Equal("Wrong Crc value.", Assert.Throws<ZipException>(() => damaged.GetEntry("a.txt", ZIPUtilMatch.Exact).DataStream).Message);
 
             Assert.Throws<ZipException>(() => new ZipArchive(bytes.Take(bytes.Length - 10).ToArray(), false));
+
+            // An entry of unknown size (-1) with no central directory after it: the central record moved to the front.
+            int end = bytes.Length - 22, start = BitConverter.ToInt32(bytes, end + 16);
+            byte[] record = bytes.Skip(start).Take(end - start).ToArray(), last = bytes.Skip(end).ToArray();
+            BitConverter.GetBytes(-1).CopyTo(record, 20);
+            BitConverter.GetBytes(record.Length).CopyTo(record, 42);
+            BitConverter.GetBytes(0).CopyTo(last, 16);
+            var read = System.Threading.Tasks.Task.Run(() => new ZipArchive(record.Concat(bytes.Take(start)).Concat(last).ToArray(), false));
+            Assert.IsType<ZipException>(Record.Exception(() => read.Wait(10000))?.InnerException);
         }
 
         [Fact]
