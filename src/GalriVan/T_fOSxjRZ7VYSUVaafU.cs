@@ -504,6 +504,10 @@ public class MaskDefinition
 				LiteralSlots[p] = true;
 				p++;
 				esc = false;
+				if(p == MaskLength)
+				{
+					break;
+				}
 				continue;
 			}
 

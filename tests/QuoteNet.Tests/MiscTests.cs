@@ -51,6 +51,10 @@ namespace QuoteNet.Tests
             // Letters fit no digit slot and are left out.
             pos = -1;
             Assert.Equal("555", phone.TryEditText("55x5", ref pos, Key.None, false, out changed));
+
+            // A maxLength that cuts the mask right after an escaped literal.
+            var cut = new MaskedTextController("99\\-99", 3, MaskCatalog.Culture);
+            Assert.Equal(new[] { false, false, true }, cut.LiteralSlots);
         }
 
         [Fact]
