@@ -121,7 +121,7 @@ namespace GalriVan
             }
             Newtonsoft.Json.Serialization.DefaultContractResolver contract;
             //匿名类型
-            if (data.GetType().IsAnonymousType())
+            if (data != null && data.GetType().IsAnonymousType())
             {
                 contract = new Newtonsoft.Json.Serialization.DefaultContractResolver();
             }

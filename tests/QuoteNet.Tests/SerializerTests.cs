@@ -229,6 +229,7 @@ namespace QuoteNet.Tests
             Assert.Equal("q", back.Other.Name);
             Assert.Same(back, back.Other.Other);
             Assert.Equal("{\"Name\":\"n\",\"Other\":null}", DataConverter.SerializeToJson(new Pair { Name = "n" }, true));
+            Assert.Equal("null", DataConverter.SerializeToJson(null));
         }
 
         // Job 4: a ZipWriter record read back with ZipReader, with a ranged value's bounds.
