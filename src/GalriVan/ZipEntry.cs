@@ -792,7 +792,7 @@ namespace GalriVan
 		{
 			overflowArchive = null;
 
-			if (stream.Length == 4) {
+			if (stream.CanSeek && stream.Length == 4) {
 				stream.Position = 0;
 				byte[] header = new byte[4];
 

@@ -68,6 +68,10 @@ namespace QuoteNet.Tests
             Assert.Equal(new DateTime(2024, 5, 6, 7, 8, 10), File.GetLastWriteTime(Path.Combine(outDir, "docs", "readme.txt")));
             Assert.True(File.Exists(Path.Combine(outDir, "notes.txt")));
             Assert.False(File.Exists(Path.Combine(outDir, "data", "raw.bin")));
+
+            ZipEntry streamed = new ZipArchive(path, null, true).GetEntry("docs/readme.txt", ZIPUtilMatch.Exact);
+            streamed.StreamingInflate = true;
+            Assert.Equal(Text, StreamUtils.ReadAllBytes(streamed.DataStream, 4096));
         }
 
         [Fact]
