@@ -218,7 +218,8 @@ namespace GalriVan
 				return;
             }
             if (mInputStream != null) { // Creator
-                mInputStream.Flush();
+                if (mInputStream.CanWrite)
+                    mInputStream.Flush();
                 if (mOwnsStream)
                     mInputStream.Close();
                 mInputStream = null;

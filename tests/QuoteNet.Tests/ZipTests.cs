@@ -75,6 +75,19 @@ namespace QuoteNet.Tests
         }
 
         [Fact]
+        public void EntryLetsGoOfASourceStreamAlreadyClosed()
+        {
+            // As when the finalizer runs after the file stream's own.
+            FileStream source = File.Create(Path.Combine(dir, "source.bin"));
+            source.Write(Raw, 0, Raw.Length);
+            var entry = new ZipEntry(new ZipArchive(), "source.bin", source, true, FileAttributes.Archive);
+            source.Close();
+            Exception error = Record.Exception(() => entry.Dispose());
+            GC.SuppressFinalize(entry);
+            Assert.Null(error);
+        }
+
+        [Fact]
         public void DamagedCrcOrArchiveIsReported()
         {
             string path = Path.Combine(dir, "c.zip");
