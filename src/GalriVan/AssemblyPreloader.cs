@@ -111,7 +111,7 @@ namespace GalriVan
                     }
                     catch (Exception ex)
                     {
-                        Console.WriteLine("Failed to load: " + nameExt, ex.Message);
+                        Console.WriteLine("Failed to load: " + nameExt + " Exception: " + ex.Message);
                         if (log != null)
                         {
                             log.WriteLine("Failed to load: " + nameExt + " Exception: " + ex.ToString());
