@@ -706,7 +706,7 @@ namespace GalriVan
 		/// <summary>
 		/// Highest character code that can be written without the Unicode file name flag.
         /// </summary>
-		const int MaxOemCharCode = 255;
+		const int MaxOemCharCode = 127;
 		#endregion
 
 		#region Constructor
