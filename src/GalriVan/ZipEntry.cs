@@ -218,7 +218,8 @@ namespace GalriVan
 				return;
             }
             if (mInputStream != null) { // Creator
-                mInputStream.Flush();
+                if (mInputStream.CanWrite)
+                    mInputStream.Flush();
                 if (mOwnsStream)
                     mInputStream.Close();
                 mInputStream = null;
@@ -382,6 +383,8 @@ namespace GalriVan
 
 						stream.Position -= 3;
 					}
+					else if (value < 0)
+						throw new ZipException ("End of file reached - wrong file format or file is corrupt.");
 
 					if (reading)
 						data.WriteByte((byte)value);
@@ -703,7 +706,7 @@ namespace GalriVan
 		/// <summary>
 		/// Highest character code that can be written without the Unicode file name flag.
         /// </summary>
-		const int MaxOemCharCode = 255;
+		const int MaxOemCharCode = 127;
 		#endregion
 
 		#region Constructor
@@ -790,7 +793,7 @@ namespace GalriVan
 		{
 			overflowArchive = null;
 
-			if (stream.Length == 4) {
+			if (stream.CanSeek && stream.Length == 4) {
 				stream.Position = 0;
 				byte[] header = new byte[4];
 

@@ -68,6 +68,23 @@ namespace QuoteNet.Tests
             Assert.Equal(new DateTime(2024, 5, 6, 7, 8, 10), File.GetLastWriteTime(Path.Combine(outDir, "docs", "readme.txt")));
             Assert.True(File.Exists(Path.Combine(outDir, "notes.txt")));
             Assert.False(File.Exists(Path.Combine(outDir, "data", "raw.bin")));
+
+            ZipEntry streamed = new ZipArchive(path, null, true).GetEntry("docs/readme.txt", ZIPUtilMatch.Exact);
+            streamed.StreamingInflate = true;
+            Assert.Equal(Text, StreamUtils.ReadAllBytes(streamed.DataStream, 4096));
+        }
+
+        [Fact]
+        public void EntryLetsGoOfASourceStreamAlreadyClosed()
+        {
+            // As when the finalizer runs after the file stream's own.
+            FileStream source = File.Create(Path.Combine(dir, "source.bin"));
+            source.Write(Raw, 0, Raw.Length);
+            var entry = new ZipEntry(new ZipArchive(), "source.bin", source, true, FileAttributes.Archive);
+            source.Close();
+            Exception error = Record.Exception(() => entry.Dispose());
+            GC.SuppressFinalize(entry);
+            Assert.Null(error);
         }
 
         [Fact]
@@ -84,6 +101,15 @@ namespace QuoteNet.Tests
             Assert.Equal("Wrong Crc value.", Assert.Throws<ZipException>(() => damaged.GetEntry("a.txt", ZIPUtilMatch.Exact).DataStream).Message);
 
             Assert.Throws<ZipException>(() => new ZipArchive(bytes.Take(bytes.Length - 10).ToArray(), false));
+
+            // An entry of unknown size (-1) with no central directory after it: the central record moved to the front.
+            int end = bytes.Length - 22, start = BitConverter.ToInt32(bytes, end + 16);
+            byte[] record = bytes.Skip(start).Take(end - start).ToArray(), last = bytes.Skip(end).ToArray();
+            BitConverter.GetBytes(-1).CopyTo(record, 20);
+            BitConverter.GetBytes(record.Length).CopyTo(record, 42);
+            BitConverter.GetBytes(0).CopyTo(last, 16);
+            var read = System.Threading.Tasks.Task.Run(() => new ZipArchive(record.Concat(bytes.Take(start)).Concat(last).ToArray(), false));
+            Assert.IsType<ZipException>(Record.Exception(() => read.Wait(10000))?.InnerException);
         }
 
         [Fact]
