@@ -417,6 +417,9 @@ namespace QUANOVAN {
                     int r = data.Length;
 
                     using (FileStream fs = OpenWriteWithRetry(ResolvedPath)) {
+                        // The old file is still there when its backup move failed, so it is
+                        // emptied first; no stale bytes may remain past the new data.
+                        fs.SetLength(0);
                         fs.Position = 0;
 
                         int offset = 0;
@@ -444,55 +447,62 @@ namespace QUANOVAN {
 
         /// <summary>
         /// async void: the caller cannot await completion or catch errors; progress through
-        /// onProgress is the only signal, reported as a 0 to 100 percentage.
+        /// onProgress is the only signal, reported as a 0 to 100 percentage. An error is written
+        /// to the console here, as nothing could catch it and it would end the process.
         /// </summary>
         public override async void WriteBytesWithProgress(byte[] data, DateTime utc, bool setTime = true, long position = 0, Action<int> onProgress = null) {
 
-            await Task.Run(() => {
+            try {
+                await Task.Run(() => {
 
-                if (position > 0) {
-                    if (data.Length == 0) { return; }
-                    using (FileStream fs = OpenWriteWithRetry(ResolvedPath)) {
-                        fs.Position = fs.Length;
-                        fs.Write(data, 0, data.Length);
-                        fs.Flush();
-                        fs.Close();
-                    }
-                }
-                else {
-                    this.Delete();
-                    this.Owner.CreateDirectory(ResolvedPath.Substring(0, ResolvedPath.LastIndexOf('\\')), true);
-
-                    int r = data.Length;
-
-                    using (FileStream fs = OpenWriteWithRetry(ResolvedPath)) {
-                        fs.Position = 0;
-
-                        int offset = 0;
-                        int count = 32 * 1024 * 1024;
-
-                        while (offset < data.Length) {
-                            if (count > r) { count = r; }
-                            fs.Write(data, offset, count);
+                    if (position > 0) {
+                        if (data.Length == 0) { return; }
+                        using (FileStream fs = OpenWriteWithRetry(ResolvedPath)) {
+                            fs.Position = fs.Length;
+                            fs.Write(data, 0, data.Length);
                             fs.Flush();
-                            offset += count;
-                            r -= count;
-                            // The long cast keeps offset * 100 from overflowing int for data over
-                            // about 21 MB.
-                            onProgress?.Invoke((int)((long)offset * 100 / data.Length));
+                            fs.Close();
+                        }
+                    }
+                    else {
+                        this.Delete();
+                        this.Owner.CreateDirectory(ResolvedPath.Substring(0, ResolvedPath.LastIndexOf('\\')), true);
+
+                        int r = data.Length;
+
+                        using (FileStream fs = OpenWriteWithRetry(ResolvedPath)) {
+                            // The old file is still there when its backup move failed, so it is
+                            // emptied first; no stale bytes may remain past the new data.
+                            fs.SetLength(0);
+                            fs.Position = 0;
+
+                            int offset = 0;
+                            int count = 32 * 1024 * 1024;
+
+                            while (offset < data.Length) {
+                                if (count > r) { count = r; }
+                                fs.Write(data, offset, count);
+                                fs.Flush();
+                                offset += count;
+                                r -= count;
+                                // The long cast keeps offset * 100 from overflowing int for data over
+                                // about 21 MB.
+                                onProgress?.Invoke((int)((long)offset * 100 / data.Length));
+                            }
+
+                            fs.Close();
                         }
 
-                        fs.Close();
+
                     }
 
+                    if (utc == DateTime.MinValue) { return; }
+                    StampFileWithRetry(ResolvedPath, utc);
+                    return;
 
-                }
-
-                if (utc == DateTime.MinValue) { return; }
-                StampFileWithRetry(ResolvedPath, utc);
-                return;
-
-            } );
+                } );
+            }
+            catch (Exception e) { Console.WriteLine("*Failed to write " + ResolvedPath + " ==>> " + e.Message); }
         }
 
         [System.Diagnostics.DebuggerStepThrough]
