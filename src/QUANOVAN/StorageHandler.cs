@@ -178,7 +178,7 @@ namespace QUANOVAN
         public VirtualFile OpenFile(string fileName, bool allowCreate, bool allowOverwrite = true)
         {
             if (string.IsNullOrEmpty(fileName)) throw new Exception("FileIO, filename is required!");
-            if (LowerPath != null && fileName.ToLower().StartsWith(LowerPath)) fileName = fileName.Substring(LowerPath.Length + 1);
+            if (LowerPath != null && fileName.ToLower().StartsWith(LowerPath)) fileName = fileName.Substring(LowerPath.Length);
             fileName = fileName.Trim();
             if (string.IsNullOrEmpty(fileName)) throw new Exception("FileIO, filename is required!");
             if (fileName.IndexOf(":") >= 0 || fileName.EndsWith("\\"))
@@ -205,6 +205,8 @@ namespace QUANOVAN
             }
             if (ExcludeFilter == filter) return;
             ExcludeFilter = filter;
+            ExcludedExtensions.Clear();
+            ExcludedNames.Clear();
 
             if (!filter.IsNullOrEmpty())
             {
