@@ -31,6 +31,7 @@ namespace QUANOVAN
             this.Folder = folder;
             this.Name = directoryInfo.Name;
             this.Modified = directoryInfo.LastWriteTimeUtc;
+            this.IsDirectory = true;
         }
 
         public FileEntry(DateTime modified)
@@ -661,9 +662,9 @@ namespace QUANOVAN
             this.CreateIfMissing = readExisting;
             try
             {
-                // In read mode, a zip path that does not exist yet gives an empty in-memory
-                // archive and does not throw.
-                if (!this.CreateIfMissing && !System.IO.File.Exists(zipPath))
+                // A zip path that does not exist yet gives an empty in-memory archive and does
+                // not throw, in read mode as in write mode.
+                if (!System.IO.File.Exists(zipPath))
                     this.Zip = new GalriVan.ZipArchive();
                 else
                     this.Zip = new GalriVan.ZipArchive(zipPath, innerName, !create);
