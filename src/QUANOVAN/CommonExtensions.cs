@@ -73,10 +73,18 @@ namespace QUANOVAN
             }
 
             // Convert the parse to the type
-            variable = (T)Convert.ChangeType(parsed, typeof(T), CultureInfo.InvariantCulture);
+            try
+            {
+                variable = (T)Convert.ChangeType(parsed, typeof(T), CultureInfo.InvariantCulture);
+            }
+            catch (OverflowException)
+            {
+                // A value outside the target range is not a number of that type.
+                variable = default;
+                return false;
+            }
             // The decimal is converted with Convert rounding, to the nearest even integer, so
-            // "2.5" gives 2 and "3.5" gives 4. A value outside the target range throws
-            // OverflowException rather than returning false.
+            // "2.5" gives 2 and "3.5" gives 4.
             return true;
         }
 
