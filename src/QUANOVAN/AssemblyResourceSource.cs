@@ -85,9 +85,10 @@ namespace QUANOVAN
                 }
                 // The file date is read once and cached; later changes to the file on disk are not
                 // seen.
-                FileInfo tAmInfo = new FileInfo(SourceAssembly.Location);
-                // An assembly with no file on disk, such as one loaded from bytes, gets MinValue.
-                if (!tAmInfo.Exists)
+                // An assembly with no file on disk, one loaded from bytes or created dynamically,
+                // has no location and gets MinValue.
+                FileInfo tAmInfo = SourceAssembly.IsDynamic || SourceAssembly.Location == "" ? null : new FileInfo(SourceAssembly.Location);
+                if (tAmInfo == null || !tAmInfo.Exists)
                 {
                     _lastWriteTime = DateTime.MinValue;
                 }
