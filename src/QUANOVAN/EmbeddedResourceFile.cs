@@ -154,9 +154,11 @@ namespace QUANOVAN
         {
             // The length comes from opening the resource stream, so ResourceName must have been
             // found first.
-            System.IO.Stream aStr = _storageArea.SourceAssembly.GetManifestResourceStream(
-                ResourceName);
-            return aStr.Length;
+            using (System.IO.Stream aStr = _storageArea.SourceAssembly.GetManifestResourceStream(
+                ResourceName))
+            {
+                return aStr.Length;
+            }
         }
 
         /// <summary>

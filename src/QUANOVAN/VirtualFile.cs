@@ -69,10 +69,9 @@ namespace QUANOVAN
         {
             get
             {
-                // This searches the whole path, so a dot in a folder name with no extension on the
-                // file returns part of that folder.
+                // A dot before the last backslash is in a folder name, so the file has none.
                 int i = FullPath.LastIndexOf(".");
-                if (i < 0)
+                if (i < 0 || i < FullPath.LastIndexOf("\\"))
                 {
                     return "";
                 }
@@ -88,7 +87,7 @@ namespace QUANOVAN
             get
             {
                 int i = FullPath.LastIndexOf(".");
-                if (i < 0)
+                if (i < 0 || i < FullPath.LastIndexOf("\\"))
                 {
                     return "";
                 }

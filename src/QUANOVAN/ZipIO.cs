@@ -83,10 +83,10 @@ namespace QUANOVAN
         public override void WriteBytes(byte[] bytes, DateTime moddedUsertime, bool useAlreadySaved = true, long maxsize = 0)
         {
             // Writing is refused when there is no drive or when it has CreateIfMissing set. The
-            // stored timestamp is LastModified, not moddedUsertime.
+            // stored timestamp is moddedUsertime, or LastModified when no time (MinValue) is given.
             if (ZIO == null || ZIO.CreateIfMissing)
                 throw new NotSupportedException("ZipIOFile SaveFile...");
-            ZIO.Add(FullPath, bytes, LastModified, true);
+            ZIO.Add(FullPath, bytes, moddedUsertime == DateTime.MinValue ? LastModified : moddedUsertime, true);
             zifile = ZIO.Zip.GetEntry(FullPath, ZIPUtilMatch.NoCase);
         }
 
