@@ -1,7 +1,9 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Text;
+using System.Threading;
 using System.Xml.Linq;
 using QUANOVAN;
 using Xunit;
@@ -34,6 +36,8 @@ namespace QuoteNet.Tests
             Assert.True(file.Exists());
             Assert.Equal("hello", Encoding.UTF8.GetString(file.ReadBytes2()));
             Assert.Equal("ll", Encoding.UTF8.GetString(store.OpenFile("docs\\a.txt").ReadBytes2(2, 2)));
+            // A name given with the store's own path is taken relative to it.
+            Assert.Equal("hello", Encoding.UTF8.GetString(store.OpenFile(root + "docs\\a.txt").ReadBytes2()));
             Assert.Equal(5, file.GetLength());
             Assert.Equal(Stamp, file.GetLastWriteTime());
             Assert.True(store.Exists("docs\\a.txt"));
@@ -46,6 +50,10 @@ namespace QuoteNet.Tests
             Assert.Contains(lines, l => l.StartsWith("sub||"));
             Assert.Contains("a.txt|5|" + Stamp.ToBinary(), lines);
             Assert.DoesNotContain(lines, l => l.StartsWith("b.bak"));
+            // Another filter takes the place of the one before.
+            string textSkipped = store.ReadText("docs", "*.txt");
+            Assert.Contains("b.bak|7|", textSkipped);
+            Assert.DoesNotContain("a.txt", textSkipped);
 
             // SetSize only tells whether the file already has that size and time.
             Assert.True(file.SetSize(5, Stamp));
@@ -55,6 +63,46 @@ namespace QuoteNet.Tests
             Assert.False(file.Exists());
             store.DeleteDirectory("docs");
             Assert.False(store.Exists("docs"));
+        }
+
+        /// <summary>Runs what an async void method posts to it, keeps an error it throws, and tells when it ends.</summary>
+        private sealed class WaitingContext : SynchronizationContext
+        {
+            public readonly ManualResetEventSlim Done = new ManualResetEventSlim();
+            public Exception Error;
+            public override void Post(SendOrPostCallback d, object state) { try { d(state); } catch (Exception e) { Error = e; } }
+            public override void OperationCompleted() { Done.Set(); }
+        }
+
+        private static Exception WriteWithProgress(VirtualFile file, byte[] data)
+        {
+            var context = new WaitingContext();
+            SynchronizationContext old = SynchronizationContext.Current;
+            SynchronizationContext.SetSynchronizationContext(context);
+            try { file.WriteBytesWithProgress(data, Stamp); }
+            finally { SynchronizationContext.SetSynchronizationContext(old); }
+            Assert.True(context.Done.Wait(30000));
+            return context.Error;
+        }
+
+        [Fact]
+        public void DirectoryStoreWriteWithProgressReplacesTheFileAndKeepsItsErrors()
+        {
+            // A relative root keeps the dated backup folders below the test folder.
+            var store = new DirectoryStore("./storage-" + Guid.NewGuid().ToString("N") + "\\") { IncludeSubfolders = true };
+            VirtualFile file = store.OpenFile("docs\\a.txt");
+            file.WriteBytes(Encoding.UTF8.GetBytes("the older longer text"), Stamp);
+            // A folder on the backup name makes the move of the old file fail; the write still
+            // leaves only the new bytes.
+            Directory.CreateDirectory(file.DatedCachePath);
+            Assert.Null(WriteWithProgress(file, Encoding.UTF8.GetBytes("new text")));
+            Assert.Equal("new text", Encoding.UTF8.GetString(file.ReadBytes2()));
+            Assert.Equal(Stamp, file.GetLastWriteTime());
+
+            // A failed write (a file stands where its folder should be) does not throw into the
+            // caller's context.
+            Assert.Null(WriteWithProgress(store.OpenFile("docs\\a.txt\\b.txt"), new byte[1]));
+            Assert.False(store.OpenFile("docs\\a.txt\\b.txt").Exists());
         }
 
         [Fact]
@@ -145,6 +193,11 @@ namespace QuoteNet.Tests
             Assert.Throws<NotSupportedException>(() => template.WriteText("read only"));
             // A name the library does not hold is looked up on disk.
             Assert.IsType<DirectoryFile>(store.OpenFile("Resources\\NOSUCH.TXT"));
+            // An assembly with no file on disk has no date.
+            Assembly fromBytes = Assembly.Load(File.ReadAllBytes(typeof(Xunit.Abstractions.ITest).Assembly.Location));
+            Assert.Equal(DateTime.MinValue, new AssemblyResourceSource("bytes", fromBytes, "").LastWriteTime);
+            Assembly dynamic = AppDomain.CurrentDomain.DefineDynamicAssembly(new AssemblyName("dynamic"), System.Reflection.Emit.AssemblyBuilderAccess.Run);
+            Assert.Equal(DateTime.MinValue, new AssemblyResourceSource("dynamic", dynamic, "").LastWriteTime);
         }
 
         [Fact]

@@ -83,6 +83,16 @@ namespace QuoteNet.Tests
         }
 
         [Fact]
+        public void TryParseNumberGivesFalseForAValueOutsideTheType()
+        {
+            Assert.True("255".TryParseNumber(out byte small));
+            Assert.Equal(255, small);
+            Assert.False("256".TryParseNumber(out byte large));
+            Assert.Equal(0, large);
+            Assert.False("1e3".TryParseNumber(out int _));
+        }
+
+        [Fact]
         public void CallSyncDoesNotWaitOnTheCallersContext()
         {
             // A UI-like context whose queue never runs while its thread waits in CallSync: a

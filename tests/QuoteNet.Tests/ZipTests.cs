@@ -161,6 +161,8 @@ namespace QuoteNet.Tests
             Assert.Equal(path + "|DOCS\\A.TXT", back.GetLocalPath());
             Assert.Throws<NotSupportedException>(() => back.WriteBytes(new byte[1], DateTime.Now));
             Assert.Equal("hello zip", Python("import sys,zipfile; print(zipfile.ZipFile(sys.argv[1]).read('docs/a.txt').decode())", path));
+            // Read mode on a zip not made yet finds an empty archive.
+            Assert.False(new ZipDrive(Path.Combine(dir, "none.zip"), null, true).OpenFile("docs\\a.txt", false, false).Exists());
         }
 
         // Job 3: cells and sheet names of an .xlsx made here with the framework's zip writer.
