@@ -252,14 +252,14 @@ namespace QuoteNetDBEntity
 			}
 			bool hasText = !string.IsNullOrEmpty(FilterText);
 			EnsureParsed();
+			// With collect, the Result lists are emptied before the early return below.
+			if(collect){
+				ResultNames=new List<string>(); ResultPositions=new List<int>(); ResultWeights=new List<double>(); ResultFlagsA=new List<ClientFlagsA>(); ResultFlagsB=new List<ClientFlagsB>(); ResultAvailable=new List<bool>();
+			}
 			if( hasText
 			&& NormalizedText.IndexOf(FilterText,StringComparison.Ordinal)<0
 			) {
-				// An early return leaves the Result lists untouched even when collect is set.
 				return 0;
-			}
-			if(collect){
-				ResultNames=new List<string>(); ResultPositions=new List<int>(); ResultWeights=new List<double>(); ResultFlagsA=new List<ClientFlagsA>(); ResultFlagsB=new List<ClientFlagsB>(); ResultAvailable=new List<bool>();
 			}
 			int count=0;
 			EnsureParsed();

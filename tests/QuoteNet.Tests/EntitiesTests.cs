@@ -234,6 +234,9 @@ namespace QuoteNet.Tests
             Assert.Equal(1, entry.RowNumber);
             QuoteEntry.FilterText = "sofa";
             Assert.Equal(0, entry.RowNumber);
+            Assert.Equal(0, entry.LoadMatches(true));
+            var names = typeof(QuoteEntry).GetField("ResultNames", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+            Assert.Empty((System.Collections.Generic.List<string>)names.GetValue(entry));   // none left from the last filter
 
             // IncludeZeroQuantity set drops zero-quantity entries.
             QuoteEntry.FilterText = ""; QuoteEntry.FilterFlagsA = null; QuoteEntry.FilterFlagsB = null;
