@@ -737,6 +737,7 @@ namespace GarneVel
 				case "Decimal": if ((decimal)value == (decimal)oldValue) isChanged = false; break;
 				case "Double": if ((double)value == (double)oldValue) isChanged = false; break;
 				case "DateTime": if ((DateTime)value == (DateTime)oldValue) isChanged = false; break;
+				case "Boolean": if ((bool)value == (bool)oldValue) isChanged = false; break;
 				default: throw new Exception(prop.Name+" No Writer defined for Nullable: "+value.GetType().Name );
 			}
 			if ( ! isChanged ) return;

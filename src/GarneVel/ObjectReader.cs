@@ -1586,6 +1586,12 @@ namespace GarneVel
                         return true;
                     }
                     return false;
+                case "Boolean":
+                    if ((bool)original != (bool)current)
+                    {
+                        return true;
+                    }
+                    return false;
             }
 
             throw new Exception("No UnEqual test defined for Nullable: " + original.GetType().Name);

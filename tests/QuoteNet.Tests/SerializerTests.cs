@@ -53,6 +53,7 @@ namespace QuoteNet.Tests
             [Column] public string Title { get; set; }
             [Column] public ushort Rev { get; set; }
             [Column] public uint? Ref { get; set; }
+            [Column] public bool? Done { get; set; }
             [Column] public int[] Widths { get; set; }
             [Column] public DateTime Due { get; set; } = Defaults.DefaultDate;
             [Column] public List<string> Notes { get; set; } = new List<string> { "x" };
@@ -114,7 +115,7 @@ namespace QuoteNet.Tests
 
         private static Job NewJob(Guid id, Part a, Part b) => new Job
         {
-            Id = id, Title = "job", Rev = 1, Ref = 5, Widths = new[] { 1, 2 },
+            Id = id, Title = "job", Rev = 1, Ref = 5, Done = false, Widths = new[] { 1, 2 },
             Parts = new List<Part> { a, b }, Main = new Part { Id = Guid.Empty, Label = "m", Qty = 1 }
         };
 
@@ -128,7 +129,7 @@ namespace QuoteNet.Tests
             Part a = new Part { Id = Guid.NewGuid(), Label = "A", Qty = 1 }, b = new Part { Id = Guid.NewGuid(), Label = "B", Qty = 2 };
             Job original = NewJob(id, Copy(a), Copy(b));
             Job edited = NewJob(id, Copy(a), Copy(b));
-            edited.Title = "job 2"; edited.Rev = 65000; edited.Ref = 4000000000u; edited.Widths = new[] { 1, 2, 3 };
+            edited.Title = "job 2"; edited.Rev = 65000; edited.Ref = 4000000000u; edited.Done = true; edited.Widths = new[] { 1, 2, 3 };
             edited.Due = new DateTime(2025, 1, 2); edited.Notes.Add("y");
             edited.Parts.RemoveAt(0); edited.Parts[0].Qty = 20;
             Part c = new Part { Id = Guid.NewGuid(), Label = "C", Qty = 3 };
@@ -148,7 +149,7 @@ namespace QuoteNet.Tests
             diff.Position = 0;
             clean.GetClassDescriptor().CompareObject(new ObjectReader(diff), clean, ref message);
             Assert.Equal("", message);
-            Assert.Equal("job 2", clean.Title); Assert.Equal((ushort)65000, clean.Rev); Assert.Equal(4000000000u, clean.Ref);
+            Assert.Equal("job 2", clean.Title); Assert.Equal((ushort)65000, clean.Rev); Assert.Equal(4000000000u, clean.Ref); Assert.True(clean.Done);
             Assert.Equal(new[] { 1, 2, 3 }, clean.Widths); Assert.Equal("m2", clean.Main.Label);
             Assert.Equal(new DateTime(2025, 1, 2), clean.Due); Assert.Equal(new[] { "x", "y" }, clean.Notes);
             Assert.Equal(new[] { "B20", "C3" }, clean.Parts.Select(p => p.Label + p.Qty));
