@@ -199,11 +199,11 @@ namespace GarneVel
 						}
 						else
 						if ( (onj).GetType().IsValueType ) {
-							// Unboxing an enum to byte only works when its underlying type is
-							// byte; other enums throw InvalidCastException. Elements carry no type
-							// tag, so the reader must know the element type.
+							// An enum element is written as one byte, whatever its underlying
+							// type; a value outside 0-255 throws OverflowException. Elements carry
+							// no type tag, so the reader must know the element type.
 							if ( onj.GetType().IsEnum )
-								Write((byte)onj );
+								Write(Convert.ToByte(onj) );
 							else
 							switch ( onj.GetType().Name ) {
 								case "Guid": Write(((Guid)onj).ToByteArray()); break;

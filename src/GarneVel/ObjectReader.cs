@@ -451,9 +451,9 @@ namespace GarneVel
                 {
                     if (property.ItemType.IsEnum)
                     {
-                        // Enum items are read as a single byte. An enum value above 255 cannot
-                        // travel in this form.
-                        items.Add(ReadByte());
+                        // Enum items are read as a single byte and turned into the item type. An
+                        // enum value above 255 cannot travel in this form.
+                        items.Add(Enum.ToObject(property.ItemType, ReadByte()));
                     }
                     else
                     {

@@ -15,6 +15,7 @@ namespace QuoteNet.Tests
     public class SerializerTests
     {
         public enum Shade : byte { None, Dark, Light }
+        public enum Grade { Low, High = 200 }
 
         /// <summary>A record with ColumnOrder fields of every kind the writer handles.</summary>
         public class Sheet
@@ -35,6 +36,7 @@ namespace QuoteNet.Tests
             [ColumnOrder(Order = 13)] public char Mark { get; set; }
             [ColumnOrder(Order = 14)] public decimal Price { get; set; }
             [ColumnOrder(Order = 15)] public QuoteGroup Group { get; set; }
+            [ColumnOrder(Order = 16)] public List<Grade> Grades { get; set; }
             public string NotSerialized { get; set; }
         }
 
@@ -79,6 +81,7 @@ namespace QuoteNet.Tests
                 GroupId = Guid.NewGuid(), GroupName = "g", ReferenceId = Guid.NewGuid(), Label = "l", IsNew = true,
                 Charges = { new QuoteCharge { ChargeId = Guid.NewGuid(), LineId = Guid.NewGuid(), Amount = 2.5, ChargeCode = "X" } }
             },
+            Grades = new List<Grade> { Grade.High, Grade.Low },
             NotSerialized = "dropped"
         };
 
@@ -89,7 +92,7 @@ namespace QuoteNet.Tests
             Assert.Equal(a.Widths, b.Widths); Assert.Equal(a.Tags, b.Tags); Assert.Equal(a.Counts, b.Counts);
             Assert.Equal(a.Rows.Select(r => r.Rank + r.Label + r.IsPinned), b.Rows.Select(r => r.Rank + r.Label + r.IsPinned));
             Assert.Equal(new[] { a.Layout.Offset, a.Layout.Style, a.Layout.Span }, new[] { b.Layout.Offset, b.Layout.Style, b.Layout.Span });
-            Assert.Equal(a.Tone, b.Tone); Assert.Equal(a.Mark, b.Mark); Assert.Equal(a.Price, b.Price);
+            Assert.Equal(a.Tone, b.Tone); Assert.Equal(a.Mark, b.Mark); Assert.Equal(a.Price, b.Price); Assert.Equal(a.Grades, b.Grades);
             Assert.Equal(new object[] { a.Group.GroupId, a.Group.GroupName, a.Group.ReferenceId, a.Group.Label, true },
                 new object[] { b.Group.GroupId, b.Group.GroupName, b.Group.ReferenceId, b.Group.Label, b.Group.IsNew });
             QuoteCharge ca = a.Group.Charges[0], cb = b.Group.Charges.Single();
