@@ -82,10 +82,14 @@ namespace GarneVel
             {
                 this.dataContext = value;
 
-                // This looks two levels up the inheritance chain. It only finds DbContext when the
-                // context class sits exactly two levels below a class of that name. Any other
-                // depth is treated as a non-DbContext context.
-                this.dataContextBaseName = dataContext.GetType().BaseType.BaseType.Name;
+                // The inheritance chain is searched for a class named DbContext, at any depth
+                // below it.
+                Type baseType = dataContext.GetType().BaseType;
+                while (baseType != null && baseType.Name != "DbContext")
+                {
+                    baseType = baseType.BaseType;
+                }
+                this.dataContextBaseName = baseType != null ? baseType.Name : "";
 
                 if (this.dataContextBaseName == "DbContext")
                 {

@@ -64,7 +64,7 @@ namespace QuoteNet.Tests
         }
 
         public class DbContext { }
-        public class StoreContext : DbContext { }
+        public class StoreContext : DbContext { public List<Part> Parts { get; } = new List<Part>(); }
         public class JobContext : StoreContext { }
 
         public class Base { public int P0 { get; set; } public int P1 { get; set; } }
@@ -174,14 +174,19 @@ namespace QuoteNet.Tests
             Assert.Equal(new[] { "C3" }, third.Parts.Select(p => p.Label + p.Qty));
             Assert.Equal("m2", third.Main.Label);
 
-            // With tracking on and a DbContext-style context, the removed part stays in the list, flagged.
-            Job tracked = NewJob(id, Copy(a), Copy(b));
-            message = "";
-            diff.Position = 0;
-            ClassDescriptor.IsTrackingEnabled = true;
-            try { tracked.GetClassDescriptor().CompareObject(new ObjectReader(diff) { DataContext = new JobContext() }, tracked, ref message); }
-            finally { ClassDescriptor.IsTrackingEnabled = false; }
-            Assert.Equal(new[] { "A True", "B False", "C False" }, tracked.Parts.Select(p => p.Label + " " + p.IsRemoved));
+            // With tracking on and a DbContext-style context, at any depth below DbContext, the removed
+            // part stays in the list, flagged, and the added one goes into the context.
+            foreach (StoreContext context in new[] { new JobContext(), new StoreContext() })
+            {
+                Job tracked = NewJob(id, Copy(a), Copy(b));
+                message = "";
+                diff.Position = 0;
+                ClassDescriptor.IsTrackingEnabled = true;
+                try { tracked.GetClassDescriptor().CompareObject(new ObjectReader(diff) { DataContext = context }, tracked, ref message); }
+                finally { ClassDescriptor.IsTrackingEnabled = false; }
+                Assert.Equal(new[] { "A True", "B False", "C False" }, tracked.Parts.Select(p => p.Label + " " + p.IsRemoved));
+                Assert.Equal(new[] { "C" }, context.Parts.Select(p => p.Label));
+            }
         }
 
         // Job 2 on rows that are not entities: a bundle's changed and added rows are diffed and merged back.
