@@ -1296,12 +1296,13 @@ namespace GarneVel
                                         {
                                             // The item was new in the saved copy. It is only added
                                             // if no current item compares equal, which keeps it
-                                            // from being added twice.
+                                            // from being added twice, and if the current list still
+                                            // exists.
                                             newValue = ObjectDeserializer.Deserialize(property, ReadBytes(ReadCount()), true, IgnoreTracking);
 
                                             //--- added list if '0 is missing
                                             object existing = null;
-                                            for (int j = 0; j < currentList.Count; j++)
+                                            for (int j = 0; currentList != null && j < currentList.Count; j++)
                                             {
                                                 if ((currentList[j] as System.IComparable).CompareTo(newValue) == 0)
                                                 {
@@ -1315,7 +1316,7 @@ namespace GarneVel
                                             {
                                                 itemMismatch = FormatMessage("[Value mismatch] The data group " + property.Name + " was already added before you saved (verify and redo).");
                                             }
-                                            else
+                                            else if (currentList != null)
                                             {
                                                 if (IsTrackingEnabled)
                                                 {
@@ -1450,7 +1451,8 @@ namespace GarneVel
 
         private void DeleteFromContext(PropertyDescriptor property, System.Collections.IList items)
         {
-            if (dataContext != null)
+            // A list that is null holds nothing to remove.
+            if (dataContext != null && items != null)
             {
                 var contextProperty = dataContext.GetType().GetProperty(property.Name);
                 if (contextProperty != null)

@@ -189,6 +189,33 @@ namespace QuoteNet.Tests
             }
         }
 
+        // Job 2 into a copy whose part list is gone: a part added or all parts removed merge without a crash.
+        [Fact]
+        public void DiffMergesIntoCopyWithoutTheList()
+        {
+            Guid id = Guid.NewGuid();
+            Part a = new Part { Id = Guid.NewGuid(), Label = "A", Qty = 1 }, b = new Part { Id = Guid.NewGuid(), Label = "B", Qty = 2 };
+            Job added = NewJob(id, Copy(a), Copy(b)), emptied = NewJob(id, Copy(a), Copy(b));
+            added.Parts.Add(new Part { Id = Guid.NewGuid(), Label = "C", Qty = 3 });
+            emptied.Parts.Clear();
+            string[] expected = { "[Value mismatch] The data list Parts was removed before you saved (verify and redo).", "" };
+            int n = 0;
+            foreach (Job edited in new[] { added, emptied })
+            {
+                MemoryStream diff = new MemoryStream();
+                Assert.True(edited.GetClassDescriptor().DiffObject(new ArrayComparer(diff), edited, NewJob(id, Copy(a), Copy(b))));
+                Job target = NewJob(id, Copy(a), Copy(b));
+                target.Parts = null;
+                string message = "";
+                diff.Position = 0;
+                ClassDescriptor.IsTrackingEnabled = true;
+                try { target.GetClassDescriptor().CompareObject(new ObjectReader(diff) { DataContext = new JobContext() }, target, ref message); }
+                finally { ClassDescriptor.IsTrackingEnabled = false; }
+                Assert.Equal(expected[n++], message);
+                Assert.Null(target.Parts);
+            }
+        }
+
         // Job 2 on rows that are not entities: a bundle's changed and added rows are diffed and merged back.
         [Fact]
         public void DiffOfPlainRowListsMergesBack()
