@@ -199,11 +199,11 @@ namespace GarneVel
 						}
 						else
 						if ( (onj).GetType().IsValueType ) {
-							// Unboxing an enum to byte only works when its underlying type is
-							// byte; other enums throw InvalidCastException. Elements carry no type
-							// tag, so the reader must know the element type.
+							// An enum element is written as one byte, whatever its underlying
+							// type; a value outside 0-255 throws OverflowException. Elements carry
+							// no type tag, so the reader must know the element type.
 							if ( onj.GetType().IsEnum )
-								Write((byte)onj );
+								Write(Convert.ToByte(onj) );
 							else
 							switch ( onj.GetType().Name ) {
 								case "Guid": Write(((Guid)onj).ToByteArray()); break;
@@ -737,6 +737,7 @@ namespace GarneVel
 				case "Decimal": if ((decimal)value == (decimal)oldValue) isChanged = false; break;
 				case "Double": if ((double)value == (double)oldValue) isChanged = false; break;
 				case "DateTime": if ((DateTime)value == (DateTime)oldValue) isChanged = false; break;
+				case "Boolean": if ((bool)value == (bool)oldValue) isChanged = false; break;
 				default: throw new Exception(prop.Name+" No Writer defined for Nullable: "+value.GetType().Name );
 			}
 			if ( ! isChanged ) return;

@@ -82,10 +82,14 @@ namespace GarneVel
             {
                 this.dataContext = value;
 
-                // This looks two levels up the inheritance chain. It only finds DbContext when the
-                // context class sits exactly two levels below a class of that name. Any other
-                // depth is treated as a non-DbContext context.
-                this.dataContextBaseName = dataContext.GetType().BaseType.BaseType.Name;
+                // The inheritance chain is searched for a class named DbContext, at any depth
+                // below it.
+                Type baseType = dataContext.GetType().BaseType;
+                while (baseType != null && baseType.Name != "DbContext")
+                {
+                    baseType = baseType.BaseType;
+                }
+                this.dataContextBaseName = baseType != null ? baseType.Name : "";
 
                 if (this.dataContextBaseName == "DbContext")
                 {
@@ -451,9 +455,9 @@ namespace GarneVel
                 {
                     if (property.ItemType.IsEnum)
                     {
-                        // Enum items are read as a single byte. An enum value above 255 cannot
-                        // travel in this form.
-                        items.Add(ReadByte());
+                        // Enum items are read as a single byte and turned into the item type. An
+                        // enum value above 255 cannot travel in this form.
+                        items.Add(Enum.ToObject(property.ItemType, ReadByte()));
                     }
                     else
                     {
@@ -1292,12 +1296,13 @@ namespace GarneVel
                                         {
                                             // The item was new in the saved copy. It is only added
                                             // if no current item compares equal, which keeps it
-                                            // from being added twice.
+                                            // from being added twice, and if the current list still
+                                            // exists.
                                             newValue = ObjectDeserializer.Deserialize(property, ReadBytes(ReadCount()), true, IgnoreTracking);
 
                                             //--- added list if '0 is missing
                                             object existing = null;
-                                            for (int j = 0; j < currentList.Count; j++)
+                                            for (int j = 0; currentList != null && j < currentList.Count; j++)
                                             {
                                                 if ((currentList[j] as System.IComparable).CompareTo(newValue) == 0)
                                                 {
@@ -1311,7 +1316,7 @@ namespace GarneVel
                                             {
                                                 itemMismatch = FormatMessage("[Value mismatch] The data group " + property.Name + " was already added before you saved (verify and redo).");
                                             }
-                                            else
+                                            else if (currentList != null)
                                             {
                                                 if (IsTrackingEnabled)
                                                 {
@@ -1446,7 +1451,8 @@ namespace GarneVel
 
         private void DeleteFromContext(PropertyDescriptor property, System.Collections.IList items)
         {
-            if (dataContext != null)
+            // A list that is null holds nothing to remove.
+            if (dataContext != null && items != null)
             {
                 var contextProperty = dataContext.GetType().GetProperty(property.Name);
                 if (contextProperty != null)
@@ -1582,6 +1588,12 @@ namespace GarneVel
                     return false;
                 case "DateTime":
                     if ((DateTime)original != (DateTime)current)
+                    {
+                        return true;
+                    }
+                    return false;
+                case "Boolean":
+                    if ((bool)original != (bool)current)
                     {
                         return true;
                     }

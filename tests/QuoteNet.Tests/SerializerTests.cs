@@ -15,6 +15,7 @@ namespace QuoteNet.Tests
     public class SerializerTests
     {
         public enum Shade : byte { None, Dark, Light }
+        public enum Grade { Low, High = 200 }
 
         /// <summary>A record with ColumnOrder fields of every kind the writer handles.</summary>
         public class Sheet
@@ -35,6 +36,7 @@ namespace QuoteNet.Tests
             [ColumnOrder(Order = 13)] public char Mark { get; set; }
             [ColumnOrder(Order = 14)] public decimal Price { get; set; }
             [ColumnOrder(Order = 15)] public QuoteGroup Group { get; set; }
+            [ColumnOrder(Order = 16)] public List<Grade> Grades { get; set; }
             public string NotSerialized { get; set; }
         }
 
@@ -53,6 +55,7 @@ namespace QuoteNet.Tests
             [Column] public string Title { get; set; }
             [Column] public ushort Rev { get; set; }
             [Column] public uint? Ref { get; set; }
+            [Column] public bool? Done { get; set; }
             [Column] public int[] Widths { get; set; }
             [Column] public DateTime Due { get; set; } = Defaults.DefaultDate;
             [Column] public List<string> Notes { get; set; } = new List<string> { "x" };
@@ -61,7 +64,7 @@ namespace QuoteNet.Tests
         }
 
         public class DbContext { }
-        public class StoreContext : DbContext { }
+        public class StoreContext : DbContext { public List<Part> Parts { get; } = new List<Part>(); }
         public class JobContext : StoreContext { }
 
         public class Base { public int P0 { get; set; } public int P1 { get; set; } }
@@ -78,6 +81,7 @@ namespace QuoteNet.Tests
                 GroupId = Guid.NewGuid(), GroupName = "g", ReferenceId = Guid.NewGuid(), Label = "l", IsNew = true,
                 Charges = { new QuoteCharge { ChargeId = Guid.NewGuid(), LineId = Guid.NewGuid(), Amount = 2.5, ChargeCode = "X" } }
             },
+            Grades = new List<Grade> { Grade.High, Grade.Low },
             NotSerialized = "dropped"
         };
 
@@ -88,7 +92,7 @@ namespace QuoteNet.Tests
             Assert.Equal(a.Widths, b.Widths); Assert.Equal(a.Tags, b.Tags); Assert.Equal(a.Counts, b.Counts);
             Assert.Equal(a.Rows.Select(r => r.Rank + r.Label + r.IsPinned), b.Rows.Select(r => r.Rank + r.Label + r.IsPinned));
             Assert.Equal(new[] { a.Layout.Offset, a.Layout.Style, a.Layout.Span }, new[] { b.Layout.Offset, b.Layout.Style, b.Layout.Span });
-            Assert.Equal(a.Tone, b.Tone); Assert.Equal(a.Mark, b.Mark); Assert.Equal(a.Price, b.Price);
+            Assert.Equal(a.Tone, b.Tone); Assert.Equal(a.Mark, b.Mark); Assert.Equal(a.Price, b.Price); Assert.Equal(a.Grades, b.Grades);
             Assert.Equal(new object[] { a.Group.GroupId, a.Group.GroupName, a.Group.ReferenceId, a.Group.Label, true },
                 new object[] { b.Group.GroupId, b.Group.GroupName, b.Group.ReferenceId, b.Group.Label, b.Group.IsNew });
             QuoteCharge ca = a.Group.Charges[0], cb = b.Group.Charges.Single();
@@ -114,7 +118,7 @@ namespace QuoteNet.Tests
 
         private static Job NewJob(Guid id, Part a, Part b) => new Job
         {
-            Id = id, Title = "job", Rev = 1, Ref = 5, Widths = new[] { 1, 2 },
+            Id = id, Title = "job", Rev = 1, Ref = 5, Done = false, Widths = new[] { 1, 2 },
             Parts = new List<Part> { a, b }, Main = new Part { Id = Guid.Empty, Label = "m", Qty = 1 }
         };
 
@@ -128,7 +132,7 @@ namespace QuoteNet.Tests
             Part a = new Part { Id = Guid.NewGuid(), Label = "A", Qty = 1 }, b = new Part { Id = Guid.NewGuid(), Label = "B", Qty = 2 };
             Job original = NewJob(id, Copy(a), Copy(b));
             Job edited = NewJob(id, Copy(a), Copy(b));
-            edited.Title = "job 2"; edited.Rev = 65000; edited.Ref = 4000000000u; edited.Widths = new[] { 1, 2, 3 };
+            edited.Title = "job 2"; edited.Rev = 65000; edited.Ref = 4000000000u; edited.Done = true; edited.Widths = new[] { 1, 2, 3 };
             edited.Due = new DateTime(2025, 1, 2); edited.Notes.Add("y");
             edited.Parts.RemoveAt(0); edited.Parts[0].Qty = 20;
             Part c = new Part { Id = Guid.NewGuid(), Label = "C", Qty = 3 };
@@ -148,7 +152,7 @@ namespace QuoteNet.Tests
             diff.Position = 0;
             clean.GetClassDescriptor().CompareObject(new ObjectReader(diff), clean, ref message);
             Assert.Equal("", message);
-            Assert.Equal("job 2", clean.Title); Assert.Equal((ushort)65000, clean.Rev); Assert.Equal(4000000000u, clean.Ref);
+            Assert.Equal("job 2", clean.Title); Assert.Equal((ushort)65000, clean.Rev); Assert.Equal(4000000000u, clean.Ref); Assert.True(clean.Done);
             Assert.Equal(new[] { 1, 2, 3 }, clean.Widths); Assert.Equal("m2", clean.Main.Label);
             Assert.Equal(new DateTime(2025, 1, 2), clean.Due); Assert.Equal(new[] { "x", "y" }, clean.Notes);
             Assert.Equal(new[] { "B20", "C3" }, clean.Parts.Select(p => p.Label + p.Qty));
@@ -170,14 +174,46 @@ namespace QuoteNet.Tests
             Assert.Equal(new[] { "C3" }, third.Parts.Select(p => p.Label + p.Qty));
             Assert.Equal("m2", third.Main.Label);
 
-            // With tracking on and a DbContext-style context, the removed part stays in the list, flagged.
-            Job tracked = NewJob(id, Copy(a), Copy(b));
-            message = "";
-            diff.Position = 0;
-            ClassDescriptor.IsTrackingEnabled = true;
-            try { tracked.GetClassDescriptor().CompareObject(new ObjectReader(diff) { DataContext = new JobContext() }, tracked, ref message); }
-            finally { ClassDescriptor.IsTrackingEnabled = false; }
-            Assert.Equal(new[] { "A True", "B False", "C False" }, tracked.Parts.Select(p => p.Label + " " + p.IsRemoved));
+            // With tracking on and a DbContext-style context, at any depth below DbContext, the removed
+            // part stays in the list, flagged, and the added one goes into the context.
+            foreach (StoreContext context in new[] { new JobContext(), new StoreContext() })
+            {
+                Job tracked = NewJob(id, Copy(a), Copy(b));
+                message = "";
+                diff.Position = 0;
+                ClassDescriptor.IsTrackingEnabled = true;
+                try { tracked.GetClassDescriptor().CompareObject(new ObjectReader(diff) { DataContext = context }, tracked, ref message); }
+                finally { ClassDescriptor.IsTrackingEnabled = false; }
+                Assert.Equal(new[] { "A True", "B False", "C False" }, tracked.Parts.Select(p => p.Label + " " + p.IsRemoved));
+                Assert.Equal(new[] { "C" }, context.Parts.Select(p => p.Label));
+            }
+        }
+
+        // Job 2 into a copy whose part list is gone: a part added or all parts removed merge without a crash.
+        [Fact]
+        public void DiffMergesIntoCopyWithoutTheList()
+        {
+            Guid id = Guid.NewGuid();
+            Part a = new Part { Id = Guid.NewGuid(), Label = "A", Qty = 1 }, b = new Part { Id = Guid.NewGuid(), Label = "B", Qty = 2 };
+            Job added = NewJob(id, Copy(a), Copy(b)), emptied = NewJob(id, Copy(a), Copy(b));
+            added.Parts.Add(new Part { Id = Guid.NewGuid(), Label = "C", Qty = 3 });
+            emptied.Parts.Clear();
+            string[] expected = { "[Value mismatch] The data list Parts was removed before you saved (verify and redo).", "" };
+            int n = 0;
+            foreach (Job edited in new[] { added, emptied })
+            {
+                MemoryStream diff = new MemoryStream();
+                Assert.True(edited.GetClassDescriptor().DiffObject(new ArrayComparer(diff), edited, NewJob(id, Copy(a), Copy(b))));
+                Job target = NewJob(id, Copy(a), Copy(b));
+                target.Parts = null;
+                string message = "";
+                diff.Position = 0;
+                ClassDescriptor.IsTrackingEnabled = true;
+                try { target.GetClassDescriptor().CompareObject(new ObjectReader(diff) { DataContext = new JobContext() }, target, ref message); }
+                finally { ClassDescriptor.IsTrackingEnabled = false; }
+                Assert.Equal(expected[n++], message);
+                Assert.Null(target.Parts);
+            }
         }
 
         // Job 2 on rows that are not entities: a bundle's changed and added rows are diffed and merged back.
