@@ -263,7 +263,7 @@ namespace SoltaRia
 		int sortOrder;
 
 		[Newtonsoft.Json.JsonIgnore]
-		public bool HasDetail { get { return this.Detail != null || this.OverrideDetail != null; } }
+		public bool HasDetail { get { return this.ActiveDetail != null; } }
 
 		[Newtonsoft.Json.JsonIgnore]
 		public Dimension ActiveDetail

@@ -335,9 +335,9 @@ namespace SoltaRia
         #region Properties XML steroids
 
         /// <summary>
-        /// When any entity is attached, the value is kept in ActiveEntity.Amount as well as the
-        /// backing field, and reads come from the entity. The field only matters when no entity is
-        /// attached.
+        /// When an entity is in use (ActiveEntity), the value is kept in ActiveEntity.Amount as well
+        /// as the backing field, and reads come from the entity. The field only matters when no
+        /// entity is in use.
         /// </summary>
         [ColumnOrder(Order = 0)]
         public Single PrimaryLevel
@@ -501,7 +501,7 @@ namespace SoltaRia
         {
             get
             {
-                return Entity != null || OverrideEntity != null;
+                return ActiveEntity != null;
             }
         }
 

@@ -309,7 +309,7 @@ namespace SoltaRia {
 
 
 		[JsonIgnore]
-		public bool HasOriginal { get { return ((Original != null) || (Edited != null)); } }
+		public bool HasOriginal { get { return ActiveRecord != null; } }
 		[JsonIgnore]
 		public DrainReading ActiveRecord { get { return ((EditedEnabled && Edited != null) ? Edited : Original); } }
 

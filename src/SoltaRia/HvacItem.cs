@@ -7,7 +7,7 @@ namespace SoltaRia
 {
 	/// <summary>
 	/// A quote-sheet row for one air-handling unit. Its values live in local fields or, when a
-	/// database record or override copy is attached, on that record (see ActiveDetail).
+	/// database record or override copy is in use, on that record (see ActiveDetail).
 	/// </summary>
 	public class HvacItem : IUtilityHolder,  System.ComponentModel.INotifyPropertyChanged, GalriVan.IValidatable, QUANOVAN.IImportable2, System.IComparable<HvacItem>
 	{
@@ -347,7 +347,7 @@ namespace SoltaRia
 		int sortOrder;
 
 		[Newtonsoft.Json.JsonIgnore]
-		public bool HasDetail { get { return this.Detail != null || this.OverrideDetail != null; } }
+		public bool HasDetail { get { return this.ActiveDetail != null; } }
 
 		[Newtonsoft.Json.JsonIgnore]
 		public HvacUnit ActiveDetail

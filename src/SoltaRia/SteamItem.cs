@@ -280,7 +280,7 @@ namespace SoltaRia
         #region Project Properties mapping
 
         /// <summary>
-        /// With a record or draft attached, the values are read from and written to the active one;
+        /// With a record or draft in use, the values are read from and written to the active one;
         /// the backing field is always written too, so it keeps the last value set.
         /// </summary>
         [ColumnOrder(Order = 0)] public float StartValue { get => HasRecord ? Convert.ToSingle(ActiveRecord.Amount) : _startValue; set { if (HasRecord) { ActiveRecord.Amount = value; } _startValue = value; } }
@@ -310,7 +310,7 @@ namespace SoltaRia
 
         #endregion Project Properties mapping
 
-        [JsonIgnore] public bool HasRecord => Record != null || Draft != null;
+        [JsonIgnore] public bool HasRecord => ActiveRecord != null;
         /// <summary>
         /// Edits go to the draft only when UseDraft is set and a draft exists; otherwise they go to
         /// the record.

@@ -536,7 +536,7 @@ namespace SoltaRia
 		}
 
 		[JsonIgnore]
-		public bool HasData => Original != null || Draft != null;
+		public bool HasData => CurrentEntity != null;
 
 		[JsonIgnore] 
 		public WaterRecord CurrentEntity => UseDraft && Draft != null ? Draft : Original;

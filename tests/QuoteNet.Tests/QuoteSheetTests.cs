@@ -76,6 +76,32 @@ namespace QuoteNet.Tests
         }
 
         [Fact]
+        public void UtilityRowsWithTheirCopySwitchedOffKeepTheirValues()
+        {
+            var sheet = new QuoteSheet();
+            var data = new DataConnection();
+            var drain = new DrainItem();
+            var hvac = new HvacItem();
+            var steam = new SteamItem();
+            var water = new WaterItem();
+            var gas = new GasItem();
+            foreach (IUtilityHolder row in new IUtilityHolder[] { data, drain, hvac, steam, water, gas })
+            {
+                row.SetUtility(sheet);
+                row.UseDraft = false;
+            }
+
+            data.Code = "RJ45";
+            drain.PrimaryLevel = 2f;
+            hvac.Length = 12f;
+            steam.StartValue = 1f;
+            water.Amount = 0.5f;
+            gas.Gas1 = 0.75f;
+            Assert.Equal("RJ45", data.Code);
+            Assert.Equal(new[] { 2f, 12f, 1f, 0.5f, 0.75f }, new[] { drain.PrimaryLevel, hvac.Length, steam.StartValue, water.Amount, gas.Gas1 });
+        }
+
+        [Fact]
         public void ValuesFormatAndParseByTheSheetsRules()
         {
             var sheet = new QuoteSheet { ParseFromText = true };
