@@ -129,15 +129,15 @@ namespace SoltaRia
             foreach (T ukey in CatalogO)
             {
                 // An entry with UtilType 0 counts as unassigned and is claimed for the requested
-                // type. The entry is changed in place even if its sequence then fails to match.
+                // type, but only once its sequence matches too.
                 if (ukey.UtilType == 0 || ukey.UtilType == utype)
                 {
-                    ukey.UtilType = utype;
                     // A sequence of zero or less also counts as unassigned. The entry is stamped
-                    // with the requested sequence and returned by reference, so callers edit the
-                    // stored object directly.
+                    // with the requested type and sequence and returned by reference, so callers
+                    // edit the stored object directly.
                     if (ukey.Sequence <= 0 || ukey.Sequence == sequence)
                     {
+                        ukey.UtilType = utype;
                         ukey.Sequence = sequence;
                         return ukey;
                     }

@@ -238,6 +238,17 @@ namespace QuoteNet.Tests
             Assert.Null(empty.Save());
         }
 
+        [Fact]
+        public void UntypedOverridesAreFoundByTheirOwnSequence()
+        {
+            var stored = new UtilOverrides { Sequence = 5 };
+            var settings = new ItemXMLSettings { CatalogOverrides = new List<UtilOverrides> { stored } };
+
+            Assert.NotSame(stored, settings.GetUtilOverride(3, true, true));
+            Assert.Same(stored, settings.GetUtilOverride(5, true, false));
+            Assert.Equal((byte)1, stored.UtilType);
+        }
+
         private class Labels : IRemarkTextLookup
         {
             public readonly Dictionary<int, string> Items = new Dictionary<int, string>();
