@@ -71,9 +71,8 @@ namespace SoltaRia
         {
             Owner = owner;
             DraftRow = null; CommittedRow = null; UsesDraft = false;
-            // Rows with a type code of 11 or above are kept as the active draft; lower codes
-            // become the saved row. The asDraft argument is not read here.
-            if (row.RemarkTypeCode >= 11 )
+            // With asDraft the row is the active draft; otherwise it is the saved row.
+            if (asDraft)
             {
                 DraftRow = row; UsesDraft = true;
             }

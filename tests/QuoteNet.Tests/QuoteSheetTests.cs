@@ -268,7 +268,7 @@ namespace QuoteNet.Tests
             Assert.True(sheet.IsValid());
 
             user.RemarkText = "Owner supplies stand";
-            Assert.Same(user.DraftRow, user.ActiveRow);
+            Assert.Same(user.CommittedRow, user.ActiveRow);
             Assert.False(sheet.IsValid());
             Assert.True(sheet.IsValid(true));
 
@@ -303,6 +303,17 @@ namespace QuoteNet.Tests
             {
                 QuoteSheetCodedRemark.TextLookup = saved;
             }
+        }
+
+        [Fact]
+        public void RemarksLoadedAsDraftsTakeTheEdits()
+        {
+            var row = new ExtraRemark { RemarkType = EnumUtilRemarkType.HVAC };
+            var remark = new QuoteSheetRemark(new QuoteSheet(), 0, row, true);
+            remark.RemarkText = "Vent to roof";
+            Assert.Same(row, remark.DraftRow);
+            Assert.Null(remark.CommittedRow);
+            Assert.Equal("Vent to roof", row.Text);
         }
 
         [Fact]
