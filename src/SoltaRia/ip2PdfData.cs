@@ -148,7 +148,7 @@ namespace SoltaRia
             }
             set
             {
-                int si = 1;
+                int si = 0;
                 if (Record.PriceItems == null)
                     Record.PriceItems = new List<VendorPriceItem>();
 

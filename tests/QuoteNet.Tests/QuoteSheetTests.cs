@@ -342,7 +342,7 @@ namespace QuoteNet.Tests
             Assert.Equal((short)2, price.Rank);
             item.TextValue = "call";
             Assert.Equal("", item.TextValue);
-            Assert.Equal(1m, price.Price);
+            Assert.Equal(0m, price.Price);
 
             var product = new QuoteNetDBEntity.Product { Name = "Fryer" };
             quote.Links.Add(product);
