@@ -76,6 +76,32 @@ namespace QuoteNet.Tests
         }
 
         [Fact]
+        public void UtilityRowsWithTheirCopySwitchedOffKeepTheirValues()
+        {
+            var sheet = new QuoteSheet();
+            var data = new DataConnection();
+            var drain = new DrainItem();
+            var hvac = new HvacItem();
+            var steam = new SteamItem();
+            var water = new WaterItem();
+            var gas = new GasItem();
+            foreach (IUtilityHolder row in new IUtilityHolder[] { data, drain, hvac, steam, water, gas })
+            {
+                row.SetUtility(sheet);
+                row.UseDraft = false;
+            }
+
+            data.Code = "RJ45";
+            drain.PrimaryLevel = 2f;
+            hvac.Length = 12f;
+            steam.StartValue = 1f;
+            water.Amount = 0.5f;
+            gas.Gas1 = 0.75f;
+            Assert.Equal("RJ45", data.Code);
+            Assert.Equal(new[] { 2f, 12f, 1f, 0.5f, 0.75f }, new[] { drain.PrimaryLevel, hvac.Length, steam.StartValue, water.Amount, gas.Gas1 });
+        }
+
+        [Fact]
         public void ValuesFormatAndParseByTheSheetsRules()
         {
             var sheet = new QuoteSheet { ParseFromText = true };
@@ -212,6 +238,17 @@ namespace QuoteNet.Tests
             Assert.Null(empty.Save());
         }
 
+        [Fact]
+        public void UntypedOverridesAreFoundByTheirOwnSequence()
+        {
+            var stored = new UtilOverrides { Sequence = 5 };
+            var settings = new ItemXMLSettings { CatalogOverrides = new List<UtilOverrides> { stored } };
+
+            Assert.NotSame(stored, settings.GetUtilOverride(3, true, true));
+            Assert.Same(stored, settings.GetUtilOverride(5, true, false));
+            Assert.Equal((byte)1, stored.UtilType);
+        }
+
         private class Labels : IRemarkTextLookup
         {
             public readonly Dictionary<int, string> Items = new Dictionary<int, string>();
@@ -231,7 +268,7 @@ namespace QuoteNet.Tests
             Assert.True(sheet.IsValid());
 
             user.RemarkText = "Owner supplies stand";
-            Assert.Same(user.DraftRow, user.ActiveRow);
+            Assert.Same(user.CommittedRow, user.ActiveRow);
             Assert.False(sheet.IsValid());
             Assert.True(sheet.IsValid(true));
 
@@ -269,6 +306,17 @@ namespace QuoteNet.Tests
         }
 
         [Fact]
+        public void RemarksLoadedAsDraftsTakeTheEdits()
+        {
+            var row = new ExtraRemark { RemarkType = EnumUtilRemarkType.HVAC };
+            var remark = new QuoteSheetRemark(new QuoteSheet(), 0, row, true);
+            remark.RemarkText = "Vent to roof";
+            Assert.Same(row, remark.DraftRow);
+            Assert.Null(remark.CommittedRow);
+            Assert.Equal("Vent to roof", row.Text);
+        }
+
+        [Fact]
         public void PdfWrappersOfAQuotesLinesItemsAndRecords()
         {
             var quote = new CaseRecord();
@@ -294,7 +342,7 @@ namespace QuoteNet.Tests
             Assert.Equal((short)2, price.Rank);
             item.TextValue = "call";
             Assert.Equal("", item.TextValue);
-            Assert.Equal(1m, price.Price);
+            Assert.Equal(0m, price.Price);
 
             var product = new QuoteNetDBEntity.Product { Name = "Fryer" };
             quote.Links.Add(product);
