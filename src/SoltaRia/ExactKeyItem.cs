@@ -19,10 +19,14 @@ namespace SoltaRia
         public bool IsIndexed
         {
             get => isIndexed;
-            // Each true appends the name and each false removes only the first match. Entries
-            // differing only in case stay separate.
+            // Only a change of state adds or removes the name. Entries differing only in case stay
+            // separate.
             set
             {
+                if (isIndexed == value)
+                {
+                    return;
+                }
                 isIndexed = value;
                 if (isIndexed)
                 {

@@ -19,10 +19,13 @@ namespace SoltaRia
         public bool IsIndexed
         {
             get => isIndexed;
-            // Assignments are not deduplicated. Every true adds an entry and every false removes
-            // just one.
+            // Only a change of state adds or removes the entry.
             set
             {
+                if (isIndexed == value)
+                {
+                    return;
+                }
                 isIndexed = value;
                 if (isIndexed)
                 {

@@ -20,10 +20,13 @@ namespace SoltaRia
         public bool IsIndexed
         {
             get => isIndexed;
-            // Each true adds one entry and each false removes only the first match, so setting
-            // true twice leaves a duplicate. ToLower follows the current culture.
+            // Only a change of state adds or removes the entry. ToLower follows the current culture.
             set
             {
+                if (isIndexed == value)
+                {
+                    return;
+                }
                 isIndexed = value;
                 if (isIndexed)
                 {

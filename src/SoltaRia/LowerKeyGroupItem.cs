@@ -19,10 +19,13 @@ namespace SoltaRia
         public bool IsIndexed
         {
             get => isIndexed;
-            // Each true appends one lower-cased name and each false removes one match. Repeating a
-            // value therefore changes the list count.
+            // Only a change of state adds or removes the lower-cased name.
             set
             {
+                if (isIndexed == value)
+                {
+                    return;
+                }
                 isIndexed = value;
                 if (isIndexed)
                 {

@@ -19,10 +19,13 @@ namespace SoltaRia
         public bool IsIndexed
         {
             get => isIndexed;
-            // The list changes on every assignment, even when the value is unchanged. Two trues
-            // add two entries, and one false removes one of them.
+            // The list changes only when the value changes.
             set
             {
+                if (isIndexed == value)
+                {
+                    return;
+                }
                 isIndexed = value;
                 if (isIndexed)
                 {

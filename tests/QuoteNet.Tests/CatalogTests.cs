@@ -109,6 +109,28 @@ namespace QuoteNet.Tests
             Assert.Equal(typeof(LabeledValue).FullName, new LabeledValue("", 0, "", "n", "", "").ToString());
         }
 
+        // Contact picker: an item touches the name registry only when its own indexed state changes.
+        [Fact]
+        public void ContactItemsIndexTheirNameOnlyOnAChangeOfState()
+        {
+            var exact = new ExactKeyItem("Ann K", 1, true, false);
+            new ExactKeyItem("Ann K", 2, false, false);
+            new ExactKeyListItem("Ann K", 3, false, false).IsIndexed = false;
+            Assert.Single(ContactRegistry.ExactNames, "Ann K");
+            exact.IsIndexed = true;
+            Assert.Single(ContactRegistry.ExactNames, "Ann K");
+
+            var lower = new LowerKeyContactItem("Bob K", 1, true, false);
+            new LowerKeyContactItem("BOB K", 2, false, false);
+            new LowerKeyGroupItem("Bob K", 3, false, false);
+            new LowerKeyListItem("bob k", 4, false, false).IsIndexed = false;
+            Assert.Single(ContactRegistry.LowerNames, "bob k");
+            lower.IsIndexed = true;
+            Assert.Single(ContactRegistry.LowerNames, "bob k");
+            lower.IsIndexed = false;
+            Assert.DoesNotContain("bob k", ContactRegistry.LowerNames);
+        }
+
         // Job 4: index entry paths, names and order; an index item finds its parent.
         [Fact]
         public void IndexEntriesBuildPathsNamesAndOrder()
