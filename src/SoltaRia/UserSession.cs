@@ -87,6 +87,7 @@ namespace SoltaRia
                 _suffix = "User";
                 _level = 0;
                 _domain = AppInfo.DefaultDomain;
+                _effectiveConnectionName = null;
                 _isDemo = true;
                 _projects = null;
                 _authorization = EnumAuthorization.Demo;

@@ -88,6 +88,16 @@ namespace QuoteNet.Tests
             Assert.True(JsonConvert.DeserializeObject<UserSession>(JsonConvert.SerializeObject(session)).IsDemo);
         }
 
+        [Fact]
+        public void ResetSessionDropsThePreviousUsersConnectionName()
+        {
+            var session = new UserSession(true);
+            session.UserName = "ann";
+            session.EffectiveConnectionName = "ann-office";
+            session.Reset(false);
+            Assert.Equal(session.Domain, session.EffectiveConnectionName);
+        }
+
         // Job 7: industry codes and labelled values.
         [Fact]
         public void IndustryCodesGiveUpperAndLowerLetters()
