@@ -12,7 +12,7 @@ namespace SoltaRia
     {
         public bool IsHidden;
         public bool IsCollapsed;
-        public NamedItem() { }
+        public NamedItem() : this(false) { }
         /// <summary>
         /// Template items get an empty Guid so they can be told apart from real items, which always
         /// receive a fresh one.
