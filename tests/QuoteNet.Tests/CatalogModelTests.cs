@@ -125,6 +125,31 @@ namespace QuoteNet.Tests
             }
         }
 
+        private class UnitSettings : SettingsViewModel
+        {
+            public UnitSettings(string unit, string scale) : base(System.IO.Path.Combine(System.IO.Path.GetTempPath(), Guid.NewGuid().ToString()))
+            {
+                PersonalConfig.BalloonUnit = unit;
+                PersonalConfig.BalloonScale = scale;
+            }
+        }
+
+        [Fact]
+        public void DrawingScaleTakesTheMetreFactorOfTheListedUnit()
+        {
+            var saved = SettingsViewModel.Instance;
+            SettingsViewModel.Instance = new UnitSettings(DrawingSettings.UnitNames[3], "100:1");
+            try
+            {
+                Assert.Equal("0.0254", new DrawingSettings().ScaleFactor);
+                Assert.Equal(2.54f.ToString(), new DrawingSettings().ComputedScale);
+            }
+            finally
+            {
+                SettingsViewModel.Instance = saved;
+            }
+        }
+
         // Job 1 (labels): a content group's labels give the package label text and checksum.
         [Fact]
         public void PackageLabelsSetTextAndChecksumOnlyForLongText()
