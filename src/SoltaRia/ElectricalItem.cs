@@ -112,7 +112,7 @@ namespace SoltaRia
 			{
 				return false;
 			}
-			if (Hp > 0f)
+			if (Hp > 0f || !StringHelper.IsEmptyString(HpOverride))
 			{
 				return false;
 			}
