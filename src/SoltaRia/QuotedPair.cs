@@ -30,7 +30,7 @@ namespace SoltaRia
         private string Unquote(string s)
         {
             string ss = (s??"").Trim();
-            if (ss.StartsWith("\"") && ss.EndsWith("\"")) 
+            if (ss.Length > 1 && ss.StartsWith("\"") && ss.EndsWith("\"")) 
                 ss = ss.Substring(1, ss.Length-2);
             return ss.Replace("\"\"", "\"");
         }
@@ -64,9 +64,13 @@ namespace SoltaRia
         {
             if (!(obj is QuotedPair))
                 return false;
-            // Throws if either Name is null. GetHashCode is not overridden, so equal pairs can
-            // land in different hash buckets.
+            // Throws if either Name is null. GetHashCode below agrees with this.
             return (obj as QuotedPair).Name.Equals(Name) && (obj as QuotedPair).Value.Equals(Value);
+        }
+
+        public override int GetHashCode()
+        {
+            return (Name ?? "").GetHashCode() ^ (Value ?? "").GetHashCode();
         }
 
         public override string ToString() { 
