@@ -88,6 +88,16 @@ namespace QuoteNet.Tests
             Assert.True(JsonConvert.DeserializeObject<UserSession>(JsonConvert.SerializeObject(session)).IsDemo);
         }
 
+        [Fact]
+        public void ResetSessionDropsThePreviousUsersConnectionName()
+        {
+            var session = new UserSession(true);
+            session.UserName = "ann";
+            session.EffectiveConnectionName = "ann-office";
+            session.Reset(false);
+            Assert.Equal(session.Domain, session.EffectiveConnectionName);
+        }
+
         // Job 7: industry codes and labelled values.
         [Fact]
         public void IndustryCodesGiveUpperAndLowerLetters()
@@ -107,6 +117,28 @@ namespace QuoteNet.Tests
             Assert.Equal("Door X1", new LabeledValue("Door", 0, "X1").ToString());
             Assert.Equal("n A", new LabeledValue("", 0, "", "n", "A", "").Summary);
             Assert.Equal(typeof(LabeledValue).FullName, new LabeledValue("", 0, "", "n", "", "").ToString());
+        }
+
+        // Contact picker: an item touches the name registry only when its own indexed state changes.
+        [Fact]
+        public void ContactItemsIndexTheirNameOnlyOnAChangeOfState()
+        {
+            var exact = new ExactKeyItem("Ann K", 1, true, false);
+            new ExactKeyItem("Ann K", 2, false, false);
+            new ExactKeyListItem("Ann K", 3, false, false).IsIndexed = false;
+            Assert.Single(ContactRegistry.ExactNames, "Ann K");
+            exact.IsIndexed = true;
+            Assert.Single(ContactRegistry.ExactNames, "Ann K");
+
+            var lower = new LowerKeyContactItem("Bob K", 1, true, false);
+            new LowerKeyContactItem("BOB K", 2, false, false);
+            new LowerKeyGroupItem("Bob K", 3, false, false);
+            new LowerKeyListItem("bob k", 4, false, false).IsIndexed = false;
+            Assert.Single(ContactRegistry.LowerNames, "bob k");
+            lower.IsIndexed = true;
+            Assert.Single(ContactRegistry.LowerNames, "bob k");
+            lower.IsIndexed = false;
+            Assert.DoesNotContain("bob k", ContactRegistry.LowerNames);
         }
 
         // Job 4: index entry paths, names and order; an index item finds its parent.
