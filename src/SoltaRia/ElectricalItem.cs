@@ -1147,11 +1147,7 @@ namespace SoltaRia
 		{
 			get
 			{
-				if (BaseEntity == null)
-				{
-					return OverrideEntity != null;
-				}
-				return true;
+				return ActiveEntity != null;
 			}
 		}
 

@@ -85,7 +85,8 @@ namespace QuoteNet.Tests
             var steam = new SteamItem();
             var water = new WaterItem();
             var gas = new GasItem();
-            foreach (IUtilityHolder row in new IUtilityHolder[] { data, drain, hvac, steam, water, gas })
+            var electrical = new ElectricalItem();
+            foreach (IUtilityHolder row in new IUtilityHolder[] { data, drain, hvac, steam, water, gas, electrical })
             {
                 row.SetUtility(sheet);
                 row.UseDraft = false;
@@ -97,8 +98,9 @@ namespace QuoteNet.Tests
             steam.StartValue = 1f;
             water.Amount = 0.5f;
             gas.Gas1 = 0.75f;
+            electrical.Amps = 20f;
             Assert.Equal("RJ45", data.Code);
-            Assert.Equal(new[] { 2f, 12f, 1f, 0.5f, 0.75f }, new[] { drain.PrimaryLevel, hvac.Length, steam.StartValue, water.Amount, gas.Gas1 });
+            Assert.Equal(new[] { 2f, 12f, 1f, 0.5f, 0.75f, 20f }, new[] { drain.PrimaryLevel, hvac.Length, steam.StartValue, water.Amount, gas.Gas1, electrical.Amps });
         }
 
         [Fact]
