@@ -52,13 +52,13 @@ namespace QUANOVAN
             if (this[columnId] != null) return this[columnId];
             Column newColumn = new Column();
             // if col id is -1, then make it the next id, a number that is one greater
-            // than the count of all columns in the table.
+            // than the count of all columns in the table, or the first free id above it.
             if (columnId == -1)
             {
-                // With ids 1, 2 and 5 present the count is 3 and the new id is 4; if ids are not
-                // contiguous this can collide with an existing id, which the lookup above does not
-                // catch because it runs with -1.
+                // With ids 1, 2 and 5 present the count is 3 and the new id is 4; with ids 3 and 4
+                // it would be 3, which is taken, so the id moves on to the next free one (5).
                 newColumn.Id = _columnsById.Count + 1;
+                while (this[newColumn.Id] != null) newColumn.Id++;
             }
             else
             {

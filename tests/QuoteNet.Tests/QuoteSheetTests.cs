@@ -188,6 +188,19 @@ namespace QuoteNet.Tests
         }
 
         [Fact]
+        public void ColumnAddedWithoutIdTakesAFreeId()
+        {
+            var table = new TableData();
+            table.AddColumn(3, "a");
+            table.AddColumn(4, "b");
+            Column c = table.AddColumn(-1, "c");
+
+            Assert.Equal(new[] { 3, 4, 5 }, new[] { table[3].Id, table[4].Id, c.Id });
+            Assert.Same(c, table[5]);
+            Assert.Equal("a", table[3].DisplayName);
+        }
+
+        [Fact]
         public void EditedOverridesAreStoredAndReadBack()
         {
             var settings = new ItemXMLSettings();
