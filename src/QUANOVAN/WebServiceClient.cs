@@ -176,10 +176,11 @@ namespace QUANOVAN
                 {
                     if (!scws)
                     {
-                        if (onResult != null)
+                        if (onResult != null && HasApplication())
                         {
-                             onResult(default(TResult));
+                            InvokeOnApplication(() => onResult(default(TResult)));
                         }
+                        else if (onResult != null) onResult(default(TResult));
                     }
                     
                 }
@@ -397,6 +398,11 @@ namespace QUANOVAN
 
                 if (protocol == Protocol.stream && body is Stream)
                 {
+                    if (Request == null)
+                    {
+                        Method = "POST";
+                        Request = CreateRequest(protocol, callName, "", true);
+                    }
                     if (streamLength > 0)
                     {
                         if (StringHelper.IsEmpty(encoding))
@@ -537,7 +543,7 @@ namespace QUANOVAN
                             Method = "POST";
                             Request = CreateRequest(protocol, callName, "",true );
                         }
-                        if (UseContentLength) Request.ContentLength = json.Length;
+                        if (UseContentLength) Request.ContentLength = Encoding.UTF8.GetByteCount(json);
                         using (var sw = new StreamWriter(await Request.GetRequestStreamAsync()))
                         {
                             sw.Write(json);

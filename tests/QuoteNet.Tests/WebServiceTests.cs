@@ -83,6 +83,27 @@ namespace QuoteNet.Tests
         }
 
         [Fact]
+        public async Task StreamBodyAndDeclaredLengthJsonBodyReachTheServer()
+        {
+            File.WriteAllText(Path.Combine(stub.Server.PluginFolder, "café.00"), "hello café");
+
+            // a stream body under the default GET mode is posted as it is
+            var name = new MemoryStream(Encoding.UTF8.GetBytes("café.00"));
+            Assert.Equal("hello café", await WebServiceClient.CallAsync<Stream, string>(WSCalls.GetNewPlugin, name, ConnectTo.OBRINIADownload, Protocol.stream));
+
+            // a declared length counts the UTF-8 bytes of the JSON text
+            WebServiceClient.UseContentLength = true;
+            try
+            {
+                Assert.Equal("hello café", await WebServiceClient.CallAsync<string, string>(WSCalls.GetNewPlugin, "café.00", ConnectTo.OBRINIADownload, Protocol.json, 0, true));
+            }
+            finally
+            {
+                WebServiceClient.UseContentLength = false;
+            }
+        }
+
+        [Fact]
         public void CallSyncDoesNotWaitOnTheCallersContext()
         {
             // A UI-like context whose queue never runs while its thread waits in CallSync: a
