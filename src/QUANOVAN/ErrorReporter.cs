@@ -18,13 +18,14 @@ namespace QUANOVAN
             string errorString;
             Exception tempError = ex;
             // Only the innermost exception is used for the text, but the crash window still
-            // receives the full outer exception.
-            while (tempError.InnerException != null)
+            // receives the full outer exception. Without an exception the text is the default one
+            // of BuildErrorText.
+            while (tempError != null && tempError.InnerException != null)
             {
                 tempError = tempError.InnerException;
             }
             bool foundWSEx = false;
-            if (tempError.Message.IndexOf(SoapBodyStart) >= 0)
+            if (tempError != null && tempError.Message.IndexOf(SoapBodyStart) >= 0)
             {
                 errorString = ExtractSoapFault(tempError.Message);
                 foundWSEx = true;

@@ -67,10 +67,10 @@ namespace QUANOVAN
             {
                 this.Title = this.Title + " | " + Source;
                 titleSet = true;
-                string a = ReportedException.Message;
+                string a = ReportedException == null ? "" : ReportedException.Message;
                 // An inner exception message is preferred when present and non-empty; otherwise
                 // the outer message is shown.
-                if (ReportedException.InnerException != null && !string.IsNullOrEmpty(ReportedException.InnerException.Message))
+                if (ReportedException != null && ReportedException.InnerException != null && !string.IsNullOrEmpty(ReportedException.InnerException.Message))
                 {
                     a = ReportedException.InnerException.Message;
                 }
