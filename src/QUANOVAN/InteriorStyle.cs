@@ -69,8 +69,8 @@ namespace QUANOVAN
         internal void WriteXml(XmlWriter writer)
         {
             // The Interior element is written only when at least one colour differs from its
-            // default; otherwise nothing is emitted for this style.
-            if (Color != ColorDefaults.GetDefault(Color) || PatternColor != ColorDefaults.GetDefault(Color))
+            // default or the pattern is not Solid; otherwise nothing is emitted for this style.
+            if (Color != ColorDefaults.GetDefault(Color) || PatternColor != ColorDefaults.GetDefault(Color) || Pattern != Pattern.Solid)
             {
                 writer.WriteStartElement(ElementName);
                 if (Color != ColorDefaults.GetDefault(Color)) 

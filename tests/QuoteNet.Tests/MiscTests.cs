@@ -1,7 +1,10 @@
 using System.Collections.Generic;
 using System.Drawing;
+using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Input;
+using System.Xml;
 using GalriVan;
 using QUANOVAN;
 using Xunit;
@@ -34,6 +37,28 @@ namespace QuoteNet.Tests
             Assert.True(range.Font.Bold);
             Assert.Equal(Pattern.Solid, Range(0).Interior.Pattern);
         }
+
+        [Fact]
+        public void InteriorWithDefaultColoursKeepsItsPatternThroughXml()
+        {
+            var text = new StringWriter();
+            using (XmlWriter writer = XmlWriter.Create(text))
+            {
+                writer.WriteStartElement("Style");
+                writer.WriteAttributeString("xmlns", "ss", null, "urn:schemas-microsoft-com:office:spreadsheet");
+                InteriorXml("WriteXml", new InteriorStyle { Pattern = Pattern.Gray50 }, writer);
+                writer.WriteEndElement();
+            }
+
+            var read = new InteriorStyle();
+            XmlReader reader = XmlReader.Create(new StringReader(text.ToString()));
+            if (reader.ReadToDescendant("Interior")) InteriorXml("ReadXml", read, reader);
+            Assert.Equal(Pattern.Gray50, read.Pattern);
+            Assert.Equal(Color.Empty, read.Color);
+        }
+
+        private static void InteriorXml(string method, InteriorStyle style, object xml) =>
+            typeof(InteriorStyle).GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(style, new[] { xml });
 
         [Fact]
         public void MaskIsAppliedToFittingTextAndFiltersKeystrokes()
