@@ -24,18 +24,20 @@ namespace QUANOVAN
         public static bool UseProxy;
         public static string ProxyAddress;
         /// <summary>
-        /// Stores the user, then the password, under install values; the first non-empty result is
-        /// returned and stops the second write.
+        /// Loads the stored user, then the password, from the install values into ProxyUserName
+        /// and ProxyPassword and returns the user; without a stored user nothing is loaded and
+        /// ProxyUserName is returned as it is.
         /// </summary>
         public static string GetProxyUser()
         {
             string ret = "";
-            ret = PInvokeShared.SystemHelper.WriteInstallValue("ProxyUser", ProxyUserName, PInvokeShared.SystemHelper.IsAdministrator());
-            if (!string.IsNullOrEmpty(ret))
+            ret = PInvokeShared.SystemHelper.ReadInstallValue("ProxyUser", PInvokeShared.SystemHelper.IsAdministrator());
+            if (string.IsNullOrEmpty(ret))
             {
-                return ret;
+                return ProxyUserName;
             }
-            ret = PInvokeShared.SystemHelper.WriteInstallValue("ProxyPassword", ProxyPassword, PInvokeShared.SystemHelper.IsAdministrator());
+            ProxyUserName = ret;
+            ProxyPassword = PInvokeShared.SystemHelper.ReadInstallValue("ProxyPassword", PInvokeShared.SystemHelper.IsAdministrator()) ?? "";
             return ret;
         }
         /// <summary>

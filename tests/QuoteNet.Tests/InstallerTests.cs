@@ -32,6 +32,26 @@ namespace QuoteNet.Tests
         }
 
         [Fact]
+        public void ProxyUserIsLoadedFromTheStoredValues()
+        {
+            bool allUsers = SystemHelper.IsAdministrator();
+            SystemHelper.WriteInstallValue("ProxyUser", "tester", allUsers);
+            SystemHelper.WriteInstallValue("ProxyPassword", "secret", allUsers);
+            try
+            {
+                Assert.Equal("tester", QUANOVAN.ProxyHelper.GetProxyUser());
+                Assert.Equal("secret", QUANOVAN.ProxyHelper.ProxyPassword);
+                Assert.Equal("tester", SystemHelper.ReadInstallValue("ProxyUser", allUsers));
+            }
+            finally
+            {
+                QUANOVAN.ProxyHelper.ProxyUserName = QUANOVAN.ProxyHelper.ProxyPassword = "";
+                SystemHelper.DeleteInstallValue("ProxyUser", allUsers);
+                SystemHelper.DeleteInstallValue("ProxyPassword", allUsers);
+            }
+        }
+
+        [Fact]
         public void InstallAndUninstallValuesAreWrittenAndDeleted()
         {
             Assert.Equal("", SystemHelper.WriteInstallValue("ProxyHost", "localhost", false));
