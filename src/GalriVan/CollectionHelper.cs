@@ -6,7 +6,6 @@ namespace GalriVan
     public static class CollectionHelper
     {
         public static bool IsNullOrEmpty<T>(ICollection<T> list) => list == null || list.Count == 0;
-        public static bool IବᘥᏠ<T>(ICollection<T> list) => IsNullOrEmpty(list);
 
         /// <summary>True when the list holds nothing, the "blank" sense QuoteSheet.IsValid uses.</summary>
         public static bool IsValid<T>(ICollection<T> list) => IsNullOrEmpty(list);

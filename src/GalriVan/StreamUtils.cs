@@ -20,7 +20,6 @@ namespace GalriVan
         public static byte[] ReadFully(Stream stream, int bufSize) => ReadAllBytes(stream, bufSize);
         public static byte[] ReadAll(Stream stream, int bufSize) => ReadAllBytes(stream, bufSize);
         public static byte[] ReadToEnd(Stream stream, int bufSize) => ReadAllBytes(stream, bufSize);
-        public static byte[] RǻѭରĄ(Stream stream, int bufSize) => ReadAllBytes(stream, bufSize);
 
         /// <summary>
         /// Copies src to dst; a positive length stops the copy after that many bytes. progress, if

@@ -18,7 +18,6 @@ namespace GalriVan
         public static bool IsNullOrEmpty(string text) => string.IsNullOrEmpty(text);
         public static bool IsEmpty(string text) => string.IsNullOrEmpty(text);
         public static bool IsEmptyString(string text) => string.IsNullOrEmpty(text);
-        public static bool IବᘥᏠ(string text) => string.IsNullOrEmpty(text);
         public static bool IsValid(string text) => string.IsNullOrEmpty(text);
         public static bool IsBlank(string text) => string.IsNullOrWhiteSpace(text);
         public static bool HasText(string text) => !string.IsNullOrWhiteSpace(text);

@@ -82,7 +82,7 @@ namespace SoltaRia
         /// </summary>
         public static Dictionary<Guid, StoredRecord> ToDictionary(SerializableRecordMap map)
         {
-            if (map == null || GalriVan.CollectionHelper.IବᘥᏠ(map.Values))
+            if (map == null || GalriVan.CollectionHelper.IsNullOrEmpty(map.Values))
             {
                 return new Dictionary<Guid, StoredRecord>();
             }

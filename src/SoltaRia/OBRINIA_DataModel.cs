@@ -29,31 +29,31 @@ namespace SoltaRia
             Prefix = StripPrefix(description, material, finish, size, color, location, out prefixLength);
 
             // Empty fields are skipped, so their properties stay null rather than becoming "".
-            if (!StringHelper.IବᘥᏠ(description))
+            if (!StringHelper.IsNullOrEmpty(description))
             {
                 Description = description.Substring(prefixLength);
             }
-            if (!StringHelper.IବᘥᏠ(material))
+            if (!StringHelper.IsNullOrEmpty(material))
             {
                 Material = material.Substring(prefixLength);
             }
-            if (!StringHelper.IବᘥᏠ(finish))
+            if (!StringHelper.IsNullOrEmpty(finish))
             {
                 Finish = finish.Substring(prefixLength);
             }
-            if (!StringHelper.IବᘥᏠ(size))
+            if (!StringHelper.IsNullOrEmpty(size))
             {
                 Size = size.Substring(prefixLength);
             }
-            if (!StringHelper.IବᘥᏠ(color))
+            if (!StringHelper.IsNullOrEmpty(color))
             {
                 Color = color.Substring(prefixLength);
             }
-            if (!StringHelper.IବᘥᏠ(location))
+            if (!StringHelper.IsNullOrEmpty(location))
             {
                 Location = location.Substring(prefixLength);
             }
-            if (!StringHelper.IବᘥᏠ(notes))
+            if (!StringHelper.IsNullOrEmpty(notes))
             {
                 Notes = notes;
             }
@@ -80,27 +80,27 @@ namespace SoltaRia
             {
                 int prefixLength;
                 Prefix = StripPrefix(RawDescription, RawMaterial, RawFinish, RawSize, RawColor, RawLocation, out prefixLength);
-                if (!StringHelper.IବᘥᏠ(RawDescription))
+                if (!StringHelper.IsNullOrEmpty(RawDescription))
                 {
                     Description = RawDescription.Substring(prefixLength);
                 }
-                if (!StringHelper.IବᘥᏠ(RawMaterial))
+                if (!StringHelper.IsNullOrEmpty(RawMaterial))
                 {
                     Material = RawMaterial.Substring(prefixLength);
                 }
-                if (!StringHelper.IବᘥᏠ(RawFinish))
+                if (!StringHelper.IsNullOrEmpty(RawFinish))
                 {
                     Finish = RawFinish.Substring(prefixLength);
                 }
-                if (!StringHelper.IବᘥᏠ(RawSize))
+                if (!StringHelper.IsNullOrEmpty(RawSize))
                 {
                     Size = RawSize.Substring(prefixLength);
                 }
-                if (!StringHelper.IବᘥᏠ(RawColor))
+                if (!StringHelper.IsNullOrEmpty(RawColor))
                 {
                     Color = RawColor.Substring(prefixLength);
                 }
-                if (!StringHelper.IବᘥᏠ(RawLocation))
+                if (!StringHelper.IsNullOrEmpty(RawLocation))
                 {
                     Location = RawLocation.Substring(prefixLength);
                 }
