@@ -402,15 +402,15 @@ namespace GarneVel
 
 		private void WriteDateTimeValue(DateTime value)
 		{
-			// A value equal to Defaults.SᠭᴈழᕡѮតศ is written as 0, MinValue as Defaults.SᠭᴈழᕡѮតѮŇᕣ,
+			// A value equal to Defaults.MinDate is written as 0, MinValue as Defaults.MinDate.Ticks,
 			// and anything else as its ticks. This check comes first, so it wins if the two values
 			// coincide.
-			if (value == Defaults.SᠭᴈழᕡѮតศ) 	{
+			if (value == Defaults.MinDate) 	{
 				Write((long)0);
 				return;
 			}
 			if (value == DateTime.MinValue) 	{
-				Write(Defaults.SᠭᴈழᕡѮតѮŇᕣ);
+				Write(Defaults.MinDate.Ticks);
 				return;
 			}
 			Write(value.Ticks);
