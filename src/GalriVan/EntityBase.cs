@@ -38,10 +38,10 @@ namespace GalriVan
         public GarneVel.ClassDescriptor GetClassDescriptor() => GarneVel.ClassDescriptor.Get(GetType());
 
         /// <summary>True when the entity counts as absent: it was removed.</summary>
-        public bool EᘥᏠõᚬĐ() => IsRemoved;
+        public bool IsAbsent() => IsRemoved;
 
         /// <summary>True when a list holds nothing but entities that count as absent.</summary>
-        public static bool EᘥᏠᴏᔫ(ICollection list) => list == null || list.Cast<object>().All(o => o is EntityBase && ((EntityBase)o).EᘥᏠõᚬĐ());
+        public static bool AllAbsent(ICollection list) => list == null || list.Cast<object>().All(o => o is EntityBase && ((EntityBase)o).IsAbsent());
 
         /// <summary>
         /// The entities held in this one's [Collection] and [Required] properties, and with

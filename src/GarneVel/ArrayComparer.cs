@@ -578,12 +578,12 @@ namespace GarneVel
 			}
 
 		// Old list missing or empty: the record is tag, 0, 52, then the whole new list in
-		// full-write form. Nothing is written if the new list is also empty or EntityBase.EᘥᏠᴏᔫ
+		// full-write form. Nothing is written if the new list is also empty or EntityBase.AllAbsent
 		// returns true for it.
 		if ( oldValue == null || ((oldValue as ICollection).Count == 0 ))	{
 			if (value == null || ((value as ICollection).Count == 0))
 				return;
-			if ( EntityBase.EᘥᏠᴏᔫ( value as ICollection ) )
+			if ( EntityBase.AllAbsent( value as ICollection ) )
 				return;
 
 			if (prop != null) Write(prop.Order);
@@ -668,9 +668,9 @@ namespace GarneVel
 
 		private bool DiffClass(PropertyDescriptor prop, ref bool changed, object value, object oldValue)
 		{
-			// An entity for which EᘥᏠõᚬĐ() returns true counts as absent, so against an existing
+			// An entity for which IsAbsent() returns true counts as absent, so against an existing
 			// original it yields a removal record.
-			if ( value is EntityBase && (value as EntityBase).EᘥᏠõᚬĐ() )
+			if ( value is EntityBase && (value as EntityBase).IsAbsent() )
 				value = null;
 
 			if ( value == null && oldValue == null)
