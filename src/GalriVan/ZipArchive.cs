@@ -138,7 +138,7 @@ namespace GalriVan
                     entry.WriteCentralDirectoryHeader(output);
                 long size = output.Position - start;
 
-                output.Write(BitConverter.GetBytes(ZipConstants.EndOfCentralDirectorySignature), 0, 4);
+                output.Write(BitConverter.GetBytes(ZipConstants.EndOfCentralDirectorySignature), 0, ZipConstants.SignatureSize);
                 output.Write(new byte[4], 0, 4);
                 output.Write(BitConverter.GetBytes((short)mEntries.Count), 0, 2);
                 output.Write(BitConverter.GetBytes((short)mEntries.Count), 0, 2);

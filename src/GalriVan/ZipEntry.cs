@@ -271,11 +271,11 @@ namespace GalriVan
 			DeflateInputStream inflater = new DeflateInputStream (mInputStream,true);
 			MemoryStream output = new MemoryStream ();
 
-			byte[] buffer = new byte[4096];
+			byte[] buffer = new byte[ZipConstants.BufferSize];
 			int read;
 			long limit = mSize > 0 ? mSize : long.MaxValue;
 
-			while (output.Length < limit && (read = inflater.ReadBlock (buffer, 0, (int)Math.Min (4096, limit - output.Length))) > 0)
+			while (output.Length < limit && (read = inflater.ReadBlock (buffer, 0, (int)Math.Min (ZipConstants.BufferSize, limit - output.Length))) > 0)
 				output.Write (buffer, 0, read);
 
 			if (mOwnsStream)
@@ -350,10 +350,10 @@ namespace GalriVan
 				int remaining = (int)mCompressedSize;
 
 				data.Capacity = remaining;
-				byte[] buffer = new byte[4096];
+				byte[] buffer = new byte[ZipConstants.BufferSize];
 
 				while (remaining > 0) {
-					int count = Math.Min (remaining, 4096);
+					int count = Math.Min (remaining, ZipConstants.BufferSize);
 
 					if (stream.Read (buffer, 0, count) != count)
 						throw new ZipException ("End of file reached - wrong file format or file is corrupt.");
@@ -374,11 +374,11 @@ namespace GalriVan
 				bool reading = true;
 
 				while (reading) {
-					if ((value = stream.ReadByte ()) == (int)'P') {
+					if ((value = stream.ReadByte ()) == 'P') {
 						stream.Position -= 1;
 						int signature = ZipContainer.ReadInt32 (stream);
 
-						if (signature == 0x02014b50)
+						if (signature == ZipConstants.CentralDirectorySignature)
 							reading = false;
 
 						stream.Position -= 3;
@@ -423,7 +423,7 @@ namespace GalriVan
 			if (stream == null)
 				throw new ArgumentNullException ("stream");
 
-			if (ZipContainer.ReadInt32 (stream) != 0x04034b50)
+			if (ZipContainer.ReadInt32 (stream) != ZipConstants.LocalFileHeaderSignature)
 				throw new ZipException ("Can't find local header signature - wrong file format or file is corrupt.");
 
 			stream.Position += 22;
@@ -466,11 +466,11 @@ namespace GalriVan
 
 		internal void WriteCentralDirectoryHeader (Stream stream)
 		{
-			stream.Write (BitConverter.GetBytes (0x02014b50), 0, 4);
-			stream.Write (BitConverter.GetBytes ((short)((45))), 0, 2);
-			stream.Write (BitConverter.GetBytes ((short)(20)), 0, 2);
+			stream.Write (BitConverter.GetBytes (ZipConstants.CentralDirectorySignature), 0, ZipConstants.SignatureSize);
+			stream.Write (BitConverter.GetBytes (ZipConstants.Zip64VersionNeeded), 0, 2);
+			stream.Write (BitConverter.GetBytes (ZipConstants.VersionNeededToExtract), 0, 2);
 			stream.Write (BitConverter.GetBytes ((short)mFlags), 0, 2);
-			stream.Write (BitConverter.GetBytes ((short)(int)mMethod), 0, 2);
+			stream.Write (BitConverter.GetBytes ((short)mMethod), 0, 2);
 			stream.Write (BitConverter.GetBytes (dosTime), 0, 4);
 			stream.Write (BitConverter.GetBytes (mCrc), 0, 4);
 			stream.Write (BitConverter.GetBytes ((int)mCompressedSize), 0, 4);
@@ -520,10 +520,10 @@ namespace GalriVan
 		{
 			mOffset = (int)outputStream.Position;
 
-			outputStream.Write (BitConverter.GetBytes (0x04034b50), 0, 4);
-			outputStream.Write (BitConverter.GetBytes ((short)(20)), 0, 2);
+			outputStream.Write (BitConverter.GetBytes (ZipConstants.LocalFileHeaderSignature), 0, ZipConstants.SignatureSize);
+			outputStream.Write (BitConverter.GetBytes (ZipConstants.VersionNeededToExtract), 0, 2);
 			outputStream.Write (BitConverter.GetBytes ((short)mFlags), 0, 2);
-			outputStream.Write (BitConverter.GetBytes ((short)(int)mMethod), 0, 2);
+			outputStream.Write (BitConverter.GetBytes ((short)mMethod), 0, 2);
 			outputStream.Write (BitConverter.GetBytes (dosTime), 0, 4);
 			mCrcPosition = outputStream.Position;
 			outputStream.Write (BitConverter.GetBytes (mCrc), 0, 4);
@@ -556,11 +556,11 @@ namespace GalriVan
 					mSize = remaining;
 				mInputStream.Position = 0;
 
-				byte[] buffer = new byte[4096];
+				byte[] buffer = new byte[ZipConstants.BufferSize];
 				bool computeCrc = mMethod == CompressionMethod.Stored && mCrc == 0;
 
 				while (remaining > 0) {
-					int read = mInputStream.Read (buffer, 0, 4096);
+					int read = mInputStream.Read (buffer, 0, ZipConstants.BufferSize);
 					outputStream.Write (buffer, 0, read);
 
 					remaining -= read;
@@ -574,11 +574,11 @@ namespace GalriVan
 
 				mCrc = 0;
 
-				byte[] buffer = new byte[4096];
+				byte[] buffer = new byte[ZipConstants.BufferSize];
 				Stream deflater = mContainer.CreateCompressionStream (outputStream);
 
 				while (remaining > 0) {
-					int read = mInputStream.Read (buffer, 0, 4096);
+					int read = mInputStream.Read (buffer, 0, ZipConstants.BufferSize);
 					deflater.Write (buffer, 0, read);
 
 					remaining -= read;
@@ -627,12 +627,12 @@ namespace GalriVan
 
 			MemoryStream output = new MemoryStream ();
 
-			byte[] buffer = new byte[4096];
+			byte[] buffer = new byte[ZipConstants.BufferSize];
 			int read;
 
 			bool hasData = false;
 
-			while ((read = inflater.Read (buffer, 0, 4096)) > 0){
+			while ((read = inflater.Read (buffer, 0, ZipConstants.BufferSize)) > 0){
 				hasData = true;
 				output.Write (buffer, 0, read);
 
