@@ -9,12 +9,12 @@ namespace GalriVan
     {
         private readonly Stream mSource;
         private readonly long mPosition;
-        public long _compressedSize;
+        public long CompressedSize;
 
         public StreamWindow(Stream source, long length, long position)
         {
             mSource = source;
-            _compressedSize = length;
+            CompressedSize = length;
             mPosition = position;
         }
 
@@ -25,7 +25,7 @@ namespace GalriVan
         {
             get
             {
-                byte[] data = new byte[_compressedSize];
+                byte[] data = new byte[CompressedSize];
                 mSource.Position = mPosition;
                 int done = 0;
                 while (done < data.Length)

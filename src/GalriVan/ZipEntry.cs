@@ -598,7 +598,7 @@ namespace GalriVan
 			get {
                 if (Slice != null) {	// Extractor
 					_inputStream = Slice.DataStream;
-					mCompressedSize = Slice._compressedSize;
+					mCompressedSize = Slice.CompressedSize;
 				}
 
 				Slice = null;
