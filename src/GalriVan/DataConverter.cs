@@ -45,8 +45,7 @@ namespace GalriVan
             // ordinary class whose name merely contains the fragment is not matched.
             bool hasCompilerGeneratedAttribute = type.GetCustomAttributes(typeof(CompilerGeneratedAttribute), false).Count() > 0;
             bool nameContainsAnonymousType = type.FullName.Contains("AnonymousType");
-            bool isAnonymousType = hasCompilerGeneratedAttribute && nameContainsAnonymousType;
-            return isAnonymousType;
+            return hasCompilerGeneratedAttribute && nameContainsAnonymousType;
         }
 
         /// <summary>

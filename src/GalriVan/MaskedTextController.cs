@@ -67,13 +67,12 @@ public class MaskedTextController: MaskDefinition{
 	{
 		changeNeeded = false;
 				
-		string result = text;
 		// changeNeeded is set only when the formatted text differs from the input.
-		string mask = FilterText(text, ref pos, key, showMask);
-		if (result != mask)
+		string filtered = FilterText(text, ref pos, key, showMask);
+		if (text != filtered)
 		{
 			changeNeeded = true;
-			return mask;
+			return filtered;
 		}
 		
 		return text;
