@@ -14,7 +14,7 @@ namespace MiscUtil
         /// </summary>
         public static bool GreaterThan<T>(T value1, T value2)
         {
-            return ComparisonBinder<T>.GreaterThan2.Invoke(value1, value2);
+            return ComparisonBinder<T>.GreaterThan.Invoke(value1, value2);
         }
 
         public static bool GreaterThanOrEqual<T>(T value1, T value2) => ComparisonBinder<T>.GreaterThanOrEqual(value1, value2);
@@ -111,7 +111,7 @@ namespace MiscUtil
         public static Func<T, T, T> Divide { get { return divide; } }
         public static Func<T, T, Boolean> Equal { get { return equal; } }
         public static Func<T, T, Boolean> NotEqual { get { return notEqual; } }
-        public static Func<T, T, Boolean> GreaterThan2 { get { return greaterThan; } }
+        public static Func<T, T, Boolean> GreaterThan { get { return greaterThan; } }
         public static Func<T, T, Boolean> LessThan { get { return lessThan; } }
         public static Func<T, T, Boolean> GreaterThanOrEqual { get { return greaterThanOrEqual; } }
         public static Func<T, T, Boolean> LessThanOrEqual { get { return lessThanOrEqual; } }
