@@ -450,7 +450,7 @@ namespace DradaVel
 
                 using (var s = System.Windows.Application.GetResourceStream(new Uri(resourceStreamPath.ToString())).Stream)
                 {
-                    return RǻѭରĄ(s, 4096);
+                    return ReadAllBytes(s, 4096);
                 }
             }
 
