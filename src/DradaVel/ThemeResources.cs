@@ -191,10 +191,7 @@ namespace DradaVel
             {
                 if (Application.Current == null) { return null; }
 
-                Brush brush = Application.Current.Resources[resourceName] as Brush;
-                if (brush == null) { return null; }
-
-                return brush;
+                return Application.Current.Resources[resourceName] as Brush;
             }
             #endregion
 
