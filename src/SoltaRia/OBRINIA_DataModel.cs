@@ -435,7 +435,7 @@ namespace SoltaRia
         {
             var text = "";
             // Enumeration order follows the file system, so the style order is not sorted.
-            var array = Directory.EnumerateFiles(PathSettings.WᖯᦛᵣᚐĂᗝ, "*.dwg");
+            var array = Directory.EnumerateFiles(PathSettings.BalloonBlockFolder, "*.dwg");
             foreach (var text2 in array)
             {
                 var fileNameWithoutExtension = Path.GetFileNameWithoutExtension(text2);

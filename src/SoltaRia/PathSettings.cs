@@ -7,6 +7,6 @@ namespace SoltaRia
         /// Folder scanned for the balloon block drawings (Balloon*.dwg); the program's own folder
         /// unless set.
         /// </summary>
-        public static string WᖯᦛᵣᚐĂᗝ = System.AppDomain.CurrentDomain.BaseDirectory;
+        public static string BalloonBlockFolder = System.AppDomain.CurrentDomain.BaseDirectory;
     }
 }
