@@ -57,8 +57,8 @@ namespace SoltaRia
 
                 if (expiryHours != -1)
                 {
-                    FileInfo a = new FileInfo(fileName);
-                    if (a.CreationTime.AddHours(expiryHours) <= System.DateTime.Now)
+                    FileInfo info = new FileInfo(fileName);
+                    if (info.CreationTime.AddHours(expiryHours) <= System.DateTime.Now)
                     {
                         File.Delete(fileName);
                         return null;
@@ -101,17 +101,17 @@ namespace SoltaRia
         {
             try
             {
-                string a = Path.GetDirectoryName(fileName);
-                if (!Directory.Exists(a))
+                string folder = Path.GetDirectoryName(fileName);
+                if (!Directory.Exists(folder))
                 {
-                    Directory.CreateDirectory(a);
+                    Directory.CreateDirectory(folder);
                 }
 
                 return true;
             }
-            catch (System.Exception y)
+            catch (System.Exception ex)
             {
-                ShowAccessFailure("WFP functions require access to the folder " + GetDataStoreFolder() + ", cannot continue: " + y.Message);
+                ShowAccessFailure("WFP functions require access to the folder " + GetDataStoreFolder() + ", cannot continue: " + ex.Message);
                 return false;
             }
         }

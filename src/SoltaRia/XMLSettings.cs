@@ -12,11 +12,11 @@ namespace SoltaRia
         public static T Create<T>(string xdata)
         where T : XMLSettings
         {
-            System.IO.StringReader writer = new System.IO.StringReader(xdata);
+            System.IO.StringReader reader = new System.IO.StringReader(xdata);
 
             XmlSerializer xmlserializer = new XmlSerializer(typeof(T));
 
-            return xmlserializer.Deserialize(writer) as T;
+            return xmlserializer.Deserialize(reader) as T;
         }
         /// <summary>
         /// GetType() serializes the runtime subclass, so its own lists are written, not just the
