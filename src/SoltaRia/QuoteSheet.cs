@@ -724,8 +724,8 @@ namespace SoltaRia
                 ExportItemList(pParent, "steam in");
                 ExportItemList(pParent, "steam return");
 
-                List<XElement> _colIRaw = new List<XElement>();
-                List<XElement> _colRRaw = new List<XElement>();
+                List<XElement> _colReturnRaw = new List<XElement>();
+                List<XElement> _colInletRaw = new List<XElement>();
 
                 foreach (SteamItem sp_item in SteamItems)
                 {
@@ -754,15 +754,15 @@ namespace SoltaRia
                     AddElement(_hc, _hos + "RoughIn", sp_item.Code);
 
                     if (sp_item.IsInlet)
-                        _colRRaw.Add(_hc);
+                        _colInletRaw.Add(_hc);
                     else
-                        _colIRaw.Add(_hc);
+                        _colReturnRaw.Add(_hc);
                 }
-                if (!CollectionHelper.IsValid(_colIRaw))
-                    pParent.Add(new XElement("ColReturn", _colIRaw));
+                if (!CollectionHelper.IsValid(_colReturnRaw))
+                    pParent.Add(new XElement("ColReturn", _colReturnRaw));
 
-                if (!CollectionHelper.IsValid(_colRRaw))
-                    pParent.Add(new XElement("ColInlet", _colRRaw));
+                if (!CollectionHelper.IsValid(_colInletRaw))
+                    pParent.Add(new XElement("ColInlet", _colInletRaw));
 
             }
             #endregion
