@@ -512,14 +512,14 @@ namespace SoltaRia
 
 		void IImportable2.AfterImport(ObjectMapping mapping, ImportType importType)
 		{
-			QuoteSheet val = mapping.ParentInstance as QuoteSheet;
-			if (val != null && !Validate())
+			QuoteSheet sheet = mapping.ParentInstance as QuoteSheet;
+			if (sheet != null && !Validate())
 			{
-				if (val.ElectricalItems == null)
+				if (sheet.ElectricalItems == null)
 				{
-					val.ElectricalItems = new List<ElectricalItem>();
+					sheet.ElectricalItems = new List<ElectricalItem>();
 				}
-				val.ElectricalItems.Add(this);
+				sheet.ElectricalItems.Add(this);
 			}
 		}
 

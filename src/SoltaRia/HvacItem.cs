@@ -253,12 +253,12 @@ namespace SoltaRia
 			this.owner = owner;
 			if (values == null) return;
 			this.IsMakeUp = isMakeUp;
-			int d = 0;
-			this.AirflowText = QuoteSheet.ArgumentAt(values, d++);
-			this.LengthText = QuoteSheet.ArgumentAt(values, d++);
-			this.HeightText = QuoteSheet.ArgumentAt(values, d++);
-			this.DepthText = QuoteSheet.ArgumentAt(values, d++);
-			this.Label = QuoteSheet.ArgumentAt(values, d++);
+			int index = 0;
+			this.AirflowText = QuoteSheet.ArgumentAt(values, index++);
+			this.LengthText = QuoteSheet.ArgumentAt(values, index++);
+			this.HeightText = QuoteSheet.ArgumentAt(values, index++);
+			this.DepthText = QuoteSheet.ArgumentAt(values, index++);
+			this.Label = QuoteSheet.ArgumentAt(values, index++);
 		}
 		/// <summary>
 		/// The override copy starts empty and IsDetailed stays false, so ActiveDetail keeps

@@ -215,18 +215,18 @@ namespace SoltaRia
                 return;
             }
             IsInlet = isInlet;
-            int a = 0;
-            StartValueDisplay = QuoteSheet.ArgumentAt(values, a++);
+            int index = 0;
+            StartValueDisplay = QuoteSheet.ArgumentAt(values, index++);
             // Inlet rows carry the two pressures between the start value and the end value; return
             // rows have no pressure columns.
             if (isInlet)
             {
-                PressureInDisplay = QuoteSheet.ArgumentAt(values, a++);
-                PressureOutDisplay = QuoteSheet.ArgumentAt(values, a++);
+                PressureInDisplay = QuoteSheet.ArgumentAt(values, index++);
+                PressureOutDisplay = QuoteSheet.ArgumentAt(values, index++);
             }
-            EndValueDisplay = QuoteSheet.ArgumentAt(values, a++);
-            MidValueDisplay = QuoteSheet.ArgumentAt(values, a++);
-            Code = QuoteSheet.ArgumentAt(values, a++);
+            EndValueDisplay = QuoteSheet.ArgumentAt(values, index++);
+            MidValueDisplay = QuoteSheet.ArgumentAt(values, index++);
+            Code = QuoteSheet.ArgumentAt(values, index++);
         }
 
         /// <summary>
