@@ -558,37 +558,37 @@ namespace SoltaRia
             #region Electrical
             if (ElectricalItems != null)
             {
-                foreach (ElectricalItem _i in ElectricalItems)
+                foreach (ElectricalItem electrical in ElectricalItems)
                 {
                     if (XmlSettings != null)
                     {
-                        StoreOverride(XmlSettings.CatalogOverridesElectric, _i.Electric, _i.Index, o => XmlSettings.Update(o, _i.Index));
-                        _i.Electric = XmlSettings.GetUtilOverrideElectric(_i.Index, true);
+                        StoreOverride(XmlSettings.CatalogOverridesElectric, electrical.Electric, electrical.Index, o => XmlSettings.Update(o, electrical.Index));
+                        electrical.Electric = XmlSettings.GetUtilOverrideElectric(electrical.Index, true);
                     }
-                    _i.Book = this;
+                    electrical.Book = this;
                 }
                 ExportItemList(pParent, "electrical");
 
                 List<XElement> _colE = new List<XElement>();
 
-                foreach (ElectricalItem ei in ElectricalItems)
+                foreach (ElectricalItem electrical in ElectricalItems)
                 {
                     XElement _e = new XElement("ElecItem");
                     if (pIncludeUserData)
-                        AddElement(_e, "Elec.User", ei.IsOverridden);
-                    AddElement(_e, "Elec.Amps", ei.AmpsDisplay);
-                    AddElement(_e, "Elec.KW", ei.KwDisplay);
-                    AddElement(_e, "Elec.HP", ei.HpDisplay);
-                    AddElement(_e, "Elec.Volts", ei.LabelDisplay);
-                    AddElement(_e, "Elec.Phase", ei.PolesDisplay);
-                    AddElement(_e, "Elec.Hertz", ei.CircuitsDisplay);
-                    AddElement(_e, "Elec.DEC", ei.EnabledFlag);
-                    AddElement(_e, "Elec.CordPlug", ei.LockedFlag);
-                    AddElement(_e, "Elec.NEMA", ei.NoteDisplay);
-                    AddElement(_e, "Elec.AFH", ei.RatingDisplay);
-                    AddElement(_e, "Elec.ACH", ei.DeratingDisplay);
-                    AddElement(_e, "Elec.RoughIn", ei.Tag);
-                    AddElement(_e, "Elec.BTU", ei.PositionDisplay);
+                        AddElement(_e, "Elec.User", electrical.IsOverridden);
+                    AddElement(_e, "Elec.Amps", electrical.AmpsDisplay);
+                    AddElement(_e, "Elec.KW", electrical.KwDisplay);
+                    AddElement(_e, "Elec.HP", electrical.HpDisplay);
+                    AddElement(_e, "Elec.Volts", electrical.LabelDisplay);
+                    AddElement(_e, "Elec.Phase", electrical.PolesDisplay);
+                    AddElement(_e, "Elec.Hertz", electrical.CircuitsDisplay);
+                    AddElement(_e, "Elec.DEC", electrical.EnabledFlag);
+                    AddElement(_e, "Elec.CordPlug", electrical.LockedFlag);
+                    AddElement(_e, "Elec.NEMA", electrical.NoteDisplay);
+                    AddElement(_e, "Elec.AFH", electrical.RatingDisplay);
+                    AddElement(_e, "Elec.ACH", electrical.DeratingDisplay);
+                    AddElement(_e, "Elec.RoughIn", electrical.Tag);
+                    AddElement(_e, "Elec.BTU", electrical.PositionDisplay);
                     _colE.Add(_e);
                 }
                 if (!CollectionHelper.IsValid(_colE))
@@ -600,14 +600,14 @@ namespace SoltaRia
             #region Water
             if (WaterItems != null)
             {
-                foreach (WaterItem np_item in WaterItems)
+                foreach (WaterItem water in WaterItems)
                 {
                     if (XmlSettings != null)
                     {
-                        StoreOverride(XmlSettings.CatalogOverridesWater, np_item.OverrideWater, np_item.Position, o => XmlSettings.Update(o, np_item.IsHot, np_item.Position));
-                        np_item.OverrideWater = XmlSettings.GetUtilOverrideWater(np_item.Position, true, np_item.IsHot);
+                        StoreOverride(XmlSettings.CatalogOverridesWater, water.OverrideWater, water.Position, o => XmlSettings.Update(o, water.IsHot, water.Position));
+                        water.OverrideWater = XmlSettings.GetUtilOverrideWater(water.Position, true, water.IsHot);
                     }
-                    np_item.SheetRef = this;
+                    water.SheetRef = this;
                 }
 
                 ExportItemList(pParent, "hot water");
@@ -616,11 +616,11 @@ namespace SoltaRia
                 List<XElement> _colHWRaw = new List<XElement>();
                 List<XElement> _colCWRaw = new List<XElement>();
 
-                foreach (WaterItem np_item in WaterItems)
+                foreach (WaterItem water in WaterItems)
                 {
                     XElement _hc;
                     string _hos;
-                    if (np_item.IsHot)
+                    if (water.IsHot)
                     {
                         _hc = new XElement("HotItem");
                         _hos = "Hot.";
@@ -631,15 +631,15 @@ namespace SoltaRia
                         _hos = "Cold.";
                     }
                     if (pIncludeUserData)
-                        AddElement(_hc, _hos + "User", np_item.UseDraft);
-                    AddElement(_hc, _hos + "Size", np_item.AmountText);
-                    if (np_item.IsHot)
-                        AddElement(_hc, _hos + "GPH", np_item.DepthText);
-                    AddElement(_hc, _hos + "AFH", np_item.PressureText);
-                    AddElement(_hc, _hos + "ACH", np_item.TemperatureText);
-                    AddElement(_hc, _hos + "RoughIn", np_item.Code);
+                        AddElement(_hc, _hos + "User", water.UseDraft);
+                    AddElement(_hc, _hos + "Size", water.AmountText);
+                    if (water.IsHot)
+                        AddElement(_hc, _hos + "GPH", water.DepthText);
+                    AddElement(_hc, _hos + "AFH", water.PressureText);
+                    AddElement(_hc, _hos + "ACH", water.TemperatureText);
+                    AddElement(_hc, _hos + "RoughIn", water.Code);
 
-                    if (np_item.IsHot)
+                    if (water.IsHot)
                         _colHWRaw.Add(_hc);
                     else
                         _colCWRaw.Add(_hc);
@@ -655,14 +655,14 @@ namespace SoltaRia
             #region Drains
             if (DrainItems != null)
             {
-                foreach (DrainItem sp_item in DrainItems)
+                foreach (DrainItem drain in DrainItems)
                 {
                     if (XmlSettings != null)
                     {
-                        StoreOverride(XmlSettings.CatalogOverrides, sp_item.Overrides, sp_item.Slot, o => XmlSettings.Update(o, sp_item.IsDirect, sp_item.Slot));
-                        sp_item.Overrides = XmlSettings.GetUtilOverride(sp_item.Slot, true, sp_item.IsDirect);
+                        StoreOverride(XmlSettings.CatalogOverrides, drain.Overrides, drain.Slot, o => XmlSettings.Update(o, drain.IsDirect, drain.Slot));
+                        drain.Overrides = XmlSettings.GetUtilOverride(drain.Slot, true, drain.IsDirect);
                     }
-                    sp_item.Model = this;
+                    drain.Model = this;
                 }
                 ExportItemList(pParent, "direct drain");
                 ExportItemList(pParent, "indirect drain");
@@ -670,16 +670,16 @@ namespace SoltaRia
                 List<XElement> _colDRRaw = new List<XElement>();
                 List<XElement> _colDIRaw = new List<XElement>();
 
-                foreach (DrainItem sp_item in DrainItems)
+                foreach (DrainItem drain in DrainItems)
                 {
                     // Override and Owner are set again here with the same GetUtilOverride call as the loop above.
                     if (XmlSettings != null)
-                        sp_item.Overrides = XmlSettings.GetUtilOverride(sp_item.Slot, true, sp_item.IsDirect);
-                    sp_item.Model = this;
+                        drain.Overrides = XmlSettings.GetUtilOverride(drain.Slot, true, drain.IsDirect);
+                    drain.Model = this;
 
                     XElement _hc;
                     string _hos;
-                    if (sp_item.IsDirect)
+                    if (drain.IsDirect)
                     {
                         _hc = new XElement("DirectItem");
                         _hos = "Direct.";
@@ -690,13 +690,13 @@ namespace SoltaRia
                         _hos = "Indirect.";
                     }
                     if (pIncludeUserData)
-                        AddElement(_hc, _hos + "User", sp_item.UseOverride);
-                    AddElement(_hc, _hos + "Size", sp_item.PrimaryLevelText);
-                    AddElement(_hc, _hos + "AFH", sp_item.SecondaryLevelText);
-                    AddElement(_hc, _hos + "ACH", sp_item.TertiaryLevelText);
-                    AddElement(_hc, _hos + "RoughIn", sp_item.Code);
+                        AddElement(_hc, _hos + "User", drain.UseOverride);
+                    AddElement(_hc, _hos + "Size", drain.PrimaryLevelText);
+                    AddElement(_hc, _hos + "AFH", drain.SecondaryLevelText);
+                    AddElement(_hc, _hos + "ACH", drain.TertiaryLevelText);
+                    AddElement(_hc, _hos + "RoughIn", drain.Code);
 
-                    if (sp_item.IsDirect)
+                    if (drain.IsDirect)
                         _colDRRaw.Add(_hc);
                     else
                         _colDIRaw.Add(_hc);
@@ -712,14 +712,14 @@ namespace SoltaRia
             #region Steam
             if (SteamItems != null)
             {
-                foreach (SteamItem sp_item in SteamItems)
+                foreach (SteamItem steam in SteamItems)
                 {
                     if (XmlSettings != null)
                     {
-                        StoreOverride(XmlSettings.CatalogOverridesSteam, sp_item.Overrides, sp_item.Index, o => XmlSettings.Update(o, sp_item.IsInlet, sp_item.Index));
-                        sp_item.Overrides = XmlSettings.GetUtilOverrideSteam(sp_item.Index, true, sp_item.IsInlet);
+                        StoreOverride(XmlSettings.CatalogOverridesSteam, steam.Overrides, steam.Index, o => XmlSettings.Update(o, steam.IsInlet, steam.Index));
+                        steam.Overrides = XmlSettings.GetUtilOverrideSteam(steam.Index, true, steam.IsInlet);
                     }
-                    sp_item.Network = this;
+                    steam.Network = this;
                 }
                 ExportItemList(pParent, "steam in");
                 ExportItemList(pParent, "steam return");
@@ -727,11 +727,11 @@ namespace SoltaRia
                 List<XElement> _colReturnRaw = new List<XElement>();
                 List<XElement> _colInletRaw = new List<XElement>();
 
-                foreach (SteamItem sp_item in SteamItems)
+                foreach (SteamItem steam in SteamItems)
                 {
                     XElement _hc;
                     string _hos;
-                    if (sp_item.IsInlet)
+                    if (steam.IsInlet)
                     {
                         _hc = new XElement("ItemInlet");
                         _hos = "Inlet.";
@@ -742,18 +742,18 @@ namespace SoltaRia
                         _hos = "Return.";
                     }
                     if (pIncludeUserData)
-                        AddElement(_hc, _hos + "User", sp_item.UseDraft);
-                    AddElement(_hc, _hos + "Size", sp_item.StartValueDisplay);
-                    if (sp_item.IsInlet)
+                        AddElement(_hc, _hos + "User", steam.UseDraft);
+                    AddElement(_hc, _hos + "Size", steam.StartValueDisplay);
+                    if (steam.IsInlet)
                     {
-                        AddElement(_hc, _hos + "LBHR", sp_item.PressureInDisplay);
-                        AddElement(_hc, _hos + "PSIG", sp_item.PressureOutDisplay);
+                        AddElement(_hc, _hos + "LBHR", steam.PressureInDisplay);
+                        AddElement(_hc, _hos + "PSIG", steam.PressureOutDisplay);
                     }
-                    AddElement(_hc, _hos + "AFH", sp_item.EndValueDisplay);
-                    AddElement(_hc, _hos + "ACH", sp_item.MidValueDisplay);
-                    AddElement(_hc, _hos + "RoughIn", sp_item.Code);
+                    AddElement(_hc, _hos + "AFH", steam.EndValueDisplay);
+                    AddElement(_hc, _hos + "ACH", steam.MidValueDisplay);
+                    AddElement(_hc, _hos + "RoughIn", steam.Code);
 
-                    if (sp_item.IsInlet)
+                    if (steam.IsInlet)
                         _colInletRaw.Add(_hc);
                     else
                         _colReturnRaw.Add(_hc);
@@ -770,29 +770,29 @@ namespace SoltaRia
             #region Gas
             if (GasItems != null)
             {
-                foreach (GasItem gp_item in GasItems)
+                foreach (GasItem gas in GasItems)
                 {
                     if (XmlSettings != null)
                     {
-                        StoreOverride(XmlSettings.CatalogOverridesGas, gp_item.Overrides, gp_item.LineNumber, o => XmlSettings.Update(o, gp_item.LineNumber));
-                        gp_item.Overrides = XmlSettings.GetUtilOverrideGas(gp_item.LineNumber, true);
+                        StoreOverride(XmlSettings.CatalogOverridesGas, gas.Overrides, gas.LineNumber, o => XmlSettings.Update(o, gas.LineNumber));
+                        gas.Overrides = XmlSettings.GetUtilOverrideGas(gas.LineNumber, true);
                     }
-                    gp_item.Document = this;
+                    gas.Document = this;
                 }
                 ExportItemList(pParent, "gas");
 
                 List<XElement> _colG = new List<XElement>();
 
-                foreach (GasItem gasi in GasItems)
+                foreach (GasItem gas in GasItems)
                 {
                     XElement _g = new XElement("GasItem");
                     if (pIncludeUserData)
-                        AddElement(_g, "Gas.User", gasi.EditedEnabled);
-                    AddElement(_g, "Gas.Size", gasi.Gas1Display);
-                    AddElement(_g, "Gas.MBTUH", gasi.Gas4Display);
-                    AddElement(_g, "Gas.AFH", gasi.Gas2Display);
-                    AddElement(_g, "Gas.ACH", gasi.Gas3Display);
-                    AddElement(_g, "Gas.RoughIn", gasi.Code);
+                        AddElement(_g, "Gas.User", gas.EditedEnabled);
+                    AddElement(_g, "Gas.Size", gas.Gas1Display);
+                    AddElement(_g, "Gas.MBTUH", gas.Gas4Display);
+                    AddElement(_g, "Gas.AFH", gas.Gas2Display);
+                    AddElement(_g, "Gas.ACH", gas.Gas3Display);
+                    AddElement(_g, "Gas.RoughIn", gas.Code);
                     _colG.Add(_g);
                 }
                 if (!CollectionHelper.IsValid(_colG))
@@ -803,14 +803,14 @@ namespace SoltaRia
             #region HVAC
             if (HvacItems != null)
             {
-                foreach (HvacItem hv_item in HvacItems)
+                foreach (HvacItem hvac in HvacItems)
                 {
                     if (XmlSettings != null)
                     {
-                        StoreOverride(XmlSettings.CatalogOverridesHVAC, hv_item.UtilOverride, hv_item.Position, o => XmlSettings.Update(o, hv_item.IsMakeUp, hv_item.Position));
-                        hv_item.UtilOverride = XmlSettings.GetUtilOverrideHVAC(hv_item.Position, true, hv_item.IsMakeUp);
+                        StoreOverride(XmlSettings.CatalogOverridesHVAC, hvac.UtilOverride, hvac.Position, o => XmlSettings.Update(o, hvac.IsMakeUp, hvac.Position));
+                        hvac.UtilOverride = XmlSettings.GetUtilOverrideHVAC(hvac.Position, true, hvac.IsMakeUp);
                     }
-                    hv_item.owner = this;
+                    hvac.owner = this;
                 }
                 ExportItemList(pParent, "hvac exhaust");
                 ExportItemList(pParent, "hvac makeup");
@@ -818,11 +818,11 @@ namespace SoltaRia
                 List<XElement> _colVERaw = new List<XElement>();
                 List<XElement> _colVMRaw = new List<XElement>();
 
-                foreach (HvacItem hv_item in HvacItems)
+                foreach (HvacItem hvac in HvacItems)
                 {
                     XElement _hc;
                     string _hos;
-                    if (hv_item.IsMakeUp)
+                    if (hvac.IsMakeUp)
                     {
                         _hc = new XElement("HVMItem");
                         _hos = "HVM.";
@@ -833,14 +833,14 @@ namespace SoltaRia
                         _hos = "HVE.";
                     }
                     if (pIncludeUserData)
-                        AddElement(_hc, _hos + "User", hv_item.IsDetailed);
-                    AddElement(_hc, _hos + "DuctSize", hv_item.AirflowText);
-                    AddElement(_hc, _hos + "CFM", hv_item.LengthText);
-                    AddElement(_hc, _hos + "SPWG", hv_item.HeightText);
-                    AddElement(_hc, _hos + "AFH", hv_item.DepthText);
-                    AddElement(_hc, _hos + "RoughIn", hv_item.Label);
+                        AddElement(_hc, _hos + "User", hvac.IsDetailed);
+                    AddElement(_hc, _hos + "DuctSize", hvac.AirflowText);
+                    AddElement(_hc, _hos + "CFM", hvac.LengthText);
+                    AddElement(_hc, _hos + "SPWG", hvac.HeightText);
+                    AddElement(_hc, _hos + "AFH", hvac.DepthText);
+                    AddElement(_hc, _hos + "RoughIn", hvac.Label);
 
-                    if (hv_item.IsMakeUp)
+                    if (hvac.IsMakeUp)
                         _colVMRaw.Add(_hc);
                     else
                         _colVERaw.Add(_hc);
@@ -855,12 +855,12 @@ namespace SoltaRia
             #region User Labels
             if (UserFields != null)
             {
-                foreach (QuoteSheetCodedRemark _l in UserFields)
+                foreach (QuoteSheetCodedRemark userField in UserFields)
                 {
                     // Each user field writes two elements named by its Code, so Code must form a
                     // valid XML name.
-                    pParent.Add(new XElement("UserLabel" + _l.Code, _l.LookupText));
-                    pParent.Add(new XElement("UserData" + _l.Code, _l.FallbackText));
+                    pParent.Add(new XElement("UserLabel" + userField.Code, userField.LookupText));
+                    pParent.Add(new XElement("UserData" + userField.Code, userField.FallbackText));
                 }
             }
             #endregion
