@@ -618,31 +618,31 @@ namespace SoltaRia
 
                 foreach (WaterItem water in WaterItems)
                 {
-                    XElement _hc;
-                    string _hos;
+                    XElement element;
+                    string prefix;
                     if (water.IsHot)
                     {
-                        _hc = new XElement("HotItem");
-                        _hos = "Hot.";
+                        element = new XElement("HotItem");
+                        prefix = "Hot.";
                     }
                     else
                     {
-                        _hc = new XElement("ColdItem");
-                        _hos = "Cold.";
+                        element = new XElement("ColdItem");
+                        prefix = "Cold.";
                     }
                     if (pIncludeUserData)
-                        AddElement(_hc, _hos + "User", water.UseDraft);
-                    AddElement(_hc, _hos + "Size", water.AmountText);
+                        AddElement(element, prefix + "User", water.UseDraft);
+                    AddElement(element, prefix + "Size", water.AmountText);
                     if (water.IsHot)
-                        AddElement(_hc, _hos + "GPH", water.DepthText);
-                    AddElement(_hc, _hos + "AFH", water.PressureText);
-                    AddElement(_hc, _hos + "ACH", water.TemperatureText);
-                    AddElement(_hc, _hos + "RoughIn", water.Code);
+                        AddElement(element, prefix + "GPH", water.DepthText);
+                    AddElement(element, prefix + "AFH", water.PressureText);
+                    AddElement(element, prefix + "ACH", water.TemperatureText);
+                    AddElement(element, prefix + "RoughIn", water.Code);
 
                     if (water.IsHot)
-                        _colHWRaw.Add(_hc);
+                        _colHWRaw.Add(element);
                     else
-                        _colCWRaw.Add(_hc);
+                        _colCWRaw.Add(element);
                 }
                 if (!CollectionHelper.IsValid(_colHWRaw))
                     pParent.Add(new XElement("ColHot", _colHWRaw));
@@ -677,29 +677,29 @@ namespace SoltaRia
                         drain.Overrides = XmlSettings.GetUtilOverride(drain.Slot, true, drain.IsDirect);
                     drain.Model = this;
 
-                    XElement _hc;
-                    string _hos;
+                    XElement element;
+                    string prefix;
                     if (drain.IsDirect)
                     {
-                        _hc = new XElement("DirectItem");
-                        _hos = "Direct.";
+                        element = new XElement("DirectItem");
+                        prefix = "Direct.";
                     }
                     else
                     {
-                        _hc = new XElement("IndirectItem");
-                        _hos = "Indirect.";
+                        element = new XElement("IndirectItem");
+                        prefix = "Indirect.";
                     }
                     if (pIncludeUserData)
-                        AddElement(_hc, _hos + "User", drain.UseOverride);
-                    AddElement(_hc, _hos + "Size", drain.PrimaryLevelText);
-                    AddElement(_hc, _hos + "AFH", drain.SecondaryLevelText);
-                    AddElement(_hc, _hos + "ACH", drain.TertiaryLevelText);
-                    AddElement(_hc, _hos + "RoughIn", drain.Code);
+                        AddElement(element, prefix + "User", drain.UseOverride);
+                    AddElement(element, prefix + "Size", drain.PrimaryLevelText);
+                    AddElement(element, prefix + "AFH", drain.SecondaryLevelText);
+                    AddElement(element, prefix + "ACH", drain.TertiaryLevelText);
+                    AddElement(element, prefix + "RoughIn", drain.Code);
 
                     if (drain.IsDirect)
-                        _colDRRaw.Add(_hc);
+                        _colDRRaw.Add(element);
                     else
-                        _colDIRaw.Add(_hc);
+                        _colDIRaw.Add(element);
                 }
                 if (!CollectionHelper.IsValid(_colDRRaw))
                     pParent.Add(new XElement("ColDirect", _colDRRaw));
@@ -729,34 +729,34 @@ namespace SoltaRia
 
                 foreach (SteamItem steam in SteamItems)
                 {
-                    XElement _hc;
-                    string _hos;
+                    XElement element;
+                    string prefix;
                     if (steam.IsInlet)
                     {
-                        _hc = new XElement("ItemInlet");
-                        _hos = "Inlet.";
+                        element = new XElement("ItemInlet");
+                        prefix = "Inlet.";
                     }
                     else
                     {
-                        _hc = new XElement("ReturnItem");
-                        _hos = "Return.";
+                        element = new XElement("ReturnItem");
+                        prefix = "Return.";
                     }
                     if (pIncludeUserData)
-                        AddElement(_hc, _hos + "User", steam.UseDraft);
-                    AddElement(_hc, _hos + "Size", steam.StartValueDisplay);
+                        AddElement(element, prefix + "User", steam.UseDraft);
+                    AddElement(element, prefix + "Size", steam.StartValueDisplay);
                     if (steam.IsInlet)
                     {
-                        AddElement(_hc, _hos + "LBHR", steam.PressureInDisplay);
-                        AddElement(_hc, _hos + "PSIG", steam.PressureOutDisplay);
+                        AddElement(element, prefix + "LBHR", steam.PressureInDisplay);
+                        AddElement(element, prefix + "PSIG", steam.PressureOutDisplay);
                     }
-                    AddElement(_hc, _hos + "AFH", steam.EndValueDisplay);
-                    AddElement(_hc, _hos + "ACH", steam.MidValueDisplay);
-                    AddElement(_hc, _hos + "RoughIn", steam.Code);
+                    AddElement(element, prefix + "AFH", steam.EndValueDisplay);
+                    AddElement(element, prefix + "ACH", steam.MidValueDisplay);
+                    AddElement(element, prefix + "RoughIn", steam.Code);
 
                     if (steam.IsInlet)
-                        _colInletRaw.Add(_hc);
+                        _colInletRaw.Add(element);
                     else
-                        _colReturnRaw.Add(_hc);
+                        _colReturnRaw.Add(element);
                 }
                 if (!CollectionHelper.IsValid(_colReturnRaw))
                     pParent.Add(new XElement("ColReturn", _colReturnRaw));
@@ -820,30 +820,30 @@ namespace SoltaRia
 
                 foreach (HvacItem hvac in HvacItems)
                 {
-                    XElement _hc;
-                    string _hos;
+                    XElement element;
+                    string prefix;
                     if (hvac.IsMakeUp)
                     {
-                        _hc = new XElement("HVMItem");
-                        _hos = "HVM.";
+                        element = new XElement("HVMItem");
+                        prefix = "HVM.";
                     }
                     else
                     {
-                        _hc = new XElement("HVEItem");
-                        _hos = "HVE.";
+                        element = new XElement("HVEItem");
+                        prefix = "HVE.";
                     }
                     if (pIncludeUserData)
-                        AddElement(_hc, _hos + "User", hvac.IsDetailed);
-                    AddElement(_hc, _hos + "DuctSize", hvac.AirflowText);
-                    AddElement(_hc, _hos + "CFM", hvac.LengthText);
-                    AddElement(_hc, _hos + "SPWG", hvac.HeightText);
-                    AddElement(_hc, _hos + "AFH", hvac.DepthText);
-                    AddElement(_hc, _hos + "RoughIn", hvac.Label);
+                        AddElement(element, prefix + "User", hvac.IsDetailed);
+                    AddElement(element, prefix + "DuctSize", hvac.AirflowText);
+                    AddElement(element, prefix + "CFM", hvac.LengthText);
+                    AddElement(element, prefix + "SPWG", hvac.HeightText);
+                    AddElement(element, prefix + "AFH", hvac.DepthText);
+                    AddElement(element, prefix + "RoughIn", hvac.Label);
 
                     if (hvac.IsMakeUp)
-                        _colVMRaw.Add(_hc);
+                        _colVMRaw.Add(element);
                     else
-                        _colVERaw.Add(_hc);
+                        _colVERaw.Add(element);
                 }
                 if (!CollectionHelper.IsValid(_colVMRaw))
                     pParent.Add(new XElement("ColHVM", _colVMRaw));
