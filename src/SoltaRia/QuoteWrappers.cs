@@ -148,7 +148,6 @@ namespace SoltaRia
             }
             set
             {
-                int si = 0;
                 if (Record.PriceItems == null)
                     Record.PriceItems = new List<VendorPriceItem>();
 
@@ -173,7 +172,7 @@ namespace SoltaRia
                 if (err)
                 {
                     Arrays.GetAt<VendorPriceItem>(Record.PriceItems, 0).ItemCode = "";
-                    Arrays.GetAt<VendorPriceItem>(Record.PriceItems, 0).Price = si;
+                    Arrays.GetAt<VendorPriceItem>(Record.PriceItems, 0).Price = 0;
                     return;
                 }
                 Arrays.GetAt<VendorPriceItem>(Record.PriceItems, 0).ItemCode = value;

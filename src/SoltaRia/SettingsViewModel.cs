@@ -1799,8 +1799,7 @@ namespace SoltaRia
             {
                 // Encoding.UTF8.GetBytes emits no byte order mark, so the file is UTF-8 without a
                 // BOM.
-                byte[] bytes = Encoding.UTF8.GetBytes(s);
-                LocalFileStore.SaveFile(settingsFilePath, bytes);
+                LocalFileStore.SaveFile(settingsFilePath, Encoding.UTF8.GetBytes(s));
             }
         }
         #endregion

@@ -30,8 +30,7 @@ namespace SoltaRia
 
             xmlserializer.Serialize(writer, this);
             writer.Flush();
-            string str = writer.GetStringBuilder().ToString();
-            return str;
+            return writer.GetStringBuilder().ToString();
         }
     }
 }
