@@ -126,20 +126,20 @@ namespace SoltaRia
 
             // The first matching entry wins, so if Update has added a duplicate for the same type
             // and sequence, later copies are never returned.
-            foreach (T ukey in CatalogO)
+            foreach (T entry in CatalogO)
             {
                 // An entry with UtilType 0 counts as unassigned and is claimed for the requested
                 // type, but only once its sequence matches too.
-                if (ukey.UtilType == 0 || ukey.UtilType == utype)
+                if (entry.UtilType == 0 || entry.UtilType == utype)
                 {
                     // A sequence of zero or less also counts as unassigned. The entry is stamped
                     // with the requested type and sequence and returned by reference, so callers
                     // edit the stored object directly.
-                    if (ukey.Sequence <= 0 || ukey.Sequence == sequence)
+                    if (entry.Sequence <= 0 || entry.Sequence == sequence)
                     {
-                        ukey.UtilType = utype;
-                        ukey.Sequence = sequence;
-                        return ukey;
+                        entry.UtilType = utype;
+                        entry.Sequence = sequence;
+                        return entry;
                     }
                 }
                 continue;
@@ -147,33 +147,33 @@ namespace SoltaRia
 
             // Nothing matched, so a new entry is built but not added to the list. It is stored
             // only when passed to Update.
-            T tret = new T();
-            tret.Sequence = sequence;
-            tret.UtilType = utype;
+            T created = new T();
+            created.Sequence = sequence;
+            created.UtilType = utype;
 
-            return tret;
+            return created;
         }
 
         /// <summary>
         /// The flag follows the getter encoding, where true maps to 2 and false to 1.
         /// </summary>
-        public void Update(UtilOverrides UO, bool utype, int sequence)
+        public void Update(UtilOverrides UO, bool isdirect, int sequence)
         {
             if (CatalogOverrides == null) CatalogOverrides = new List<UtilOverrides>();
 
-            Update(CatalogOverrides, UO, utype ? (byte)2 : (byte)1, sequence);
+            Update(CatalogOverrides, UO, isdirect ? (byte)2 : (byte)1, sequence);
         }
-        public void Update(UtilOverridesWater UO, bool utype, int sequence)
+        public void Update(UtilOverridesWater UO, bool ishot, int sequence)
         {
             if (CatalogOverridesWater == null) CatalogOverridesWater = new List<UtilOverridesWater>();
 
-            Update(CatalogOverridesWater, UO, utype ? (byte)2 : (byte)1, sequence);
+            Update(CatalogOverridesWater, UO, ishot ? (byte)2 : (byte)1, sequence);
         }
-        public void Update(UtilOverridesSteam UO, bool utype, int sequence)
+        public void Update(UtilOverridesSteam UO, bool isinlet, int sequence)
         {
             if (CatalogOverridesSteam == null) CatalogOverridesSteam = new List<UtilOverridesSteam>();
 
-            Update(CatalogOverridesSteam, UO, utype ? (byte)2 : (byte)1, sequence);
+            Update(CatalogOverridesSteam, UO, isinlet ? (byte)2 : (byte)1, sequence);
         }
         public void Update(UtilOverridesGas UO, int sequence)
         {
@@ -187,11 +187,11 @@ namespace SoltaRia
 
             Update(CatalogOverridesElectric, UO, 1, sequence);
         }
-        public void Update(UtilOverridesHVAC UO, bool utype, int sequence)
+        public void Update(UtilOverridesHVAC UO, bool ismakeup, int sequence)
         {
             if (CatalogOverridesHVAC == null) CatalogOverridesHVAC = new List<UtilOverridesHVAC>();
 
-            Update(CatalogOverridesHVAC, UO, utype ? (byte)2 : (byte)1, sequence);
+            Update(CatalogOverridesHVAC, UO, ismakeup ? (byte)2 : (byte)1, sequence);
         }
 
         /// <summary>
