@@ -1166,12 +1166,12 @@ namespace SoltaRia
 
 		int IComparable<ElectricalItem>.CompareTo(ElectricalItem other)
 		{
-			int num = Id.CompareTo(other.Id);
-			if (num == 0)
+			int result = Id.CompareTo(other.Id);
+			if (result == 0)
 			{
 				return this.Revision.CompareTo(other.Revision);
 			}
-			return num;
+			return result;
 		}
 
 		[JsonIgnore]

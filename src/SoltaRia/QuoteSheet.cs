@@ -928,9 +928,9 @@ namespace SoltaRia
         {
             // The group name with spaces removed becomes the element name, e.g. "hot water" gives
             // <hotwater>.
-            var _x = BuildItemText(pGroup);
-            if (!StringHelper.IsValid(_x))
-                pParent.Add(new XElement(pGroup.Replace(" ", ""), _x));
+            var text = BuildItemText(pGroup);
+            if (!StringHelper.IsValid(text))
+                pParent.Add(new XElement(pGroup.Replace(" ", ""), text));
         }
 
         /// <summary>

@@ -94,15 +94,15 @@ namespace SoltaRia
                     // Setting zero while no payment exists creates no payment, so a zero amount
                     // never adds a row.
                     if (value == 0) return;
-                    Payment f = new Payment();
+                    Payment payment = new Payment();
 
                     // The new payment takes the line number as its method and inherits the account
                     // of the line.
-                    f.Method = Record.Depth;
-                    f.AccountId = Record.Id;
+                    payment.Method = Record.Depth;
+                    payment.AccountId = Record.Id;
 
-                    f.Sequence = AppInfo.CurrentSequence;
-                    Record.Items.Add(f);
+                    payment.Sequence = AppInfo.CurrentSequence;
+                    Record.Items.Add(payment);
                 }
                 Arrays.GetAt<Payment>(Record.Items, 0).Amount = value;
             }
@@ -155,13 +155,13 @@ namespace SoltaRia
                 {
                     // An empty value creates no price item when none exists yet.
                     if (string.IsNullOrEmpty(value)) return;
-                    VendorPriceItem f = new VendorPriceItem();
+                    VendorPriceItem priceItem = new VendorPriceItem();
 
-                    f.AccountId = Record.AccountId;
-                    f.Rank = Record.Rank;
+                    priceItem.AccountId = Record.AccountId;
+                    priceItem.Rank = Record.Rank;
 
-                    f.Sequence = AppInfo.CurrentSequence;
-                    Record.PriceItems.Add(f);
+                    priceItem.Sequence = AppInfo.CurrentSequence;
+                    Record.PriceItems.Add(priceItem);
                 }
 
                 // The text is parsed as a price, and the code and price on the first item are

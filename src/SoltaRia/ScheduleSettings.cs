@@ -70,12 +70,12 @@ namespace SoltaRia
         public static KeyedFlags<string> LoadManufacturers()
         {
             KeyedFlags<string> res = new KeyedFlags<string>();
-            string[] cts = ManufacturerText().Split(new char[] { '\n', '\r' }, StringSplitOptions.RemoveEmptyEntries);
-            foreach (string c in cts)
+            string[] lines = ManufacturerText().Split(new char[] { '\n', '\r' }, StringSplitOptions.RemoveEmptyEntries);
+            foreach (string line in lines)
             {
-                int idx = c.IndexOf(",");
+                int idx = line.IndexOf(",");
                 if (idx > 0)
-                    res[c.Substring(0, idx).Trim()] = c.Substring(idx + 1).Trim();
+                    res[line.Substring(0, idx).Trim()] = line.Substring(idx + 1).Trim();
             }
             return res;
         }
@@ -333,9 +333,9 @@ WOODSTON,Wood Stone";
                 // files.
                 string[] rows = content.Split(new char[] { '\r', '\n' }, StringSplitOptions.RemoveEmptyEntries);
                 foreach (string row in rows) { 
-                    ScheduleSettingColumn ssc = ScheduleSettingColumn.MakeColumn(row);
-                    if (ssc != null)
-                        ItemColumns.Add(ssc);
+                    ScheduleSettingColumn column = ScheduleSettingColumn.MakeColumn(row);
+                    if (column != null)
+                        ItemColumns.Add(column);
                 }
             }
         }
