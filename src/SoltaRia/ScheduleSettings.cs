@@ -461,7 +461,7 @@ WOODSTON,Wood Stone";
                     return header2LineColumn.Value;
                 // The header block name encodes the line count at index 4. For "kclh2lr.DWG", [4]
                 // is '2', which gives two lines. An explicitly set value overrides this.
-                return !GalriVan.StringHelper.IବᘥᏠ(this.HeaderDWGName) && HeaderDWGName.Length >= 5 && this.HeaderDWGName[4] == '2';
+                return !GalriVan.StringHelper.IsNullOrEmpty(this.HeaderDWGName) && HeaderDWGName.Length >= 5 && this.HeaderDWGName[4] == '2';
             }
             set
             {
@@ -483,7 +483,7 @@ WOODSTON,Wood Stone";
                     return headerRotate.Value;
                 // Rotation is encoded as an 'r' at index 6. For "kclh2lr.DWG", [6] is 'r'. The
                 // short form "kclh1c.DWG" has 'D' there, so it reads as not rotated.
-                return !GalriVan.StringHelper.IବᘥᏠ(this.HeaderDWGName) && HeaderDWGName.Length >= 7 && this.HeaderDWGName[6] == 'r';
+                return !GalriVan.StringHelper.IsNullOrEmpty(this.HeaderDWGName) && HeaderDWGName.Length >= 7 && this.HeaderDWGName[6] == 'r';
             }
             set
             {
