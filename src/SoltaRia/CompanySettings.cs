@@ -93,10 +93,10 @@ namespace SoltaRia
         /// Stores each pair as "key|value", with pairs joined by Environment.NewLine;
         /// RenameCategories reads the same format back.
         /// </summary>
-        public void SetRenameCategories(KeyedFlags<string> rc)
+        public void SetRenameCategories(KeyedFlags<string> categories)
         {
             List<string> temp = new List<string>();
-            foreach (var e in rc)
+            foreach (var e in categories)
             {
                 temp.Add(e.Key + "|" + e.Value);
             }
@@ -137,10 +137,10 @@ namespace SoltaRia
         /// <summary>
         /// Written in the same "key|value" per-line format that MfrScheduleNames parses.
         /// </summary>
-        public void SetMfrScheduleNames(KeyedFlags<string> rc)
+        public void SetMfrScheduleNames(KeyedFlags<string> scheduleNames)
         {
             List<string> temp = new List<string>();
-            foreach (var e in rc)
+            foreach (var e in scheduleNames)
             {
                 temp.Add(e.Key + "|" + e.Value);
             }
@@ -175,10 +175,10 @@ namespace SoltaRia
         /// name, ignoring case, so only real overrides get saved. With no overrides the stored
         /// value becomes "".
         /// </summary>
-        public void SetMapManufacturers(KeyedFlags<string> rc)
+        public void SetMapManufacturers(KeyedFlags<string> manufacturers)
         {
             List<string> temp = new List<string>();
-            foreach (var e in rc)
+            foreach (var e in manufacturers)
             {
                 if (AQMfrMap.ContainsKey(e.Key) && !AQMfrMap[e.Key].Equals(e.Value, StringComparison.CurrentCultureIgnoreCase))
                 {
