@@ -8,7 +8,7 @@ using System.Windows.Documents;
 namespace LorlaDor
 {
 	/// <summary>
-	/// Interaction logic for MainInstallWindow.xaml
+	/// Interaction logic for MainWindow.xaml
 	/// </summary>
 	public partial class MainWindow : Window
 	{
