@@ -18,40 +18,40 @@ namespace LorlaDor
 					InstallState.InstallFolder = InstallState.GetInstallFolderFromRegistry(Uninstaller.AllUsers);
 					if (System.IO.Directory.Exists(InstallState.InstallFolder))
 					{
-						string text = InstallState.InstallFolder;
-						if (!text.EndsWith("\\"))
+						string installDir = InstallState.InstallFolder;
+						if (!installDir.EndsWith("\\"))
 						{
-							text += "\\";
+							installDir += "\\";
 						}
 						if (Uninstaller.UninstallController)
 						{
-							Uninstaller.UninstallControllerApp(text);
+							Uninstaller.UninstallControllerApp(installDir);
 						}
 						if (Uninstaller.UninstallDesktop)
 						{
 							InstallState.IsUninstallingDesktop = true;
-							string text2 = System.IO.Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, System.AppDomain.CurrentDomain.FriendlyName);
-							string text3 = System.IO.Path.Combine(System.IO.Path.GetTempPath(), System.AppDomain.CurrentDomain.FriendlyName);
+							string exePath = System.IO.Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, System.AppDomain.CurrentDomain.FriendlyName);
+							string tempExePath = System.IO.Path.Combine(System.IO.Path.GetTempPath(), System.AppDomain.CurrentDomain.FriendlyName);
 							// showThanks is false only when InstallAsync removes the install of the other
 							// scope: the running installer is then neither moved away nor ended.
 							if (showThanks)
 							try
 							{
-								if (System.IO.File.Exists(text3))
+								if (System.IO.File.Exists(tempExePath))
 								{
-									System.IO.File.Delete(text3);
+									System.IO.File.Delete(tempExePath);
 								}
-								System.IO.File.Move(text2, text3);
+								System.IO.File.Move(exePath, tempExePath);
 							}
 							catch
 							{
 							}
-							Uninstaller.UninstallDesktopApp(text);
+							Uninstaller.UninstallDesktopApp(installDir);
 							if (showThanks)
 							{
-								Uninstaller.CleanupInstallWizard(text);
+								Uninstaller.CleanupInstallWizard(installDir);
 							}
-							Uninstaller.CleanupDataFolder(text);
+							Uninstaller.CleanupDataFolder(installDir);
 						}
 					}
 					Uninstaller.RemoveLocalAppDataFolder("OBRINIA5");
@@ -79,57 +79,57 @@ namespace LorlaDor
 		{
 			InstallState.CurrentProgress = 0.0;
 			InstallState.MaxProgress = 100.0;
-			int num = 0;
+			int count = 0;
 			if (Uninstaller.UninstallDesktop)
 			{
-				num++;
+				count++;
 			}
 			if (Uninstaller.UninstallController)
 			{
-				num++;
+				count++;
 			}
 			for (int i = 0; i < Uninstaller.RevitVersions.Count; i++)
 			{
-				num++;
+				count++;
 			}
-			InstallState.DesktopProgressStep = 100.0 / (double)num;
-			InstallState.ControllerProgressStep = (100.0 - InstallState.DesktopProgressStep) / (double)num;
-			InstallState.PluginProgressStep = (100.0 - InstallState.DesktopProgressStep - InstallState.ControllerProgressStep) / (double)num;
+			InstallState.DesktopProgressStep = 100.0 / (double)count;
+			InstallState.ControllerProgressStep = (100.0 - InstallState.DesktopProgressStep) / (double)count;
+			InstallState.PluginProgressStep = (100.0 - InstallState.DesktopProgressStep - InstallState.ControllerProgressStep) / (double)count;
 		}
 
 		private static void UninstallDesktopApp(string installDir)
 		{
 			InstallState.UpdateProgress("Uninstalling OBRINIA 5 Desktop...", 0.0);
-			string text = "OBRINIA5.exe";
-			bool flag = System.AppDomain.CurrentDomain.FriendlyName.Equals("obrinia5.exe", System.StringComparison.CurrentCultureIgnoreCase);
-			if (!flag)
+			string exeName = "OBRINIA5.exe";
+			bool isDesktopExe = System.AppDomain.CurrentDomain.FriendlyName.Equals("obrinia5.exe", System.StringComparison.CurrentCultureIgnoreCase);
+			if (!isDesktopExe)
 			{
-				InstallState.KillProcess(text);
+				InstallState.KillProcess(exeName);
 				Thread.Sleep(1000);
 			}
 			IWshRuntimeLibrary.WshShell wshShell = (IWshRuntimeLibrary.WshShell)System.Activator.CreateInstance(System.Runtime.InteropServices.Marshal.GetTypeFromCLSID(new System.Guid("72C24DD5-D70A-438B-8A42-98424B88AFB8")));
-			string text2 = Uninstaller.AllUsers ? (System.Environment.GetFolderPath(System.Environment.SpecialFolder.CommonDesktopDirectory) + "\\OBRINIA56.lnk") : (System.Environment.GetFolderPath(System.Environment.SpecialFolder.DesktopDirectory) + "\\OBRINIA56.lnk");
-			if (InstallState.TryDeleteFile(text2))
+			string desktopLink = Uninstaller.AllUsers ? (System.Environment.GetFolderPath(System.Environment.SpecialFolder.CommonDesktopDirectory) + "\\OBRINIA56.lnk") : (System.Environment.GetFolderPath(System.Environment.SpecialFolder.DesktopDirectory) + "\\OBRINIA56.lnk");
+			if (InstallState.TryDeleteFile(desktopLink))
 			{
-				InstallState.UpdateProgress("Deleted " + text2 + "...", 0.0);
+				InstallState.UpdateProgress("Deleted " + desktopLink + "...", 0.0);
 			}
-			string text3 = System.IO.Path.Combine(System.IO.Path.Combine(Uninstaller.AllUsers ? System.Environment.GetFolderPath(System.Environment.SpecialFolder.CommonStartMenu) : System.Environment.GetFolderPath(System.Environment.SpecialFolder.StartMenu), "Programs", "OBRINIA 5"), "OBRINIA 5.lnk");
-			if (InstallState.TryDeleteFile(text3))
+			string startMenuLink = System.IO.Path.Combine(System.IO.Path.Combine(Uninstaller.AllUsers ? System.Environment.GetFolderPath(System.Environment.SpecialFolder.CommonStartMenu) : System.Environment.GetFolderPath(System.Environment.SpecialFolder.StartMenu), "Programs", "OBRINIA 5"), "OBRINIA 5.lnk");
+			if (InstallState.TryDeleteFile(startMenuLink))
 			{
-				InstallState.UpdateProgress("Deleted " + text3 + "...", 0.0);
+				InstallState.UpdateProgress("Deleted " + startMenuLink + "...", 0.0);
 			}
-			InstallState.TryDeleteFolder(System.IO.Path.GetDirectoryName(text3), false);
-			if (!flag && InstallState.TryDeleteFile(installDir + text))
+			InstallState.TryDeleteFolder(System.IO.Path.GetDirectoryName(startMenuLink), false);
+			if (!isDesktopExe && InstallState.TryDeleteFile(installDir + exeName))
 			{
-				InstallState.UpdateProgress("Deleted " + installDir + text + "...", 0.0);
+				InstallState.UpdateProgress("Deleted " + installDir + exeName + "...", 0.0);
 			}
-			if (InstallState.TryDeleteFile(installDir + text.Substring(0, text.Length - 4) + "_bu.exe"))
+			if (InstallState.TryDeleteFile(installDir + exeName.Substring(0, exeName.Length - 4) + "_bu.exe"))
 			{
-				InstallState.UpdateProgress("Deleted " + installDir + text.Substring(0, text.Length - 4) + "_bu.exe...", 0.0);
+				InstallState.UpdateProgress("Deleted " + installDir + exeName.Substring(0, exeName.Length - 4) + "_bu.exe...", 0.0);
 			}
-			if (InstallState.TryDeleteFile(installDir + text.Substring(0, text.Length - 4) + ".ini"))
+			if (InstallState.TryDeleteFile(installDir + exeName.Substring(0, exeName.Length - 4) + ".ini"))
 			{
-				InstallState.UpdateProgress("Deleted " + installDir + text.Substring(0, text.Length - 4) + ".ini...", 0.0);
+				InstallState.UpdateProgress("Deleted " + installDir + exeName.Substring(0, exeName.Length - 4) + ".ini...", 0.0);
 			}
 			if (InstallState.TryDeleteFolder(installDir + "DataStore", true))
 			{
@@ -144,23 +144,23 @@ namespace LorlaDor
 
 		private static void UninstallControllerApp(string installDir)
 		{
-			string text = "OBRINIA5.CADController.exe";
-			InstallState.KillProcess(text);
+			string exeName = "OBRINIA5.CADController.exe";
+			InstallState.KillProcess(exeName);
 			Thread.Sleep(1000);
 			IWshRuntimeLibrary.WshShell wshShell = (IWshRuntimeLibrary.WshShell)System.Activator.CreateInstance(System.Runtime.InteropServices.Marshal.GetTypeFromCLSID(new System.Guid("72C24DD5-D70A-438B-8A42-98424B88AFB8")));
 			wshShell.Exec("netsh http delete urlacl url=http://127.0.0.1:4529/");
-			string text2 = Uninstaller.AllUsers ? (System.Environment.GetFolderPath(System.Environment.SpecialFolder.CommonStartup) + "\\OBRINIA5Controller.lnk") : (System.Environment.GetFolderPath(System.Environment.SpecialFolder.Startup) + "\\OBRINIA5Controller.lnk");
-			if (InstallState.TryDeleteFile(text2))
+			string startupLink = Uninstaller.AllUsers ? (System.Environment.GetFolderPath(System.Environment.SpecialFolder.CommonStartup) + "\\OBRINIA5Controller.lnk") : (System.Environment.GetFolderPath(System.Environment.SpecialFolder.Startup) + "\\OBRINIA5Controller.lnk");
+			if (InstallState.TryDeleteFile(startupLink))
 			{
-				InstallState.UpdateProgress("Deleted " + text2 + "...", 0.0);
+				InstallState.UpdateProgress("Deleted " + startupLink + "...", 0.0);
 			}
-			if (InstallState.TryDeleteFile(installDir + text))
+			if (InstallState.TryDeleteFile(installDir + exeName))
 			{
-				InstallState.UpdateProgress("Deleted " + installDir + text + "...", 0.0);
+				InstallState.UpdateProgress("Deleted " + installDir + exeName + "...", 0.0);
 			}
-			if (InstallState.TryDeleteFile(installDir + text.Substring(0, text.Length - 4) + "_bu.exe"))
+			if (InstallState.TryDeleteFile(installDir + exeName.Substring(0, exeName.Length - 4) + "_bu.exe"))
 			{
-				InstallState.UpdateProgress("Deleted " + installDir + text.Substring(0, text.Length - 4) + "_bu.exe...", 0.0);
+				InstallState.UpdateProgress("Deleted " + installDir + exeName.Substring(0, exeName.Length - 4) + "_bu.exe...", 0.0);
 			}
 			InstallState.UpdateProgress("OBRINIA 5 Controller is uninstalled!", InstallState.ControllerProgressStep);
 		}
@@ -172,9 +172,9 @@ namespace LorlaDor
 				InstallState.UpdateProgress("Open instances of Revit are preventing uninstallation of OBRINIA Add-Ins!", 0.0);
 				return;
 			}
-			foreach (string text in Uninstaller.RevitVersions)
+			foreach (string version in Uninstaller.RevitVersions)
 			{
-				Uninstaller.UninstallRevitPlugin(text);
+				Uninstaller.UninstallRevitPlugin(version);
 			}
 		}
 
@@ -186,36 +186,36 @@ namespace LorlaDor
 				InstallState.UpdateProgress("OBRINIA Plugin for Revit " + version + " does not appear to be installed! Skipping...", 0.0);
 				return;
 			}
-			string text = InstallState.GetPluginFolder(version, Uninstaller.AllUsers);
-			if (InstallState.HasFolder(text))
+			string pluginFolder = InstallState.GetPluginFolder(version, Uninstaller.AllUsers);
+			if (InstallState.HasFolder(pluginFolder))
 			{
 				InstallState.UpdateProgress("Uninstalling OBRINIA Revit " + version + " Plugin...", 0.0);
-				List<string> list = new List<string>();
-				foreach (string text2 in System.IO.Directory.GetFiles(text, "OBRINIA*.*"))
+				List<string> files = new List<string>();
+				foreach (string file in System.IO.Directory.GetFiles(pluginFolder, "OBRINIA*.*"))
 				{
-					list.Add(text2);
+					files.Add(file);
 				}
-				list.Add(text + "\\FSSharedParam2011.txt");
-				list.Add(text + "\\Interop.UIAutomationClient.dll");
-				list.Add(text + "\\ManagedWinapiNativeHelper.dll");
-				using (List<string>.Enumerator enumerator = list.GetEnumerator())
+				files.Add(pluginFolder + "\\FSSharedParam2011.txt");
+				files.Add(pluginFolder + "\\Interop.UIAutomationClient.dll");
+				files.Add(pluginFolder + "\\ManagedWinapiNativeHelper.dll");
+				using (List<string>.Enumerator enumerator = files.GetEnumerator())
 				{
 					while (enumerator.MoveNext())
 					{
-						string text3 = enumerator.Current;
-						if (System.IO.File.Exists(text3))
+						string file = enumerator.Current;
+						if (System.IO.File.Exists(file))
 						{
 							try
 							{
-								InstallState.TryDeleteFile(text3);
+								InstallState.TryDeleteFile(file);
 							}
 							catch
 							{
 							}
 						}
-						if (System.IO.File.Exists(text3))
+						if (System.IO.File.Exists(file))
 						{
-							InstallState.UpdateProgress("Unable to remove file " + text3 + "!", 0.0);
+							InstallState.UpdateProgress("Unable to remove file " + file + "!", 0.0);
 						}
 					}
 				}
@@ -236,25 +236,25 @@ namespace LorlaDor
 			}
 			if (!InstallState.TryDeleteFolder(installDir, true))
 			{
-				string folderPath = System.Environment.GetFolderPath(System.Environment.SpecialFolder.DesktopDirectory);
-				string text = System.IO.Path.Combine(folderPath, "OBRINIACleanup.bat");
-				System.IO.TextWriter textWriter = new System.IO.StreamWriter(text);
-				foreach (string text2 in new string[]
+				string desktopFolder = System.Environment.GetFolderPath(System.Environment.SpecialFolder.DesktopDirectory);
+				string batchFile = System.IO.Path.Combine(desktopFolder, "OBRINIACleanup.bat");
+				System.IO.TextWriter textWriter = new System.IO.StreamWriter(batchFile);
+				foreach (string line in new string[]
 				{
 					"taskkill /F /IM LorlaDor.exe",
 					"@rd /s /q \"" + installDir + "\"",
 					"(goto) 2>nul & del \"%~f0\""
 				})
 				{
-					textWriter.WriteLine(text2);
+					textWriter.WriteLine(line);
 				}
 				textWriter.Close();
 				new System.Diagnostics.Process
 				{
 					StartInfo = 
 					{
-						FileName = text,
-						WorkingDirectory = folderPath
+						FileName = batchFile,
+						WorkingDirectory = desktopFolder
 					}
 				}.Start();
 			}
@@ -284,46 +284,46 @@ namespace LorlaDor
 			{
 				return;
 			}
-			foreach (string text in System.IO.Directory.GetFiles(installDir))
+			foreach (string file in System.IO.Directory.GetFiles(installDir))
 			{
-				string fileNameWithoutExtension = System.IO.Path.GetFileNameWithoutExtension(text);
+				string fileNameWithoutExtension = System.IO.Path.GetFileNameWithoutExtension(file);
 				if (!fileNameWithoutExtension.Contains("LorlaDor"))
 				{
 					try
 					{
-						if (InstallState.TryDeleteFile(text))
+						if (InstallState.TryDeleteFile(file))
 						{
-							InstallState.UpdateProgress("Deleted " + text, 0.0);
+							InstallState.UpdateProgress("Deleted " + file, 0.0);
 						}
 					}
 					catch
 					{
-						InstallState.UpdateProgress("Failed to remove file '" + text + "' in SoltaRia folder.", 0.0);
+						InstallState.UpdateProgress("Failed to remove file '" + file + "' in SoltaRia folder.", 0.0);
 					}
 				}
 			}
-			foreach (string text2 in System.IO.Directory.GetDirectories(installDir))
+			foreach (string folder in System.IO.Directory.GetDirectories(installDir))
 			{
 				try
 				{
-					if (InstallState.TryDeleteFolder(text2, false))
+					if (InstallState.TryDeleteFolder(folder, false))
 					{
-						InstallState.UpdateProgress("Deleted " + text2, 0.0);
+						InstallState.UpdateProgress("Deleted " + folder, 0.0);
 					}
 				}
 				catch
 				{
-					InstallState.UpdateProgress("Failed to remove directory '" + text2 + "' in SoltaRia folder.", 0.0);
+					InstallState.UpdateProgress("Failed to remove directory '" + folder + "' in SoltaRia folder.", 0.0);
 				}
 			}
 		}
 
 		private static void RemoveLocalAppDataFolder(string folderName)
 		{
-			string folderPath = System.Environment.GetFolderPath(System.Environment.SpecialFolder.LocalApplicationData);
+			string localAppData = System.Environment.GetFolderPath(System.Environment.SpecialFolder.LocalApplicationData);
 			try
 			{
-				string path = System.IO.Path.Combine(folderPath, folderName);
+				string path = System.IO.Path.Combine(localAppData, folderName);
 				if (!System.IO.Directory.Exists(path))
 				{
 					return;
