@@ -128,16 +128,16 @@ namespace LorlaDor
 			InstallState.InitializePages();
 
 			this._installPages = new List<UserControl>();
-			this._installPages.Add((UserControl)InstallState.InstallOptionsView);
-			this._installPages.Add((UserControl)InstallState.InstallLocationView);
-			this._installPages.Add((UserControl)InstallState.TermsView);
+			this._installPages.Add(InstallState.InstallOptionsView);
+			this._installPages.Add(InstallState.InstallLocationView);
+			this._installPages.Add(InstallState.TermsView);
 			// ProgressView is shared by both routes, and its title is reset whenever a route
 			// starts.
-			this._installPages.Add((UserControl)InstallState.ProgressView);
+			this._installPages.Add(InstallState.ProgressView);
 
 			this._uninstallPages = new List<UserControl>();
-			this._uninstallPages.Add((UserControl)InstallState.UninstallConfirmView);
-			this._uninstallPages.Add((UserControl)InstallState.ProgressView);
+			this._uninstallPages.Add(InstallState.UninstallConfirmView);
+			this._uninstallPages.Add(InstallState.ProgressView);
 
 			bool installedAs64Bit = InstallState.Is64BitOs && InstallState.IsInstalled(true);
 			bool installedAs32Bit = InstallState.IsInstalled(false);

@@ -27,8 +27,7 @@ namespace LorlaDor {
                 // text empty.
                 using (Stream stream = Assembly.GetExecutingAssembly().GetManifestResourceStream("LorlaDor.LICENSE.TXT")) {
                     using (StreamReader reader = new StreamReader(stream)) {
-                        string text = reader.ReadToEnd();
-                        LicenseTextBlock.Text = text;
+                        LicenseTextBlock.Text = reader.ReadToEnd();
                     }
                 }
             } catch {

@@ -92,9 +92,9 @@ namespace LorlaDor
 			{
 				count++;
 			}
-			InstallState.DesktopProgressStep = 100.0 / (double)count;
-			InstallState.ControllerProgressStep = (100.0 - InstallState.DesktopProgressStep) / (double)count;
-			InstallState.PluginProgressStep = (100.0 - InstallState.DesktopProgressStep - InstallState.ControllerProgressStep) / (double)count;
+			InstallState.DesktopProgressStep = 100.0 / count;
+			InstallState.ControllerProgressStep = (100.0 - InstallState.DesktopProgressStep) / count;
+			InstallState.PluginProgressStep = (100.0 - InstallState.DesktopProgressStep - InstallState.ControllerProgressStep) / count;
 		}
 
 		private static void UninstallDesktopApp(string installDir)
@@ -229,8 +229,7 @@ namespace LorlaDor
 			InstallState.UpdateProgress("Cleaning up install wizard...", 0.0);
 			string path = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "LorlaDor.exe.old");
 			InstallState.TryDeleteFile(path);
-			bool flag = System.IO.File.Exists(System.IO.Path.Combine(installDir, "LorlaDor.exe"));
-			if (flag)
+			if (System.IO.File.Exists(System.IO.Path.Combine(installDir, "LorlaDor.exe")))
 			{
 				System.IO.File.Move(System.IO.Path.Combine(installDir, "LorlaDor.exe"), path);
 			}
@@ -286,8 +285,7 @@ namespace LorlaDor
 			}
 			foreach (string file in System.IO.Directory.GetFiles(installDir))
 			{
-				string fileNameWithoutExtension = System.IO.Path.GetFileNameWithoutExtension(file);
-				if (!fileNameWithoutExtension.Contains("LorlaDor"))
+				if (!System.IO.Path.GetFileNameWithoutExtension(file).Contains("LorlaDor"))
 				{
 					try
 					{
