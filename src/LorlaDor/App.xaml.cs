@@ -92,13 +92,13 @@ namespace LorlaDor
 
             if (argsDictionary.ContainsKey("echo"))
             {
-                InstallState.IsCancelRequested = argsDictionary["echo"].ToLower() == "on";
+                InstallState.IsEchoOn = argsDictionary["echo"].ToLower() == "on";
             }
 
             if(InstallState.IsQuietMode)
             {
                 // If Echo mode is on, attach the console
-                if (InstallState.IsCancelRequested == true)
+                if (InstallState.IsEchoOn == true)
                 {
                     AttachConsole(-1);
                 }

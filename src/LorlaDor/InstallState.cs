@@ -22,7 +22,7 @@ namespace LorlaDor
         public static bool IsQuietMode { get; set; }
 
         /// <summary>/echo=on: quiet mode writes its messages to the parent console.</summary>
-        public static bool IsCancelRequested { get; set; }
+        public static bool IsEchoOn { get; set; }
 
         /// <summary>Quiet mode shows no message boxes.</summary>
         public static bool IsSilent => IsQuietMode;
