@@ -12,27 +12,27 @@ namespace LorlaDor {
         /// <summary>
         /// Assumes the check box is never indeterminate; a null IsChecked would make Value throw.
         /// </summary>
-        public bool IsCustomizeChecked {
+        public bool IsUseProxyChecked {
             get { return CustomizeCheckBox.IsChecked.Value; }
             set { CustomizeCheckBox.IsChecked = value; }
         }
 
-        public string FirstValue {
+        public string ProxyHost {
             get { return FirstValueTextBox.Text; }
             set { FirstValueTextBox.Text = value; }
         }
 
-        public string SecondValue {
+        public string ProxyPort {
             get { return SecondValueTextBox.Text; }
             set { SecondValueTextBox.Text = value; }
         }
 
-        public string ThirdValue {
+        public string ProxyUser {
             get { return ThirdValueTextBox.Text; }
             set { ThirdValueTextBox.Text = value; }
         }
 
-        public string FourthValue {
+        public string ProxyPassword {
             get { return FourthValueTextBox.Text; }
             set { FourthValueTextBox.Text = value; }
         }
@@ -44,7 +44,7 @@ namespace LorlaDor {
 
         private void InstallPathPage_Loaded(object sender, RoutedEventArgs e) {
             // Only an unchecked box takes the stored default, so a value already set through
-            // IsCustomizeChecked is kept when Loaded fires again on re-showing the page.
+            // IsUseProxyChecked is kept when Loaded fires again on re-showing the page.
             if (CustomizeCheckBox.IsChecked == false) {
                 // Setting true raises Checked, which shows the proxy group and sets
                 // ObriniaInstaller.UseProxy.
