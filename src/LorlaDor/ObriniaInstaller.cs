@@ -110,8 +110,8 @@ namespace LorlaDor
           return false;
         }
         //before installing anything, create registry keys to designate installation folder, which can then be used by auto-updater...
-        string regKey = PInvokeShared.ObriniaUpdater.SetWorkingFolder(InstallState.InstallFolder, out regPath, AllUsers);
-        if (string.IsNullOrEmpty(regKey))
+        string installFolder = PInvokeShared.ObriniaUpdater.SetWorkingFolder(InstallState.InstallFolder, out regPath, AllUsers);
+        if (string.IsNullOrEmpty(installFolder))
         {
           InstallState.UpdateProgress.Invoke("Failed to install; Unable to save a registry setting, need extra permissions: " + regPath, 0);
           return false;
@@ -121,7 +121,7 @@ namespace LorlaDor
         //Now create registry keys to integrate with Control Panel
         if (!InstallState.IsFromControlPanel)
         {
-          if(!AddControlPanelSettings(regKey))
+          if(!AddControlPanelSettings(installFolder))
             return false;
         }
         else
@@ -139,10 +139,10 @@ namespace LorlaDor
           SaveProxySettings();
         //download OBRINIA 5 Desktop
         if (InstallDesktop)
-          await InstallDesktopAppAsync(regKey);
+          await InstallDesktopAppAsync(installFolder);
         //download OBRINIA Controller
         if (InstallController)
-          await InstallControllerAsync(regKey);
+          await InstallControllerAsync(installFolder);
         //download OBRINIA Revit Plugins (always do this at the end to give Revit addins some more time to pull down before they are registered...)
         if (RevitVersions.Count > 0)
           await InstallRevitPluginsAsync();
@@ -153,7 +153,7 @@ namespace LorlaDor
           string desktop = AllUsers ? 
             Environment.GetFolderPath(Environment.SpecialFolder.CommonDesktopDirectory) + "\\OBRINIA56.lnk" : 
             Environment.GetFolderPath(Environment.SpecialFolder.DesktopDirectory) + "\\OBRINIA56.lnk";
-          CreateShortcut(regKey + InstallState.DesktopExeName, desktop, "OBRINIA 5 Desktop Application");
+          CreateShortcut(installFolder + InstallState.DesktopExeName, desktop, "OBRINIA 5 Desktop Application");
           InstallState.UpdateProgress.Invoke("Desktop Shortcut for OBRINIA 5 Desktop created!", 0);
         }
         //add start menu icon for OBRINIA 5 Desktop
@@ -167,7 +167,7 @@ namespace LorlaDor
           Directory.CreateDirectory(shortcutFolder); //creates all specified directories...
           //Shortcut Path (OBRINIA 5 start menu link)
           string shortcutPath = Path.Combine(shortcutFolder, "OBRINIA 5.lnk");
-          CreateShortcut(regKey + InstallState.DesktopExeName, shortcutPath, "OBRINIA 5 Desktop Application");
+          CreateShortcut(installFolder + InstallState.DesktopExeName, shortcutPath, "OBRINIA 5 Desktop Application");
           InstallState.UpdateProgress.Invoke("Start Menu Shortcut for OBRINIA 5 Desktop created!", 0);
         }
         InstallState.UpdateProgress.Invoke("Installation is complete!", InstallState.MaxProgress);
@@ -216,16 +216,16 @@ namespace LorlaDor
       }
       return true;
     }
-    private static bool AddControlPanelSettings(string regKey)
+    private static bool AddControlPanelSettings(string installFolder)
     {
       //Copy self to location...
       string self = System.Reflection.Assembly.GetEntryAssembly().Location;
-      if (File.Exists(self) && !self.ToLower().StartsWith(regKey.Trim().ToLower()))
-        File.Copy(self, regKey + "LorlaDor.exe", true); //overwite any prev.
+      if (File.Exists(self) && !self.ToLower().StartsWith(installFolder.Trim().ToLower()))
+        File.Copy(self, installFolder + "LorlaDor.exe", true); //overwite any prev.
       //...with the libraries it loads, so the Control Panel entry can start it
       foreach (string lib in new[] { "QuoteNet.dll", "Newtonsoft.Json.dll" })
-        if (File.Exists(Path.Combine(Path.GetDirectoryName(self), lib)) && !self.ToLower().StartsWith(regKey.Trim().ToLower()))
-          File.Copy(Path.Combine(Path.GetDirectoryName(self), lib), regKey + lib, true);
+        if (File.Exists(Path.Combine(Path.GetDirectoryName(self), lib)) && !self.ToLower().StartsWith(installFolder.Trim().ToLower()))
+          File.Copy(Path.Combine(Path.GetDirectoryName(self), lib), installFolder + lib, true);
       //Write registry keys for the Control Panel entry...
       string res = PInvokeShared.SystemHelper.WriteUninstallValue("DisplayName", "OBRINIA 5 Programs", AllUsers);
       if (!string.IsNullOrEmpty(res))
@@ -238,16 +238,16 @@ namespace LorlaDor
         }
       }
       //Add/Remove Programs: Entry for Windows to display in its list of installed applications.
-      res = PInvokeShared.SystemHelper.WriteUninstallValue("UninstallString", "\"" + regKey + "LorlaDor.exe" + "\"" + " /cp", AllUsers); //do not show main window
+      res = PInvokeShared.SystemHelper.WriteUninstallValue("UninstallString", "\"" + installFolder + "LorlaDor.exe" + "\"" + " /cp", AllUsers); //do not show main window
       //ModifyPath: command used by the Change option
-      res = PInvokeShared.SystemHelper.WriteUninstallValue("ModifyPath", "\"" + regKey + "LorlaDor.exe" + "\"" + " /md", AllUsers); //show main window...
+      res = PInvokeShared.SystemHelper.WriteUninstallValue("ModifyPath", "\"" + installFolder + "LorlaDor.exe" + "\"" + " /md", AllUsers); //show main window...
       //Publisher: Name of app publisher
       res = PInvokeShared.SystemHelper.WriteUninstallValue("Publisher", "Sample Design Co.", AllUsers);
       //HelpLink: URL of the app or publisher. Clicking this link opens this URL in browser
       res = PInvokeShared.SystemHelper.WriteUninstallValue("HelpLink", "http://www.vendor.example", AllUsers);
       return true;
     }
-    private static async Task InstallDesktopAppAsync(string regKey)
+    private static async Task InstallDesktopAppAsync(string installFolder)
     {
       try
       {
@@ -265,23 +265,23 @@ namespace LorlaDor
             }
             InstallState.KillProcess(InstallState.DesktopExeName);
             InstallState.UpdateProgress.Invoke("Installing OBRINIA 5 Desktop...", 0);
-            string filename = regKey + InstallState.DesktopExeName;
-            string partfile = filename.Substring(0, filename.Length - 4) + "_bu" + ".exe";
-            if (File.Exists(partfile))
-              InstallState.TryDeleteFile(partfile);
+            string filename = installFolder + InstallState.DesktopExeName;
+            string backupFile = filename.Substring(0, filename.Length - 4) + "_bu" + ".exe";
+            if (File.Exists(backupFile))
+              InstallState.TryDeleteFile(backupFile);
             if (File.Exists(filename))
             {
               FileInfo fi = new FileInfo(filename);
-              fi.MoveTo(partfile);
+              fi.MoveTo(backupFile);
             }
             File.WriteAllBytes(filename, data);
             //we need to create some other useful dirs while initializing this file...
-            string regKeySubFolder = regKey + "DataStore";
-            if (!Directory.Exists(regKeySubFolder))
-              Directory.CreateDirectory(regKeySubFolder);
-            regKeySubFolder = regKey + "OBRINIATemp";
-            if (!Directory.Exists(regKeySubFolder))
-              Directory.CreateDirectory(regKeySubFolder);
+            string subFolder = installFolder + "DataStore";
+            if (!Directory.Exists(subFolder))
+              Directory.CreateDirectory(subFolder);
+            subFolder = installFolder + "OBRINIATemp";
+            if (!Directory.Exists(subFolder))
+              Directory.CreateDirectory(subFolder);
             InstallState.UpdateProgress.Invoke("OBRINIA 5 Desktop Installed!", InstallState.DesktopProgressStep);
           }
           catch (Exception ex)
@@ -303,7 +303,7 @@ namespace LorlaDor
       shortcut.TargetPath = targetPath; //The path of the file that will launch when the shortcut is run
       shortcut.Save(); //Save the shortcut
     }
-    private static async Task InstallControllerAsync(string regKey)
+    private static async Task InstallControllerAsync(string installFolder)
     {
       try
       {
@@ -322,14 +322,14 @@ namespace LorlaDor
             string ctrlFileName = "OBRINIA5.CADController.exe";
             InstallState.KillProcess(ctrlFileName);
             InstallState.UpdateProgress.Invoke("Installing OBRINIA 5 Controller...", 0);
-            string filename = regKey + ctrlFileName;
-            string partfile = filename.Substring(0, filename.Length - 4) + "_bu" + ".exe";
-            if (File.Exists(partfile))
-              InstallState.TryDeleteFile(partfile);
+            string filename = installFolder + ctrlFileName;
+            string backupFile = filename.Substring(0, filename.Length - 4) + "_bu" + ".exe";
+            if (File.Exists(backupFile))
+              InstallState.TryDeleteFile(backupFile);
             if (File.Exists(filename))
             {
               FileInfo fi = new FileInfo(filename);
-              fi.MoveTo(partfile);
+              fi.MoveTo(backupFile);
             }
             File.WriteAllBytes(filename, data);
             //we need to reserve the http://127.0.0.1 IPs for the current or all users (this is so it can start w/o admin privelages)
