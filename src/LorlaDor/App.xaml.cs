@@ -71,9 +71,9 @@ namespace LorlaDor
             // Leading slashes are trimmed and keys are lower-cased, so "/Path=x" and "path=x" give
             // the same key. A switch without "=" gets an empty value. A repeated switch keeps its
             // last value, and values keep their case.
-            foreach(var variable in args)
+            foreach(var arg in args)
             {
-                string key = variable.TrimStart('/');
+                string key = arg.TrimStart('/');
                 string value = "";
                 if(key.Contains("="))
                 {

@@ -62,14 +62,14 @@ namespace LorlaDor
             Year2021CheckBox.Visibility = Visibility.Collapsed;
             // Years are matched as exact strings; any value outside 2012 to 2021 falls to the
             // default branch and gets no box.
-            foreach (var item in InstallState.GetRevitVersions(NetworkInstallRadio.IsChecked == true))
+            foreach (var year in InstallState.GetRevitVersions(NetworkInstallRadio.IsChecked == true))
             {
                 VersionsOptionToggle.IsEnabled = true; // 如果有可选版本,启用接口必要选项
                 // Checking the toggle on the first found year fires its Checked handler, which
                 // checks only boxes already visible; each case below then shows and checks its own
                 // box, adding that year through its Checked handler.
                 VersionsOptionToggle.IsChecked = true;
-                switch (item)
+                switch (year)
                 {
                     case "2012":
                         Year2012CheckBox.Visibility = Visibility.Visible;

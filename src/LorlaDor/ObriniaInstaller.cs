@@ -209,10 +209,10 @@ namespace LorlaDor
       }
       if (conflicts.Count > 0 && !InstallState.IsSilent) //when in commandline (silent) mode, don't do this prompt...
       {
-        string container = "The following components are already installed. Would you like to continue with the installation as these will be overwritten:";
+        string message = "The following components are already installed. Would you like to continue with the installation as these will be overwritten:";
         for (int i = 0; i < conflicts.Count; i++)
-          container += Environment.NewLine + conflicts[i];
-        return (MessageBox.Show(container, "Overwrite Current Installation?", MessageBoxButtons.YesNo) == DialogResult.Yes);
+          message += Environment.NewLine + conflicts[i];
+        return (MessageBox.Show(message, "Overwrite Current Installation?", MessageBoxButtons.YesNo) == DialogResult.Yes);
       }
       return true;
     }
