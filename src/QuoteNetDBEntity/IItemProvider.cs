@@ -9,7 +9,7 @@ namespace QuoteNetDBEntity
 	/// </summary>
 	public interface IItemProvider
 	{
-		iܖĻǇᛠᚯ CurrentItem
+		IProviderItem CurrentItem
 		{
 			get;
 			set;
@@ -20,7 +20,7 @@ namespace QuoteNetDBEntity
 			get;
 		}
 
-		List<iܖĻǇᛠᚯ> Items
+		List<IProviderItem> Items
 		{
 			get;
 		}

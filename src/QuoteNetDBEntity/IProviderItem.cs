@@ -3,7 +3,7 @@ namespace QuoteNetDBEntity
     /// <summary>
     /// An item an IItemProvider lists and holds as its current choice.
     /// </summary>
-    public interface iܖĻǇᛠᚯ
+    public interface IProviderItem
     {
     }
 }
