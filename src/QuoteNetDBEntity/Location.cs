@@ -23,40 +23,40 @@ namespace QuoteNetDBEntity {
 		public QND.ChangeOrder DefaultLine {
 			get {
 				if (Lines == null) { Lines = new List<ChangeOrder>(); }
-				QND.ChangeOrder trả = Lines.Where(s => s.Kind == Sequence && !s.IsDeleted).FirstOrDefault();
-				if (trả == null) {
-					trả = new QND.ChangeOrder();
-					trả.Kind = Sequence;
+				QND.ChangeOrder line = Lines.Where(s => s.Kind == Sequence && !s.IsDeleted).FirstOrDefault();
+				if (line == null) {
+					line = new QND.ChangeOrder();
+					line.Kind = Sequence;
 					// The new line carries this record's QuoteId as its Id and starts at Level 1.
-					trả.Id = QuoteId;
-					trả.Level = 1;
-					Lines.Add(trả);
+					line.Id = QuoteId;
+					line.Level = 1;
+					Lines.Add(line);
 					// Lines is replaced by a new list sorted by Kind, so a reference taken to the
 					// old list before this call will not see the added line.
 					Lines = Lines.Select(s => s).OrderBy(s => s.Kind).ToList();
 				}
-				return trả;
+				return line;
 			}
 		}
 		[Newtonsoft.Json.JsonIgnore]
 		public List<QND.ChangeOrder> ActiveLines {
 			get {
-				List<QND.ChangeOrder> trả = Lines.Where(s => !s.IsDeleted).ToList();
-				QND.ChangeOrder mới = new QND.ChangeOrder();
-				mới.Level = 1;
-				mới.Kind = 1000;
-				trả.Add(mới);
-				return trả;
+				List<QND.ChangeOrder> lines = Lines.Where(s => !s.IsDeleted).ToList();
+				QND.ChangeOrder newLine = new QND.ChangeOrder();
+				newLine.Level = 1;
+				newLine.Kind = 1000;
+				lines.Add(newLine);
+				return lines;
 			}
 		}
 		[Newtonsoft.Json.JsonIgnore]
 		public List<SoltaRia.QuoteRecordWrapper> VisibleNotes {
 			get {
-				List<SoltaRia.QuoteRecordWrapper> trả = new List<SoltaRia.QuoteRecordWrapper>();
+				List<SoltaRia.QuoteRecordWrapper> wrappers = new List<SoltaRia.QuoteRecordWrapper>();
 				if (QuoteNotes != null) {
-					foreach (QND.QuoteNote dl in QuoteNotes.OrderBy(dl => dl.Sequence)) { if (!dl.IsDeleted) { trả.Add(new SoltaRia.QuoteRecordWrapper(dl)); } }
+					foreach (QND.QuoteNote note in QuoteNotes.OrderBy(note => note.Sequence)) { if (!note.IsDeleted) { wrappers.Add(new SoltaRia.QuoteRecordWrapper(note)); } }
 				}
-				return trả;
+				return wrappers;
 			}
 		}
 		/// <summary>
@@ -413,7 +413,7 @@ namespace QuoteNetDBEntity {
 				if ((Deliveries == null)) { Deliveries = new List<Note>(); }
 				// The default note is tied to this record through QuoteId and takes its Sequence
 				// from AppInfo.DefaultSequence.
-				if (Deliveries.Count == 0) { QND.Note mới = new QND.Note(); mới.LocationId = QuoteId; mới.Sequence = (int)SoltaRia.AppInfo.DefaultSequence; Deliveries.Add(mới); }
+				if (Deliveries.Count == 0) { QND.Note note = new QND.Note(); note.LocationId = QuoteId; note.Sequence = SoltaRia.AppInfo.DefaultSequence; Deliveries.Add(note); }
 				return KC.Arrays.GetAt(Deliveries, 0);
 			}
 		}
