@@ -209,16 +209,16 @@ namespace QuoteNetDBEntity
             {
                 // Reading PrimaryHeader can itself add a header to Details, so this getter may
                 // change two collections.
-                var m = PrimaryHeader;
-                if (m.Items == null) m.Items = new List<QuoteItem3>();
+                var header = PrimaryHeader;
+                if (header.Items == null) header.Items = new List<QuoteItem3>();
                 // An item is created only when the header has none, and it takes ExternalId and
                 // the current AppInfo values at that moment.
-                if (m.Items.Count == 0)
+                if (header.Items.Count == 0)
                 {
-                    QuoteItem3 n = new QuoteItem3();
-                    n.Id = ExternalId; n.Sequence = AppInfo.CurrentSequence;
-                    n.ProductId = AppInfo.CurrentOwnerId;
-                    m.Items.Add(n);
+                    QuoteItem3 item = new QuoteItem3();
+                    item.Id = ExternalId; item.Sequence = AppInfo.CurrentSequence;
+                    item.ProductId = AppInfo.CurrentOwnerId;
+                    header.Items.Add(item);
                 }
                 // itemIndex chooses which header item is returned. Only one item is ever created
                 // here, so any other index relies on items added elsewhere.
@@ -242,10 +242,10 @@ namespace QuoteNetDBEntity
                 if (Details == null) Details = new List<Quote5>();
                 if (Details.Count == 0)
                 {
-                    var m = new Quote5();
-                    m.Id = ExternalId; m.Revision = AppInfo.CurrentSequence;
-                    m.Version = 5;
-                    Details.Add(m);
+                    var header = new Quote5();
+                    header.Id = ExternalId; header.Revision = AppInfo.CurrentSequence;
+                    header.Version = 5;
+                    Details.Add(header);
                 }
                 // Always the first entry of Details, so this is a one-to-one view of the
                 // collection.
@@ -262,8 +262,8 @@ namespace QuoteNetDBEntity
                 {
                     // Only the first non-deleted warranty entry counts, and deleted entries are
                     // skipped.
-                    var File = MediaItems.Where(m => !m.IsDeleted && m.MediaType == EnumMediaType.Warranty).FirstOrDefault();
-                    if (File != null) return File.Preview;
+                    var attachment = MediaItems.Where(m => !m.IsDeleted && m.MediaType == EnumMediaType.Warranty).FirstOrDefault();
+                    if (attachment != null) return attachment.Preview;
                 }
                 return null;
             }
@@ -273,8 +273,8 @@ namespace QuoteNetDBEntity
                 // MediaItems. Assigning null only flags the current entry.
                 if (MediaItems != null)
                 {
-                    var File = MediaItems.Where(m => !m.IsDeleted && m.MediaType == EnumMediaType.Warranty).FirstOrDefault();
-                    if (File != null) File.IsDeleted = true;
+                    var attachment = MediaItems.Where(m => !m.IsDeleted && m.MediaType == EnumMediaType.Warranty).FirstOrDefault();
+                    if (attachment != null) attachment.IsDeleted = true;
                 }
                 // A new attachment is appended, so repeated assignments pile up deleted entries.
                 if (value != null) this.AddMedia(value, EnumMediaType.Warranty);
@@ -297,8 +297,8 @@ namespace QuoteNetDBEntity
             {
                 if (MediaItems != null)
                 {
-                    var File = MediaItems.Where(m => !m.IsDeleted && m.MediaType == EnumMediaType.Logo).FirstOrDefault();
-                    if (File != null) File.IsDeleted = true;
+                    var attachment = MediaItems.Where(m => !m.IsDeleted && m.MediaType == EnumMediaType.Logo).FirstOrDefault();
+                    if (attachment != null) attachment.IsDeleted = true;
                 }
                 if (value != null) this.AddMedia(value, EnumMediaType.Logo);
             }
@@ -309,28 +309,28 @@ namespace QuoteNetDBEntity
         /// </summary>
         private void AddMedia(Byte[] data, EnumMediaType mediaType)
         {
-            var File = new MediaAttachment();
-            File.MediaId = Guid.NewGuid();
-            File.MediaType = mediaType;
+            var attachment = new MediaAttachment();
+            attachment.MediaId = Guid.NewGuid();
+            attachment.MediaType = mediaType;
             // Warranty bytes are stored in Preview, all other types in Content.
             if (mediaType == EnumMediaType.Warranty)
             {
-                File.Preview = data;
+                attachment.Preview = data;
             }
             else
             {
-                File.Content = data;
+                attachment.Content = data;
             }
             //计算校验和
-            File.Width = (int)SQZip.ChecksumCalculator.Compute(data, 0);
-            File.Id = this.ExternalId;
-            File.Height = data.Length;
+            attachment.Width = (int)SQZip.ChecksumCalculator.Compute(data, 0);
+            attachment.Id = this.ExternalId;
+            attachment.Height = data.Length;
             // BatchData is copied when the attachment is added, so later changes to the record do
             // not reach existing attachments.
-            File.BatchData = this.BatchData;
+            attachment.BatchData = this.BatchData;
             // Created here as well, because a loaded record can carry a null collection.
             if (MediaItems == null) MediaItems = new List<MediaAttachment>();
-            MediaItems.Add(File);
+            MediaItems.Add(attachment);
         }
 
     }
