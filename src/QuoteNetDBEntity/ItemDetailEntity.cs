@@ -584,10 +584,10 @@ namespace QuoteNetDBEntity
         {
             get
             {
-                EnumAccessMode eAM = EnumAccessMode.NoEdits;
+                EnumAccessMode accessMode = EnumAccessMode.NoEdits;
                 // Access is worked out again on every read, so the result follows the current user
                 // settings rather than a cached value.
-                eAM = GetAccessMode(DetermineAuthorization(this), 0);
+                accessMode = GetAccessMode(DetermineAuthorization(this), 0);
                 List<System.Windows.Controls.ListBoxItem> items = new List<System.Windows.Controls.ListBoxItem>();
                 if (this.Documents != null)
                 {
@@ -598,7 +598,7 @@ namespace QuoteNetDBEntity
                         // The same IsExported rule appears in all three document lists, so they
                         // must be changed together. True only when Revision is 0, the access mode
                         // is not EditPublic and QuoteId differs from the current UserId.
-                        if (document.Revision == 0 && eAM != EnumAccessMode.EditPublic && document.QuoteId != SoltaRia.AppInfo.UserId)
+                        if (document.Revision == 0 && accessMode != EnumAccessMode.EditPublic && document.QuoteId != SoltaRia.AppInfo.UserId)
                             document.IsExported = true;
                         else
                             document.IsExported = false;
@@ -626,14 +626,14 @@ namespace QuoteNetDBEntity
         {
             get
             {
-                EnumAccessMode eAM = EnumAccessMode.NoEdits;
-                eAM = GetAccessMode(DetermineAuthorization(this), 0);
+                EnumAccessMode accessMode = EnumAccessMode.NoEdits;
+                accessMode = GetAccessMode(DetermineAuthorization(this), 0);
                 List<System.Windows.Controls.ListBoxItem> items = new List<System.Windows.Controls.ListBoxItem>();
                 if (this.Documents != null)
                 {
                     foreach (PersonEntity document in this.Documents)
                     {
-                        if (document.Revision == 0 && eAM != EnumAccessMode.EditPublic && document.QuoteId != SoltaRia.AppInfo.UserId)
+                        if (document.Revision == 0 && accessMode != EnumAccessMode.EditPublic && document.QuoteId != SoltaRia.AppInfo.UserId)
                             document.IsExported = true;
                         else
                             document.IsExported = false;
@@ -656,14 +656,14 @@ namespace QuoteNetDBEntity
         {
             get
             {
-                EnumAccessMode eAM = EnumAccessMode.NoEdits;
-                eAM = GetAccessMode(DetermineAuthorization(this), 0);
+                EnumAccessMode accessMode = EnumAccessMode.NoEdits;
+                accessMode = GetAccessMode(DetermineAuthorization(this), 0);
                 List<System.Windows.Controls.ListBoxItem> items = new List<System.Windows.Controls.ListBoxItem>();
                 if (this.Documents != null)
                 {
                     foreach (PersonEntity document in this.Documents)
                     {
-                        if (document.Revision == 0 && eAM != EnumAccessMode.EditPublic && document.QuoteId != SoltaRia.AppInfo.UserId)
+                        if (document.Revision == 0 && accessMode != EnumAccessMode.EditPublic && document.QuoteId != SoltaRia.AppInfo.UserId)
                             document.IsExported = true;
                         else
                             document.IsExported = false;
