@@ -342,7 +342,7 @@ namespace QuoteNetDBEntity {
             DateSubmitted = line.StartDate;
             DateAccepted = line.EndDate;
             // Always non-null when built from a line, even when Hours is zero.
-            Deposit = new decimal?(Convert.ToDecimal(line.Hours));
+            Deposit = Convert.ToDecimal(line.Hours);
             IsLocked = line.IsOptional;
         }
         [GalriVan.Key]
