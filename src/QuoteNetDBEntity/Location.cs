@@ -33,7 +33,7 @@ namespace QuoteNetDBEntity {
 					Lines.Add(line);
 					// Lines is replaced by a new list sorted by Kind, so a reference taken to the
 					// old list before this call will not see the added line.
-					Lines = Lines.Select(s => s).OrderBy(s => s.Kind).ToList();
+					Lines = Lines.OrderBy(s => s.Kind).ToList();
 				}
 				return line;
 			}
