@@ -32,7 +32,7 @@ namespace QuoteNetDBEntity {
 					line.Level = 1;
 					Lines.Add(line);
 					// Lines is replaced by a new list sorted by Kind, so a reference taken to the
-					// old list before this call will not see the added line.
+					// old list before this call sees the added line appended, not sorted.
 					Lines = Lines.OrderBy(s => s.Kind).ToList();
 				}
 				return line;
