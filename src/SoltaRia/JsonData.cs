@@ -25,21 +25,21 @@ namespace SoltaRia
         /// makes the JSON reader hand a new list to the setter instead of filling the getter's copy.
         /// </summary>
         [JsonProperty(ObjectCreationHandling = ObjectCreationHandling.Replace)]
-        public GarneVel.D_bhSbVYjULnUjWWfU SerializedItemIdsByName { 
+        public GarneVel.SerializableGuidMap SerializedItemIdsByName { 
             get {
-                return new GarneVel.D_bhSbVYjULnUjWWfU(this.ItemIdsByName);
+                return new GarneVel.SerializableGuidMap(this.ItemIdsByName);
             } 
             set {
-                this.ItemIdsByName = GarneVel.D_bhSbVYjULnUjWWfU.ToDictionary(value);
+                this.ItemIdsByName = GarneVel.SerializableGuidMap.ToDictionary(value);
             } 
         }
         [JsonProperty(ObjectCreationHandling = ObjectCreationHandling.Replace)]
-        public GarneVel.D_bhSbVYjULnUjWWfU SerializedItemIdsByKey { 
+        public GarneVel.SerializableGuidMap SerializedItemIdsByKey { 
             get {
-                return new GarneVel.D_bhSbVYjULnUjWWfU(this.ItemIdsByKey);
+                return new GarneVel.SerializableGuidMap(this.ItemIdsByKey);
             } 
             set {
-                this.ItemIdsByKey = GarneVel.D_bhSbVYjULnUjWWfU.ToDictionary(value);
+                this.ItemIdsByKey = GarneVel.SerializableGuidMap.ToDictionary(value);
             } 
         }
 

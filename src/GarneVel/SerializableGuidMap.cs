@@ -9,11 +9,11 @@ namespace GarneVel
     /// JSON-friendly form of a name → Guid map: two lists paired by position (the same pattern
     /// as SoltaRia.SerializableRecordMap).
     /// </summary>
-    public class D_bhSbVYjULnUjWWfU
+    public class SerializableGuidMap
     {
-        public D_bhSbVYjULnUjWWfU() { }
+        public SerializableGuidMap() { }
 
-        public D_bhSbVYjULnUjWWfU(KeyedFlags<Guid> map)
+        public SerializableGuidMap(KeyedFlags<Guid> map)
         {
             // With a null map, Keys and Values stay null.
             if (map == null)
@@ -25,7 +25,7 @@ namespace GarneVel
         /// <summary>
         /// Pairs keys and values by position; a null list or empty Values gives an empty map.
         /// </summary>
-        public static KeyedFlags<Guid> ToDictionary(D_bhSbVYjULnUjWWfU list)
+        public static KeyedFlags<Guid> ToDictionary(SerializableGuidMap list)
         {
             var res = new KeyedFlags<Guid>();
             if (list == null || CollectionHelper.IsNullOrEmpty(list.Values))
