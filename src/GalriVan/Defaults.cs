@@ -11,10 +11,5 @@ namespace GalriVan
         public static readonly DateTime DefaultDate = MinDate;
         /// <summary>The database's base date (day 0).</summary>
         public static readonly DateTime BaseDate = new DateTime(1900, 1, 1);
-
-        /// <summary>Written as 0 by the binary writer; reads back as DateTime.MinValue, which NormalizeDate turns back into MinDate.</summary>
-        public static readonly DateTime SᠭᴈழᕡѮតศ = MinDate;
-        /// <summary>Written in place of DateTime.MinValue: the ticks of MinDate.</summary>
-        public static readonly long SᠭᴈழᕡѮតѮŇᕣ = MinDate.Ticks;
     }
 }

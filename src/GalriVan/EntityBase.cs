@@ -37,11 +37,8 @@ namespace GalriVan
         /// <summary>The binary serializer's descriptor of this entity's class.</summary>
         public GarneVel.ClassDescriptor GetClassDescriptor() => GarneVel.ClassDescriptor.Get(GetType());
 
-        /// <summary>True when the entity counts as absent: it was removed.</summary>
-        public bool EᘥᏠõᚬĐ() => IsRemoved;
-
         /// <summary>True when a list holds nothing but entities that count as absent.</summary>
-        public static bool EᘥᏠᴏᔫ(ICollection list) => list == null || list.Cast<object>().All(o => o is EntityBase && ((EntityBase)o).EᘥᏠõᚬĐ());
+        public static bool AllRemoved(ICollection list) => list == null || list.Cast<object>().All(o => o is EntityBase && ((EntityBase)o).IsRemoved);
 
         /// <summary>
         /// The entities held in this one's [Collection] and [Required] properties, and with

@@ -402,15 +402,15 @@ namespace GarneVel
 
 		private void WriteDateTimeValue(DateTime value)
 		{
-			// A value equal to Defaults.SᠭᴈழᕡѮតศ is written as 0, MinValue as Defaults.SᠭᴈழᕡѮតѮŇᕣ,
+			// A value equal to Defaults.MinDate is written as 0, MinValue as Defaults.MinDate.Ticks,
 			// and anything else as its ticks. This check comes first, so it wins if the two values
 			// coincide.
-			if (value == Defaults.SᠭᴈழᕡѮតศ) 	{
+			if (value == Defaults.MinDate) 	{
 				Write((long)0);
 				return;
 			}
 			if (value == DateTime.MinValue) 	{
-				Write(Defaults.SᠭᴈழᕡѮតѮŇᕣ);
+				Write(Defaults.MinDate.Ticks);
 				return;
 			}
 			Write(value.Ticks);
@@ -578,12 +578,12 @@ namespace GarneVel
 			}
 
 		// Old list missing or empty: the record is tag, 0, 52, then the whole new list in
-		// full-write form. Nothing is written if the new list is also empty or EntityBase.EᘥᏠᴏᔫ
+		// full-write form. Nothing is written if the new list is also empty or EntityBase.AllRemoved
 		// returns true for it.
 		if ( oldValue == null || ((oldValue as ICollection).Count == 0 ))	{
 			if (value == null || ((value as ICollection).Count == 0))
 				return;
-			if ( EntityBase.EᘥᏠᴏᔫ( value as ICollection ) )
+			if ( EntityBase.AllRemoved( value as ICollection ) )
 				return;
 
 			if (prop != null) Write(prop.Order);
@@ -668,9 +668,9 @@ namespace GarneVel
 
 		private bool DiffClass(PropertyDescriptor prop, ref bool changed, object value, object oldValue)
 		{
-			// An entity for which EᘥᏠõᚬĐ() returns true counts as absent, so against an existing
+			// An entity flagged IsRemoved counts as absent, so against an existing
 			// original it yields a removal record.
-			if ( value is EntityBase && (value as EntityBase).EᘥᏠõᚬĐ() )
+			if ( value is EntityBase && (value as EntityBase).IsRemoved )
 				value = null;
 
 			if ( value == null && oldValue == null)

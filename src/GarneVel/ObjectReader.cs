@@ -914,7 +914,7 @@ namespace GarneVel
                         case SQDataTypeEnum.TDateTime:
                         {
                             originalValue = new DateTime(ReadInt64());
-                            // The writer swaps Defaults.SᠭᴈழᕡѮតศ and DateTime.MinValue, so both
+                            // The writer swaps Defaults.MinDate and DateTime.MinValue, so both
                             // count as the same date here.
                             if (EntityBase.NormalizeDate((DateTime)currentValue) != EntityBase.NormalizeDate((DateTime)originalValue))
                             {
