@@ -53,10 +53,10 @@ namespace GarneVel
 			// The fields of BaseClass follow the descriptor's own fields with no separator, so a
 			// reader must consume both lists in the same order.
 			MemoryStream ms = new MemoryStream();
-			ArrayComparer bw = new ArrayComparer(ms);
-			bw.WriteFields( descriptor.Properties, data, keysOnly );
+			ArrayComparer writer = new ArrayComparer(ms);
+			writer.WriteFields( descriptor.Properties, data, keysOnly );
 			if (descriptor.BaseClass != null)
-				bw.WriteFields( descriptor.BaseClass.Properties, data, keysOnly );
+				writer.WriteFields( descriptor.BaseClass.Properties, data, keysOnly );
 			return ms.ToArray();
 		}
 
@@ -184,49 +184,49 @@ namespace GarneVel
 		private void WriteListField(PropertyDescriptor prop, object value)	{
 			if (value == null) return;
 			if ((value is IList) || (value is ICollection)) {
-				ICollection il;
+				ICollection list;
 				if (value is IList)
-					il = value as IList;
+					list = value as IList;
 				else
-					il = value as ICollection;
-				if ( il.Count > 0 ) {
+					list = value as ICollection;
+				if ( list.Count > 0 ) {
 					if (prop != null) Write(prop.Order);
-					WriteCount(il.Count);
+					WriteCount(list.Count);
 					// Elements must be non-null, since GetType is called on each one.
-					foreach ( var onj in il ) {
-						if ( onj is ICustomSerializable ) {
-							(onj as ICustomSerializable).Serialize( this );
+					foreach ( var item in list ) {
+						if ( item is ICustomSerializable ) {
+							(item as ICustomSerializable).Serialize( this );
 						}
 						else
-						if ( (onj).GetType().IsValueType ) {
+						if ( item.GetType().IsValueType ) {
 							// An enum element is written as one byte, whatever its underlying
 							// type; a value outside 0-255 throws OverflowException. Elements carry
 							// no type tag, so the reader must know the element type.
-							if ( onj.GetType().IsEnum )
-								Write(Convert.ToByte(onj) );
+							if ( item.GetType().IsEnum )
+								Write(Convert.ToByte(item) );
 							else
-							switch ( onj.GetType().Name ) {
-								case "Guid": Write(((Guid)onj).ToByteArray()); break;
-								case "Byte": Write((byte)onj); break;
-								case "Int16": Write((Int16)onj); break;
-								case "UInt16": Write((UInt16)onj); break;
-								case "Int32": Write((Int32)onj); break;
-								case "UInt32": Write((UInt32)onj); break;
-								case "Int64": Write((Int64)onj); break;
-								case "UInt64": Write((UInt64)onj); break;
-								case "Decimal": double decimalAsDouble = Convert.ToDouble((decimal)onj);
+							switch ( item.GetType().Name ) {
+								case "Guid": Write(((Guid)item).ToByteArray()); break;
+								case "Byte": Write((byte)item); break;
+								case "Int16": Write((Int16)item); break;
+								case "UInt16": Write((UInt16)item); break;
+								case "Int32": Write((Int32)item); break;
+								case "UInt32": Write((UInt32)item); break;
+								case "Int64": Write((Int64)item); break;
+								case "UInt64": Write((UInt64)item); break;
+								case "Decimal": double decimalAsDouble = Convert.ToDouble((decimal)item);
 										Write(decimalAsDouble);break;
-								case "Double": Write((double)onj); break;
-								default: throw new Exception(prop.Name+" No Writer defined for List<ValueType>: "+onj.GetType().Name );
+								case "Double": Write((double)item); break;
+								default: throw new Exception(prop.Name+" No Writer defined for List<ValueType>: "+item.GetType().Name );
 							}
 						}	else
-							if ( onj is String )
-								Write( onj as String );
+							if ( item is String )
+								Write( item as String );
 							else
-							if ( onj is byte[] )
-								WriteLengthPrefixedBytes( onj as byte[] );
+							if ( item is byte[] )
+								WriteLengthPrefixedBytes( item as byte[] );
 							else {	// must be an object
-								WriteClassField( null, onj );
+								WriteClassField( null, item );
 							}
 					}
 				}
@@ -251,10 +251,10 @@ namespace GarneVel
 					return;
 			} else 
 			if ( value is IRawSerializable ) {
-				Byte[] tabByte = (value as IRawSerializable).ToBytes();
-				WriteCount(tabByte.Length);
-				if ( tabByte.Length > 0 )
-					Write( tabByte );
+				Byte[] rawBytes = (value as IRawSerializable).ToBytes();
+				WriteCount(rawBytes.Length);
+				if ( rawBytes.Length > 0 )
+					Write( rawBytes );
 			} else
 			{
 				Byte[] bytes = ObjectSerializer.Serialize(value, false);
@@ -266,137 +266,137 @@ namespace GarneVel
 
 		private void WriteIntArray(PropertyDescriptor prop, Object value)
 		{
-			int[] xxx = (value as int[]);
+			int[] array = (value as int[]);
 			// A null array writes nothing. An empty one still writes the tag and a count of 0,
 			// unlike scalar fields, whose default is skipped.
 			if (value == null) return;
 			if (prop != null) Write(prop.Order);
 			// Elements use 7-bit encoding: 300 takes two bytes (0xAC 0x02), while any negative
 			// value takes five.
-			WriteCount( xxx.Length );
-			for ( int i=0; i<xxx.Length; i++ )
-				WriteCount(xxx[i]);
+			WriteCount( array.Length );
+			for ( int i=0; i<array.Length; i++ )
+				WriteCount(array[i]);
 		}
 
 		private void WriteStringArray(PropertyDescriptor prop, Object value)
 		{
-			String[] yyy = (value as String[]);
+			String[] array = (value as String[]);
 			if (value == null) return;
 			if (prop != null) Write(prop.Order);
-			WriteCount( yyy.Length );
-			for ( int i=0; i<yyy.Length; i++ )
-				Write(yyy[i]);
+			WriteCount( array.Length );
+			for ( int i=0; i<array.Length; i++ )
+				Write(array[i]);
 		}
 
 		private void WriteCharArray(PropertyDescriptor prop, Object value)
 		{
-			char[] zzz = (value as char[]);
+			char[] array = (value as char[]);
 			if (value == null) return;
 			if (prop != null) Write(prop.Order);
-			WriteCount( zzz.Length );
-			if (  zzz.Length > 0 )
-				Write(zzz);
+			WriteCount( array.Length );
+			if (  array.Length > 0 )
+				Write(array);
 		}
 
 		private void WriteByteArray(PropertyDescriptor prop, Object value)
 		{
-			byte[] bbb = (value as byte[]);
+			byte[] array = (value as byte[]);
 			if (value == null) return;
 			if (prop != null) Write(prop.Order);
-			WriteCount( bbb.Length );
-			if ( bbb.Length > 0 )
-				Write(bbb);
+			WriteCount( array.Length );
+			if ( array.Length > 0 )
+				Write(array);
 		}
 
 		private void WriteUShortField(PropertyDescriptor prop, Object value)
 		{
-			UInt16 yU = (UInt16) value;
+			UInt16 number = (UInt16) value;
 			// Zero is the default and is skipped, so a reader must treat an absent tag as zero.
 			// The other scalar writers follow the same rule.
-			if (yU != 0)
+			if (number != 0)
 			{
 				if (prop != null) Write(prop.Order);
-				Write(yU);
+				Write(number);
 			}
 		}
 
 		private void WriteULongField(PropertyDescriptor prop, Object value)
 		{
-			UInt64 yU = (UInt64) value;
-			if (yU != 0)
+			UInt64 number = (UInt64) value;
+			if (number != 0)
 			{
 				if (prop != null) Write(prop.Order);
-				Write(yU);
+				Write(number);
 			}
 		}
 
 		private void WriteUIntField(PropertyDescriptor prop, Object value)
 		{
-			UInt32 yU = (UInt32) value;
-			if (yU != 0)
+			UInt32 number = (UInt32) value;
+			if (number != 0)
 			{
 				if (prop != null) Write(prop.Order);
-				Write(yU);
+				Write(number);
 			}
 		}
 
 		private void WriteStringField(PropertyDescriptor prop, Object value)
 		{
-			String yU = (String) value;
-			if (!string.IsNullOrEmpty(yU))
+			String text = (String) value;
+			if (!string.IsNullOrEmpty(text))
 			{
 				if (prop != null) Write(prop.Order);
-				Write(yU);
+				Write(text);
 			}
 		}
 
 		private void WriteShortField(PropertyDescriptor prop, Object value)
 		{
-			Int16 yU = (Int16) value;
-			if (yU != 0)
+			Int16 number = (Int16) value;
+			if (number != 0)
 			{
 				if (prop != null) Write(prop.Order);
-				Write(yU);
+				Write(number);
 			}
 		}
 
 		private void WriteSByteField(PropertyDescriptor prop, Object value)
 		{
-			SByte yU = (SByte) value;
-			if (yU != 0)
+			SByte number = (SByte) value;
+			if (number != 0)
 			{
 				if (prop != null) Write(prop.Order);
-				Write(yU);
+				Write(number);
 			}
 		}
 
 		private void WriteLongField(PropertyDescriptor prop, Object value)
 		{
-			Int64 yU = (Int64) value;
-			if (yU != 0)
+			Int64 number = (Int64) value;
+			if (number != 0)
 			{
 				if (prop != null) Write(prop.Order);
-				Write(yU);
+				Write(number);
 			}
 		}
 
 		private void WriteIntField(PropertyDescriptor prop, Object value)
 		{
-			int yU = (int) value;
-			if (yU != 0)
+			int number = (int) value;
+			if (number != 0)
 			{
 				if (prop != null) Write(prop.Order);
-				Write(yU);
+				Write(number);
 			}
 		}
 
 		private void WriteGuidField(PropertyDescriptor prop, Object value)
 		{
-			Guid yU = (Guid) value;
-			if (yU != Guid.Empty)
+			Guid id = (Guid) value;
+			if (id != Guid.Empty)
 			{
 				if (prop != null) Write(prop.Order);
-				Write(yU.ToByteArray());
+				Write(id.ToByteArray());
 			}
 		}
 
@@ -418,79 +418,79 @@ namespace GarneVel
 
 		private void WriteDateTimeField(PropertyDescriptor prop, Object value)
 		{
-			DateTime yU = (DateTime) value;
+			DateTime date = (DateTime) value;
 			// DateTime.MinValue is the skipped default here, so the MinValue branch of
 			// WriteDateTimeValue is reached only from the diff path.
-			if (yU != DateTime.MinValue)
+			if (date != DateTime.MinValue)
 			{
 				if (prop != null) Write(prop.Order);
-				WriteDateTimeValue(yU);
+				WriteDateTimeValue(date);
 			}
 		}
 
 		private void WriteFloatField(PropertyDescriptor prop, Object value)
 		{
-			float yU = (float) value;
-			if (yU != 0f)
+			float number = (float) value;
+			if (number != 0f)
 			{
 				if (prop != null) Write(prop.Order);
 				// Widening float to double is exact, so a float round-trips without loss.
-				double asDouble = Convert.ToDouble(yU);
+				double asDouble = Convert.ToDouble(number);
 				Write(asDouble);
 			}
 		}
 
 		private void WriteDoubleField(PropertyDescriptor prop, Object value)
 		{
-			double yU = (double) value;
-			if (yU != 0d)
+			double number = (double) value;
+			if (number != 0d)
 			{
 				if (prop != null) Write(prop.Order);
-				Write(yU);
+				Write(number);
 			}
 		}
 
 		private void WriteDecimalField(PropertyDescriptor prop, Object value)
 		{
-			decimal yU = (decimal) value;
-			if (yU != 0m)
+			decimal number = (decimal) value;
+			if (number != 0m)
 			{
 				if (prop != null) Write(prop.Order);
-				double asDouble = Convert.ToDouble(yU);
+				double asDouble = Convert.ToDouble(number);
 				Write(asDouble);
 			}
 		}
 
 		private void WriteCharField(PropertyDescriptor prop, Object value)
 		{
-			char yU = (char) value;
+			char character = (char) value;
 			// For char the skipped default is a space, not '\0', so '\0' is written and ' ' is
 			// left out.
-			if (yU != ' ')
+			if (character != ' ')
 			{
 				if (prop != null) Write(prop.Order);
-				Write(yU);
+				Write(character);
 			}
 		}
 
 		private void WriteByteField(PropertyDescriptor prop, Object value)
 		{
-			byte yU = (byte) value;
-			if (yU != 0)
+			byte number = (byte) value;
+			if (number != 0)
 			{
 				if (prop != null) Write(prop.Order);
-				Write(yU);
+				Write(number);
 			}
 		}
 
 		public void WriteBool(PropertyDescriptor prop, Object value)
 		{
-			bool yU = (bool) value;
+			bool flag = (bool) value;
 			// Only true is written; false is the absent default.
-			if (yU)
+			if (flag)
 			{
 				if (prop != null) Write(prop.Order);
-				Write(yU);
+				Write(flag);
 			}
 		}
 
@@ -567,13 +567,13 @@ namespace GarneVel
 
 			// When filter on Col Write
 			if ( prop.IsDeferred) {
-				bool vA = false;
+				bool isLoaded = false;
 				if ( value != null)
-					vA = (bool)value.GetType().GetProperty("HasLoadedOrAssignedValues").GetValue(value, null);
-				bool oA = false;
+					isLoaded = (bool)value.GetType().GetProperty("HasLoadedOrAssignedValues").GetValue(value, null);
+				bool wasLoaded = false;
 				if ( oldValue != null)
-					oA = (bool)oldValue.GetType().GetProperty("HasLoadedOrAssignedValues").GetValue(oldValue, null);
-				if (! vA && ! oA)
+					wasLoaded = (bool)oldValue.GetType().GetProperty("HasLoadedOrAssignedValues").GetValue(oldValue, null);
+				if (! isLoaded && ! wasLoaded)
 					return;
 			}
 
@@ -614,38 +614,38 @@ namespace GarneVel
 			// Elements whose IChangeTracked.IsSelected is true are left out of the candidates. An
 			// old element that matches only such an element is written as removed, and the
 			// selected one is never written as added.
-			foreach ( var eJ in value as ICollection )
-				if ( ! ( eJ is IChangeTracked ) ||  ! ( eJ as IChangeTracked).IsSelected )
-					remaining.Add(eJ);
+			foreach ( var item in value as ICollection )
+				if ( ! ( item is IChangeTracked ) ||  ! ( item as IChangeTracked).IsSelected )
+					remaining.Add(item);
 			// Old elements are paired with new ones by CompareTo == 0. A matched element leaves
 			// remaining, so each new element pairs at most once. Example: old [A, B], new [B, C]
 			// gives a removal for A, an addition for C and a diff for B that counts only if B
 			// changed, so nbChanged is 2 or 3.
-			foreach ( var mM in oldValue as ICollection ) {
+			foreach ( var oldItem in oldValue as ICollection ) {
 				// Every old element must implement IComparable, since its key comparison is the
 				// only matching rule.
-				if ( ! (mM  is IComparable ) )
+				if ( ! (oldItem  is IComparable ) )
 					throw new Exception(prop.Name +" can not Diff List for lack of IComparable (key)...");
 				int idx = -1;
 				for (int i = 0; i < remaining.Count; i++)
-					if ((mM as IComparable).CompareTo( remaining[i] )==0) {
+					if ((oldItem as IComparable).CompareTo( remaining[i] )==0) {
 						idx = i; break; }
 				if ( idx >= 0) {
-					object vvv = remaining[idx];
+					object match = remaining[idx];
 					remaining.RemoveAt(idx);
-					if ( DiffClass(null, ref isChanged, vvv, mM) )
+					if ( DiffClass(null, ref isChanged, match, oldItem) )
 					{
 						nbChanged++;
 					}
 				}	else
 				{
-					if ( DiffClass(null, ref isChanged, null, mM) )
+					if ( DiffClass(null, ref isChanged, null, oldItem) )
 						nbChanged++;
 				}
 			}
-			foreach ( object oPo in remaining )
+			foreach ( object added in remaining )
 				{
-				if ( DiffClass(null, ref isChanged, oPo, null) )
+				if ( DiffClass(null, ref isChanged, added, null) )
 					nbChanged++;
 				}
 			if ( nbChanged > 0 )
@@ -790,30 +790,30 @@ namespace GarneVel
 
 		private void DiffValueList(PropertyDescriptor prop, ref bool changed, object value, object oldValue)
 		{
-			IList xxxx = (value as IList);
-			IList wwww = (oldValue as IList);
+			IList values = (value as IList);
+			IList oldValues = (oldValue as IList);
 			if (value == null && oldValue == null)
 				return;
 			// The || chain short-circuits, so Count and ListDiffers are only reached when both
 			// lists are present. A count of -1 marks a null list and 0 an empty one, so a reader
 			// can tell them apart.
 			if ( value == null && oldValue != null || value != null && oldValue == null
-					|| xxxx.Count != wwww.Count || ListDiffers(xxxx, wwww) ) {
+					|| values.Count != oldValues.Count || ListDiffers(values, oldValues) ) {
 				if (prop != null)
 					Write(prop.Order);
 				if (oldValue == null) 	{	// empty = DELETE all
 					WriteCount(-1);
 				}	else {
-					WriteCount(wwww.Count );
-					if ( wwww.Count > 0 )
-						WriteListField( null, wwww );
+					WriteCount(oldValues.Count );
+					if ( oldValues.Count > 0 )
+						WriteListField( null, oldValues );
 				}
 				if (value == null) 	{	// empty = DELETE all
 					WriteCount(-1);
 				}	else {
-					WriteCount(xxxx.Count );
-					if ( xxxx.Count > 0 )
-						WriteListField( null, xxxx );
+					WriteCount(values.Count );
+					if ( values.Count > 0 )
+						WriteListField( null, values );
 				}
 				changed = true;
 			}
