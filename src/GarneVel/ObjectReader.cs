@@ -42,23 +42,23 @@ namespace GarneVel
                 Read(StreamUtils.ReadFully(stream, 4096), classDescriptor, target, ignoreTracking);
                 return;
             }
-            ObjectReader rf = new ObjectReader(stream);
-            rf.IgnoreTracking = ignoreTracking;
+            ObjectReader reader = new ObjectReader(stream);
+            reader.IgnoreTracking = ignoreTracking;
 
             // The derived-class pass comes first. It stops at the first Order its own sorted list
             // cannot reach, and it leaves that byte unread so the base-class pass can start from
             // it.
-            rf.ReadProperties(classDescriptor.Properties, target);
+            reader.ReadProperties(classDescriptor.Properties, target);
             if (classDescriptor.BaseClass != null)
             {
-                rf.ReadProperties(classDescriptor.BaseClass.Properties, target);
+                reader.ReadProperties(classDescriptor.BaseClass.Properties, target);
             }
 
             // ParamSets is only applied after every field has been set, so the parameter sets see
             // the final state of the target.
-            if (rf.ParamSets != null)
+            if (reader.ParamSets != null)
             {
-                ParameterSet.Apply("SQParams Create ", rf.BaseStream, rf.ParamSets, target);
+                ParameterSet.Apply("SQParams Create ", reader.BaseStream, reader.ParamSets, target);
             }
 
         }
@@ -154,13 +154,13 @@ namespace GarneVel
         /// </summary>
         public byte[] ReadByteArray()
         {
-            int l = this.ReadInt32();
+            int length = this.ReadInt32();
 
-            if (l < 0)
+            if (length < 0)
             {
                 return null;
             }
-            return this.ReadBytes(l);
+            return this.ReadBytes(length);
         }
 
         /// <summary>
@@ -617,9 +617,9 @@ namespace GarneVel
         /// </summary>
         private object ReadNullable()
         {
-            SQDataTypeEnum v = (SQDataTypeEnum) ReadByte();
+            SQDataTypeEnum tag = (SQDataTypeEnum) ReadByte();
 
-            switch (v)
+            switch (tag)
             {
                 case SQDataTypeEnum.None:
                     return null;
@@ -653,7 +653,7 @@ namespace GarneVel
                 case SQDataTypeEnum.TBoolean:
                     return (bool?) ReadBoolean();
                 default:
-                    throw new Exception("There is no Nullable Reader defined for type: " + v.ToString());
+                    throw new Exception("There is no Nullable Reader defined for type: " + tag.ToString());
             }
         }
 
@@ -729,8 +729,8 @@ namespace GarneVel
                                 // The original bytes must be consumed even when the field is not
                                 // compared further, so that the following new-value block starts
                                 // at the right position.
-                                var tt = ReadBytes(l);
-                                if (currentValue == null || ((byte[]) currentValue).Length != tt.Length || ArrayComparer.ArrayDiffers((byte[]) currentValue, tt))
+                                var original = ReadBytes(l);
+                                if (currentValue == null || ((byte[]) currentValue).Length != original.Length || ArrayComparer.ArrayDiffers((byte[]) currentValue, original))
                                 {
                                     mismatch = MismatchMessage(property);
                                 }
@@ -769,8 +769,8 @@ namespace GarneVel
                             }
                             else
                             {
-                                var tt = ReadChars(l);
-                                if (currentValue == null || ((char[]) currentValue).Length != tt.Length || ArrayComparer.ArrayDiffers((char[]) currentValue, tt))
+                                var original = ReadChars(l);
+                                if (currentValue == null || ((char[]) currentValue).Length != original.Length || ArrayComparer.ArrayDiffers((char[]) currentValue, original))
                                 {
                                     mismatch = MismatchMessage(property);
                                 }
@@ -809,8 +809,8 @@ namespace GarneVel
                             }
                             else
                             {
-                                var tt = ReadIntArray(l);
-                                if (currentValue == null || ((int[]) currentValue).Length != tt.Length || ArrayComparer.ArrayDiffers((int[]) currentValue, tt))
+                                var original = ReadIntArray(l);
+                                if (currentValue == null || ((int[]) currentValue).Length != original.Length || ArrayComparer.ArrayDiffers((int[]) currentValue, original))
                                 {
                                     mismatch = MismatchMessage(property);
                                 }
@@ -1069,10 +1069,10 @@ namespace GarneVel
                                     // comparison are discarded.
                                     mismatch = FormatMessage("[Value mismatch] The data group " + property.Name + " was removed before you saved (verify and redo).");
 
-                                    string dummV = "";
+                                    string ignored = "";
 
                                     var created = property.Create();
-                                    (created as ILoadable).GetClassDescriptor().CompareObject(this, created, ref dummV);
+                                    (created as ILoadable).GetClassDescriptor().CompareObject(this, created, ref ignored);
                                 }
                                 else
                                 {
@@ -1111,8 +1111,8 @@ namespace GarneVel
                                     }
                                     else
                                     {
-                                        var tt = ReadList(property, IgnoreTracking) as System.Collections.IList;
-                                        if (currentValue == null || (currentValue as System.Collections.IList).Count != tt.Count || ArrayComparer.ListDiffers((currentValue as System.Collections.IList), tt))
+                                        var original = ReadList(property, IgnoreTracking) as System.Collections.IList;
+                                        if (currentValue == null || (currentValue as System.Collections.IList).Count != original.Count || ArrayComparer.ListDiffers((currentValue as System.Collections.IList), original))
                                         {
                                             mismatch = MismatchMessage(property);
                                         }
@@ -1185,11 +1185,11 @@ namespace GarneVel
                                     {
                                         InsertIntoContext(property, newValue as System.Collections.IList);
 
-                                        foreach (var dl in newValue as System.Collections.IList)
+                                        foreach (var element in newValue as System.Collections.IList)
                                         {
-                                            if (dl is EntityBase)
+                                            if (element is EntityBase)
                                             {
-                                                (dl as EntityBase).IsUpdated = true;
+                                                (element as EntityBase).IsUpdated = true;
                                             }
                                         }
                                     }
@@ -1424,8 +1424,8 @@ namespace GarneVel
                 {
                     var table = contextProperty.GetValue(dataContext, null);
 
-                    var q = table.GetType().GetMethod(insertMethodName);
-                    q.Invoke(table, new object[] { value });
+                    var method = table.GetType().GetMethod(insertMethodName);
+                    method.Invoke(table, new object[] { value });
                 }
             }
         }
@@ -1439,11 +1439,11 @@ namespace GarneVel
                 {
                     var table = contextProperty.GetValue(dataContext, null);
 
-                    var q = table.GetType().GetMethod(insertMethodName);
+                    var method = table.GetType().GetMethod(insertMethodName);
 
-                    foreach (var n in values)
+                    foreach (var item in values)
                     {
-                        q.Invoke(table, new object[] { n });
+                        method.Invoke(table, new object[] { item });
                     }
                 }
             }
@@ -1458,26 +1458,26 @@ namespace GarneVel
                 if (contextProperty != null)
                 {
                     var table = contextProperty.GetValue(dataContext, null);
-                    var q = table.GetType().GetMethod(removeMethodName);
+                    var method = table.GetType().GetMethod(removeMethodName);
                     // For DbContext, the items are copied first, so the loop does not enumerate a
                     // collection that Remove could change.
                     if (isDbContext)
                     {
                         var copy = new List<object>();
-                        foreach (var q2 in items)
+                        foreach (var item in items)
                         {
-                            copy.Add(q2);
+                            copy.Add(item);
                         }
-                        foreach (var n in copy)
+                        foreach (var item in copy)
                         {
-                            q.Invoke(table, new object[] { n });
+                            method.Invoke(table, new object[] { item });
                         }
                     }
                     else
                     {
-                        foreach (var n in items)
+                        foreach (var item in items)
                         {
-                            q.Invoke(table, new object[] { n });
+                            method.Invoke(table, new object[] { item });
                         }
                     }
 
@@ -1493,9 +1493,9 @@ namespace GarneVel
                 if (contextProperty != null)
                 {
                     var table = contextProperty.GetValue(dataContext, null);
-                    var q = table.GetType().GetMethod(removeMethodName);
+                    var method = table.GetType().GetMethod(removeMethodName);
 
-                    q.Invoke(table, new object[] { item });
+                    method.Invoke(table, new object[] { item });
 
                 }
             }
