@@ -23,7 +23,7 @@ namespace GarneVel
 
 		public ArrayComparer(Stream ms) : base(ms) {}
 
-		public List<ParameterSet> _OldPos;
+		public List<ParameterSet> ParamSets;
 
 
 		/// <summary>
@@ -35,7 +35,7 @@ namespace GarneVel
 			Write7BitEncodedInt(value);
 		}
 
-		public List<ParameterSet> ResolvedReferences { get { return ParameterSet.GetList( BaseStream, _OldPos ); } }
+		public List<ParameterSet> ResolvedReferences { get { return ParameterSet.GetList( BaseStream, ParamSets ); } }
 		public int StreamPosition { get { return (int) BaseStream.Position; } }
 
 
