@@ -161,8 +161,7 @@ namespace GarneVel
 					Write((byte)4);
 					// Decimal is narrowed to double, so digits beyond double precision are
 					// rounded; 12345678901234567890.5m loses its fraction.
-					double asDouble = Convert.ToDouble((decimal)value);
-					Write(asDouble);
+					Write(Convert.ToDouble((decimal)value));
 					break;
 				case "Double":
 					Write((byte)5);
@@ -214,8 +213,7 @@ namespace GarneVel
 								case "UInt32": Write((UInt32)item); break;
 								case "Int64": Write((Int64)item); break;
 								case "UInt64": Write((UInt64)item); break;
-								case "Decimal": double decimalAsDouble = Convert.ToDouble((decimal)item);
-										Write(decimalAsDouble);break;
+								case "Decimal": Write(Convert.ToDouble((decimal)item)); break;
 								case "Double": Write((double)item); break;
 								default: throw new Exception(prop.Name+" No Writer defined for List<ValueType>: "+item.GetType().Name );
 							}
@@ -244,9 +242,7 @@ namespace GarneVel
 			if (prop != null) Write(prop.Order);
 
 			if (value is ICustomSerializable) {
-				long oldPos = BaseStream.Position;
 				(value as ICustomSerializable).Serialize(this);
-				oldPos = BaseStream.Position - oldPos;
 				if ( SelfWritten )
 					return;
 			} else 
@@ -435,8 +431,7 @@ namespace GarneVel
 			{
 				if (prop != null) Write(prop.Order);
 				// Widening float to double is exact, so a float round-trips without loss.
-				double asDouble = Convert.ToDouble(number);
-				Write(asDouble);
+				Write(Convert.ToDouble(number));
 			}
 		}
 
@@ -456,8 +451,7 @@ namespace GarneVel
 			if (number != 0m)
 			{
 				if (prop != null) Write(prop.Order);
-				double asDouble = Convert.ToDouble(number);
-				Write(asDouble);
+				Write(Convert.ToDouble(number));
 			}
 		}
 
@@ -500,8 +494,6 @@ namespace GarneVel
 		public bool DiffObjects(List<PropertyDescriptor> properties, object data, object original)
 		{
 			bool isChanged = false;
-			long bestPos = BaseStream.Position;
-			bool bestIsChanged = false;
 			// With no original, the full write of data stands in for the diff and counts as a
 			// change. A null data then writes nothing and returns false.
 			if (original == null)
@@ -554,8 +546,6 @@ namespace GarneVel
 								else DiffList(prop, ref isChanged, value, oldValue); break;
 					default: throw new Exception("No Writer defined for : "+prop.Name );
 				}
-				if (EnableDiffMode )
-					if ( isChanged && BaseStream.Position > bestPos ) { bestIsChanged = isChanged; bestPos = BaseStream.Position; }
 			}
 			return isChanged;
 		}
@@ -607,7 +597,7 @@ namespace GarneVel
 			// Placeholder for the count of changed elements, patched once the elements are
 			// written. It is a fixed 4-byte int rather than a 7-bit count, so it can be
 			// overwritten in place without shifting the records that follow it.
-			Write((int)0);
+			Write(0);
 			bool isChanged = false;
 			int nbChanged = 0;
 			List<object> remaining = new List<object>();
@@ -1033,10 +1023,8 @@ namespace GarneVel
 			{
 				if (prop != null)
 					Write(prop.Order);
-				double asDouble = Convert.ToDouble(oldValue);
-				Write(asDouble);
-				asDouble = Convert.ToDouble(value);
-				Write(asDouble);
+				Write(Convert.ToDouble(oldValue));
+				Write(Convert.ToDouble(value));
 				changed = true;
 			}
 		}
@@ -1059,10 +1047,8 @@ namespace GarneVel
 			{
 				if (prop != null)
 					Write(prop.Order);
-				double asDouble = Convert.ToDouble(oldValue);
-				Write(asDouble);
-				asDouble = Convert.ToDouble(value);
-				Write(asDouble);
+				Write(Convert.ToDouble(oldValue));
+				Write(Convert.ToDouble(value));
 				changed = true;
 			}
 		}
@@ -1110,7 +1096,7 @@ namespace GarneVel
 		public void WriteLengthPrefixedBytes(byte[] data)
 		{
 			if (data == null) {
-				Write((int)-1);
+				Write(-1);
 				return;
 			}
 			Write(data.Length);

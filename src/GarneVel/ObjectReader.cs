@@ -359,7 +359,7 @@ namespace GarneVel
 
                     if (DiscardChanges)
                     {
-                        (target as IChangeTracked).IsUpdated = false;
+                        tracked.IsUpdated = false;
                     }
                     else if (tracked.IsUpdated || tracked.IsNew)
                     {
@@ -444,10 +444,7 @@ namespace GarneVel
 
                 if (item is ICustomSerializable)
                 {
-                    var custom = (item as ICustomSerializable);
-
-                    CustomObjectReader customReader = new CustomObjectReader(this);
-                    custom.Deserialize(customReader);
+                    (item as ICustomSerializable).Deserialize(new CustomObjectReader(this));
 
                     items.Add(item);
                 }
@@ -505,8 +502,7 @@ namespace GarneVel
                             }
                             case "Decimal":
                             {
-                                decimal q = Convert.ToDecimal(ReadDouble());
-                                items.Add(q);
+                                items.Add(Convert.ToDecimal(ReadDouble()));
                                 break;
                             }
                             case "Double":
@@ -560,9 +556,7 @@ namespace GarneVel
 
             if (result is ICustomSerializable)
             {
-                ICustomSerializable custom = (result as ICustomSerializable);
-
-                custom.Deserialize(new CustomObjectReader(this));
+                (result as ICustomSerializable).Deserialize(new CustomObjectReader(this));
             }
             else if (result is IRawSerializable)
             {
@@ -598,9 +592,7 @@ namespace GarneVel
         {
             if (instance is ICustomSerializable)
             {
-                ICustomSerializable custom = (instance as ICustomSerializable);
-
-                custom.Deserialize(new CustomObjectReader(this));
+                (instance as ICustomSerializable).Deserialize(new CustomObjectReader(this));
             }
             else
             {
@@ -642,14 +634,11 @@ namespace GarneVel
                 case SQDataTypeEnum.TULong:
                     return (ulong?) (ReadUInt64());
                 case SQDataTypeEnum.TDecimal:
-                    double number = ReadDouble();
-                    return (decimal?) (Convert.ToDecimal(number));
+                    return (decimal?) (Convert.ToDecimal(ReadDouble()));
                 case SQDataTypeEnum.TDouble:
-                    var q = ReadDouble();
-                    return q;
+                    return ReadDouble();
                 case SQDataTypeEnum.TDateTime:
-                    var r = new DateTime(this.ReadInt64());
-                    return (DateTime?) r;
+                    return (DateTime?) new DateTime(this.ReadInt64());
                 case SQDataTypeEnum.TBoolean:
                     return (bool?) ReadBoolean();
                 default:
