@@ -122,57 +122,57 @@ namespace GarneVel
 			switch ( typeName )
 			{
 				case "Guid":
-					Write((byte)15);
+					Write((byte)SQDataTypeEnum.TGuid);
 					Write(((Guid)value).ToByteArray());
 					break;
 				case "Byte":
-					Write((byte)2);
+					Write((byte)SQDataTypeEnum.TByte);
 					Write((byte)value);
 					break;
 				case "SByte":
-					Write((byte)9);
+					Write((byte)SQDataTypeEnum.TSByte);
 					Write((sbyte)value);
 					break;
 				case "Int16":
-					Write((byte)10);
+					Write((byte)SQDataTypeEnum.TShort);
 					Write((Int16)value);
 					break;
 				case "UInt16":
-					Write((byte)14);
+					Write((byte)SQDataTypeEnum.TUShort);
 					Write((UInt16)value);
 					break;
 				case "Int32":
-					Write((byte)7);
+					Write((byte)SQDataTypeEnum.TInt);
 					Write((Int32)value);
 					break;
 				case "UInt32":
-					Write((byte)12);
+					Write((byte)SQDataTypeEnum.TUInt);
 					Write((UInt32)value);
 					break;
 				case "Int64":
-					Write((byte)8);
+					Write((byte)SQDataTypeEnum.TLong);
 					Write((Int64)value);
 					break;
 				case "UInt64":
-					Write((byte)13);
+					Write((byte)SQDataTypeEnum.TULong);
 					Write((UInt64)value);
 					break;
 				case "Decimal":
-					Write((byte)4);
+					Write((byte)SQDataTypeEnum.TDecimal);
 					// Decimal is narrowed to double, so digits beyond double precision are
 					// rounded; 12345678901234567890.5m loses its fraction.
 					Write(Convert.ToDouble((decimal)value));
 					break;
 				case "Double":
-					Write((byte)5);
+					Write((byte)SQDataTypeEnum.TDouble);
 					Write((double)value);
 					break;
 				case "DateTime":
-					Write((byte)16);
+					Write((byte)SQDataTypeEnum.TDateTime);
 					Write(((DateTime)value).Ticks);
 					break;
 				case "Boolean":
-					Write((byte)1);
+					Write((byte)SQDataTypeEnum.TBoolean);
 					Write((bool)value);
 					break;
 				default:
@@ -578,7 +578,7 @@ namespace GarneVel
 
 			if (prop != null) Write(prop.Order);
 			Write((byte)0);
-			Write((byte)52);
+			Write((byte)SQDataTypeEnum.XList);
 			WriteListField( null, value );
 			changed = true;
 			return;
@@ -593,7 +593,7 @@ namespace GarneVel
 			long oldPos = BaseStream.Position;
 			if (prop != null)
 				Write(prop.Order);
-			Write((byte)52);	// (byte)OpChange.Diff
+			Write((byte)SQDataTypeEnum.XList);
 			// Placeholder for the count of changed elements, patched once the elements are
 			// written. It is a fixed 4-byte int rather than a 7-bit count, so it can be
 			// overwritten in place without shifting the records that follow it.
@@ -669,7 +669,7 @@ namespace GarneVel
 			if ( oldValue == null )	{
 				if (prop != null) Write(prop.Order);
 				Write((byte)0);
-				Write((byte)51);
+				Write((byte)SQDataTypeEnum.XClass);
 				WriteClassField( null, value );
 				changed = true;
 				return true;
@@ -678,7 +678,7 @@ namespace GarneVel
 			// where a change record carries its second 51.
 			if ( value == null ) {
 				if (prop != null) Write(prop.Order);
-				Write((byte)51);
+				Write((byte)SQDataTypeEnum.XClass);
 				// oldValue must implement ILoadable; its descriptor supplies the key fields that
 				// identify the removed object.
 				WriteFields( (oldValue as ILoadable).GetClassDescriptor().Properties, oldValue, true );
@@ -694,11 +694,11 @@ namespace GarneVel
  			long oldPos = BaseStream.Position;
 			if (prop != null)
 				Write(prop.Order);
-			Write((byte)51);
+			Write((byte)SQDataTypeEnum.XClass);
 			WriteFields( (oldValue as ILoadable).GetClassDescriptor().Properties, oldValue, true );
 			WriteEndMarker();
 			WriteEndMarker();
-			Write((byte)51);
+			Write((byte)SQDataTypeEnum.XClass);
 			if ( (value as ILoadable).GetClassDescriptor().DiffObject( this, value, oldValue ) )
 			{
 				changed = true;
