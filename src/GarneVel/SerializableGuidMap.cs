@@ -25,13 +25,13 @@ namespace GarneVel
         /// <summary>
         /// Pairs keys and values by position; a null list or empty Values gives an empty map.
         /// </summary>
-        public static KeyedFlags<Guid> ToDictionary(SerializableGuidMap list)
+        public static KeyedFlags<Guid> ToDictionary(SerializableGuidMap map)
         {
             var res = new KeyedFlags<Guid>();
-            if (list == null || CollectionHelper.IsNullOrEmpty(list.Values))
+            if (map == null || CollectionHelper.IsNullOrEmpty(map.Values))
                 return res;
-            for (int i = 0; i < list.Values.Count; i++)
-                res[list.Keys[i]] = list.Values[i];
+            for (int i = 0; i < map.Values.Count; i++)
+                res[map.Keys[i]] = map.Values[i];
             return res;
         }
 
