@@ -9,11 +9,11 @@ namespace GarneVel
     /// JSON-friendly form of a name → Guid map: two lists paired by position (the same pattern
     /// as SoltaRia.SerializableRecordMap).
     /// </summary>
-    public class D_bhSbVYjULnUjWWfU
+    public class SerializableGuidMap
     {
-        public D_bhSbVYjULnUjWWfU() { }
+        public SerializableGuidMap() { }
 
-        public D_bhSbVYjULnUjWWfU(KeyedFlags<Guid> map)
+        public SerializableGuidMap(KeyedFlags<Guid> map)
         {
             // With a null map, Keys and Values stay null.
             if (map == null)
@@ -25,13 +25,13 @@ namespace GarneVel
         /// <summary>
         /// Pairs keys and values by position; a null list or empty Values gives an empty map.
         /// </summary>
-        public static KeyedFlags<Guid> ToDictionary(D_bhSbVYjULnUjWWfU list)
+        public static KeyedFlags<Guid> ToDictionary(SerializableGuidMap map)
         {
             var res = new KeyedFlags<Guid>();
-            if (list == null || CollectionHelper.IsNullOrEmpty(list.Values))
+            if (map == null || CollectionHelper.IsNullOrEmpty(map.Values))
                 return res;
-            for (int i = 0; i < list.Values.Count; i++)
-                res[list.Keys[i]] = list.Values[i];
+            for (int i = 0; i < map.Values.Count; i++)
+                res[map.Keys[i]] = map.Values[i];
             return res;
         }
 
