@@ -467,7 +467,7 @@ namespace GalriVan
 		internal void WriteCentralDirectoryHeader (Stream stream)
 		{
 			stream.Write (BitConverter.GetBytes (ZipConstants.CentralDirectorySignature), 0, ZipConstants.SignatureSize);
-			stream.Write (BitConverter.GetBytes (ZipConstants.Zip64VersionNeeded), 0, 2);
+			stream.Write (BitConverter.GetBytes ((short)((45))), 0, 2);
 			stream.Write (BitConverter.GetBytes (ZipConstants.VersionNeededToExtract), 0, 2);
 			stream.Write (BitConverter.GetBytes ((short)mFlags), 0, 2);
 			stream.Write (BitConverter.GetBytes ((short)mMethod), 0, 2);
