@@ -76,14 +76,14 @@ namespace SoltaRia
         public static string UnitedKingdomCodeLower = ToLowerLetter(IndustryCodes.UnitedKingdomCode, 'K');
 
         //Public fields
-        public static int IndustryBit30 = BitValue((int)30);
+        public static int IndustryBit30 = BitValue(30);
         /// <summary>
         /// Each value is a single bit, so values can be OR-combined into one int mask.
         /// </summary>
-        public static int IndustryBit29 = BitValue((int)29);
-        public static int IndustryBit23 = BitValue((int)23);
-        public static int IndustryBit22 = BitValue((int)22);
-        public static int IndustryBit21 = BitValue((int)21);
-        public static int IndustryBit20 = BitValue((int)20);
+        public static int IndustryBit29 = BitValue(29);
+        public static int IndustryBit23 = BitValue(23);
+        public static int IndustryBit22 = BitValue(22);
+        public static int IndustryBit21 = BitValue(21);
+        public static int IndustryBit20 = BitValue(20);
     }
 }

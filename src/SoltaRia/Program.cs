@@ -372,7 +372,7 @@ namespace SoltaRia
                 if (!string.IsNullOrEmpty(text))
                 {
                     bool useDefault;
-                    result = Convert.ToDouble(GalriVan.StringHelper.ParseNumber(text, out useDefault));
+                    result = GalriVan.StringHelper.ParseNumber(text, out useDefault);
                     // When the parser reports that it used its default, the result becomes 1,
                     // whatever number it returned. For example, ParseValue(-1, "") gives 0, and
                     // ParseValue(5, "abc") gives 5.
