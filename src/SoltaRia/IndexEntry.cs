@@ -142,9 +142,9 @@ namespace SoltaRia
 			SortOrder = (ushort)(index + 1);
 			// Counts above the ushort range are clamped to 65535 rather than wrapped by the cast;
 			// 70000 would otherwise become 4464.
-			if (count > 65535)
+			if (count > ushort.MaxValue)
 			{
-				Page = 65535;
+				Page = ushort.MaxValue;
 				return;
 			}
 			Page = (ushort)count;
@@ -164,9 +164,9 @@ namespace SoltaRia
 		public IndexEntry(IndexEntry entry, int count)
 			: this(entry)
 		{
-			if (count > 65535)
+			if (count > ushort.MaxValue)
 			{
-				Page = 65535;
+				Page = ushort.MaxValue;
 				return;
 			}
 			Page = (ushort)count;
@@ -187,7 +187,7 @@ namespace SoltaRia
 				}
 				// 65535 is the clamp value, shown as "(>65535)" because the real count was at
 				// least that large.
-				if (Page == 65535)
+				if (Page == ushort.MaxValue)
 				{
 					return Name + " (>" + Page + ")";
 				}
