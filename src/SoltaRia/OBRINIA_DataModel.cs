@@ -415,15 +415,15 @@ namespace SoltaRia
             // not from this result.
             RefreshBalloonStyles();
             var list = SettingsViewModel.BalloonTypeOptions.Split(new[] { '|' }).ToList<string>();
-            var text = list.FirstOrDefault((string x) => x.Equals("None"));
-            list.Remove(text);
-            var list2 = new List<string>();
-            list2.Add(text);
+            var none = list.FirstOrDefault((string x) => x.Equals("None"));
+            list.Remove(none);
+            var result = new List<string>();
+            result.Add(none);
             foreach (var item in list)
             {
-                list2.Add(item);
+                result.Add(item);
             }
-            return list2;
+            return result;
         }
 
         /// <summary>
@@ -433,34 +433,34 @@ namespace SoltaRia
         /// </summary>
         private static string BuildBalloonStyles(bool includeNone = false)
         {
-            var text = "";
+            var styles = "";
             // Enumeration order follows the file system, so the style order is not sorted.
-            var array = Directory.EnumerateFiles(PathSettings.WᖯᦛᵣᚐĂᗝ, "*.dwg");
-            foreach (var text2 in array)
+            var files = Directory.EnumerateFiles(PathSettings.WᖯᦛᵣᚐĂᗝ, "*.dwg");
+            foreach (var file in files)
             {
-                var fileNameWithoutExtension = Path.GetFileNameWithoutExtension(text2);
+                var fileNameWithoutExtension = Path.GetFileNameWithoutExtension(file);
                 if (fileNameWithoutExtension.StartsWith(BalloonPrefix))
                 {
-                    var text3 = fileNameWithoutExtension.Substring(BalloonPrefix.Length);
-                    if (!string.IsNullOrEmpty(text))
+                    var style = fileNameWithoutExtension.Substring(BalloonPrefix.Length);
+                    if (!string.IsNullOrEmpty(styles))
                     {
-                        text += "|";
+                        styles += "|";
                     }
-                    text += text3;
+                    styles += style;
                 }
             }
-            if (!string.IsNullOrEmpty(text))
+            if (!string.IsNullOrEmpty(styles))
             {
                 if (includeNone)
                 {
-                    text = "None|" + text;
+                    styles = "None|" + styles;
                 }
             }
             else
             {
-                text = SettingsViewModel.BalloonTypeOptions;
+                styles = SettingsViewModel.BalloonTypeOptions;
             }
-            return text;
+            return styles;
         }
 
         /// <summary>
@@ -522,36 +522,36 @@ namespace SoltaRia
                     }
                 }
                 // A null scale setting skips the switch but throws here.
-                var num = AppConfig.Settings.BalloonScale.IndexOf(":");
+                var colonIndex = AppConfig.Settings.BalloonScale.IndexOf(":");
                 // The colon must follow at least one character; a leading colon or no colon
                 // returns "0".
-                if (num > 0)
+                if (colonIndex > 0)
                 {
-                    var s = AppConfig.Settings.BalloonScale.Substring(0, num);
-                    var num2 = 0;
-                    if (int.TryParse(s, out num2))
+                    var ratioText = AppConfig.Settings.BalloonScale.Substring(0, colonIndex);
+                    var ratio = 0;
+                    if (int.TryParse(ratioText, out ratio))
                     {
                         // Inches and unknown unit names keep the factor 1, so "50:1" in inches
                         // gives "50".
-                        var num3 = 1f;
+                        var factor = 1f;
                         var unit = AppConfig.Settings.BalloonUnit;
                         if (unit != null)
                         {
                             switch (unit)
                             {
                                 case "mm":
-                                    num3 = 25.4f;
+                                    factor = 25.4f;
                                     break;
                                 case "cm":
-                                    num3 = 2.54f;
+                                    factor = 2.54f;
                                     break;
                                 case "m":
-                                    num3 = 0.0254f;
+                                    factor = 0.0254f;
                                     break;
                             }
                         }
-                        num3 *= num2;
-                        return num3.ToString();
+                        factor *= ratio;
+                        return factor.ToString();
                     }
                 }
                 return "0";
@@ -639,11 +639,11 @@ namespace SoltaRia
 
     public class UnitOfMeasure
     {
-        public UnitOfMeasure(string d, string s, string m)
+        public UnitOfMeasure(string code, string singular, string plural)
         {
-            Code = d;
-            Singular = s;
-            Plural = m;
+            Code = code;
+            Singular = singular;
+            Plural = plural;
         }
 
         private static List<SoltaRia.UnitOfMeasure> CreateUnits()
@@ -748,34 +748,34 @@ namespace SoltaRia
             {
                 unitName = "";
             }
-            var text = "\"";
+            var unitMark = "\"";
             // The displayed unit mark is the inch sign unless the unit is one of the metric names.
             if (unitName == "m" || unitName == "cm" || unitName == "mm")
             {
-                text = unitName;
+                unitMark = unitName;
             }
-            Unit = text;
-            foreach (var text2 in source.Split("x ".ToCharArray(), StringSplitOptions.RemoveEmptyEntries))
+            Unit = unitMark;
+            foreach (var token in source.Split("x ".ToCharArray(), StringSplitOptions.RemoveEmptyEntries))
             {
-                var text3 = text2.Trim();
-                var text4 = "";
+                var trimmed = token.Trim();
+                var value = "";
                 // Drops the two-character suffix; a token of two or fewer characters leaves the
                 // value empty.
-                if (text3.Length > 2)
+                if (trimmed.Length > 2)
                 {
-                    text4 = text3.Substring(0, text3.Length - 2).Trim();
+                    value = trimmed.Substring(0, trimmed.Length - 2).Trim();
                 }
-                if (text3.EndsWith("\"W"))
+                if (trimmed.EndsWith("\"W"))
                 {
-                    Width = text4;
+                    Width = value;
                 }
-                if (text3.EndsWith("\"D"))
+                if (trimmed.EndsWith("\"D"))
                 {
-                    Depth = text4;
+                    Depth = value;
                 }
-                if (text3.EndsWith("\"H"))
+                if (trimmed.EndsWith("\"H"))
                 {
-                    Height = text4;
+                    Height = value;
                 }
             }
             // Formatting runs after all tokens are read, so dimensions left empty stay empty.
@@ -791,26 +791,26 @@ namespace SoltaRia
         /// </summary>
         public static string FormatDimension(string dimension, string unitName)
         {
-            var num = 0.0;
-            if (double.TryParse(dimension, out num) && unitName != ".1234")
+            var inches = 0.0;
+            if (double.TryParse(dimension, out inches) && unitName != ".1234")
             {
                 if (unitName != null)
                 {
                     switch (unitName)
                     {
                         case "1/16":
-                            return ToFraction(num, 16.0);
+                            return ToFraction(inches, 16.0);
                         case "mm":
-                            return (num * 25.4).ToString("F0");
+                            return (inches * 25.4).ToString("F0");
                         case "cm":
-                            return (num * 2.54).ToString("F0");
+                            return (inches * 2.54).ToString("F0");
                         case "m":
                             // Rounding to whole metres with "F0" turns most inch values into "0",
                             // e.g. 36 inches gives 0.9144 m, printed as "1".
-                            return (num * 0.0254).ToString("F0");
+                            return (inches * 0.0254).ToString("F0");
                     }
                 }
-                return ToFraction(num, 8.0);
+                return ToFraction(inches, 8.0);
             }
             // Text without a decimal point, including the empty string, is returned as given.
             if (dimension.IndexOf(".") < 0)
@@ -842,38 +842,38 @@ namespace SoltaRia
         /// </summary>
         private static string ToFraction(double value, double denominator)
         {
-            var num = value % 1.0;
-            var num2 = value - num;
-            var num3 = 1.0 / denominator;
-            var num4 = 0;
+            var remainder = value % 1.0;
+            var whole = value - remainder;
+            var step = 1.0 / denominator;
+            var steps = 0;
             // A step is taken only while the remainder is more than half a step, so an exact half
             // rounds down: 0.0625 with denominator 8 gives 0, not 1/8.
-            while (num > num3 / 2.0)
+            while (remainder > step / 2.0)
             {
-                num -= num3;
-                num4++;
+                remainder -= step;
+                steps++;
             }
             // A remainder near 1 can round up to a full unit, e.g. 2.97 with denominator 8 gives
             // 8/8 and returns "3" instead of "2 8/8".
-            if (num4 == denominator)
+            if (steps == denominator)
             {
-                num2 += 1.0;
-                return num2.ToString("F0");
+                whole += 1.0;
+                return whole.ToString("F0");
             }
-            if (num4 != 0)
+            if (steps != 0)
             {
                 // Halves both terms while both are even, so 4/16 becomes 1/4 and 6/8 becomes 3/4;
                 // odd counts such as 3/16 stay unchanged.
-                while (denominator % 2.0 == 0.0 && num4 % 2 == 0)
+                while (denominator % 2.0 == 0.0 && steps % 2 == 0)
                 {
                     denominator /= 2.0;
-                    num4 /= 2;
+                    steps /= 2;
                 }
                 // The whole part is formatted with "F0"; for negative values the remainder from %
                 // is negative, so no step is taken and the fraction is dropped.
-                return num2.ToString("F0") + " " + num4 + "/" + denominator;
+                return whole.ToString("F0") + " " + steps + "/" + denominator;
             }
-            return num2.ToString("F0");
+            return whole.ToString("F0");
         }
     }
 
@@ -956,12 +956,12 @@ namespace SoltaRia
         {
             get
             {
-                var a = Configuration;
-                if (a == null)
+                var configuration = Configuration;
+                if (configuration == null)
                 {
                     return false;
                 }
-                return a.HasConfig;
+                return configuration.HasConfig;
             }
         }
 
@@ -998,21 +998,21 @@ namespace SoltaRia
         /// </summary>
         public static System.Windows.Rect GetBounds(System.Windows.Controls.Canvas canvasElement)
         {
-            var empty = System.Windows.Rect.Empty;
+            var bounds = System.Windows.Rect.Empty;
             foreach (System.Windows.UIElement uiElement in canvasElement.Children)
             {
                 if (uiElement is System.Windows.Shapes.Path)
                 {
                     var path = uiElement as System.Windows.Shapes.Path;
-                    if (empty.IsEmpty)
+                    if (bounds.IsEmpty)
                     {
                         // Rect is a value type, so the first bounds are copied in rather than
                         // unioned into the empty rect.
-                        empty = path.Data.Bounds;
+                        bounds = path.Data.Bounds;
                     }
                     else
                     {
-                        empty.Union(path.Data.Bounds);
+                        bounds.Union(path.Data.Bounds);
                     }
                 }
                 else
@@ -1022,24 +1022,24 @@ namespace SoltaRia
                         continue;
                     }
 
-                    var canvas = GetBounds(uiElement as System.Windows.Controls.Canvas);
-                    if (canvas.IsEmpty)
+                    var childBounds = GetBounds(uiElement as System.Windows.Controls.Canvas);
+                    if (childBounds.IsEmpty)
                     {
                         continue;
                     }
 
-                    if (empty.IsEmpty)
+                    if (bounds.IsEmpty)
                     {
-                        empty = canvas;
+                        bounds = childBounds;
                     }
                     else
                     {
-                        empty.Union(canvas);
+                        bounds.Union(childBounds);
                     }
                 }
 
             }
-            return empty;
+            return bounds;
         }
         private EnumSymbolType _kind;
 
