@@ -217,9 +217,9 @@ namespace SoltaRia
         public int Quantity;
     }
 
-    public class NamedItem2 : IComparable<NamedItem2>
+    public class ComparableName : IComparable<ComparableName>
     {
-        public NamedItem2(string name)
+        public ComparableName(string name)
         {
             this.Name = name;
         }
@@ -230,7 +230,7 @@ namespace SoltaRia
             set { _name = value; }
         }
 
-        int IComparable<NamedItem2>.CompareTo(NamedItem2 other)
+        int IComparable<ComparableName>.CompareTo(ComparableName other)
         {
             // Throws when this item's Name is null; a null other Name sorts first.
             return Name.CompareTo(other.Name);
@@ -720,7 +720,7 @@ namespace SoltaRia
         public string Title { get; set; }
     }
 
-    public class Dimensions2
+    public class Dimensions
     {
         public string Source;
 
@@ -732,7 +732,7 @@ namespace SoltaRia
 
         public string Unit = "\"";
 
-        public Dimensions2()
+        public Dimensions()
         {
         }
 
@@ -741,7 +741,7 @@ namespace SoltaRia
         /// "\"H", e.g. "24\"W x 30\"D" sets Width "24" and Depth "30". A token that repeats a
         /// letter overwrites the earlier value. A null source throws.
         /// </summary>
-        public Dimensions2(string source, string unitName = "")
+        public Dimensions(string source, string unitName = "")
         {
             Source = source;
             if (unitName == null)
@@ -1059,7 +1059,7 @@ namespace SoltaRia
 
         public bool IsShared;
 
-        public Dimensions2 Dimensions;
+        public Dimensions Dimensions;
 
         public ReportDefinition Group;
 
