@@ -54,7 +54,7 @@ namespace SoltaRia
         public GalriVan.AccessOptions Access;
 
         /// <summary>
-        /// コンストラクタ
+        /// Constructor
         /// </summary>
         public PackageRecord()
         {
@@ -104,7 +104,7 @@ namespace SoltaRia
         }
 
         /// <summary>
-        /// コンストラクタ
+        /// Constructor
         /// </summary>
         public PackageRecord(Guid id, int version, bool applyAccess, bool fullAccess)
         {
@@ -181,14 +181,14 @@ namespace SoltaRia
         public Guid Id;
 
         /// <summary>
-        /// コンストラクタ
+        /// Constructor
         /// </summary>
         public SortableRecord()
         {
         }
 
         /// <summary>
-        /// コンストラクタ
+        /// Constructor
         /// </summary>
         public SortableRecord(Guid id, short rank, string label)
         {
@@ -571,7 +571,7 @@ namespace SoltaRia
         }
 
         /// <summary>
-        /// コンストラクタ
+        /// Constructor
         /// </summary>
         public GroupRecord(Guid id, int version, byte[] hash)
         {
