@@ -58,13 +58,13 @@ namespace SoltaRia
         /// <summary>
         /// Requires the same type, an ordinal-equal Name and the same Id.
         /// </summary>
-        public override bool Equals(object p)
+        public override bool Equals(object obj)
         {
-            ExactKeyItem a
-                = p as ExactKeyItem;
-            if (a != null && a.Name.Equals(Name))
+            ExactKeyItem other
+                = obj as ExactKeyItem;
+            if (other != null && other.Name.Equals(Name))
             {
-                return a.Id.Equals(Id);
+                return other.Id.Equals(Id);
             }
             return false;
         }

@@ -55,13 +55,13 @@ namespace SoltaRia
             IsPrimary = isPrimary;
         }
 
-        public override bool Equals(object p)
+        public override bool Equals(object obj)
         {
-            ExactKeyListItem a
-                = p as ExactKeyListItem;
-            if (a != null && a.Name.Equals(Name))
+            ExactKeyListItem other
+                = obj as ExactKeyListItem;
+            if (other != null && other.Name.Equals(Name))
             {
-                return a.Id.Equals(Id);
+                return other.Id.Equals(Id);
             }
             return false;
         }

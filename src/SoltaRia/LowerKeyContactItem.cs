@@ -55,21 +55,21 @@ namespace SoltaRia
             IsPrimary = isPrimary;
         }
 
-        public override bool Equals(object p)
+        public override bool Equals(object obj)
         {
-            LowerKeyContactItem a
-                = p as LowerKeyContactItem;
-            if (a == null)
+            LowerKeyContactItem other
+                = obj as LowerKeyContactItem;
+            if (other == null)
             {
                 return false;
             }
 
-            if (!a.Name.Equals(Name))
+            if (!other.Name.Equals(Name))
             {
                 return false;
             }
 
-            return a.Id.Equals(Id);
+            return other.Id.Equals(Id);
         }
 
         public TplIconEnum Icon { get => TplIconEnum.None; set { } }

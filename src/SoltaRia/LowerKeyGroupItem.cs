@@ -57,21 +57,21 @@ namespace SoltaRia
         /// Equal only to another LowerKeyGroupItem with an ordinal-equal Name and the same Id. Case
         /// matters here even though the index is lower-cased.
         /// </summary>
-        public override bool Equals(object p)
+        public override bool Equals(object obj)
         {
-            LowerKeyGroupItem a
-                = p as LowerKeyGroupItem;
-            if (a == null)
+            LowerKeyGroupItem other
+                = obj as LowerKeyGroupItem;
+            if (other == null)
             {
                 return false;
             }
 
-            if (!a.Name.Equals(Name))
+            if (!other.Name.Equals(Name))
             {
                 return false;
             }
 
-            return a.Id.Equals(Id);
+            return other.Id.Equals(Id);
         }
 
         public TplIconEnum Icon { get => TplIconEnum.None; set { } }

@@ -54,13 +54,13 @@ namespace SoltaRia
             IsPrimary = isPrimary;
         }
 
-        public override bool Equals(object p)
+        public override bool Equals(object obj)
         {
-            LowerKeyListItem a
-                = p as LowerKeyListItem;
-            if (a != null && a.Name.Equals(Name))
+            LowerKeyListItem other
+                = obj as LowerKeyListItem;
+            if (other != null && other.Name.Equals(Name))
             {
-                return a.Id.Equals(Id);
+                return other.Id.Equals(Id);
             }
             return false;
         }
