@@ -275,8 +275,8 @@ namespace SoltaRia
         {
             get
             {
-                var aFinalList = new GalriVan.KeyedFlags<bool>();
-                var aTemp = new List<CategoryItem>();
+                var aStoredNames = new GalriVan.KeyedFlags<bool>();
+                var aCategories = new List<CategoryItem>();
                 if (!GalriVan.CollectionHelper.IsNullOrEmpty<CategoryItem>(Categories))
                 {
                     foreach (var c in Categories)
@@ -287,8 +287,8 @@ namespace SoltaRia
                         {
                             // This records the names of stored categories, so a user label with
                             // the same name is not added a second time.
-                            aFinalList[c.Name] = true;
-                            aTemp.Add(c);
+                            aStoredNames[c.Name] = true;
+                            aCategories.Add(c);
                         }
                     }
                 }
@@ -301,19 +301,19 @@ namespace SoltaRia
                         // Only keys of the form "User Category " followed by an integer are used.
                         // The length of that prefix is 14, hence Substring(14). A label that is
                         // empty, or that repeats the name of a stored category, is skipped.
-                        if (category.Key.StartsWith("User Category ") && Int32.TryParse(category.Key.Substring(14), out aCatIndex) && !GalriVan.StringHelper.IsNullOrEmpty(category.Value) && !aFinalList.ContainsKey(category.Value))
+                        if (category.Key.StartsWith("User Category ") && Int32.TryParse(category.Key.Substring(14), out aCatIndex) && !GalriVan.StringHelper.IsNullOrEmpty(category.Value) && !aStoredNames.ContainsKey(category.Value))
                         {
                             var aCat = new CategoryItem(this);
                             aCat.Name = category.Value;
                             aCat.IsUserDefined = true;
-                            aTemp.Add(aCat);
+                            aCategories.Add(aCat);
                         }
                     }
                 }
 
                 // The result is a new list on every read, and user-defined items are newly created
                 // each time. Changes made to its elements are not kept between reads.
-                return aTemp.OrderBy(d => d.Name).ToList();
+                return aCategories.OrderBy(d => d.Name).ToList();
             }
         }
 

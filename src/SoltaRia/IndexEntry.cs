@@ -227,22 +227,22 @@ namespace SoltaRia
 			{
 				return list;
 			}
-			foreach (IndexEntry item in Children)
+			foreach (IndexEntry child in Children)
 			{
 				// Only SubCategory children are followed; other kinds end the path there.
-				if (item.Kind != EnumIndexType.SubCategory)
+				if (child.Kind != EnumIndexType.SubCategory)
 				{
 					continue;
 				}
-				foreach (string item2 in item.BuildPaths(separator))
+				foreach (string path in child.BuildPaths(separator))
 				{
 					if (Kind == EnumIndexType.Category)
 					{
-						list.Add(item2);
+						list.Add(path);
 					}
 					else
 					{
-						list.Add(Name + separator + item2);
+						list.Add(Name + separator + path);
 					}
 				}
 			}

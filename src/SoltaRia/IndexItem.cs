@@ -61,10 +61,10 @@ namespace SoltaRia
 			{
 				// BinarySearch requires items to be sorted by Id with this same comparer, or the
 				// lookup can miss or return a wrong parent.
-				int num = items.BinarySearch(new IndexItem(parentId), Comparer<IndexItem>.Create((a, b) => a.Id.CompareTo(b.Id)));
-				if (num >= 0)
+				int parentIndex = items.BinarySearch(new IndexItem(parentId), Comparer<IndexItem>.Create((a, b) => a.Id.CompareTo(b.Id)));
+				if (parentIndex >= 0)
 				{
-					ParentNumber = items[num].Number;
+					ParentNumber = items[parentIndex].Number;
 				}
 			}
 			if (options != null && kind != default(EnumIndexType) && kind != EnumIndexType.Property && kind != EnumIndexType.Value)
@@ -76,13 +76,13 @@ namespace SoltaRia
 		/// <summary>
 		/// Number and ParentId are not copied; Page takes the given count without clamping.
 		/// </summary>
-		public IndexItem(IndexItem x, int count)
+		public IndexItem(IndexItem source, int count)
 		{
-			Kind = x.Kind;
-			Level = x.Level;
-			Id = x.Id;
-			Name = x.Name;
-			ParentNumber = x.ParentNumber;
+			Kind = source.Kind;
+			Level = source.Level;
+			Id = source.Id;
+			Name = source.Name;
+			ParentNumber = source.ParentNumber;
 			Page = count;
 		}
 

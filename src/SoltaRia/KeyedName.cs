@@ -62,12 +62,12 @@ namespace SoltaRia
 		{
 			// Orders by Identifier, then Name; a null Name on this instance throws when
 			// Identifiers are equal.
-			int num = Identifier.CompareTo(other.Identifier);
-			if (num == 0)
+			int result = Identifier.CompareTo(other.Identifier);
+			if (result == 0)
 			{
-				num = Name.CompareTo(other.Name);
+				result = Name.CompareTo(other.Name);
 			}
-			return num;
+			return result;
 		}
 	}
 }

@@ -207,12 +207,12 @@ namespace SoltaRia
 		int IComparable<QuoteLine>.CompareTo(QuoteLine other)
 		{
 			// Orders by Id, then Quantity.
-			int num = Id.CompareTo(other.Id);
-			if (num == 0)
+			int result = Id.CompareTo(other.Id);
+			if (result == 0)
 			{
-				num = Quantity.CompareTo(other.Quantity);
+				result = Quantity.CompareTo(other.Quantity);
 			}
-			return num;
+			return result;
 		}
 
 		[JsonIgnore]

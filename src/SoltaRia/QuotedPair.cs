@@ -27,12 +27,12 @@ namespace SoltaRia
         /// Trims, strips one pair of surrounding double quotes, then turns doubled quotes into
         /// single ones. Null becomes "". Example: "\"a \"\"b\"\"\"" gives a "b".
         /// </summary>
-        private string Unquote(string s)
+        private string Unquote(string text)
         {
-            string ss = (s??"").Trim();
-            if (ss.Length > 1 && ss.StartsWith("\"") && ss.EndsWith("\"")) 
-                ss = ss.Substring(1, ss.Length-2);
-            return ss.Replace("\"\"", "\"");
+            string result = (text??"").Trim();
+            if (result.Length > 1 && result.StartsWith("\"") && result.EndsWith("\"")) 
+                result = result.Substring(1, result.Length-2);
+            return result.Replace("\"\"", "\"");
         }
         #endregion
         #region Access

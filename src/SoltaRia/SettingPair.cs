@@ -20,13 +20,13 @@ namespace SoltaRia
         /// </summary>
         public override string ToString()
         {
-            string right = "";
-            right += Key + "=" + Value;
+            string text = "";
+            text += Key + "=" + Value;
             if (Level > -1)
             {
-                right += "=" + Level;
+                text += "=" + Level;
             }
-            return right;
+            return text;
         }
     }
 }
