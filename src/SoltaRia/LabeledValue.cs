@@ -109,13 +109,12 @@ namespace SoltaRia
                     return _tag ?? "";
                 }
 
-                string note = _note;
                 if (StringHelper.IsEmptyString(_tag))
                 {
-                    return note;
+                    return _note;
                 }
 
-                return note + " " + _tag;
+                return _note + " " + _tag;
             }
         }
 
