@@ -11,7 +11,7 @@ using TData;
 
 namespace SoltaRia
 {
-    public class CsvRecord : IComparable<SoltaRia.CsvRecord>
+    public class CsvRecord : IComparable<CsvRecord>
     {
         public CsvRecord()
         {
@@ -170,7 +170,7 @@ namespace SoltaRia
         /// <summary>
         /// Sorts by Id first and uses Rank only to order rows that share an Id.
         /// </summary>
-        int IComparable<SoltaRia.CsvRecord>.CompareTo(SoltaRia.CsvRecord other)
+        int IComparable<CsvRecord>.CompareTo(CsvRecord other)
         {
             var result = Id.CompareTo(other.Id);
             if (result == 0)
@@ -299,7 +299,7 @@ namespace SoltaRia
         }
 
         [ColumnOrder(Order = 4)]
-        public List<SoltaRia.CatalogNode> Children
+        public List<CatalogNode> Children
         {
             get { return _children; }
             set { _children = value; }
@@ -324,7 +324,7 @@ namespace SoltaRia
 
         private bool _isEnabled;
 
-        private List<SoltaRia.CatalogNode> _children;
+        private List<CatalogNode> _children;
 
         private EnumIndexType _indexType;
     }
@@ -646,27 +646,27 @@ namespace SoltaRia
             Plural = plural;
         }
 
-        private static List<SoltaRia.UnitOfMeasure> CreateUnits()
+        private static List<UnitOfMeasure> CreateUnits()
         {
-            return new List<SoltaRia.UnitOfMeasure>
+            return new List<UnitOfMeasure>
             {
-                new SoltaRia.UnitOfMeasure("cs", "Case", "Cases"),
-                new SoltaRia.UnitOfMeasure("dz", "Dozen", "Dozens"),
-                new SoltaRia.UnitOfMeasure("ea", "Each", "Pieces"),
-                new SoltaRia.UnitOfMeasure("lt", "Lot", "Lots"),
-                new SoltaRia.UnitOfMeasure("oz", "Ounce", "Ounces"),
-                new SoltaRia.UnitOfMeasure("pr", "Pair", "Pairs"),
-                new SoltaRia.UnitOfMeasure("lb", "Pound", "Pounds"),
-                new SoltaRia.UnitOfMeasure("st", "Set", "Sets"),
-                new SoltaRia.UnitOfMeasure("yd", "Yard", "Yards"),
-                new SoltaRia.UnitOfMeasure("bg", "Bag", "Bags"),
-                new SoltaRia.UnitOfMeasure("ft", "Foot", "Feet"),
-                new SoltaRia.UnitOfMeasure("pk", "Pack", "Packs"),
-                new SoltaRia.UnitOfMeasure("jr", "Jar", "Jars"),
-                new SoltaRia.UnitOfMeasure("gr", "Gross", "Grosses"),
-                new SoltaRia.UnitOfMeasure("rl", "Roll", "Rolls"),
-                new SoltaRia.UnitOfMeasure("bx", "Box", "Boxes"),
-                new SoltaRia.UnitOfMeasure("m", "1,000", "1,000's")
+                new UnitOfMeasure("cs", "Case", "Cases"),
+                new UnitOfMeasure("dz", "Dozen", "Dozens"),
+                new UnitOfMeasure("ea", "Each", "Pieces"),
+                new UnitOfMeasure("lt", "Lot", "Lots"),
+                new UnitOfMeasure("oz", "Ounce", "Ounces"),
+                new UnitOfMeasure("pr", "Pair", "Pairs"),
+                new UnitOfMeasure("lb", "Pound", "Pounds"),
+                new UnitOfMeasure("st", "Set", "Sets"),
+                new UnitOfMeasure("yd", "Yard", "Yards"),
+                new UnitOfMeasure("bg", "Bag", "Bags"),
+                new UnitOfMeasure("ft", "Foot", "Feet"),
+                new UnitOfMeasure("pk", "Pack", "Packs"),
+                new UnitOfMeasure("jr", "Jar", "Jars"),
+                new UnitOfMeasure("gr", "Gross", "Grosses"),
+                new UnitOfMeasure("rl", "Roll", "Rolls"),
+                new UnitOfMeasure("bx", "Box", "Boxes"),
+                new UnitOfMeasure("m", "1,000", "1,000's")
             };
         }
 
@@ -679,7 +679,7 @@ namespace SoltaRia
         /// <summary>
         /// Built once when the type is first used; the list is shared and mutable.
         /// </summary>
-        public static List<SoltaRia.UnitOfMeasure> Units = CreateUnits();
+        public static List<UnitOfMeasure> Units = CreateUnits();
 
         public string Code;
 
@@ -903,7 +903,7 @@ namespace SoltaRia
         }
 
         [JsonIgnore]
-        public List<SoltaRia.RevitFamily> Families { get; set; }
+        public List<RevitFamily> Families { get; set; }
 
         [ColumnOrder(Order = 0)]
         public EnumSymbolType Kind
