@@ -142,9 +142,9 @@ namespace SoltaRia
 			SortOrder = (ushort)(index + 1);
 			// Counts above the ushort range are clamped to 65535 rather than wrapped by the cast;
 			// 70000 would otherwise become 4464.
-			if (count > 65535)
+			if (count > ushort.MaxValue)
 			{
-				Page = 65535;
+				Page = ushort.MaxValue;
 				return;
 			}
 			Page = (ushort)count;
@@ -164,9 +164,9 @@ namespace SoltaRia
 		public IndexEntry(IndexEntry entry, int count)
 			: this(entry)
 		{
-			if (count > 65535)
+			if (count > ushort.MaxValue)
 			{
-				Page = 65535;
+				Page = ushort.MaxValue;
 				return;
 			}
 			Page = (ushort)count;
@@ -187,7 +187,7 @@ namespace SoltaRia
 				}
 				// 65535 is the clamp value, shown as "(>65535)" because the real count was at
 				// least that large.
-				if (Page == 65535)
+				if (Page == ushort.MaxValue)
 				{
 					return Name + " (>" + Page + ")";
 				}
@@ -227,22 +227,22 @@ namespace SoltaRia
 			{
 				return list;
 			}
-			foreach (IndexEntry item in Children)
+			foreach (IndexEntry child in Children)
 			{
 				// Only SubCategory children are followed; other kinds end the path there.
-				if (item.Kind != EnumIndexType.SubCategory)
+				if (child.Kind != EnumIndexType.SubCategory)
 				{
 					continue;
 				}
-				foreach (string item2 in item.BuildPaths(separator))
+				foreach (string path in child.BuildPaths(separator))
 				{
 					if (Kind == EnumIndexType.Category)
 					{
-						list.Add(item2);
+						list.Add(path);
 					}
 					else
 					{
-						list.Add(Name + separator + item2);
+						list.Add(Name + separator + path);
 					}
 				}
 			}
