@@ -150,12 +150,12 @@ namespace QUANOVAN
 
         private static async Task CallWithCallbackAsync<T, TResult>(WSCalls call, T payload, Action<TResult> onResult, ConnectTo connectTo = ConnectTo.OBRINIASelfHost, Protocol protocol = Protocol.sqbinary, int timeoutMs = 0, bool sendPost = false, StringBuilder log = null)
         {
-            bool scws = false;
+            bool delivered = false;
             TResult result = default(TResult);
             try
             {
                 result = await SendWithRetryAsync<TResult>(call, payload, connectTo, protocol, timeoutMs, sendPost: sendPost, log: log);
-                scws = true;
+                delivered = true;
                 if (onResult != null && HasApplication())
                 {
                     InvokeOnApplication(() =>
@@ -166,15 +166,15 @@ namespace QUANOVAN
                 else if (onResult != null) onResult(result);
                  
             }
-            catch (Exception bx)
+            catch (Exception ex)
             {
-                ErrorReporter.ShowError("OBRINIA Server", bx, false);
+                ErrorReporter.ShowError("OBRINIA Server", ex, false);
             }
             finally
             {
                 try
                 {
-                    if (!scws)
+                    if (!delivered)
                     {
                         if (onResult != null && HasApplication())
                         {
@@ -213,7 +213,7 @@ namespace QUANOVAN
                     LogCallComplete(call, log);
                     return result;
                 }
-                catch (WebException bx)
+                catch (WebException ex)
                 {
 
                     if (log != null)
@@ -221,11 +221,11 @@ namespace QUANOVAN
                         log.AppendLine();
                         log.AppendLine("WebRequest Failed!");
                         log.AppendLine();
-                        log.AppendLine(bx.ToString());
+                        log.AppendLine(ex.ToString());
                     }
-                    if (!ShouldRetry(bx))
+                    if (!ShouldRetry(ex))
                     {
-                        throw bx;
+                        throw ex;
                     }
                 }
                 attempts++;
@@ -286,8 +286,7 @@ namespace QUANOVAN
             }
             else
             {
-                WebResponse webResponse = await Request.GetResponseAsync();
-                Response = (webResponse as HttpWebResponse);
+                Response = await Request.GetResponseAsync() as HttpWebResponse;
             }
             if (log != null)
                 log.AppendLine(GalriVan.DateFormatter.FormatTimestamp(DateTime.Now, "", "", "_") + " response " + Response.StatusCode);
@@ -306,18 +305,18 @@ namespace QUANOVAN
                     int read=0;
                     if (progressCallback != null)
                     {
-                        int cntt = 0;
+                        int contentLength = 0;
                         try
                         {
-                            cntt = (int)Response.ContentLength;
+                            contentLength = (int)Response.ContentLength;
                         }
                         catch
                         {
                         }
                         MemoryStream buffer;
-                        if (cntt > 0)
+                        if (contentLength > 0)
                         {
-                            buffer = new MemoryStream(cntt);
+                            buffer = new MemoryStream(contentLength);
                         }
                         else
                         {
@@ -325,12 +324,12 @@ namespace QUANOVAN
                         }
                         byte[] chunk = new byte[4096];
                         int received = 0;
-                        progressCallback(received, cntt);
+                        progressCallback(received, contentLength);
                         while ((read = responseStream.Read(chunk, 0, 4096)) > 0)
                         {
                             buffer.Write(chunk, 0, read);
                             received += read;
-                            progressCallback(received, cntt);
+                            progressCallback(received, contentLength);
                         }
                         data = buffer.ToArray();
                     }
@@ -338,9 +337,9 @@ namespace QUANOVAN
                     {
                         data = StreamUtils.ReadAll(responseStream, 4096);
                     }
-                    int nsz = 0;
-                    if (data != null) nsz = data.Length;
-                    if(log != null) log.AppendLine("Response Stream Size: " + nsz);
+                    int size = 0;
+                    if (data != null) size = data.Length;
+                    if(log != null) log.AppendLine("Response Stream Size: " + size);
 
                     T result = DataConverter.Deserialize<T>(data, false);
                     if (result is EntityBase)
@@ -353,7 +352,7 @@ namespace QUANOVAN
                         }
 
                     }
-                    if (nsz > 0 && nsz < 2048)
+                    if (size > 0 && size < 2048)
                     {
                         if (log != null) log.AppendLine(DataConverter.SerializeToJson(result, false));
                         
@@ -591,10 +590,10 @@ namespace QUANOVAN
         {
             if (ex.Response != null)
             {
-                HttpWebResponse nu = (HttpWebResponse)ex.Response;
-                if (nu != null)
+                HttpWebResponse response = (HttpWebResponse)ex.Response;
+                if (response != null)
                 {
-                    if (nu.StatusCode.Equals(HttpStatusCode.ExpectationFailed) || ex.ToString().IndexOf("must provide a request body") >= 0)
+                    if (response.StatusCode.Equals(HttpStatusCode.ExpectationFailed) || ex.ToString().IndexOf("must provide a request body") >= 0)
                     {
                         useHttp10 = true;
                     }
@@ -621,10 +620,9 @@ namespace QUANOVAN
         }
         internal static string EncodeCredentials(ProxyUserOptions credentials)
         {
-            string lKLIUsernameString = string.Format("{0}:{1}", credentials.UserName, credentials.Password);
+            string userAndPassword = string.Format("{0}:{1}", credentials.UserName, credentials.Password);
 
-            string fKLIValBase64String = Convert.ToBase64String(Encoding.UTF8.GetBytes(lKLIUsernameString));
-            return fKLIValBase64String;
+            return Convert.ToBase64String(Encoding.UTF8.GetBytes(userAndPassword));
         }
         internal HttpWebRequest CreateRequest(Protocol protocol, string callName = "", string query = "", bool acceptCompression = true, StringBuilder log = null)
         {
@@ -691,8 +689,7 @@ namespace QUANOVAN
             }
             if (lastModified != DateTime.MinValue)
             {
-                string lastMod = lastModified.ToString("R");
-                request.Headers.Add(HttpRequestHeader.LastModified, lastMod);
+                request.Headers.Add(HttpRequestHeader.LastModified, lastModified.ToString("R"));
             }
 
             if (UseContentLength && !request.AllowWriteStreamBuffering && request.ContentLength < 0)
