@@ -112,7 +112,7 @@ namespace QUANOVAN
                 {
                     // Case and spaces are ignored on both sides, so "Dark Red" matches a member
                     // named darkred.
-                    string findVal = Values[row].ToString().ToLower().Replace(" ", "");
+                    string findVal = Values[row].ToLower().Replace(" ", "");
                     IEnumerable<FieldInfo> b = targetType.GetFields().Where(field => field.IsLiteral);
                     foreach (FieldInfo d in b)
                     {

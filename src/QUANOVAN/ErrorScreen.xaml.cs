@@ -94,7 +94,7 @@ namespace QUANOVAN
                         // makes the Uri constructor throw, and the inner catch ignores it.
                         imageSource.UriSource = new Uri(iconResource.ToString());
                         imageSource.EndInit();
-                        this.Icon = imageSource as ImageSource;
+                        this.Icon = imageSource;
                     }
                     catch (Exception) { }
                 }

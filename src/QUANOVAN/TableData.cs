@@ -323,7 +323,7 @@ namespace QUANOVAN
                         {
                             // Simple nested values are sanitized here, unlike top-level values,
                             // which are stored as read.
-                            (table2[xn.Name.ToString()] ?? table2.AddColumn(-1, xn.Name.ToString())).Values.Add(SortHelper.Sanitize(xn.Value.ToString()));
+                            (table2[xn.Name.ToString()] ?? table2.AddColumn(-1, xn.Name.ToString())).Values.Add(SortHelper.Sanitize(xn.Value));
                         }
                     }
 

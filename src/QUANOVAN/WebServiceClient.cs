@@ -454,7 +454,7 @@ namespace QUANOVAN
                     if (useGet)
                     {
                         sendBody = false;
-                        query = UniqueId.NewId().ToString() + "_" + StringHelper.ToUrlSafe(Convert.ToBase64String(data));
+                        query = UniqueId.NewId() + "_" + StringHelper.ToUrlSafe(Convert.ToBase64String(data));
                         if (query.Length > maxUrlLength - 200)
                         {
 
@@ -532,7 +532,7 @@ namespace QUANOVAN
                         {
                             throw new Exception("Internal issue, request exceeds max URL setting, length: " + data.Length);
                         }
-                        query = UniqueId.NewId().ToString() + "_" + StringHelper.ToUrlSafe(Convert.ToBase64String(data));
+                        query = UniqueId.NewId() + "_" + StringHelper.ToUrlSafe(Convert.ToBase64String(data));
 
                     }
                     if (sendBody)
@@ -749,7 +749,7 @@ namespace QUANOVAN
                 }
 
             }
-            else if ((int)connectTo == 0)
+            else if (connectTo == ConnectTo.OBRINIAServer)
             {
 
                 if (call == WSCalls.GetDWGSync || call == WSCalls.GetMfrTItemBlock)
