@@ -17,7 +17,7 @@ namespace QUANOVAN
         public static int TimeoutMs = 30000;        // 30 seconds
         public static int MaxTimeoutMs = 65000;        // 65 seconds
 
-        private static TResult callWSEx<TSend, TResult>(WSCalls call, TSend toSend)
+        private static TResult CallService<TSend, TResult>(WSCalls call, TSend toSend)
         {
             return WebServiceClient.CallSync<TSend, TResult>(call, toSend, ConnectTo.OBRINIAWinService, Protocol.json, TimeoutMs, false);
         }
@@ -50,11 +50,11 @@ namespace QUANOVAN
         /// Returns null, with output left empty, when the service returns nothing. On success
         /// output holds the returned FileName.
         /// </summary>
-        public static byte[] ConvertToJpg(byte[] DrawingStreamIn, out string output)
+        public static byte[] ConvertToJpg(byte[] drawing, out string output)
         {
             output = "";
-            ConvertRequest al = new ConvertRequest { DrawingStream = DrawingStreamIn, GetInfo = false, OutFile = null, Output = "dwginfo", ReturnJPG = true };
-            FileAttachment dwgInfo = callWSEx<ConvertRequest, FileAttachment>(WSCalls.DrawingToJPG, al);
+            ConvertRequest request = new ConvertRequest { DrawingStream = drawing, GetInfo = false, OutFile = null, Output = "dwginfo", ReturnJPG = true };
+            FileAttachment dwgInfo = CallService<ConvertRequest, FileAttachment>(WSCalls.DrawingToJPG, request);
 
             // Must run before the field reads below, so an error result throws instead of being
             // returned as data.

@@ -39,9 +39,9 @@ namespace QUANOVAN
             // Invoke blocks until the dialog closes, because ShowDialog runs inside the delegate.
             System.Windows.Application.Current.Dispatcher.Invoke(new Action(() =>
             {
-                Boolean isLocalPLCW = System.Windows.Application.Current.Windows.OfType<CrashReportWindow>().Any();
+                Boolean crashWindowOpen = System.Windows.Application.Current.Windows.OfType<CrashReportWindow>().Any();
 
-                if (errorString != null && errorString.IndexOf("Aborted by User!") < 0 && !isLocalPLCW)
+                if (errorString != null && errorString.IndexOf("Aborted by User!") < 0 && !crashWindowOpen)
                 {
                     // Example: the same text at 10:00 and at 10:02 shows once; at 10:04 it shows
                     // again.
@@ -51,31 +51,31 @@ namespace QUANOVAN
                         LastErrorMessage = errorString;
                         LastErrorTime = DateTime.Now;
 
-                        CrashReportWindow ew = new CrashReportWindow(ex, title, foundWSEx, passThruErrors);
+                        CrashReportWindow window = new CrashReportWindow(ex, title, foundWSEx, passThruErrors);
                         try
                         {
                             // If the dialog itself fails, a plain message box reports both the
                             // failure and the original exception, so the error is not lost.
-                            ew.ShowDialog();
+                            window.ShowDialog();
                         }
-                        catch (Exception da)
+                        catch (Exception dialogError)
                         {
                             // clear the window up - move the orphan to someplace else
-                            ew.Hide();
-                            String ae;
+                            window.Hide();
+                            String exceptionText;
                             if (ex == null)
                             {
-                                ae = "no exception found!?";
+                                exceptionText = "no exception found!?";
                             }
                             else
                             {
-                                ae = ex.ToString();
+                                exceptionText = ex.ToString();
                             }
                             if (title == null)
                             {
                                 title = "KCLapp";
                             }
-                            System.Windows.MessageBox.Show("Unable to show OBRINIA Error Screen due to " + da.Message + Environment.NewLine + " on: " + ae + Environment.NewLine, title);
+                            System.Windows.MessageBox.Show("Unable to show OBRINIA Error Screen due to " + dialogError.Message + Environment.NewLine + " on: " + exceptionText + Environment.NewLine, title);
                         }
                     }
                 }
@@ -90,10 +90,10 @@ namespace QUANOVAN
         /// </summary>
         public static String SoapBodyStart = "<s:Body><";
 
-        public static String ExtractSoapFault(String wss)
+        public static String ExtractSoapFault(String text)
         {
             Boolean isWSException;
-            return ExtractSoapFault(wss, out isWSException);
+            return ExtractSoapFault(text, out isWSException);
         }
 
         /// <summary>
@@ -102,43 +102,43 @@ namespace QUANOVAN
         /// the xmlns part is missing, the input comes back with isWSEx false, cut after the marker
         /// in the second case.
         /// </summary>
-        public static String ExtractSoapFault(String wss, out Boolean isWSEx)
+        public static String ExtractSoapFault(String text, out Boolean isWSEx)
         {
             isWSEx = false;
             String EndNS = " xmlns=";
             String EndTag = "/></s:Body></s:Envelope>";
-            int secondpart = wss.IndexOf(SoapBodyStart);
+            int secondpart = text.IndexOf(SoapBodyStart);
 
             if (secondpart >= 0)
             {
                 // SERVER EX RETURNED in exceptionmessage
                 // find the end of the exception name
-                wss = wss.Substring(secondpart + SoapBodyStart.Length);
-                secondpart = wss.IndexOf(EndNS);
+                text = text.Substring(secondpart + SoapBodyStart.Length);
+                secondpart = text.IndexOf(EndNS);
                 if (secondpart >= 0)
                 {
-                    String clientExName = "(" + wss.Substring(0, secondpart) + " Exception) ";
-                    wss = wss.Substring(secondpart + EndNS.Length);
+                    String clientExName = "(" + text.Substring(0, secondpart) + " Exception) ";
+                    text = text.Substring(secondpart + EndNS.Length);
                     // find the end of the exception reason
-                    secondpart = wss.IndexOf(EndTag);
+                    secondpart = text.IndexOf(EndTag);
                     // The check is > 0, not >= 0, so an empty reason keeps the tail text.
                     if (secondpart > 0)
                     {
-                        wss = wss.Substring(0, secondpart).Trim();
+                        text = text.Substring(0, secondpart).Trim();
                     }
-                    if (wss.StartsWith("\""))
+                    if (text.StartsWith("\""))
                     {
-                        wss = wss.Substring(1);
+                        text = text.Substring(1);
                     }
-                    if (wss.EndsWith("\""))
+                    if (text.EndsWith("\""))
                     {
-                        wss = wss.Substring(0, wss.Length - 1);
+                        text = text.Substring(0, text.Length - 1);
                     }
                     isWSEx = true;
-                    return clientExName + StringHelper.FromUnicode(wss);
+                    return clientExName + StringHelper.FromUnicode(text);
                 }
             }
-            return wss;
+            return text;
         }
 
         /// <summary>

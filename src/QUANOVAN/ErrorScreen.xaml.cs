@@ -67,14 +67,14 @@ namespace QUANOVAN
             {
                 this.Title = this.Title + " | " + Source;
                 titleSet = true;
-                string a = ReportedException == null ? "" : ReportedException.Message;
+                string message = ReportedException == null ? "" : ReportedException.Message;
                 // An inner exception message is preferred when present and non-empty; otherwise
                 // the outer message is shown.
                 if (ReportedException != null && ReportedException.InnerException != null && !string.IsNullOrEmpty(ReportedException.InnerException.Message))
                 {
-                    a = ReportedException.InnerException.Message;
+                    message = ReportedException.InnerException.Message;
                 }
-                ErrorText.Text = "Error: " + a;
+                ErrorText.Text = "Error: " + message;
             }
         }
         void LoadIcon()
