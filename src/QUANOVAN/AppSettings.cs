@@ -10,56 +10,54 @@ namespace QUANOVAN
 {
     public class AppSettings
     {
-        public static string GetPathSetting(string kei, string szHD)
+        public static string GetPathSetting(string key, string configured)
         {
-            if (!szHD.IsNullOrEmpty())
+            if (!configured.IsNullOrEmpty())
             {
-                return szHD;
+                return configured;
             }
-            if (Lib.ContainsKey(kei)) return Lib[kei];
+            if (PathDefaults.ContainsKey(key)) return PathDefaults[key];
             return "";
         }
         static GalriVan.KeyedFlags<string> BuildPathSettings()
         {
-            GalriVan.KeyedFlags<string> tabLib = new GalriVan.KeyedFlags<string>();
+            GalriVan.KeyedFlags<string> settings = new GalriVan.KeyedFlags<string>();
 
-            string RootFolder = @"D:\OBRINIAFiles\";
-            tabLib["OBRINIAFiles"] = RootFolder;
-            tabLib["OBRINIACompat"] = @"D:\OBRINIA";
+            settings["OBRINIAFiles"] = @"D:\OBRINIAFiles\";
+            settings["OBRINIACompat"] = @"D:\OBRINIA";
 
-            return tabLib;
+            return settings;
         }
 
         static GalriVan.KeyedFlags<ConnectionStringSettings> BuildConnectionSettings()
         {
-            GalriVan.KeyedFlags<ConnectionStringSettings> tabLib = new GalriVan.KeyedFlags<ConnectionStringSettings>();
+            GalriVan.KeyedFlags<ConnectionStringSettings> settings = new GalriVan.KeyedFlags<ConnectionStringSettings>();
 
-            string s = "UseDevelopmentStorage=true";
-            tabLib["Storage"] = new ConnectionStringSettings("Storage", s);
-            tabLib["Storage"].ProviderName = "";
+            settings["Storage"] = new ConnectionStringSettings("Storage", "UseDevelopmentStorage=true");
+            settings["Storage"].ProviderName = "";
 
-            return tabLib;
+            return settings;
         }
 
-        internal static ConnectionStringSettings ResolveConnectionSetting(string name, string szHD, ConnectionStringSettings css)
+        internal static ConnectionStringSettings ResolveConnectionSetting(string name, string key, ConnectionStringSettings configured)
         {
-            ConnectionStringSettings tabCss = new ConnectionStringSettings();
-            tabCss.Name = name;
-            if (css != null)
+            ConnectionStringSettings setting = new ConnectionStringSettings();
+            setting.Name = name;
+            if (configured != null)
             {
-                tabCss.ConnectionString = css.ConnectionString;
-                tabCss.ProviderName = css.ProviderName;
+                setting.ConnectionString = configured.ConnectionString;
+                setting.ProviderName = configured.ProviderName;
             }
-            else if (ConnectLib.ContainsKey(szHD))
+            else if (ConnectionDefaults.ContainsKey(key))
             {
-                tabCss.ConnectionString = ConnectLib[szHD].ConnectionString;
-                tabCss.ProviderName = ConnectLib[szHD].ProviderName;
+                setting.ConnectionString = ConnectionDefaults[key].ConnectionString;
+                setting.ProviderName = ConnectionDefaults[key].ProviderName;
             }
             else return null;
-            return tabCss;
+            return setting;
         }
 
-        static GalriVan.KeyedFlags<string> Lib = BuildPathSettings();
-        static GalriVan.KeyedFlags<ConnectionStringSettings> ConnectLib = BuildConnectionSettings();
+        static GalriVan.KeyedFlags<string> PathDefaults = BuildPathSettings();
+        static GalriVan.KeyedFlags<ConnectionStringSettings> ConnectionDefaults = BuildConnectionSettings();
     }
 }

@@ -24,10 +24,10 @@ namespace QUANOVAN
                     // Set to "" before the lookup so the lookup runs only once, even when it finds
                     // nothing.
                     _section = "";
-                    string x = GetSetting("section", MachineName);
-                    if (!string.IsNullOrEmpty(x))
+                    string section = GetSetting("section", MachineName);
+                    if (!string.IsNullOrEmpty(section))
                     {
-                        _section = x;
+                        _section = section;
                     }
                 }
 
@@ -199,16 +199,16 @@ namespace QUANOVAN
 
         
 
-        public string this[string idx]
+        public string this[string name]
         {
             get
             {
-                return GetSetting(idx);
+                return GetSetting(name);
             }
             set
             {
                 // Writes only to the cache, overriding what later lookups of this name return.
-                _cache[idx] = value;
+                _cache[name] = value;
             }
         }
 
