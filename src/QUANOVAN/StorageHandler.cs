@@ -17,13 +17,13 @@ namespace QUANOVAN
 {
     static class PathExtensions
     {
-        internal static string EnsureTrailingBackslash(this string szp)
+        internal static string EnsureTrailingBackslash(this string path)
         {
-            if (string.IsNullOrEmpty(szp)) return "";
-            szp = szp.Trim();
-            if (!szp.EndsWith("\\"))
-                szp += "\\";
-            return szp;
+            if (string.IsNullOrEmpty(path)) return "";
+            path = path.Trim();
+            if (!path.EndsWith("\\"))
+                path += "\\";
+            return path;
         }
 
         /// <summary>An http: or https: root, kept by a WebDrive.</summary>
@@ -43,16 +43,16 @@ namespace QUANOVAN
         {
             if (path.Contains("|"))
             {
-                string[] vs = path.Split(new char[] { '|' }, StringSplitOptions.RemoveEmptyEntries);
+                string[] paths = path.Split(new char[] { '|' }, StringSplitOptions.RemoveEmptyEntries);
                 path = "";
-                var szHD = name;
-                foreach (var s in vs)
+                var folderName = name;
+                foreach (var part in paths)
                 {
-                    name = szHD;
-                    string p = NormalizePath(root, s, ref name);
+                    name = folderName;
+                    string rootPath = NormalizePath(root, part, ref name);
                     if (path.Length > 0) path += "|";
-                    if (!name.IsNullOrEmpty()) path += p + name + "\\";
-                    else path += p;
+                    if (!name.IsNullOrEmpty()) path += rootPath + name + "\\";
+                    else path += rootPath;
                 }
                 return BuildHandler(access, root, name, path);
             }
@@ -110,65 +110,64 @@ namespace QUANOVAN
             return path;
         }
 
-        public static StorageHandler BuildHandler(string access, StorageRoot root, string szHD, string fullPath)
+        public static StorageHandler BuildHandler(string access, StorageRoot root, string folderName, string fullPath)
         {
             fullPath = fullPath.Trim();
-            string szTP = fullPath.EnsureTrailingBackslash();
-            StorageHandler mpIO;
+            string path = fullPath.EnsureTrailingBackslash();
+            StorageHandler handler;
 
-            string mpLower = szTP.ToLower();
-            if (mpLower.Contains("|"))
+            string lowerPath = path.ToLower();
+            if (lowerPath.Contains("|"))
             {
                 // handle two drives for backup, copy, compare, etc
-                string[] vs = mpLower.Split(new char[] { '|' }, StringSplitOptions.RemoveEmptyEntries);
-                if (vs.Count() != 2)
+                string[] paths = lowerPath.Split(new char[] { '|' }, StringSplitOptions.RemoveEmptyEntries);
+                if (paths.Count() != 2)
                 {
                     throw new Exception("Invalid setup drive1|drive2 for a dual drive.");
                 }
                 StorageHandler io1;
-                if (vs[0].IsWebPath())
-                    io1 = new WebDrive(vs[0], access);
+                if (paths[0].IsWebPath())
+                    io1 = new WebDrive(paths[0], access);
                 else
                 {
-                    io1 = new DirectoryStore (vs[0]);
+                    io1 = new DirectoryStore (paths[0]);
                     if (io1.Folder.IsNullOrEmpty())
-                    io1.Folder = szHD; 
+                    io1.Folder = folderName; 
                 }
-                io1.OriginalPath = vs[0];
-                io1.LowerPath = vs[0].ToLower();
+                io1.OriginalPath = paths[0];
+                io1.LowerPath = paths[0].ToLower();
                 StorageHandler io2;
-                if (vs[1].IsWebPath())
-                    io2 = new WebDrive(vs[1], access);
+                if (paths[1].IsWebPath())
+                    io2 = new WebDrive(paths[1], access);
                 else
                 {
-                    io2 = new DirectoryStore (vs[1]);
+                    io2 = new DirectoryStore (paths[1]);
                     if (io2.Folder.IsNullOrEmpty())
-                        io2.Folder = szHD; 
+                        io2.Folder = folderName; 
                 }
-                io2.OriginalPath = vs[1];
-                io2.LowerPath = vs[1].ToLower();
+                io2.OriginalPath = paths[1];
+                io2.LowerPath = paths[1].ToLower();
 
                 io1.Root = root; io2.Root = root;
 
-                mpIO = new MirrorStore (io1, io2);
-                return mpIO;
+                return new MirrorStore (io1, io2);
             }
 
             // if not a dual drive, assume a single drive
-            if (mpLower.IsWebPath())
+            if (lowerPath.IsWebPath())
             {
-                mpIO = new WebDrive (szTP, access);
+                handler = new WebDrive (path, access);
             }
             else
             {
-                mpIO = new DirectoryStore (szTP);
-                if (mpIO.Folder.IsNullOrEmpty())
-                mpIO.Folder = szHD; 
+                handler = new DirectoryStore (path);
+                if (handler.Folder.IsNullOrEmpty())
+                handler.Folder = folderName; 
             }
-            mpIO.OriginalPath = szTP;
-            mpIO.LowerPath = mpLower;
-            mpIO.Root = root;
-            return mpIO;
+            handler.OriginalPath = path;
+            handler.LowerPath = lowerPath;
+            handler.Root = root;
+            return handler;
         }
     
         public virtual VirtualFile OpenFile(string fileName)
@@ -256,9 +255,9 @@ namespace QUANOVAN
                     if (!SubPath.IsNullOrEmpty()) return SubPath + "/";
                     return "";
                 }
-                string szHD = Folder;
-                if (!SubPath.IsNullOrEmpty()) szHD += "/" + SubPath;
-                return szHD + "/";
+                string path = Folder;
+                if (!SubPath.IsNullOrEmpty()) path += "/" + SubPath;
+                return path + "/";
             }
         }
         public string GetOriginalPath()
@@ -345,22 +344,21 @@ namespace QUANOVAN
         }
         public virtual string GetEntryKey(string key, int index)
         {
-            string szReturn = "";
             if (Listings.ContainsKey(key))
             {
                 DirectoryListing listing = Listings[key];
                 if (index >= 0 && index < listing.Entries.Count)
                 {
                     FileEntry entry = listing.Entries[index];
-                    string szFilename = entry.Name;
+                    string fileName = entry.Name;
                     if (!entry.Folder.IsNullOrEmpty())
                     {
-                        szFilename = entry.Folder + "\\" + entry.Name;
+                        fileName = entry.Folder + "\\" + entry.Name;
                     }
-                    return szFilename + "|" + entry.Modified.ToBinary();
+                    return fileName + "|" + entry.Modified.ToBinary();
                 }
             }
-            return szReturn;
+            return "";
         }
         public abstract void DeleteDirectory(string path);
         public abstract bool Exists(string path);
@@ -454,17 +452,17 @@ namespace QUANOVAN
                     !fileTXT.Exists() || fileTXT.GetLastWriteTime() != fileDWG.GetLastWriteTime())
                 {
                     // regenerate the preview and the text from the drawing
-                    string szAPI;
+                    string info;
 
-                    byte[] by = StorageLocations.DecodeBytes(fileDWG.ReadBytes2(0, 0), out szAPI);
-                    if (by != null)
+                    byte[] jpg = StorageLocations.DecodeBytes(fileDWG.ReadBytes2(0, 0), out info);
+                    if (jpg != null)
                     {
-                        fileJPG.WriteAndCount(by, null);
+                        fileJPG.WriteAndCount(jpg, null);
                         fileJPG.SetModifiedTime(fileDWG.GetLastWriteTime());
                     }
-                    if (szAPI != null)
+                    if (info != null)
                     {
-                        fileTXT.WriteText(szAPI);
+                        fileTXT.WriteText(info);
                         fileTXT.SetModifiedTime(fileDWG.GetLastWriteTime());
                     }
                 }
