@@ -174,12 +174,12 @@ namespace QUANOVAN
         /// <summary>
         /// Returns a byte array of the file contents.
         /// </summary>
-        /// <param name="sessionId"></param>
+        /// <param name="maxBytes"></param>
         /// <param name="offset"></param>
         /// <returns></returns>
-        public override Byte[] ReadBytes2(int sessionId = 0, long offset = 0)
+        public override Byte[] ReadBytes2(int maxBytes = 0, long offset = 0)
         {
-            // This reads the whole resource on every call; sessionId and offset are not used here.
+            // This reads the whole resource on every call; maxBytes and offset are not used here.
             Byte[] aReturn = StreamUtils.ReadToEnd(_storageArea.SourceAssembly.GetManifestResourceStream(
                 ResourceName), 4096);
             return aReturn;
@@ -196,12 +196,12 @@ namespace QUANOVAN
         /// <summary>
         /// Not supported for embedded resources.  Read only.
         /// </summary>
-        /// <param name="yBytes"></param>
+        /// <param name="data"></param>
         /// <param name="fileWriteTimeUtc"></param>
-        /// <param name="blnReportException"></param>
+        /// <param name="setTime"></param>
         /// <param name="offset"></param>
-        public override void WriteBytes(Byte[] yBytes,
-            DateTime fileWriteTimeUtc, bool blnReportException = true, long offset = 0)
+        public override void WriteBytes(Byte[] data,
+            DateTime fileWriteTimeUtc, bool setTime = true, long offset = 0)
         {
             throw new NotSupportedException("Embedded resources are read only.");
         }
@@ -209,12 +209,12 @@ namespace QUANOVAN
         /// <summary>
         /// Not supported for embedded resources.  Read only.
         /// </summary>
-        /// <param name="yBytes"></param>
+        /// <param name="data"></param>
         /// <param name="fileWriteTimeUtc"></param>
-        /// <param name="blnReportException"></param>
+        /// <param name="setTime"></param>
         /// <param name="offset"></param>
         /// <param name="progressReportingCallback"></param>
-        public override void WriteBytesWithProgress(Byte[] yBytes, DateTime fileWriteTimeUtc, bool blnReportException = true,
+        public override void WriteBytesWithProgress(Byte[] data, DateTime fileWriteTimeUtc, bool setTime = true,
             long offset = 0, Action<int> progressReportingCallback = null)
         {
             throw new NotSupportedException("Embedded resources are read only.");
@@ -224,8 +224,8 @@ namespace QUANOVAN
         ///  Not supported for embedded resources.  Read only.
         /// </summary>
         /// <param name="fileWriteTimeUtc"></param>
-        /// <param name="blnReportException"></param>
-        public override void SetLastWriteTime(DateTime fileWriteTimeUtc, bool blnReportException = true)
+        /// <param name="setTime"></param>
+        public override void SetLastWriteTime(DateTime fileWriteTimeUtc, bool setTime = true)
         {
             throw new NotSupportedException("Embedded resources are read only.");
         }

@@ -15,15 +15,15 @@ namespace QUANOVAN
 
         public abstract bool Exists();
 
-        public abstract byte[] ReadBytes2(int sessionId = 0, long offset = 0);
+        public abstract byte[] ReadBytes2(int maxBytes = 0, long offset = 0);
 
-        public abstract void SetLastWriteTime(DateTime fileWriteTimeUtc, bool blnReportException = true);
+        public abstract void SetLastWriteTime(DateTime fileWriteTimeUtc, bool setTime = true);
 
         public abstract void Delete();
 
-        public abstract void WriteBytes(byte[] yBytes, DateTime fileWriteTimeUtc, bool blnReportException = true, long offset = 0);
+        public abstract void WriteBytes(byte[] data, DateTime fileWriteTimeUtc, bool setTime = true, long offset = 0);
 
-        public abstract void WriteBytesWithProgress(byte[] yBytes, DateTime fileWriteTimeUtc, bool blnReportException = true,
+        public abstract void WriteBytesWithProgress(byte[] data, DateTime fileWriteTimeUtc, bool setTime = true,
             long offset = 0, Action<int> progressReportingCallback = null);
 
         public abstract long GetLength();
@@ -290,12 +290,12 @@ namespace QUANOVAN
         /// <summary>
         /// Writes the bytes and returns their number.
         /// </summary>
-        public int WriteAndCount(byte[] yBytes, Action<int> progressReportingCallback = null)
+        public int WriteAndCount(byte[] data, Action<int> progressReportingCallback = null)
         {
             // MinValue is passed as the write time; how it is applied depends on the concrete file
             // type.
-            WriteBytes(yBytes, DateTime.MinValue, true, 0L);
-            return yBytes.Length;
+            WriteBytes(data, DateTime.MinValue, true, 0L);
+            return data.Length;
         }
 
         public DateTime GetModifiedTime()

@@ -8,22 +8,22 @@ namespace QUANOVAN
 {
     public class ZipArchiveFile : VirtualFile
     {
-        ZipDrive ZIO;
-        ZipEntry zifile;
+        ZipDrive Drive;
+        ZipEntry entry;
         public DateTime LastModified = DateTime.UtcNow;
 
-        public ZipArchiveFile(ZipDrive zIO, string path, ZipEntry zifile)
+        public ZipArchiveFile(ZipDrive drive, string path, ZipEntry entry)
         {
-            ZIO = zIO;
+            Drive = drive;
             FullPath = path;
-            this.zifile = zifile;
+            this.entry = entry;
         }
 
-        public override StorageHandler Directory { get { return ZIO; } }
+        public override StorageHandler Directory { get { return Drive; } }
 
         public override bool Exists()
         {
-            return zifile != null;
+            return entry != null;
         }
 
         public bool IsSupportedFile
@@ -53,21 +53,21 @@ namespace QUANOVAN
         {
             // The archive's own path and the entry path are joined with "|" so that error messages
             // can name both.
-            return ZIO.LocalPath + "|" + base.GetLocalPath();
+            return Drive.LocalPath + "|" + base.GetLocalPath();
         }
 
-        public override byte[] ReadBytes2(int offset = 0, long maxsize = 0)
+        public override byte[] ReadBytes2(int maxBytes = 0, long offset = 0)
         {
-            if (zifile == null)
+            if (entry == null)
                 return null;
-            if (offset > 0 || maxsize > 0)
+            if (maxBytes > 0 || offset > 0)
                 throw new NotSupportedException("ZipIOFile offset or maxsize not supported...");
             try
             {
                 // The entry stream is rewound because an earlier read may have left it at the end.
                 // Only whole-entry reads are supported, and the length is cast to int.
-                zifile.DataStream.Position = 0;
-                return new BinaryReader(zifile.DataStream).ReadBytes((int)zifile.DataStream.Length);
+                entry.DataStream.Position = 0;
+                return new BinaryReader(entry.DataStream).ReadBytes((int)entry.DataStream.Length);
             }
             catch (Exception e)
             {
@@ -80,48 +80,48 @@ namespace QUANOVAN
             throw new NotSupportedException("ZipIOFile RemoveFile...");
         }
 
-        public override void WriteBytes(byte[] bytes, DateTime moddedUsertime, bool useAlreadySaved = true, long maxsize = 0)
+        public override void WriteBytes(byte[] bytes, DateTime utc, bool setTime = true, long offset = 0)
         {
             // Writing is refused when there is no drive or when it has CreateIfMissing set. The
-            // stored timestamp is moddedUsertime, or LastModified when no time (MinValue) is given.
-            if (ZIO == null || ZIO.CreateIfMissing)
+            // stored timestamp is utc, or LastModified when no time (MinValue) is given.
+            if (Drive == null || Drive.CreateIfMissing)
                 throw new NotSupportedException("ZipIOFile SaveFile...");
-            ZIO.Add(FullPath, bytes, moddedUsertime == DateTime.MinValue ? LastModified : moddedUsertime, true);
-            zifile = ZIO.Zip.GetEntry(FullPath, ZIPUtilMatch.NoCase);
+            Drive.Add(FullPath, bytes, utc == DateTime.MinValue ? LastModified : utc, true);
+            entry = Drive.Zip.GetEntry(FullPath, ZIPUtilMatch.NoCase);
         }
 
-        public override void WriteBytesWithProgress(byte[] bytes, DateTime moddedUsertime, bool useAlreadySaved = true, long maxsize = 0, Action<int> progressReportingCallback = null)
+        public override void WriteBytesWithProgress(byte[] bytes, DateTime utc, bool setTime = true, long offset = 0, Action<int> progressReportingCallback = null)
         {
             throw new NotSupportedException("ZipIOFile SaveFile with progress...");
         }
 
-        public override void SetLastWriteTime(DateTime moddedUsertime, bool useAlreadySaved = true)
+        public override void SetLastWriteTime(DateTime utc, bool setTime = true)
         {
-            LastModified = moddedUsertime;
+            LastModified = utc;
         }
 
         public override long GetLength()
         {
-            if (zifile == null)
+            if (entry == null)
                 return 0;
-            return zifile.DataStream.Length;
+            return entry.DataStream.Length;
         }
 
 
         public override DateTime GetLastWriteTime()
         {
-            if (zifile == null)
+            if (entry == null)
                 return DateTime.MinValue;
-            return zifile.LastModified;
+            return entry.LastModified;
         }
 
         /// <summary>
         /// Nothing is resized here. It returns true only when the entry already has this length and
         /// write time.
         /// </summary>
-        public override bool SetSize(long length, DateTime moddedUsertime)
+        public override bool SetSize(long length, DateTime utc)
         {
-            if (GetLength() == length && GetLastWriteTime() == moddedUsertime)
+            if (GetLength() == length && GetLastWriteTime() == utc)
                 return true;
             return false;
         }
