@@ -293,7 +293,7 @@ namespace QUANOVAN {
             return File.Exists(ResolvedPath);
         }
 
-        public override byte[] ReadBytes2(int maxBytes = 0, long position = 0) {
+        public override byte[] ReadBytes(int maxBytes = 0, long position = 0) {
 
             FileInfo fi = new FileInfo(ResolvedPath);
 
@@ -552,10 +552,10 @@ namespace QUANOVAN {
         }
 
         /// <summary>
-        /// Despite its name this only compares length and time and changes nothing; true means the
+        /// Only compares length and time and changes nothing; true means the
         /// file already matches.
         /// </summary>
-        public override bool SetSize(long size, DateTime utc) {
+        public override bool HasSizeAndTime(long size, DateTime utc) {
             if (GetLength() == size && GetLastWriteTime() == utc) { return true; }
             return false;
         }

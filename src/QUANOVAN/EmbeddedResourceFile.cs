@@ -162,11 +162,11 @@ namespace QUANOVAN
         }
 
         /// <summary>
-        /// Sets the file size.  Not supported since assembly resources are read only.
+        /// Compares the file size and time.  Not supported since assembly resources are read only.
         /// </summary>
         /// <param name="size"></param>
         /// <param name="fileWriteTimeUtc"></param>
-        public override bool SetSize(long size, DateTime fileWriteTimeUtc)
+        public override bool HasSizeAndTime(long size, DateTime fileWriteTimeUtc)
         {
             throw new NotSupportedException("Embedded resources are read only.");
         }
@@ -177,7 +177,7 @@ namespace QUANOVAN
         /// <param name="maxBytes"></param>
         /// <param name="offset"></param>
         /// <returns></returns>
-        public override Byte[] ReadBytes2(int maxBytes = 0, long offset = 0)
+        public override Byte[] ReadBytes(int maxBytes = 0, long offset = 0)
         {
             // This reads the whole resource on every call; maxBytes and offset are not used here.
             Byte[] aReturn = StreamUtils.ReadToEnd(_storageArea.SourceAssembly.GetManifestResourceStream(

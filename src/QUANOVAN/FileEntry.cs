@@ -497,7 +497,7 @@ namespace QUANOVAN
             return true;
         }
 
-        public override byte[] ReadBytes2(int maxSize = 0, long offset = 0)
+        public override byte[] ReadBytes(int maxSize = 0, long offset = 0)
         {
             string acmd = CommandPrefix + "RB";
             // Without a positive maxSize, offset is not sent and the whole file is requested.
@@ -587,7 +587,7 @@ namespace QUANOVAN
             return dt;
         }
 
-        public override bool SetSize(long size, DateTime utc)
+        public override bool HasSizeAndTime(long size, DateTime utc)
         {
             string acmd = CommandPrefix + "MT" + utc.ToBinary().ToString() + "$" + size.ToString();
             var wuri = Drive.UrlPrefix + Drive.WebPath + GalriVan.StringHelper.UrlEncode(WebName);

@@ -111,7 +111,7 @@ namespace QUANOVAN {
             if (cache.Exists()) {
                 if (!cacheChecked) {
                     // The cache is current when the master has the same length and UTC write time.
-                    cacheMatches = master.SetSize(cache.GetLength(), cache.GetLastWriteTime());
+                    cacheMatches = master.HasSizeAndTime(cache.GetLength(), cache.GetLastWriteTime());
                     cacheChecked = true;
                 }
 
@@ -121,7 +121,7 @@ namespace QUANOVAN {
             }
 
             //otherwise go create it
-            byte[] r = ReadBytes2(0, 0);
+            byte[] r = ReadBytes(0, 0);
             // The cache copy is stamped with the master's time so the next comparison finds a
             // match.
             cache.WriteBytes(r, GetLastWriteTime(), true, 0);
@@ -130,19 +130,19 @@ namespace QUANOVAN {
             return cache.GetLocalPath();
         }
 
-        public override byte[] ReadBytes2(int maxBytes = 0, long position = 0) {
+        public override byte[] ReadBytes(int maxBytes = 0, long position = 0) {
 
             if (cache.Exists()) {
                 if (!cacheChecked) {
-                    cacheMatches = master.SetSize(cache.GetLength(), cache.GetLastWriteTime());
+                    cacheMatches = master.HasSizeAndTime(cache.GetLength(), cache.GetLastWriteTime());
                     cacheChecked = true;
                 }
 
                 if (cacheMatches) {
-                    return cache.ReadBytes2(maxBytes, position);
+                    return cache.ReadBytes(maxBytes, position);
                 }
             }
-            return master.ReadBytes2(maxBytes, position);
+            return master.ReadBytes(maxBytes, position);
         }
         
         public override void SetLastWriteTime(DateTime utc, bool setTime = true) {
@@ -179,8 +179,8 @@ namespace QUANOVAN {
             return this.master.GetLastWriteTime();
         }
 
-        public override bool SetSize(long size, DateTime utc) {
-            return this.master.SetSize(size, utc);
+        public override bool HasSizeAndTime(long size, DateTime utc) {
+            return this.master.HasSizeAndTime(size, utc);
         }
     }
 }

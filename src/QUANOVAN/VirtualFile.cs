@@ -15,7 +15,7 @@ namespace QUANOVAN
 
         public abstract bool Exists();
 
-        public abstract byte[] ReadBytes2(int maxBytes = 0, long offset = 0);
+        public abstract byte[] ReadBytes(int maxBytes = 0, long offset = 0);
 
         public abstract void SetLastWriteTime(DateTime fileWriteTimeUtc, bool setTime = true);
 
@@ -30,7 +30,7 @@ namespace QUANOVAN
 
         public abstract DateTime GetLastWriteTime();
 
-        public abstract bool SetSize(long size, DateTime fileWriteTimeUtc);
+        public abstract bool HasSizeAndTime(long size, DateTime fileWriteTimeUtc);
 
         public VirtualFile()
         {
@@ -218,7 +218,7 @@ namespace QUANOVAN
                     // the server's in either direction.
                     if (!tFi.Exists || tLDateTime != tServerDate)
                     {
-                        var tDat = ReadBytes2(0, 0L);
+                        var tDat = ReadBytes(0, 0L);
                         string tParDir = Path.GetDirectoryName(rwFullPath);
                         if (!System.IO.Directory.Exists(tParDir))
                         {

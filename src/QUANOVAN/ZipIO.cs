@@ -56,7 +56,7 @@ namespace QUANOVAN
             return Drive.LocalPath + "|" + base.GetLocalPath();
         }
 
-        public override byte[] ReadBytes2(int maxBytes = 0, long offset = 0)
+        public override byte[] ReadBytes(int maxBytes = 0, long offset = 0)
         {
             if (entry == null)
                 return null;
@@ -119,7 +119,7 @@ namespace QUANOVAN
         /// Nothing is resized here. It returns true only when the entry already has this length and
         /// write time.
         /// </summary>
-        public override bool SetSize(long length, DateTime utc)
+        public override bool HasSizeAndTime(long length, DateTime utc)
         {
             if (GetLength() == length && GetLastWriteTime() == utc)
                 return true;

@@ -34,10 +34,10 @@ namespace QuoteNet.Tests
             store.CreateDirectory("docs\\sub");
 
             Assert.True(file.Exists());
-            Assert.Equal("hello", Encoding.UTF8.GetString(file.ReadBytes2()));
-            Assert.Equal("ll", Encoding.UTF8.GetString(store.OpenFile("docs\\a.txt").ReadBytes2(2, 2)));
+            Assert.Equal("hello", Encoding.UTF8.GetString(file.ReadBytes()));
+            Assert.Equal("ll", Encoding.UTF8.GetString(store.OpenFile("docs\\a.txt").ReadBytes(2, 2)));
             // A name given with the store's own path is taken relative to it.
-            Assert.Equal("hello", Encoding.UTF8.GetString(store.OpenFile(root + "docs\\a.txt").ReadBytes2()));
+            Assert.Equal("hello", Encoding.UTF8.GetString(store.OpenFile(root + "docs\\a.txt").ReadBytes()));
             Assert.Equal(5, file.GetLength());
             Assert.Equal(Stamp, file.GetLastWriteTime());
             Assert.True(store.Exists("docs\\a.txt"));
@@ -55,9 +55,9 @@ namespace QuoteNet.Tests
             Assert.Contains("b.bak|7|", textSkipped);
             Assert.DoesNotContain("a.txt", textSkipped);
 
-            // SetSize only tells whether the file already has that size and time.
-            Assert.True(file.SetSize(5, Stamp));
-            Assert.False(file.SetSize(6, Stamp));
+            // HasSizeAndTime only tells whether the file already has that size and time.
+            Assert.True(file.HasSizeAndTime(5, Stamp));
+            Assert.False(file.HasSizeAndTime(6, Stamp));
 
             file.Delete();
             Assert.False(file.Exists());
@@ -96,7 +96,7 @@ namespace QuoteNet.Tests
             // leaves only the new bytes.
             Directory.CreateDirectory(file.DatedCachePath);
             Assert.Null(WriteWithProgress(file, Encoding.UTF8.GetBytes("new text")));
-            Assert.Equal("new text", Encoding.UTF8.GetString(file.ReadBytes2()));
+            Assert.Equal("new text", Encoding.UTF8.GetString(file.ReadBytes()));
             Assert.Equal(Stamp, file.GetLastWriteTime());
 
             // A failed write (a file stands where its folder should be) does not throw into the
@@ -120,9 +120,9 @@ namespace QuoteNet.Tests
             string cached = Path.Combine(cache.TrimEnd('\\'), "m.txt");
             File.WriteAllText(cached, "LOCL");
             File.SetLastWriteTimeUtc(cached, Stamp);
-            Assert.Equal("LOCL", Encoding.UTF8.GetString(store.OpenFile("m.txt").ReadBytes2()));
+            Assert.Equal("LOCL", Encoding.UTF8.GetString(store.OpenFile("m.txt").ReadBytes()));
             File.WriteAllText(cached, "stale copy");
-            Assert.Equal("both", Encoding.UTF8.GetString(store.OpenFile("m.txt").ReadBytes2()));
+            Assert.Equal("both", Encoding.UTF8.GetString(store.OpenFile("m.txt").ReadBytes()));
         }
     
         [Fact]
@@ -138,7 +138,7 @@ namespace QuoteNet.Tests
                 VirtualFile file = store.OpenFile("docs\\w.txt");
                 file.WriteBytes(Encoding.UTF8.GetBytes("on the web"), Stamp);
                 Assert.True(file.Exists());
-                Assert.Equal("on the web", Encoding.UTF8.GetString(store.OpenFile("docs\\w.txt").ReadBytes2()));
+                Assert.Equal("on the web", Encoding.UTF8.GetString(store.OpenFile("docs\\w.txt").ReadBytes()));
                 Assert.Equal(10, file.GetLength());
                 Assert.Equal(Stamp, file.GetLastWriteTime());
                 Assert.True(store.Exists("docs"));
@@ -173,11 +173,11 @@ namespace QuoteNet.Tests
             VirtualFile file = revit.OpenFile("Lib\\Doors\\Fam.rfa\\A.txt");
             Assert.IsType<ZipArchiveFile>(file);
             Assert.True(file.Exists());
-            Assert.Equal("from the zip", Encoding.UTF8.GetString(file.ReadBytes2()));
+            Assert.Equal("from the zip", Encoding.UTF8.GetString(file.ReadBytes()));
             Assert.Equal(12, file.GetLength());
             // A write goes into the cache zip.
             file.WriteText("changed");
-            Assert.Equal("changed", Encoding.UTF8.GetString(revit.OpenFile("Lib\\Doors\\Fam.rfa\\A.txt").ReadBytes2()));
+            Assert.Equal("changed", Encoding.UTF8.GetString(revit.OpenFile("Lib\\Doors\\Fam.rfa\\A.txt").ReadBytes()));
             // An entry the zip lacks leaves the plain (missing) disk file.
             Assert.False(revit.OpenFile("Lib\\Doors\\Fam.rfa\\Missing.txt").Exists());
         }
@@ -189,7 +189,7 @@ namespace QuoteNet.Tests
             VirtualFile template = store.OpenFile("Resources\\KCLATLST.TXT");
             Assert.IsType<EmbeddedResourceFile>(template);
             Assert.True(template.Exists());
-            Assert.StartsWith("1,Item,", Encoding.UTF8.GetString(template.ReadBytes2()));
+            Assert.StartsWith("1,Item,", Encoding.UTF8.GetString(template.ReadBytes()));
             Assert.Throws<NotSupportedException>(() => template.WriteText("read only"));
             // A name the library does not hold is looked up on disk.
             Assert.IsType<DirectoryFile>(store.OpenFile("Resources\\NOSUCH.TXT"));

@@ -176,14 +176,14 @@ namespace QuoteNet.Tests
             file.SetLastWriteTime(new DateTime(2023, 1, 2, 3, 4, 6));
             file.WriteBytes(Encoding.UTF8.GetBytes("hello zip"), DateTime.MinValue);
             Assert.True(file.Exists());
-            Assert.Equal("hello zip", Encoding.UTF8.GetString(file.ReadBytes2()));
+            Assert.Equal("hello zip", Encoding.UTF8.GetString(file.ReadBytes()));
             Assert.Equal(new DateTime(2023, 1, 2, 3, 4, 6), file.GetLastWriteTime());
 
             VirtualFile back = new ZipDrive(path, null, true).OpenFile("DOCS\\A.TXT", false, false);
             Assert.True(back.Exists());
             Assert.Equal(9, back.GetLength());
             Assert.Equal(new DateTime(2023, 1, 2, 3, 4, 6), back.GetLastWriteTime());
-            Assert.Equal("hello zip", Encoding.UTF8.GetString(back.ReadBytes2()));
+            Assert.Equal("hello zip", Encoding.UTF8.GetString(back.ReadBytes()));
             Assert.Equal(path + "|DOCS\\A.TXT", back.GetLocalPath());
             Assert.Throws<NotSupportedException>(() => back.WriteBytes(new byte[1], DateTime.Now));
             Assert.Equal("hello zip", Python("import sys,zipfile; print(zipfile.ZipFile(sys.argv[1]).read('docs/a.txt').decode())", path));
