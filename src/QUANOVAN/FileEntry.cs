@@ -88,14 +88,14 @@ namespace QUANOVAN
                 // Entries are split on commas, empty parts skipped. "*.ext" and ".ext" both store
                 // "ext", anything else is a whole name, all lowercased. For example
                 // "*.TMP,.log,Thumbs.db" gives extensions tmp and log and name thumbs.db.
-                foreach (var k in filter.Split(new char[] {','}, StringSplitOptions.RemoveEmptyEntries))
+                foreach (var entry in filter.Split(new char[] {','}, StringSplitOptions.RemoveEmptyEntries))
                 {
-                    if (k.StartsWith("*."))
-                        ExcludedExtensions.Add(k.Substring(2).ToLower());
-                    else if (k.StartsWith("."))
-                        ExcludedExtensions.Add(k.Substring(1).ToLower());
+                    if (entry.StartsWith("*."))
+                        ExcludedExtensions.Add(entry.Substring(2).ToLower());
+                    else if (entry.StartsWith("."))
+                        ExcludedExtensions.Add(entry.Substring(1).ToLower());
                     else
-                        ExcludedNames.Add(k.ToLower());
+                        ExcludedNames.Add(entry.ToLower());
                 }
             }
         }
@@ -157,7 +157,7 @@ namespace QUANOVAN
             int attemptTimeoutMin = 2;
             bool retryFail = false;
 
-            string rv = SendRequest(webUri, who, command, payload, asText, out data, ref retryFail, attemptTimeoutMin);
+            string reply = SendRequest(webUri, who, command, payload, asText, out data, ref retryFail, attemptTimeoutMin);
             if (retryFail)
             {
                 System.Threading.Thread.Sleep(1000 * 20);
@@ -165,7 +165,7 @@ namespace QUANOVAN
                 Console.WriteLine("*Re-trying web connection for " + GalriVan.StringHelper.UrlDecode(webUri) + " who " + (who ?? "null") + " cmd " + (GalriVan.StringHelper.UrlDecode(command) ?? "null"));
                 attemptTimeoutMin = 4;
                 retryFail = false;
-                rv = SendRequest(webUri, who, command, payload, asText, out data, ref retryFail, attemptTimeoutMin);
+                reply = SendRequest(webUri, who, command, payload, asText, out data, ref retryFail, attemptTimeoutMin);
                 // This message prints after the second attempt whatever its outcome; the retryFail
                 // check below decides what happens next.
                 Console.WriteLine("*Retry web request succeeded!");
@@ -176,7 +176,7 @@ namespace QUANOVAN
                     Console.WriteLine("*Re-trying 2nd attempt web connection for " + GalriVan.StringHelper.UrlDecode(webUri) + " who " + (who ?? "null") + " cmd " + (GalriVan.StringHelper.UrlDecode(command) ?? "null"));
                     attemptTimeoutMin = 6;
                     retryFail = false;
-                    rv = SendRequest(webUri, who, command, payload, asText, out data, ref retryFail, attemptTimeoutMin);
+                    reply = SendRequest(webUri, who, command, payload, asText, out data, ref retryFail, attemptTimeoutMin);
                     // Only the third attempt's result reaches the caller's flag; the earlier
                     // attempts only decide whether to retry.
                     failed = retryFail;
@@ -196,7 +196,7 @@ namespace QUANOVAN
             if (failed)
                 return null;
 
-            return rv;
+            return reply;
         }
 
         internal static string SendRequest(string webUri, string who, string command, byte[] payload, bool asText, out byte[] data,
@@ -235,9 +235,8 @@ namespace QUANOVAN
                 if (!GalriVan.Arrays.IsEmpty<byte>(payload))
                 {
                     req.Method = "POST";
-                    var reqBytes = payload;
                     var reqStream = req.GetRequestStream();
-                    reqStream.Write(reqBytes, 0, reqBytes.Length);
+                    reqStream.Write(payload, 0, payload.Length);
                     reqStream.Close();
                 }
 
@@ -288,10 +287,10 @@ namespace QUANOVAN
             catch (Exception ex)
             {
                 // Elapsed seconds are logged so a timeout can be told apart from a fast rejection.
-                var timeF = (DateTime.Now - timeStarted).TotalSeconds;
+                var seconds = (DateTime.Now - timeStarted).TotalSeconds;
                 failed = true;
 
-                Console.WriteLine("*FSServer error (" + timeF + "): " + ex.ToString());
+                Console.WriteLine("*FSServer error (" + seconds + "): " + ex.ToString());
                 if (throwOnError)
                     throw new Exception("*FSServer error: " + ex.ToString(), ex);
             }
@@ -313,14 +312,14 @@ namespace QUANOVAN
 
         public override bool Exists(bool refresh = false)
         {
-            var wuri = this.UrlPrefix + this.WebPath;
+            var url = this.UrlPrefix + this.WebPath;
             byte[] res;
-            var ifCatchError = true;
+            var failed = true;
 
-            SendWithRetry(wuri, DisplayName, "DEX", null, false, out res, ref ifCatchError);
+            SendWithRetry(url, DisplayName, "DEX", null, false, out res, ref failed);
             // A missing reply, an empty one or a first byte of 0 all mean "does not exist", so a
             // network failure also reports false.
-            if (ifCatchError || res == null || res.Length < 1 || res[0] == 0)
+            if (failed || res == null || res.Length < 1 || res[0] == 0)
                 return false;
 
             return true;
@@ -328,12 +327,12 @@ namespace QUANOVAN
 
         public override bool Exists(string path)
         {
-            var wuri = this.UrlPrefix + this.WebPath + NormalizePath(path);
+            var url = this.UrlPrefix + this.WebPath + NormalizePath(path);
             byte[] res;
-            var ifCatchError = true;
+            var failed = true;
 
-            SendWithRetry(wuri, DisplayName, "DEX", null, false, out res, ref ifCatchError);
-            if (ifCatchError || res == null || res.Length < 1 || res[0] == 0)
+            SendWithRetry(url, DisplayName, "DEX", null, false, out res, ref failed);
+            if (failed || res == null || res.Length < 1 || res[0] == 0)
                 return false;
 
             return true;
@@ -347,70 +346,66 @@ namespace QUANOVAN
         public override int EnumerateDirectories(string who, long ticks, bool countOnly, bool recursive, string filter)
         {
             // With countOnly the request is only "DEC", so ticks and filter are not sent.
-            string acmd = "DEN" + ticks;
-            if (countOnly) acmd = "DEC";
-            else if (!string.IsNullOrEmpty(filter)) acmd = acmd + "$" + GalriVan.StringHelper.UrlEncode(filter);
-            string wuri = this.UrlPrefix + this.WebPath;
+            string command = "DEN" + ticks;
+            if (countOnly) command = "DEC";
+            else if (!string.IsNullOrEmpty(filter)) command = command + "$" + GalriVan.StringHelper.UrlEncode(filter);
+            string url = this.UrlPrefix + this.WebPath;
             byte[] res;
-            var ifCatchError = true;
-            int cnt = -1;
-            var tStart = DateTime.Now;
-            while (cnt == -1)
+            var failed = true;
+            int count = -1;
+            var started = DateTime.Now;
+            while (count == -1)
             {
-                SendWithRetry(wuri, who, acmd, null, false, out res, ref ifCatchError);
-                if (ifCatchError || res == null || res.Length < 4)
+                SendWithRetry(url, who, command, null, false, out res, ref failed);
+                if (failed || res == null || res.Length < 4)
                     return 0;
 
                 // The count is read from the first 4 reply bytes in the machine's byte order.
-                cnt = System.BitConverter.ToInt32(res, 0);
-                if (cnt == -1)
+                count = System.BitConverter.ToInt32(res, 0);
+                if (count == -1)
                 {
                     // Minutes is the minutes component of the interval and not its total, so it
                     // rolls back to 0 every hour; with this limit the 45-minute check works only
                     // because the wait stays under an hour.
-                    var minWaited = DateTime.Now.Subtract(tStart).Minutes;
-                    Console.WriteLine(minWaited + " minutes, waiting for Directory Listing: " + wuri);
+                    var minWaited = DateTime.Now.Subtract(started).Minutes;
+                    Console.WriteLine(minWaited + " minutes, waiting for Directory Listing: " + url);
                     if (minWaited > 45)
-                        throw new Exception("Dir Listing timeout: " + wuri);
+                        throw new Exception("Dir Listing timeout: " + url);
                     System.Threading.Thread.Sleep(1000 * 30);
                 }
             }
 
-            return cnt;
+            return count;
         }
 
         // index: zero based index of file listing in previously requested EnumerateDirectories(...))
         public override string GetEntryKey(string who, int index)
         {
-            string uri = this.UrlPrefix + this.WebPath;
-            string acmd = "DEG" + index;
+            string url = this.UrlPrefix + this.WebPath;
+            string command = "DEG" + index;
             byte[] res;
-            var ifCatchError = true;
+            var failed = true;
 
-            string name = QUANOVAN.WebDrive.SendWithRetry(uri, who, acmd, null, false, out res, ref ifCatchError);
-
-            return name;
+            return SendWithRetry(url, who, command, null, false, out res, ref failed);
         }
 
         public override string ReadText(string path, string filter)
         {
-            var wuri = this.UrlPrefix + this.WebPath + NormalizePath(path);
+            var url = this.UrlPrefix + this.WebPath + NormalizePath(path);
             byte[] res;
-            var ifCatchError = true;
+            var failed = true;
 
-            string acmd = "DLF" + GalriVan.StringHelper.UrlEncode(filter);
-            string rv = SendWithRetry(wuri, DisplayName, acmd, null, false, out res, ref ifCatchError);
-
-            return rv;
+            string command = "DLF" + GalriVan.StringHelper.UrlEncode(filter);
+            return SendWithRetry(url, DisplayName, command, null, false, out res, ref failed);
         }
 
         public override void CreateDirectory(string path, bool forcePath = false)
         {
-            var wuri = this.UrlPrefix + this.WebPath + NormalizePath(path);
+            var url = this.UrlPrefix + this.WebPath + NormalizePath(path);
             byte[] res;
-            var ifCatchError = true;
+            var failed = true;
 
-            SendWithRetry(wuri, DisplayName, "DCR", null, false, out res, ref ifCatchError);
+            SendWithRetry(url, DisplayName, "DCR", null, false, out res, ref failed);
         }
 
         public static string NormalizePath(string path)
@@ -423,35 +418,34 @@ namespace QUANOVAN
 
         public override void SetLastWriteTime(string path, System.DateTime utc)
         {
-            string acmd = "DST" + utc.ToBinary().ToString();
-            var wuri = this.UrlPrefix + this.WebPath + NormalizePath(path);
+            string command = "DST" + utc.ToBinary().ToString();
+            var url = this.UrlPrefix + this.WebPath + NormalizePath(path);
             byte[] res;
-            var ifCatchError = true;
+            var failed = true;
 
-            SendWithRetry(wuri, DisplayName, acmd, null, false, out res, ref ifCatchError);
+            SendWithRetry(url, DisplayName, command, null, false, out res, ref failed);
         }
 
         public override void DeleteDirectory(string path)
         {
-            var wuri = this.UrlPrefix + this.WebPath + NormalizePath(path);
+            var url = this.UrlPrefix + this.WebPath + NormalizePath(path);
             byte[] res;
-            var ifCatchError = true;
+            var failed = true;
 
-            SendWithRetry(wuri, DisplayName, "DRM", null, false, out res, ref ifCatchError);
+            SendWithRetry(url, DisplayName, "DRM", null, false, out res, ref failed);
         }
 
         public override string[] GetFiles(string path, string searchPattern)
         {
-            string uri = "DLS" + GalriVan.StringHelper.UrlEncode(searchPattern);
-            var wuri = this.UrlPrefix + this.WebPath + NormalizePath(path);
+            string command = "DLS" + GalriVan.StringHelper.UrlEncode(searchPattern);
+            var url = this.UrlPrefix + this.WebPath + NormalizePath(path);
             byte[] res;
-            var ifCatchError = true;
+            var failed = true;
 
-            var resStr = SendWithRetry(wuri, DisplayName, uri, null, false, out res, ref ifCatchError);
+            var reply = SendWithRetry(url, DisplayName, command, null, false, out res, ref failed);
 
-            // resStr is null when every retry fails, so this split then throws.
-            string[] pathSplit = resStr.Split(new char[1] { '|' }, StringSplitOptions.RemoveEmptyEntries);
-            return pathSplit;
+            // reply is null when every retry fails, so this split then throws.
+            return reply.Split(new char[1] { '|' }, StringSplitOptions.RemoveEmptyEntries);
         }
 
         protected override void LoadListing(DirectoryListing listing, DateTime after)
@@ -486,12 +480,12 @@ namespace QUANOVAN
 
         public override bool Exists()
         {
-            var wuri = Drive.UrlPrefix + Drive.WebPath + GalriVan.StringHelper.UrlEncode(WebName);
+            var url = Drive.UrlPrefix + Drive.WebPath + GalriVan.StringHelper.UrlEncode(WebName);
             byte[] res;
-            var ifCatchError = true;
+            var failed = true;
 
-            WebDrive.SendWithRetry(wuri, Directory.DisplayName, CommandPrefix + "EX", null, false, out res, ref ifCatchError);
-            if (ifCatchError || res == null || res.Length < 1 || res[0] == 0)
+            WebDrive.SendWithRetry(url, Directory.DisplayName, CommandPrefix + "EX", null, false, out res, ref failed);
+            if (failed || res == null || res.Length < 1 || res[0] == 0)
                 return false;
 
             return true;
@@ -499,44 +493,44 @@ namespace QUANOVAN
 
         public override byte[] ReadBytes(int maxSize = 0, long offset = 0)
         {
-            string acmd = CommandPrefix + "RB";
+            string command = CommandPrefix + "RB";
             // Without a positive maxSize, offset is not sent and the whole file is requested.
             if (maxSize > 0)
-                acmd += maxSize.ToString() + "$" + offset.ToString();
+                command += maxSize.ToString() + "$" + offset.ToString();
 
-            var wuri = Drive.UrlPrefix + Drive.WebPath + GalriVan.StringHelper.UrlEncode(WebName);
+            var url = Drive.UrlPrefix + Drive.WebPath + GalriVan.StringHelper.UrlEncode(WebName);
             byte[] res;
-            var ifCatchError = true;
+            var failed = true;
 
-            WebDrive.SendWithRetry(wuri, Directory.DisplayName, acmd, null, false, out res, ref ifCatchError);
+            WebDrive.SendWithRetry(url, Directory.DisplayName, command, null, false, out res, ref failed);
 
             return res;
         }
 
         public override void Delete()
         {
-            var wuri = Drive.UrlPrefix + Drive.WebPath + GalriVan.StringHelper.UrlEncode(WebName);
+            var url = Drive.UrlPrefix + Drive.WebPath + GalriVan.StringHelper.UrlEncode(WebName);
             byte[] res;
-            var ifCatchError = true;
+            var failed = true;
 
-            WebDrive.SendWithRetry(wuri, Directory.DisplayName, CommandPrefix + "RM", null, false, out res, ref ifCatchError);
+            WebDrive.SendWithRetry(url, Directory.DisplayName, CommandPrefix + "RM", null, false, out res, ref failed);
         }
 
         public override void WriteBytes(byte[] data, System.DateTime utc, bool setTime = true, long offset = 0)
         {
-            string acmd = CommandPrefix + "SV" + utc.ToBinary().ToString();
+            string command = CommandPrefix + "SV" + utc.ToBinary().ToString();
             // The offset is sent only when positive, so offset 0 and a full write produce the same
             // command.
             if (offset > 0)
-                acmd += "$" + offset.ToString();
+                command += "$" + offset.ToString();
 
-            var wuri = Drive.UrlPrefix + Drive.WebPath + GalriVan.StringHelper.UrlEncode(WebName);
+            var url = Drive.UrlPrefix + Drive.WebPath + GalriVan.StringHelper.UrlEncode(WebName);
             byte[] res;
             // The date travels as DateTime.ToBinary text, so the server's value keeps its Kind and
             // round-trips through FromBinary.
-            var ifCatchError = true;
+            var failed = true;
 
-            WebDrive.SendWithRetry(wuri, Directory.DisplayName, acmd, data, false, out res, ref ifCatchError);
+            WebDrive.SendWithRetry(url, Directory.DisplayName, command, data, false, out res, ref failed);
         }
 
         public override void WriteBytesWithProgress(byte[] data, System.DateTime utc, bool setTime = true, long offset = 0, Action<int> progressCallback = null)
@@ -546,56 +540,55 @@ namespace QUANOVAN
 
         public override void SetLastWriteTime(System.DateTime utc, bool setTime = true)
         {
-            var wuri = Drive.UrlPrefix + Drive.WebPath + GalriVan.StringHelper.UrlEncode(WebName);
-            string acmd = CommandPrefix + "ST" + utc.ToBinary().ToString();
+            var url = Drive.UrlPrefix + Drive.WebPath + GalriVan.StringHelper.UrlEncode(WebName);
+            string command = CommandPrefix + "ST" + utc.ToBinary().ToString();
             byte[] res;
-            var ifCatchError = true;
-            WebDrive.SendWithRetry(wuri, Directory.DisplayName, acmd, null, false, out res, ref ifCatchError);
+            var failed = true;
+            WebDrive.SendWithRetry(url, Directory.DisplayName, command, null, false, out res, ref failed);
         }
 
         public override long GetLength()
         {
-            string acmd = CommandPrefix + "LN";
-            var wuri = Drive.UrlPrefix + Drive.WebPath + GalriVan.StringHelper.UrlEncode(WebName);
+            string command = CommandPrefix + "LN";
+            var url = Drive.UrlPrefix + Drive.WebPath + GalriVan.StringHelper.UrlEncode(WebName);
             byte[] res;
-            var ifCatchError = true;
+            var failed = true;
 
-            var resStr = WebDrive.SendWithRetry(wuri, Directory.DisplayName, acmd, null, true, out res, ref ifCatchError);
+            var reply = WebDrive.SendWithRetry(url, Directory.DisplayName, command, null, true, out res, ref failed);
 
             long len = 0;
             // A failed call returns null, TryParse leaves 0, so a failure looks like an empty
             // file.
-            long.TryParse(resStr, out len);
+            long.TryParse(reply, out len);
             return len;
         }
 
         public override DateTime GetLastWriteTime()
         {
-            string acmd = CommandPrefix + "DT";
-            var wuri = Drive.UrlPrefix + Drive.WebPath + GalriVan.StringHelper.UrlEncode(WebName);
+            string command = CommandPrefix + "DT";
+            var url = Drive.UrlPrefix + Drive.WebPath + GalriVan.StringHelper.UrlEncode(WebName);
             byte[] res;
-            var ifCatchError = true;
+            var failed = true;
 
-            var resStr = WebDrive.SendWithRetry(wuri, Directory.DisplayName, acmd, null, true, out res, ref ifCatchError);
+            var reply = WebDrive.SendWithRetry(url, Directory.DisplayName, command, null, true, out res, ref failed);
 
             long len = 0;
-            long.TryParse(resStr, out len);
+            long.TryParse(reply, out len);
             // A failed call or a non-positive value gives DateTime.MinValue in place of a date.
             if (len <= 0)
                 return DateTime.MinValue;
-            var dt = DateTime.FromBinary(len);
-            return dt;
+            return DateTime.FromBinary(len);
         }
 
         public override bool HasSizeAndTime(long size, DateTime utc)
         {
-            string acmd = CommandPrefix + "MT" + utc.ToBinary().ToString() + "$" + size.ToString();
-            var wuri = Drive.UrlPrefix + Drive.WebPath + GalriVan.StringHelper.UrlEncode(WebName);
+            string command = CommandPrefix + "MT" + utc.ToBinary().ToString() + "$" + size.ToString();
+            var url = Drive.UrlPrefix + Drive.WebPath + GalriVan.StringHelper.UrlEncode(WebName);
             byte[] res;
-            var ifCatchError = true;
+            var failed = true;
 
-            WebDrive.SendWithRetry(wuri, Directory.DisplayName, acmd, null, false, out res, ref ifCatchError);
-            if (ifCatchError || res == null || res.Length < 1 || res[0] == 0)
+            WebDrive.SendWithRetry(url, Directory.DisplayName, command, null, false, out res, ref failed);
+            if (failed || res == null || res.Length < 1 || res[0] == 0)
                 return false;
 
             return true;
