@@ -61,44 +61,44 @@ namespace QUANOVAN {
                 // A mapping needs a root segment, taken from Folder when set, otherwise from the
                 // first segment of a name that contains a separator.
                 if (!GalriVan.StringHelper.IsBlank(Folder) || fileName.Replace("/", "\\").Contains("\\")) {
-                    string f = fileName.Replace("/", "\\");
+                    string mappedName = fileName.Replace("/", "\\");
                     
-                    string rootname2;
+                    string rootName;
 
                     if (GalriVan.StringHelper.IsBlank(Folder)) {
-                        rootname2 = GalriVan.StringHelper.LeftOf(f, "\\");
+                        rootName = GalriVan.StringHelper.LeftOf(mappedName, "\\");
                     }
                     else {
-                        rootname2 = GalriVan.StringHelper.LeftOf(Folder, "\\");
+                        rootName = GalriVan.StringHelper.LeftOf(Folder, "\\");
                         // Joins Folder and the name with exactly one backslash, e.g. Folder
                         // "Revit" and "a\b.rfa" give "Revit\a.rfa"-style paths of the form
                         // "Revit\a\b.rfa".
-                        if (f.StartsWith("\\")) { f = Folder + f; }
-                        else { f = Folder + "\\" + f; }
+                        if (mappedName.StartsWith("\\")) { mappedName = Folder + mappedName; }
+                        else { mappedName = Folder + "\\" + mappedName; }
 
                     }
 
-                    if (PathMappings.ContainsKey(rootname2)) {
+                    if (PathMappings.ContainsKey(rootName)) {
                         // A null from the mapping means it has no such file, so lookup falls
                         // through to the plain local file.
-                        VirtualFile test = PathMappings[rootname2].GetFile(this, f);
-                        if (test != null) {
-                            return test;
+                        VirtualFile mapped = PathMappings[rootName].GetFile(this, mappedName);
+                        if (mapped != null) {
+                            return mapped;
                         }
                     }
                 }
 
             }
 
-            DirectoryFile test1 = new DirectoryFile(this, fileName);
+            DirectoryFile file = new DirectoryFile(this, fileName);
             // The zip fallback is tried only for Revit stores, only when the plain file is
             // missing, and never for a name that already ends in .zip.
             if (allowZip && IsRevit()) {
-                if (!test1.Exists()) {
+                if (!file.Exists()) {
                     if (!fileName.ToLower().EndsWith(".zip")) {
-                        VirtualFile test2 = ZipDrive.OpenFromRfa(this, test1, fileName);
-                        if (test2 != null) {
-                            return test2;
+                        VirtualFile zipped = ZipDrive.OpenFromRfa(this, file, fileName);
+                        if (zipped != null) {
+                            return zipped;
                         }
                     }
                 }
@@ -106,7 +106,7 @@ namespace QUANOVAN {
 
             // The local file is returned even when it does not exist; callers check Exists
             // themselves.
-            return test1;
+            return file;
         }
 
         public override bool Exists(bool refresh = false) {
@@ -120,8 +120,7 @@ namespace QUANOVAN {
             // The root gets its own entry only if it changed after since, so an unchanged tree
             // yields an empty list.
             if (root.LastWriteTimeUtc > since) {
-                FileEntry tmp = new FileEntry(root.LastWriteTimeUtc);
-                listing.Entries.Add(tmp);
+                listing.Entries.Add(new FileEntry(root.LastWriteTimeUtc));
             }
             LoadListing(listing, since, "", root, true, 0);
         }
@@ -152,8 +151,7 @@ namespace QUANOVAN {
                         // The changed-folder message is skipped on a full listing (since is
                         // MinValue), where every folder counts as changed.
                         if (since > DateTime.MinValue) { Console.WriteLine("             Detected updated folder " + prefix + "\\" + child.Name + "  " + GalriVan.DateFormatter.Format(child.LastWriteTimeUtc, "", "", "_")); }
-                        FileEntry tmp = new FileEntry(prefix, child);
-                        listing.Entries.Add(tmp);
+                        listing.Entries.Add(new FileEntry(prefix, child));
                         directories.Add(child);
                     }
                 }
@@ -168,7 +166,7 @@ namespace QUANOVAN {
 
             SetExcludeFilter(excludeFilter);
 
-            System.Text.StringBuilder t = new System.Text.StringBuilder(1000);
+            System.Text.StringBuilder text = new System.Text.StringBuilder(1000);
 
             DirectoryInfo root = new DirectoryInfo(this.OriginalPath + path);
 
@@ -176,25 +174,25 @@ namespace QUANOVAN {
                 if (!ExcludedNames.Contains(child.Name.ToLower())) {
                     // Folders are written as "name||time" and files as "name|length|time"; the
                     // double bar marks a folder, and times are DateTime.ToBinary values.
-                    t.AppendLine(child.Name + "||" + child.LastWriteTimeUtc.ToBinary().ToString());
+                    text.AppendLine(child.Name + "||" + child.LastWriteTimeUtc.ToBinary().ToString());
                 }
             }
 
             foreach (FileInfo file in root.GetFiles()) {
-                string f = file.Name;
+                string name = file.Name;
                 // Placeholder extension for files without a dot, so they are tested against the
                 // excluded extensions with a value that no real extension matches.
                 string ext = "#$%^";
 
-                int index = f.LastIndexOf(".");
-                if (index >= 0) { ext = f.Substring(index + 1); }
+                int index = name.LastIndexOf(".");
+                if (index >= 0) { ext = name.Substring(index + 1); }
 
                 if (!ExcludedExtensions.Contains(ext)) {
-                    t.AppendLine(f + "|" + file.Length.ToString() + "|" + file.LastWriteTimeUtc.ToBinary().ToString());
+                    text.AppendLine(name + "|" + file.Length.ToString() + "|" + file.LastWriteTimeUtc.ToBinary().ToString());
                 }
             }
 
-            return t.ToString();
+            return text.ToString();
         }
 
         public override void CreateDirectory(string path, bool isFullPath = false) {
@@ -245,30 +243,30 @@ namespace QUANOVAN {
         public override bool Exists(string path) {
             NormalizePath(ref path);
 
-            bool t = Directory.Exists(this.OriginalPath + path);
+            bool exists = Directory.Exists(this.OriginalPath + path);
 
-            if (!t) {
+            if (!exists) {
                 // The file check runs only when the last dot comes after the last backslash, so a
                 // dot in a folder name alone does not trigger a file lookup.
                 int index = path.LastIndexOf(".");
                 int index2 = path.LastIndexOf("\\");
 
                 if (index > 0 && index > index2) {
-                    t = File.Exists(OriginalPath + path);
+                    exists = File.Exists(OriginalPath + path);
                 }
             }
 
-            return t;
+            return exists;
         }
 
         public override string[] GetFiles(string path, string searchPattern) {
-            List<string> s = new List<string>();
+            List<string> names = new List<string>();
             if (Directory.Exists(this.OriginalPath + path)) {
                 foreach (string file in Directory.EnumerateFiles(OriginalPath + path, searchPattern)) {
-                    s.Add(System.IO.Path.GetFileName(file));
+                    names.Add(System.IO.Path.GetFileName(file));
                 }
             }
-            return s.ToArray();
+            return names.ToArray();
         }
     }
 
@@ -311,14 +309,14 @@ namespace QUANOVAN {
                 if (fi.Length > position) {
                     using (FileStream fs = File.OpenRead(ResolvedPath)) {
                         fs.Position = position;
-                        long r = fs.Length - fs.Position;
+                        long remaining = fs.Length - fs.Position;
                         int count;
-                        if (r > maxBytes) { count = maxBytes; } else { count = (int)r; }
-                        byte[] t;
+                        if (remaining > maxBytes) { count = maxBytes; } else { count = (int)remaining; }
+                        byte[] buffer;
                         // In full-read mode the buffer holds the whole file, while count still
                         // caps each single read at 32 MB.
-                        if (isFullRead) { t = new byte[fs.Length]; }
-                        else { t = new byte[count]; }
+                        if (isFullRead) { buffer = new byte[fs.Length]; }
+                        else { buffer = new byte[count]; }
 
                         int offset;
 
@@ -326,19 +324,19 @@ namespace QUANOVAN {
                         // is not checked.
                         if (count > 0) {
                             offset = 0;
-                            fs.Read(t, offset, count);
-                            r -= count;
-                            while (isFullRead && r > 0) {
+                            fs.Read(buffer, offset, count);
+                            remaining -= count;
+                            while (isFullRead && remaining > 0) {
                                 offset = offset + count;
-                                if (r > maxBytes) { count = maxBytes; } else { count = (int)r; }
-                                fs.Read(t, offset, count);
-                                r -= count;
+                                if (remaining > maxBytes) { count = maxBytes; } else { count = (int)remaining; }
+                                fs.Read(buffer, offset, count);
+                                remaining -= count;
                             }
                         }
 
                         fs.Close();
 
-                        return t;
+                        return buffer;
                     }
 
                 }
@@ -414,7 +412,7 @@ namespace QUANOVAN {
 
                 // Data over 64 MB is written and flushed in 32 MB pieces.
                 if (data.Length > GalriVan.MathHelpers.FromMegabytes(64)) {
-                    int r = data.Length;
+                    int remaining = data.Length;
 
                     using (FileStream fs = OpenWriteWithRetry(ResolvedPath)) {
                         // The old file is still there when its backup move failed, so it is
@@ -425,11 +423,11 @@ namespace QUANOVAN {
                         int offset = 0;
                         int count = 32 * 1024 * 1024;
                         while (offset < data.Length) {
-                            if (count > r) { count = r; }
+                            if (count > remaining) { count = remaining; }
                             fs.Write(data, offset, count);
                             fs.Flush();
                             offset += count;
-                            r -= count;
+                            remaining -= count;
                         }
                         fs.Close();
                     }
@@ -468,7 +466,7 @@ namespace QUANOVAN {
                         this.Delete();
                         this.Owner.CreateDirectory(ResolvedPath.Substring(0, ResolvedPath.LastIndexOf('\\')), true);
 
-                        int r = data.Length;
+                        int remaining = data.Length;
 
                         using (FileStream fs = OpenWriteWithRetry(ResolvedPath)) {
                             // The old file is still there when its backup move failed, so it is
@@ -480,11 +478,11 @@ namespace QUANOVAN {
                             int count = 32 * 1024 * 1024;
 
                             while (offset < data.Length) {
-                                if (count > r) { count = r; }
+                                if (count > remaining) { count = remaining; }
                                 fs.Write(data, offset, count);
                                 fs.Flush();
                                 offset += count;
-                                r -= count;
+                                remaining -= count;
                                 // The long cast keeps offset * 100 from overflowing int for data over
                                 // about 21 MB.
                                 onProgress?.Invoke((int)((long)offset * 100 / data.Length));
