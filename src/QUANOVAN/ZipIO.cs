@@ -178,49 +178,49 @@ namespace QUANOVAN
             RowCount = 0;
             if (Fields != null)
             {
-                foreach (FieldMapping c in Fields)
+                foreach (FieldMapping field in Fields)
                 {
-                    c.Column = row[c.SourceKey];
+                    field.Column = row[field.SourceKey];
                     // The normalized key is tried first. Alternates are looked up by the raw
                     // SourceName, not the normalized key, and the first alternate that resolves
                     // wins.
-                    if (c.Column == null && columnnameAlternates.ContainsKey(c.SourceName))
+                    if (field.Column == null && columnnameAlternates.ContainsKey(field.SourceName))
                     {
-                        foreach (string alt in columnnameAlternates[c.SourceName])
+                        foreach (string alt in columnnameAlternates[field.SourceName])
                         {
-                            c.Column = row[alt];
-                            if (c.Column != null)
+                            field.Column = row[alt];
+                            if (field.Column != null)
                                 break;
                         }
                     }
                     // Metadata marks a column as already claimed by a field. Only the first field
                     // to link a column counts its rows; any later field gets the "already
                     // assigned" warning but still keeps the same Column reference.
-                    if (c.Column != null && c.Column.Metadata == null)
+                    if (field.Column != null && field.Column.Metadata == null)
                     {
-                        if (c.Column.RowCount > RowCount)
+                        if (field.Column.RowCount > RowCount)
                         {
-                            RowCount = c.Column.RowCount;
+                            RowCount = field.Column.RowCount;
                         }
-                        c.Column.Metadata = c;
+                        field.Column.Metadata = field;
                     }
-                    else if (c.Column == null)
+                    else if (field.Column == null)
                     {
-                        string N = c.DisplayName == c.SourceName ? c.DisplayName : c.DisplayName + " (" + c.SourceName + ")";
+                        string label = field.DisplayName == field.SourceName ? field.DisplayName : field.DisplayName + " (" + field.SourceName + ")";
 
 
-                        if (c.IsRequired)
+                        if (field.IsRequired)
                         {
-                            log.Warn(Name + " could not find REQUIRED field for " + N);
+                            log.Warn(Name + " could not find REQUIRED field for " + label);
                         }
                         else
                         {
-                            log.Warn(Name + " could not find OPTIONAL field for " + N);
+                            log.Warn(Name + " could not find OPTIONAL field for " + label);
                         }
                     }
                     else
                     {
-                        log.Warn(Name + " field " + c.DisplayName + " already assigned!");
+                        log.Warn(Name + " field " + field.DisplayName + " already assigned!");
                     }
 
                     // Without its own type, a mapping writes onto its parent's instance, so the
@@ -228,15 +228,15 @@ namespace QUANOVAN
                     // TargetType.
                     if (TargetType != null)
                     {
-                        c.Property = TargetType.GetProperty(c.PropertyName);
+                        field.Property = TargetType.GetProperty(field.PropertyName);
                     }
                     else if (Parent != null)
                     {
-                        c.Property = Parent.TargetType.GetProperty(c.PropertyName);
+                        field.Property = Parent.TargetType.GetProperty(field.PropertyName);
                     }
-                    if (c.Property == null)
+                    if (field.Property == null)
                     {
-                        log.Warn(Name + " field " + c.DisplayName + " COULD NOT BE FOUND IN DATABASE!");
+                        log.Warn(Name + " field " + field.DisplayName + " COULD NOT BE FOUND IN DATABASE!");
                     }
                 }
             }
@@ -251,20 +251,20 @@ namespace QUANOVAN
             int subSheetMaxRowCount = 0;
             if (Children != null)
             {
-                foreach (ObjectMapping ks in Children)
+                foreach (ObjectMapping child in Children)
                 {
-                    ks.Parent = this;
+                    child.Parent = this;
                     // A child with no table name reads from this same row. A child with a table
                     // name is linked separately to each sub-row of the nested column of that name.
-                    if (StringHelper.IsEmpty(ks.TableName))
+                    if (StringHelper.IsEmpty(child.TableName))
                     {
                         ParentRow = row;
-                        ks.LinkRows(log, row, columnnameAlternates);
+                        child.LinkRows(log, row, columnnameAlternates);
                     }
                     else
                     {
-                        ks.ChildRows = new List<TableData>();
-                        Column sub = row[ks.TableName];
+                        child.ChildRows = new List<TableData>();
+                        Column sub = row[child.TableName];
                         if (sub != null)
                         {
                             foreach (TableData childRow in sub.Children)
@@ -272,12 +272,12 @@ namespace QUANOVAN
                                 // Grows ChildRows with nulls until the row's own Row number is a
                                 // valid index, so sparse or out-of-order sub-rows end up at their
                                 // original positions and the gaps stay null.
-                                while (ks.ChildRows.Count <= childRow.Row)
+                                while (child.ChildRows.Count <= childRow.Row)
                                 {
-                                    ks.ChildRows.Add(null);
+                                    child.ChildRows.Add(null);
                                 }
-                                ks.ChildRows[childRow.Row] = childRow;
-                                ks.LinkRows(log, childRow, columnnameAlternates);
+                                child.ChildRows[childRow.Row] = childRow;
+                                child.LinkRows(log, childRow, columnnameAlternates);
                                 // Row is zero-based, so the sub-sheet count is the highest Row
                                 // plus one: sub-rows numbered 0, 3 and 7 give a count of 8, with
                                 // nulls at the missing positions.
@@ -354,8 +354,8 @@ namespace QUANOVAN
                     {
                         if (columnmap.Property != null && columnmap.Column != null)
                         {
-                            Column ss = row[columnmap.Column.Id];
-                            object value = ss.ConvertValue(ss.NormalizedName, log, i, columnmap.Property.PropertyType);
+                            Column column = row[columnmap.Column.Id];
+                            object value = column.ConvertValue(column.NormalizedName, log, i, columnmap.Property.PropertyType);
                             if (value != null)
                             {
                                 columnmap.Property.SetValue(CurrentInstance, value, null);
