@@ -113,22 +113,22 @@ namespace QUANOVAN
                     // Case and spaces are ignored on both sides, so "Dark Red" matches a member
                     // named darkred.
                     string findVal = Values[row].ToLower().Replace(" ", "");
-                    IEnumerable<FieldInfo> b = targetType.GetFields().Where(field => field.IsLiteral);
-                    foreach (FieldInfo d in b)
+                    IEnumerable<FieldInfo> literals = targetType.GetFields().Where(field => field.IsLiteral);
+                    foreach (FieldInfo member in literals)
                     {
                         // An empty cell maps to the first literal field of the enum.
                         if (StringHelper.IsNullOrEmpty(findVal))
-                            return d.GetValue(targetType);
-                        if (d.GetValue(targetType).ToString().ToLower().Replace(" ", "") == findVal)
+                            return member.GetValue(targetType);
+                        if (member.GetValue(targetType).ToString().ToLower().Replace(" ", "") == findVal)
                         {
-                            return d.GetValue(targetType);
+                            return member.GetValue(targetType);
                         }
                     }
                     // revert to default
                     log.WriteWarning(fieldName + " Could not convert value " + Values[row] + " to a type of " + targetType.Name + " (row " + row + ")");
                     // On no match the first declared member is returned after a warning; an enum
                     // with no members would make this throw.
-                    return b.FirstOrDefault().GetValue(targetType);
+                    return literals.FirstOrDefault().GetValue(targetType);
                 }
                 object result = null;
                 try

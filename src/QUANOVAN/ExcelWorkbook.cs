@@ -41,18 +41,18 @@ namespace QUANOVAN
             if (_loaded) return;
 			// Shared strings must be loaded before any sheet is parsed, because cells of type "s"
 			// hold indexes into this list.
-			System.IO.Stream sharedStringStream = _zip.GetEntry("xl\\sharedStrings.xml", GalriVan.ZIPUtilMatch.NoCase)?.DataStream;
-            if (sharedStringStream != null)
+			System.IO.Stream stream = _zip.GetEntry("xl\\sharedStrings.xml", GalriVan.ZIPUtilMatch.NoCase)?.DataStream;
+            if (stream != null)
             {
-                var sharedStringsXello = XElement.Load(XmlReader.Create(sharedStringStream));
-                LoadSharedStrings(sharedStringsXello);
+                var root = XElement.Load(XmlReader.Create(stream));
+                LoadSharedStrings(root);
             }
 
-            sharedStringStream = _zip.GetEntry("xl\\workbook.xml", GalriVan.ZIPUtilMatch.NoCase)?.DataStream;
-            if (sharedStringStream != null)
+            stream = _zip.GetEntry("xl\\workbook.xml", GalriVan.ZIPUtilMatch.NoCase)?.DataStream;
+            if (stream != null)
             {
-                var sharedStringsXello = XElement.Load(XmlReader.Create(sharedStringStream));
-                LoadSheets(sharedStringsXello);
+                var root = XElement.Load(XmlReader.Create(stream));
+                LoadSheets(root);
             }
             // Set only after both parts are read; ReadSheetCells calls Load every time and relies
             // on this flag to skip rereading.
@@ -61,7 +61,7 @@ namespace QUANOVAN
 
         private void LoadSharedStrings(XElement sharedStringsElement)
         {
-            foreach (XElement s in sharedStringsElement.Descendants(ExcelNamespaces.MainNamespace + "si").Select(s => s))
+            foreach (XElement s in sharedStringsElement.Descendants(ExcelNamespaces.MainNamespace + "si"))
             {
                 // Only the first text run of each entry is kept, so rich text split over several
                 // runs returns only its first part.
@@ -72,7 +72,7 @@ namespace QUANOVAN
 
         public void LoadSheets(XElement workbookElement)
         {
-            foreach (XElement s in workbookElement.Descendants(ExcelNamespaces.MainNamespace + "sheet").Select(s => s))
+            foreach (XElement s in workbookElement.Descendants(ExcelNamespaces.MainNamespace + "sheet"))
             {
                 // finds the 'name' and 'id' attributes
                 string name = "";
@@ -119,7 +119,7 @@ namespace QUANOVAN
         internal List<ExcelCell> ParseCells(XElement worksheetElement, Dictionary<int, List<ExcelCell>> Rows, Dictionary<string, List<ExcelCell>> Columns)
         {
             List<ExcelCell> cells = new List<ExcelCell>();
-            foreach (var cell in worksheetElement.Descendants(ExcelNamespaces.MainNamespace + "c").Select(c => c))
+            foreach (var cell in worksheetElement.Descendants(ExcelNamespaces.MainNamespace + "c"))
             {
                 // loop through each cell cell
                 string reference = cell.Attribute("r").Value;

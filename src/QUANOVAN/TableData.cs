@@ -91,9 +91,9 @@ namespace QUANOVAN
             {
                 // A throwaway column carries only the id so the id comparer can be used as the
                 // search key.
-                Column colnew = new Column();
-                colnew.Id = colId;
-                return CollectionHelper.Find<Column>(_columnsById, colnew, _idComparer);
+                Column probe = new Column();
+                probe.Id = colId;
+                return CollectionHelper.Find<Column>(_columnsById, probe, _idComparer);
             }
         }
 
@@ -105,11 +105,11 @@ namespace QUANOVAN
         {
             get
             {
-                Column colnew = new Column();
+                Column probe = new Column();
                 // SetName normalizes the probe the same way stored names were normalized, which is
                 // what makes the lookup ignore case and spaces.
-                colnew.SetName(name);
-                return CollectionHelper.Find<Column>(_columnsByName, colnew, _nameComparer);
+                probe.SetName(name);
+                return CollectionHelper.Find<Column>(_columnsByName, probe, _nameComparer);
             }
         }
 
@@ -304,11 +304,11 @@ namespace QUANOVAN
                     }
                     if (col.Children == null)
                         col.Children = new List<TableData>();
-                    TableData table2 = new TableData();
+                    TableData childTable = new TableData();
                     // The nested table records which outer row it belongs to, since one column can
                     // hold a child table for each row.
-                    table2.Row = row;
-                    col.Children.Add(table2);
+                    childTable.Row = row;
+                    col.Children.Add(childTable);
                     int k = -1;
                     foreach (XElement xn in c.Elements())
                     {
@@ -317,13 +317,13 @@ namespace QUANOVAN
                         {
                             // Grandchildren recurse with their position among siblings used as the
                             // row index.
-                            table2.ReadXmlRow(xn, k);
+                            childTable.ReadXmlRow(xn, k);
                         }
                         else
                         {
                             // Simple nested values are sanitized here, unlike top-level values,
                             // which are stored as read.
-                            (table2[xn.Name.ToString()] ?? table2.AddColumn(-1, xn.Name.ToString())).Values.Add(SortHelper.Sanitize(xn.Value));
+                            (childTable[xn.Name.ToString()] ?? childTable.AddColumn(-1, xn.Name.ToString())).Values.Add(SortHelper.Sanitize(xn.Value));
                         }
                     }
 
