@@ -12,12 +12,12 @@ namespace QUANOVAN
         /// <summary>
         /// All parameters are stored as given; no lookup happens until GetFile is called.
         /// </summary>
-        public AssemblyResourceSource(string name, Assembly pAssembly, string rootPath
+        public AssemblyResourceSource(string name, Assembly assembly, string rootPath
             , string fallbackRoot = null, bool skipRootLookup = false,
             Func<bool, string, string> fileNameCorrectionCallback = null)
         {
             Name = name;
-            SourceAssembly = pAssembly;
+            SourceAssembly = assembly;
             RootPath = rootPath;
             FallbackRoot = fallbackRoot;
             SkipRootLookup = skipRootLookup;
@@ -27,10 +27,10 @@ namespace QUANOVAN
         /// <summary>
         /// Convenience overload that takes the assembly from the type.
         /// </summary>
-        public AssemblyResourceSource(string name, Type t, string rootPath
+        public AssemblyResourceSource(string name, Type type, string rootPath
             , string fallbackRoot = null, bool skipRootLookup = false,
             Func<bool, string, string> fileNameCorrectionCallback = null)
-            : this(name, t.Assembly, rootPath, fallbackRoot, skipRootLookup, fileNameCorrectionCallback)
+            : this(name, type.Assembly, rootPath, fallbackRoot, skipRootLookup, fileNameCorrectionCallback)
         {
 
         }

@@ -17,28 +17,28 @@ namespace QUANOVAN
 
         public DateTime LastWriteTime = DateTime.MinValue;
 
-        public CachedFileInfo(string s)
+        public CachedFileInfo(string line)
         {
-            string[] strings = s.Split(new char[] { '|' });
-            if(strings.Length != 3)
+            string[] fields = line.Split(new char[] { '|' });
+            if(fields.Length != 3)
             {
                 // Exactly three fields are required, so a name containing '|' is rejected.
-                throw new Exception("Invalid fileinfo string: " + s);
+                throw new Exception("Invalid fileinfo string: " + line);
             }
 
-            Name = strings[0];
+            Name = fields[0];
 
-            if(String.IsNullOrEmpty(strings[1]))
+            if(String.IsNullOrEmpty(fields[1]))
             {
                 IsFolder = true;
             } else
             {
                 // Int64.Parse throws on text that is not a number, which rejects a malformed line.
-                Size = Int64.Parse(strings[1]);
+                Size = Int64.Parse(fields[1]);
             }
 
             // The third field is the DateTime.ToBinary form, so it also preserves the date's Kind.
-            Int64 ticks = Int64.Parse(strings[2]);
+            Int64 ticks = Int64.Parse(fields[2]);
 
             LastWriteTime = DateTime.FromBinary(ticks);
 

@@ -52,7 +52,7 @@ namespace QUANOVAN
         /// Looks up the exact resource name in a per-assembly cache and returns null when it is
         /// absent.
         /// </summary>
-        public static string FindResourceName(Assembly assembly, string pyPathBase)
+        public static string FindResourceName(Assembly assembly, string name)
         {
             // The static buffer is shared by all instances, so filling and reading it happen under
             // one lock.
@@ -60,22 +60,22 @@ namespace QUANOVAN
             {
                 if (!_assemblyResourceBuffer.ContainsKey(assembly))
                 {
-                    var aRes = new KeyedFlags<string>();
+                    var cache = new KeyedFlags<string>();
                     // The entry is stored before it is filled, but the lock keeps other threads
                     // from seeing it half built.
-                    _assemblyResourceBuffer[assembly] = aRes;
+                    _assemblyResourceBuffer[assembly] = cache;
                     string[] names = assembly.GetManifestResourceNames();
                     foreach (string s in names)
                     {
-                        aRes[s] = s;
+                        cache[s] = s;
                     }
                 }
-                string k = null;
+                string found = null;
 
-                // TryGetValue leaves k null on a miss, so callers receive null rather than an
+                // TryGetValue leaves found null on a miss, so callers receive null rather than an
                 // exception.
-                _assemblyResourceBuffer[assembly].TryGetValue(pyPathBase, out k);
-                return k;
+                _assemblyResourceBuffer[assembly].TryGetValue(name, out found);
+                return found;
             }
         }
 
@@ -180,9 +180,8 @@ namespace QUANOVAN
         public override Byte[] ReadBytes(int maxBytes = 0, long offset = 0)
         {
             // This reads the whole resource on every call; maxBytes and offset are not used here.
-            Byte[] aReturn = StreamUtils.ReadToEnd(_storageArea.SourceAssembly.GetManifestResourceStream(
+            return StreamUtils.ReadToEnd(_storageArea.SourceAssembly.GetManifestResourceStream(
                 ResourceName), 4096);
-            return aReturn;
         }
 
         /// <summary>

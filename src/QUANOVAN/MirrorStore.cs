@@ -121,10 +121,10 @@ namespace QUANOVAN {
             }
 
             //otherwise go create it
-            byte[] r = ReadBytes(0, 0);
+            byte[] data = ReadBytes(0, 0);
             // The cache copy is stamped with the master's time so the next comparison finds a
             // match.
-            cache.WriteBytes(r, GetLastWriteTime(), true, 0);
+            cache.WriteBytes(data, GetLastWriteTime(), true, 0);
             cacheMatches = true;
             cacheChecked = true;
             return cache.GetLocalPath();

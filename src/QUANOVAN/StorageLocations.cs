@@ -303,20 +303,19 @@ namespace QUANOVAN
 
         #region Files for Files
 
-        public static byte[] DecodeBytes(byte[] pyBytes, out string resultString)
+        public static byte[] DecodeBytes(byte[] drawing, out string resultString)
         {
-            pyBytes = DrawingConverter.ConvertToJpg(pyBytes, out resultString);
-            return pyBytes;
+            return DrawingConverter.ConvertToJpg(drawing, out resultString);
         }
 
         /// <summary>
         /// Returns the readable characters among the first six bytes, used to identify the file type.
         /// If fewer than six bytes are given then "" is returned.
         /// </summary>
-        public static string ExtractHeaderText(byte[] pysBuff)
+        public static string ExtractHeaderText(byte[] bytes)
         {
             // Short or null input yields "" instead of a partial header.
-            if (pysBuff == null || pysBuff.Length < 6)
+            if (bytes == null || bytes.Length < 6)
             {
                 return "";
             }
@@ -324,7 +323,7 @@ namespace QUANOVAN
             string tResult = "";
             for (int i = 0; i < 6; ++i)
             {
-                byte c = pysBuff[i];
+                byte c = bytes[i];
                 // Keeps only bytes from '0' to 'z', which drops spaces and control bytes and
                 // leaves the remaining characters in order.
                 if (c >= '0' && c <= 'z')

@@ -180,10 +180,10 @@ namespace QUANOVAN
         /// </summary>
         public virtual string GetLocalPath()
         {
-            string s = Directory.GetOriginalPath();
+            string rootPath = Directory.GetOriginalPath();
             // Only roots starting with "http" are copied locally; any other root is returned
             // resolved as it is.
-            if (!StringHelper.IsNullOrEmpty(s) && s.ToLower().StartsWith("http"))
+            if (!StringHelper.IsNullOrEmpty(rootPath) && rootPath.ToLower().StartsWith("http"))
             {
                 string cacheFolder = AppResources.Config.GetSetting("LocalFiles");
                 if (string.IsNullOrEmpty(cacheFolder))
@@ -199,13 +199,13 @@ namespace QUANOVAN
                     DateTime tServerDate = GetModifiedTime();
 
                     string localFullPath = ResolvedPath;
-                    string b = s.EndsWith(@"\") ? s.Substring(0, s.Length - 1) : s;
-                    // b is the root without its last folder, so the local copy keeps that last
+                    string parentPath = rootPath.EndsWith(@"\") ? rootPath.Substring(0, rootPath.Length - 1) : rootPath;
+                    // parentPath is the root without its last folder, so the local copy keeps that last
                     // folder's name under the cache folder.
-                    b = StringHelper.LeftOfLast(b, @"\", false, true, false, StringComparison.CurrentCulture);
+                    parentPath = StringHelper.LeftOfLast(parentPath, @"\", false, true, false, StringComparison.CurrentCulture);
 
                     string rwFullPath = ((cacheFolder.EndsWith(@"\") ? cacheFolder.Substring(0, cacheFolder.Length - 1) : cacheFolder)
-                        + localFullPath.Substring(b.Length));
+                        + localFullPath.Substring(parentPath.Length));
 
                     FileInfo tFi = new FileInfo(rwFullPath);
                     DateTime tLDateTime = DateTime.MinValue;
