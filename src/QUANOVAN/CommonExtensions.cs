@@ -154,15 +154,15 @@ namespace QUANOVAN
             if (moveToEndElement && reader.IsEmptyElement) moveToEndElement = false;
 
             // Iterate over the available attributes
-            foreach (var p in reader.GetAttributes())
+            foreach (var attribute in reader.GetAttributes())
             {
                 // We found the matching attribute, and now we should move to the end
-                if (p.LocalName == localName)
+                if (attribute.LocalName == localName)
                 {
                     // This stops at the first end element with the stored name, or at the end of
                     // the stream if none is found.
                     if (moveToEndElement) while (reader.Read() && (reader.Name != elementName || reader.NodeType != XmlNodeType.EndElement)) { }
-                    return p;
+                    return attribute;
                 }
             }
 

@@ -48,10 +48,10 @@ namespace QUANOVAN
             // whose attribute is absent keeps its current value, such as the constructor default.
             foreach (XmlAttributeInfo attribute in CommonExtensions.GetAttributes(reader))
             {
-                string s = attribute.LocalName;
-                if (s == null) continue;
+                string name = attribute.LocalName;
+                if (name == null) continue;
 
-                switch (s)
+                switch (name)
                 {
                     case ColorAttribute:
                         Color = ColorDefaults.ParseColor(attribute.Value);
