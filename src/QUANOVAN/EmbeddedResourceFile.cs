@@ -52,7 +52,7 @@ namespace QUANOVAN
         /// Looks up the exact resource name in a per-assembly cache and returns null when it is
         /// absent.
         /// </summary>
-        public static string FindResourceName(Assembly assembly, string pyPathBase)
+        public static string FindResourceName(Assembly assembly, string name)
         {
             // The static buffer is shared by all instances, so filling and reading it happen under
             // one lock.
@@ -60,22 +60,22 @@ namespace QUANOVAN
             {
                 if (!_assemblyResourceBuffer.ContainsKey(assembly))
                 {
-                    var aRes = new KeyedFlags<string>();
+                    var cache = new KeyedFlags<string>();
                     // The entry is stored before it is filled, but the lock keeps other threads
                     // from seeing it half built.
-                    _assemblyResourceBuffer[assembly] = aRes;
+                    _assemblyResourceBuffer[assembly] = cache;
                     string[] names = assembly.GetManifestResourceNames();
                     foreach (string s in names)
                     {
-                        aRes[s] = s;
+                        cache[s] = s;
                     }
                 }
-                string k = null;
+                string found = null;
 
-                // TryGetValue leaves k null on a miss, so callers receive null rather than an
+                // TryGetValue leaves found null on a miss, so callers receive null rather than an
                 // exception.
-                _assemblyResourceBuffer[assembly].TryGetValue(pyPathBase, out k);
-                return k;
+                _assemblyResourceBuffer[assembly].TryGetValue(name, out found);
+                return found;
             }
         }
 
@@ -162,11 +162,11 @@ namespace QUANOVAN
         }
 
         /// <summary>
-        /// Sets the file size.  Not supported since assembly resources are read only.
+        /// Compares the file size and time.  Not supported since assembly resources are read only.
         /// </summary>
         /// <param name="size"></param>
         /// <param name="fileWriteTimeUtc"></param>
-        public override bool SetSize(long size, DateTime fileWriteTimeUtc)
+        public override bool HasSizeAndTime(long size, DateTime fileWriteTimeUtc)
         {
             throw new NotSupportedException("Embedded resources are read only.");
         }
@@ -174,15 +174,14 @@ namespace QUANOVAN
         /// <summary>
         /// Returns a byte array of the file contents.
         /// </summary>
-        /// <param name="sessionId"></param>
+        /// <param name="maxBytes"></param>
         /// <param name="offset"></param>
         /// <returns></returns>
-        public override Byte[] ReadBytes2(int sessionId = 0, long offset = 0)
+        public override Byte[] ReadBytes(int maxBytes = 0, long offset = 0)
         {
-            // This reads the whole resource on every call; sessionId and offset are not used here.
-            Byte[] aReturn = StreamUtils.ReadToEnd(_storageArea.SourceAssembly.GetManifestResourceStream(
+            // This reads the whole resource on every call; maxBytes and offset are not used here.
+            return StreamUtils.ReadToEnd(_storageArea.SourceAssembly.GetManifestResourceStream(
                 ResourceName), 4096);
-            return aReturn;
         }
 
         /// <summary>
@@ -196,12 +195,12 @@ namespace QUANOVAN
         /// <summary>
         /// Not supported for embedded resources.  Read only.
         /// </summary>
-        /// <param name="yBytes"></param>
+        /// <param name="data"></param>
         /// <param name="fileWriteTimeUtc"></param>
-        /// <param name="blnReportException"></param>
+        /// <param name="setTime"></param>
         /// <param name="offset"></param>
-        public override void WriteBytes(Byte[] yBytes,
-            DateTime fileWriteTimeUtc, bool blnReportException = true, long offset = 0)
+        public override void WriteBytes(Byte[] data,
+            DateTime fileWriteTimeUtc, bool setTime = true, long offset = 0)
         {
             throw new NotSupportedException("Embedded resources are read only.");
         }
@@ -209,12 +208,12 @@ namespace QUANOVAN
         /// <summary>
         /// Not supported for embedded resources.  Read only.
         /// </summary>
-        /// <param name="yBytes"></param>
+        /// <param name="data"></param>
         /// <param name="fileWriteTimeUtc"></param>
-        /// <param name="blnReportException"></param>
+        /// <param name="setTime"></param>
         /// <param name="offset"></param>
         /// <param name="progressReportingCallback"></param>
-        public override void WriteBytesWithProgress(Byte[] yBytes, DateTime fileWriteTimeUtc, bool blnReportException = true,
+        public override void WriteBytesWithProgress(Byte[] data, DateTime fileWriteTimeUtc, bool setTime = true,
             long offset = 0, Action<int> progressReportingCallback = null)
         {
             throw new NotSupportedException("Embedded resources are read only.");
@@ -224,8 +223,8 @@ namespace QUANOVAN
         ///  Not supported for embedded resources.  Read only.
         /// </summary>
         /// <param name="fileWriteTimeUtc"></param>
-        /// <param name="blnReportException"></param>
-        public override void SetLastWriteTime(DateTime fileWriteTimeUtc, bool blnReportException = true)
+        /// <param name="setTime"></param>
+        public override void SetLastWriteTime(DateTime fileWriteTimeUtc, bool setTime = true)
         {
             throw new NotSupportedException("Embedded resources are read only.");
         }

@@ -15,22 +15,22 @@ namespace QUANOVAN
 
         public abstract bool Exists();
 
-        public abstract byte[] ReadBytes2(int sessionId = 0, long offset = 0);
+        public abstract byte[] ReadBytes(int maxBytes = 0, long offset = 0);
 
-        public abstract void SetLastWriteTime(DateTime fileWriteTimeUtc, bool blnReportException = true);
+        public abstract void SetLastWriteTime(DateTime fileWriteTimeUtc, bool setTime = true);
 
         public abstract void Delete();
 
-        public abstract void WriteBytes(byte[] yBytes, DateTime fileWriteTimeUtc, bool blnReportException = true, long offset = 0);
+        public abstract void WriteBytes(byte[] data, DateTime fileWriteTimeUtc, bool setTime = true, long offset = 0);
 
-        public abstract void WriteBytesWithProgress(byte[] yBytes, DateTime fileWriteTimeUtc, bool blnReportException = true,
+        public abstract void WriteBytesWithProgress(byte[] data, DateTime fileWriteTimeUtc, bool setTime = true,
             long offset = 0, Action<int> progressReportingCallback = null);
 
         public abstract long GetLength();
 
         public abstract DateTime GetLastWriteTime();
 
-        public abstract bool SetSize(long size, DateTime fileWriteTimeUtc);
+        public abstract bool HasSizeAndTime(long size, DateTime fileWriteTimeUtc);
 
         public VirtualFile()
         {
@@ -180,10 +180,10 @@ namespace QUANOVAN
         /// </summary>
         public virtual string GetLocalPath()
         {
-            string s = Directory.GetOriginalPath();
+            string rootPath = Directory.GetOriginalPath();
             // Only roots starting with "http" are copied locally; any other root is returned
             // resolved as it is.
-            if (!StringHelper.IsNullOrEmpty(s) && s.ToLower().StartsWith("http"))
+            if (!StringHelper.IsNullOrEmpty(rootPath) && rootPath.ToLower().StartsWith("http"))
             {
                 string cacheFolder = AppResources.Config.GetSetting("LocalFiles");
                 if (string.IsNullOrEmpty(cacheFolder))
@@ -199,13 +199,13 @@ namespace QUANOVAN
                     DateTime tServerDate = GetModifiedTime();
 
                     string localFullPath = ResolvedPath;
-                    string b = s.EndsWith(@"\") ? s.Substring(0, s.Length - 1) : s;
-                    // b is the root without its last folder, so the local copy keeps that last
+                    string parentPath = rootPath.EndsWith(@"\") ? rootPath.Substring(0, rootPath.Length - 1) : rootPath;
+                    // parentPath is the root without its last folder, so the local copy keeps that last
                     // folder's name under the cache folder.
-                    b = StringHelper.LeftOfLast(b, @"\", false, true, false, StringComparison.CurrentCulture);
+                    parentPath = StringHelper.LeftOfLast(parentPath, @"\", false, true, false, StringComparison.CurrentCulture);
 
                     string rwFullPath = ((cacheFolder.EndsWith(@"\") ? cacheFolder.Substring(0, cacheFolder.Length - 1) : cacheFolder)
-                        + localFullPath.Substring(b.Length));
+                        + localFullPath.Substring(parentPath.Length));
 
                     FileInfo tFi = new FileInfo(rwFullPath);
                     DateTime tLDateTime = DateTime.MinValue;
@@ -218,7 +218,7 @@ namespace QUANOVAN
                     // the server's in either direction.
                     if (!tFi.Exists || tLDateTime != tServerDate)
                     {
-                        var tDat = ReadBytes2(0, 0L);
+                        var tDat = ReadBytes(0, 0L);
                         string tParDir = Path.GetDirectoryName(rwFullPath);
                         if (!System.IO.Directory.Exists(tParDir))
                         {
@@ -290,12 +290,12 @@ namespace QUANOVAN
         /// <summary>
         /// Writes the bytes and returns their number.
         /// </summary>
-        public int WriteAndCount(byte[] yBytes, Action<int> progressReportingCallback = null)
+        public int WriteAndCount(byte[] data, Action<int> progressReportingCallback = null)
         {
             // MinValue is passed as the write time; how it is applied depends on the concrete file
             // type.
-            WriteBytes(yBytes, DateTime.MinValue, true, 0L);
-            return yBytes.Length;
+            WriteBytes(data, DateTime.MinValue, true, 0L);
+            return data.Length;
         }
 
         public DateTime GetModifiedTime()

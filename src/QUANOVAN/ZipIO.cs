@@ -8,22 +8,22 @@ namespace QUANOVAN
 {
     public class ZipArchiveFile : VirtualFile
     {
-        ZipDrive ZIO;
-        ZipEntry zifile;
+        ZipDrive Drive;
+        ZipEntry entry;
         public DateTime LastModified = DateTime.UtcNow;
 
-        public ZipArchiveFile(ZipDrive zIO, string path, ZipEntry zifile)
+        public ZipArchiveFile(ZipDrive drive, string path, ZipEntry entry)
         {
-            ZIO = zIO;
+            Drive = drive;
             FullPath = path;
-            this.zifile = zifile;
+            this.entry = entry;
         }
 
-        public override StorageHandler Directory { get { return ZIO; } }
+        public override StorageHandler Directory { get { return Drive; } }
 
         public override bool Exists()
         {
-            return zifile != null;
+            return entry != null;
         }
 
         public bool IsSupportedFile
@@ -53,21 +53,21 @@ namespace QUANOVAN
         {
             // The archive's own path and the entry path are joined with "|" so that error messages
             // can name both.
-            return ZIO.LocalPath + "|" + base.GetLocalPath();
+            return Drive.LocalPath + "|" + base.GetLocalPath();
         }
 
-        public override byte[] ReadBytes2(int offset = 0, long maxsize = 0)
+        public override byte[] ReadBytes(int maxBytes = 0, long offset = 0)
         {
-            if (zifile == null)
+            if (entry == null)
                 return null;
-            if (offset > 0 || maxsize > 0)
+            if (maxBytes > 0 || offset > 0)
                 throw new NotSupportedException("ZipIOFile offset or maxsize not supported...");
             try
             {
                 // The entry stream is rewound because an earlier read may have left it at the end.
                 // Only whole-entry reads are supported, and the length is cast to int.
-                zifile.DataStream.Position = 0;
-                return new BinaryReader(zifile.DataStream).ReadBytes((int)zifile.DataStream.Length);
+                entry.DataStream.Position = 0;
+                return new BinaryReader(entry.DataStream).ReadBytes((int)entry.DataStream.Length);
             }
             catch (Exception e)
             {
@@ -80,48 +80,48 @@ namespace QUANOVAN
             throw new NotSupportedException("ZipIOFile RemoveFile...");
         }
 
-        public override void WriteBytes(byte[] bytes, DateTime moddedUsertime, bool useAlreadySaved = true, long maxsize = 0)
+        public override void WriteBytes(byte[] bytes, DateTime utc, bool setTime = true, long offset = 0)
         {
             // Writing is refused when there is no drive or when it has CreateIfMissing set. The
-            // stored timestamp is moddedUsertime, or LastModified when no time (MinValue) is given.
-            if (ZIO == null || ZIO.CreateIfMissing)
+            // stored timestamp is utc, or LastModified when no time (MinValue) is given.
+            if (Drive == null || Drive.CreateIfMissing)
                 throw new NotSupportedException("ZipIOFile SaveFile...");
-            ZIO.Add(FullPath, bytes, moddedUsertime == DateTime.MinValue ? LastModified : moddedUsertime, true);
-            zifile = ZIO.Zip.GetEntry(FullPath, ZIPUtilMatch.NoCase);
+            Drive.Add(FullPath, bytes, utc == DateTime.MinValue ? LastModified : utc, true);
+            entry = Drive.Zip.GetEntry(FullPath, ZIPUtilMatch.NoCase);
         }
 
-        public override void WriteBytesWithProgress(byte[] bytes, DateTime moddedUsertime, bool useAlreadySaved = true, long maxsize = 0, Action<int> progressReportingCallback = null)
+        public override void WriteBytesWithProgress(byte[] bytes, DateTime utc, bool setTime = true, long offset = 0, Action<int> progressReportingCallback = null)
         {
             throw new NotSupportedException("ZipIOFile SaveFile with progress...");
         }
 
-        public override void SetLastWriteTime(DateTime moddedUsertime, bool useAlreadySaved = true)
+        public override void SetLastWriteTime(DateTime utc, bool setTime = true)
         {
-            LastModified = moddedUsertime;
+            LastModified = utc;
         }
 
         public override long GetLength()
         {
-            if (zifile == null)
+            if (entry == null)
                 return 0;
-            return zifile.DataStream.Length;
+            return entry.DataStream.Length;
         }
 
 
         public override DateTime GetLastWriteTime()
         {
-            if (zifile == null)
+            if (entry == null)
                 return DateTime.MinValue;
-            return zifile.LastModified;
+            return entry.LastModified;
         }
 
         /// <summary>
         /// Nothing is resized here. It returns true only when the entry already has this length and
         /// write time.
         /// </summary>
-        public override bool SetSize(long length, DateTime moddedUsertime)
+        public override bool HasSizeAndTime(long length, DateTime utc)
         {
-            if (GetLength() == length && GetLastWriteTime() == moddedUsertime)
+            if (GetLength() == length && GetLastWriteTime() == utc)
                 return true;
             return false;
         }
@@ -178,49 +178,49 @@ namespace QUANOVAN
             RowCount = 0;
             if (Fields != null)
             {
-                foreach (FieldMapping c in Fields)
+                foreach (FieldMapping field in Fields)
                 {
-                    c.Column = row[c.SourceKey];
+                    field.Column = row[field.SourceKey];
                     // The normalized key is tried first. Alternates are looked up by the raw
                     // SourceName, not the normalized key, and the first alternate that resolves
                     // wins.
-                    if (c.Column == null && columnnameAlternates.ContainsKey(c.SourceName))
+                    if (field.Column == null && columnnameAlternates.ContainsKey(field.SourceName))
                     {
-                        foreach (string alt in columnnameAlternates[c.SourceName])
+                        foreach (string alt in columnnameAlternates[field.SourceName])
                         {
-                            c.Column = row[alt];
-                            if (c.Column != null)
+                            field.Column = row[alt];
+                            if (field.Column != null)
                                 break;
                         }
                     }
                     // Metadata marks a column as already claimed by a field. Only the first field
                     // to link a column counts its rows; any later field gets the "already
                     // assigned" warning but still keeps the same Column reference.
-                    if (c.Column != null && c.Column.Metadata == null)
+                    if (field.Column != null && field.Column.Metadata == null)
                     {
-                        if (c.Column.RowCount > RowCount)
+                        if (field.Column.RowCount > RowCount)
                         {
-                            RowCount = c.Column.RowCount;
+                            RowCount = field.Column.RowCount;
                         }
-                        c.Column.Metadata = c;
+                        field.Column.Metadata = field;
                     }
-                    else if (c.Column == null)
+                    else if (field.Column == null)
                     {
-                        string N = c.DisplayName == c.SourceName ? c.DisplayName : c.DisplayName + " (" + c.SourceName + ")";
+                        string label = field.DisplayName == field.SourceName ? field.DisplayName : field.DisplayName + " (" + field.SourceName + ")";
 
 
-                        if (c.IsRequired)
+                        if (field.IsRequired)
                         {
-                            log.Warn(Name + " could not find REQUIRED field for " + N);
+                            log.Warn(Name + " could not find REQUIRED field for " + label);
                         }
                         else
                         {
-                            log.Warn(Name + " could not find OPTIONAL field for " + N);
+                            log.Warn(Name + " could not find OPTIONAL field for " + label);
                         }
                     }
                     else
                     {
-                        log.Warn(Name + " field " + c.DisplayName + " already assigned!");
+                        log.Warn(Name + " field " + field.DisplayName + " already assigned!");
                     }
 
                     // Without its own type, a mapping writes onto its parent's instance, so the
@@ -228,15 +228,15 @@ namespace QUANOVAN
                     // TargetType.
                     if (TargetType != null)
                     {
-                        c.Property = TargetType.GetProperty(c.PropertyName);
+                        field.Property = TargetType.GetProperty(field.PropertyName);
                     }
                     else if (Parent != null)
                     {
-                        c.Property = Parent.TargetType.GetProperty(c.PropertyName);
+                        field.Property = Parent.TargetType.GetProperty(field.PropertyName);
                     }
-                    if (c.Property == null)
+                    if (field.Property == null)
                     {
-                        log.Warn(Name + " field " + c.DisplayName + " COULD NOT BE FOUND IN DATABASE!");
+                        log.Warn(Name + " field " + field.DisplayName + " COULD NOT BE FOUND IN DATABASE!");
                     }
                 }
             }
@@ -251,20 +251,20 @@ namespace QUANOVAN
             int subSheetMaxRowCount = 0;
             if (Children != null)
             {
-                foreach (ObjectMapping ks in Children)
+                foreach (ObjectMapping child in Children)
                 {
-                    ks.Parent = this;
+                    child.Parent = this;
                     // A child with no table name reads from this same row. A child with a table
                     // name is linked separately to each sub-row of the nested column of that name.
-                    if (StringHelper.IsEmpty(ks.TableName))
+                    if (StringHelper.IsEmpty(child.TableName))
                     {
                         ParentRow = row;
-                        ks.LinkRows(log, row, columnnameAlternates);
+                        child.LinkRows(log, row, columnnameAlternates);
                     }
                     else
                     {
-                        ks.ChildRows = new List<TableData>();
-                        Column sub = row[ks.TableName];
+                        child.ChildRows = new List<TableData>();
+                        Column sub = row[child.TableName];
                         if (sub != null)
                         {
                             foreach (TableData childRow in sub.Children)
@@ -272,12 +272,12 @@ namespace QUANOVAN
                                 // Grows ChildRows with nulls until the row's own Row number is a
                                 // valid index, so sparse or out-of-order sub-rows end up at their
                                 // original positions and the gaps stay null.
-                                while (ks.ChildRows.Count <= childRow.Row)
+                                while (child.ChildRows.Count <= childRow.Row)
                                 {
-                                    ks.ChildRows.Add(null);
+                                    child.ChildRows.Add(null);
                                 }
-                                ks.ChildRows[childRow.Row] = childRow;
-                                ks.LinkRows(log, childRow, columnnameAlternates);
+                                child.ChildRows[childRow.Row] = childRow;
+                                child.LinkRows(log, childRow, columnnameAlternates);
                                 // Row is zero-based, so the sub-sheet count is the highest Row
                                 // plus one: sub-rows numbered 0, 3 and 7 give a count of 8, with
                                 // nulls at the missing positions.
@@ -354,8 +354,8 @@ namespace QUANOVAN
                     {
                         if (columnmap.Property != null && columnmap.Column != null)
                         {
-                            Column ss = row[columnmap.Column.Id];
-                            object value = ss.ConvertValue(ss.NormalizedName, log, i, columnmap.Property.PropertyType);
+                            Column column = row[columnmap.Column.Id];
+                            object value = column.ConvertValue(column.NormalizedName, log, i, columnmap.Property.PropertyType);
                             if (value != null)
                             {
                                 columnmap.Property.SetValue(CurrentInstance, value, null);

@@ -67,14 +67,14 @@ namespace QUANOVAN
             {
                 this.Title = this.Title + " | " + Source;
                 titleSet = true;
-                string a = ReportedException == null ? "" : ReportedException.Message;
+                string message = ReportedException == null ? "" : ReportedException.Message;
                 // An inner exception message is preferred when present and non-empty; otherwise
                 // the outer message is shown.
                 if (ReportedException != null && ReportedException.InnerException != null && !string.IsNullOrEmpty(ReportedException.InnerException.Message))
                 {
-                    a = ReportedException.InnerException.Message;
+                    message = ReportedException.InnerException.Message;
                 }
-                ErrorText.Text = "Error: " + a;
+                ErrorText.Text = "Error: " + message;
             }
         }
         void LoadIcon()
@@ -94,7 +94,7 @@ namespace QUANOVAN
                         // makes the Uri constructor throw, and the inner catch ignores it.
                         imageSource.UriSource = new Uri(iconResource.ToString());
                         imageSource.EndInit();
-                        this.Icon = imageSource as ImageSource;
+                        this.Icon = imageSource;
                     }
                     catch (Exception) { }
                 }
