@@ -162,7 +162,7 @@ namespace QUANOVAN
         }
 
         /// <summary>
-        /// Compares the file size and time.  Not supported since assembly resources are read only.
+        /// Would compare the file size and time; not supported for embedded resources.
         /// </summary>
         /// <param name="size"></param>
         /// <param name="fileWriteTimeUtc"></param>
