@@ -7,9 +7,6 @@ namespace GalriVan
     {
         public static bool IsNullOrEmpty<T>(ICollection<T> list) => list == null || list.Count == 0;
 
-        /// <summary>True when the list holds nothing, the "blank" sense QuoteSheet.IsValid uses.</summary>
-        public static bool IsValid<T>(ICollection<T> list) => IsNullOrEmpty(list);
-
         /// <summary>True when no item holds text, i.e. every item's IsValid() is false.</summary>
         public static bool AreValid(IEnumerable<IValidatable> items) => items == null || !items.Any(i => i != null && i.IsValid());
 

@@ -13,12 +13,11 @@ namespace GalriVan
 
         /// <summary>
         /// The empty tests all mean null or "": whitespace counts as text. IsBlank and HasText
-        /// treat whitespace-only text as blank. IsValid is true for empty text.
+        /// treat whitespace-only text as blank.
         /// </summary>
         public static bool IsNullOrEmpty(string text) => string.IsNullOrEmpty(text);
         public static bool IsEmpty(string text) => string.IsNullOrEmpty(text);
         public static bool IsEmptyString(string text) => string.IsNullOrEmpty(text);
-        public static bool IsValid(string text) => string.IsNullOrEmpty(text);
         public static bool IsBlank(string text) => string.IsNullOrWhiteSpace(text);
         public static bool HasText(string text) => !string.IsNullOrWhiteSpace(text);
 

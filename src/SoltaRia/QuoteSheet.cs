@@ -60,7 +60,7 @@ namespace SoltaRia
 
         public string FormatValue(float pValue, string pText)
         {
-            if (!StringHelper.IsValid(pText))
+            if (!StringHelper.IsNullOrEmpty(pText))
             {
                 // Raw text is returned as entered, except a trailing-space-trimmed "0.0", which is
                 // blanked to match how a numeric zero is shown.
@@ -94,7 +94,7 @@ namespace SoltaRia
                 // Text holding '/' or '\\' is tried as a fraction first, e.g. "3/4" becomes its
                 // decimal value before the float parse; if that fails the original text falls
                 // through to float.TryParse.
-                if (!StringHelper.IsValid(pText) && (pText.Contains("/") || pText.Contains("\\")))
+                if (!StringHelper.IsNullOrEmpty(pText) && (pText.Contains("/") || pText.Contains("\\")))
                 {
                     Fraction _fraction;
                     if (Fraction.TryParse(pText, out _fraction))
@@ -137,7 +137,7 @@ namespace SoltaRia
             }
             if (ParseFromText)
             {
-                if (!StringHelper.IsValid(pText) && (pText.Contains("/") || pText.Contains("\\")))
+                if (!StringHelper.IsNullOrEmpty(pText) && (pText.Contains("/") || pText.Contains("\\")))
                 {
                     Fraction _fraction;
                     if (Fraction.TryParse(pText, out _fraction))
@@ -155,7 +155,7 @@ namespace SoltaRia
 
         public string FormatValue(string pValue, string pText)
         {
-            if (!StringHelper.IsValid(pText))
+            if (!StringHelper.IsNullOrEmpty(pText))
                 return pText;
             return pValue;
         }
@@ -176,7 +176,7 @@ namespace SoltaRia
 
         public string FormatValue(short pValue, string pText)
         {
-            if (!StringHelper.IsValid(pText))
+            if (!StringHelper.IsNullOrEmpty(pText))
                 return pText;
             if (pValue == 0)
                 return "";
@@ -201,7 +201,7 @@ namespace SoltaRia
 
         public string FormatValue(int pValue, string pText)
         {
-            if (!StringHelper.IsValid(pText))
+            if (!StringHelper.IsNullOrEmpty(pText))
                 return pText;
             if (pValue == 0)
                 return "";
@@ -222,7 +222,7 @@ namespace SoltaRia
 
         public string FormatValue(bool pValue, string pText)
         {
-            if (!StringHelper.IsValid(pText))
+            if (!StringHelper.IsNullOrEmpty(pText))
                 return pText;
             return pValue ? "Y" : "N";
         }
@@ -409,7 +409,7 @@ namespace SoltaRia
         /// </summary>
         public string DimensionsText()
         {
-            if (!CollectionHelper.IsValid(Dimensions))
+            if (!CollectionHelper.IsNullOrEmpty(Dimensions))
             {
                 EquipmentDimension _dim = Dimensions[0];
                 string _unit;
@@ -456,10 +456,10 @@ namespace SoltaRia
         /// </summary>
         public bool IsValid(bool pIncludeUserData = false)
         {
-            if (!CollectionHelper.IsValid(DataConnections))
+            if (!CollectionHelper.IsNullOrEmpty(DataConnections))
                 return false;
 
-            if (!CollectionHelper.IsValid(Dimensions))
+            if (!CollectionHelper.IsNullOrEmpty(Dimensions))
                 return false;
 
             // With user data included, UserEquip remarks are left out of the remark check.
@@ -472,22 +472,22 @@ namespace SoltaRia
             else if (Remarks != null && !CollectionHelper.AreValid(Remarks))
                 return false;
 
-            if (!CollectionHelper.IsValid(ElectricalItems))
+            if (!CollectionHelper.IsNullOrEmpty(ElectricalItems))
                 return false;
 
-            if (!CollectionHelper.IsValid(HvacItems))
+            if (!CollectionHelper.IsNullOrEmpty(HvacItems))
                 return false;
 
-            if (!CollectionHelper.IsValid(DrainItems))
+            if (!CollectionHelper.IsNullOrEmpty(DrainItems))
                 return false;
 
-            if (!CollectionHelper.IsValid(GasItems))
+            if (!CollectionHelper.IsNullOrEmpty(GasItems))
                 return false;
 
-            if (!CollectionHelper.IsValid(SteamItems))
+            if (!CollectionHelper.IsNullOrEmpty(SteamItems))
                 return false;
 
-            if (!CollectionHelper.IsValid(WaterItems))
+            if (!CollectionHelper.IsNullOrEmpty(WaterItems))
                 return false;
 
             if (!CollectionHelper.AreValid(UserFields))
@@ -591,7 +591,7 @@ namespace SoltaRia
                     AddElement(_e, "Elec.BTU", electrical.PositionDisplay);
                     _colE.Add(_e);
                 }
-                if (!CollectionHelper.IsValid(_colE))
+                if (!CollectionHelper.IsNullOrEmpty(_colE))
                     pParent.Add(new XElement("ColElec", _colE));
             }
 
@@ -644,10 +644,10 @@ namespace SoltaRia
                     else
                         _colCWRaw.Add(element);
                 }
-                if (!CollectionHelper.IsValid(_colHWRaw))
+                if (!CollectionHelper.IsNullOrEmpty(_colHWRaw))
                     pParent.Add(new XElement("ColHot", _colHWRaw));
 
-                if (!CollectionHelper.IsValid(_colCWRaw))
+                if (!CollectionHelper.IsNullOrEmpty(_colCWRaw))
                     pParent.Add(new XElement("ColCold", _colCWRaw));
             }
             #endregion
@@ -701,10 +701,10 @@ namespace SoltaRia
                     else
                         _colDIRaw.Add(element);
                 }
-                if (!CollectionHelper.IsValid(_colDRRaw))
+                if (!CollectionHelper.IsNullOrEmpty(_colDRRaw))
                     pParent.Add(new XElement("ColDirect", _colDRRaw));
 
-                if (!CollectionHelper.IsValid(_colDIRaw))
+                if (!CollectionHelper.IsNullOrEmpty(_colDIRaw))
                     pParent.Add(new XElement("ColIndirect", _colDIRaw));
             }
             #endregion
@@ -758,10 +758,10 @@ namespace SoltaRia
                     else
                         _colReturnRaw.Add(element);
                 }
-                if (!CollectionHelper.IsValid(_colReturnRaw))
+                if (!CollectionHelper.IsNullOrEmpty(_colReturnRaw))
                     pParent.Add(new XElement("ColReturn", _colReturnRaw));
 
-                if (!CollectionHelper.IsValid(_colInletRaw))
+                if (!CollectionHelper.IsNullOrEmpty(_colInletRaw))
                     pParent.Add(new XElement("ColInlet", _colInletRaw));
 
             }
@@ -795,7 +795,7 @@ namespace SoltaRia
                     AddElement(_g, "Gas.RoughIn", gas.Code);
                     _colG.Add(_g);
                 }
-                if (!CollectionHelper.IsValid(_colG))
+                if (!CollectionHelper.IsNullOrEmpty(_colG))
                     pParent.Add(new XElement("ColGas", _colG));
             }
             #endregion
@@ -845,9 +845,9 @@ namespace SoltaRia
                     else
                         _colVERaw.Add(element);
                 }
-                if (!CollectionHelper.IsValid(_colVMRaw))
+                if (!CollectionHelper.IsNullOrEmpty(_colVMRaw))
                     pParent.Add(new XElement("ColHVM", _colVMRaw));
-                if (!CollectionHelper.IsValid(_colVERaw))
+                if (!CollectionHelper.IsNullOrEmpty(_colVERaw))
                     pParent.Add(new XElement("ColHVE", _colVERaw));
             }
             #endregion
@@ -882,7 +882,7 @@ namespace SoltaRia
                     _colRaw.Add(_itemX);
                 }
 
-                if (!CollectionHelper.IsValid(_colRaw))
+                if (!CollectionHelper.IsNullOrEmpty(_colRaw))
                     pParent.Add(new XElement("ColData", _colRaw));
             }
             #endregion
@@ -908,7 +908,7 @@ namespace SoltaRia
                     _colRaw.Add(_itemX);
                 }
 
-                if (!CollectionHelper.IsValid(_colRaw))
+                if (!CollectionHelper.IsNullOrEmpty(_colRaw))
                     pParent.Add(new XElement("ColDimension", _colRaw));
             }
             #endregion
@@ -929,7 +929,7 @@ namespace SoltaRia
             // The group name with spaces removed becomes the element name, e.g. "hot water" gives
             // <hotwater>.
             var text = BuildItemText(pGroup);
-            if (!StringHelper.IsValid(text))
+            if (!StringHelper.IsNullOrEmpty(text))
                 pParent.Add(new XElement(pGroup.Replace(" ", ""), text));
         }
 
