@@ -454,7 +454,7 @@ namespace QUANOVAN
                     // regenerate the preview and the text from the drawing
                     string info;
 
-                    byte[] jpg = StorageLocations.DecodeBytes(fileDWG.ReadBytes(0, 0), out info);
+                    byte[] jpg = StorageLocations.ConvertToJpg(fileDWG.ReadBytes(0, 0), out info);
                     if (jpg != null)
                     {
                         fileJPG.WriteAndCount(jpg, null);

@@ -303,7 +303,7 @@ namespace QUANOVAN
 
         #region Files for Files
 
-        public static byte[] DecodeBytes(byte[] drawing, out string resultString)
+        public static byte[] ConvertToJpg(byte[] drawing, out string resultString)
         {
             return DrawingConverter.ConvertToJpg(drawing, out resultString);
         }
