@@ -698,15 +698,15 @@ namespace GarneVel
                             // Array counts of -1 mean null, and 0 means empty. The original array
                             // is read first and compared; then a second count and array give the
                             // new value.
-                            var l = ReadCount();
-                            if (l == -1)
+                            var count = ReadCount();
+                            if (count == -1)
                             {
                                 if (currentValue != null)
                                 {
                                     mismatch = MismatchMessage(property);
                                 }
                             }
-                            else if (l == 0)
+                            else if (count == 0)
                             {
                                 if (currentValue == null || ((byte[]) currentValue).Length != 0)
                                 {
@@ -718,38 +718,38 @@ namespace GarneVel
                                 // The original bytes must be consumed even when the field is not
                                 // compared further, so that the following new-value block starts
                                 // at the right position.
-                                var original = ReadBytes(l);
+                                var original = ReadBytes(count);
                                 if (currentValue == null || ((byte[]) currentValue).Length != original.Length || ArrayComparer.ArrayDiffers((byte[]) currentValue, original))
                                 {
                                     mismatch = MismatchMessage(property);
                                 }
                             }
-                            l = ReadCount();
-                            if (l == -1)
+                            count = ReadCount();
+                            if (count == -1)
                             {
                                 newValue = null;
                             }
-                            else if (l == 0)
+                            else if (count == 0)
                             {
                                 newValue = new byte[] {};
                             }
                             else
                             {
-                                newValue = ReadBytes(l);
+                                newValue = ReadBytes(count);
                             }
                             break;
                         }
                         case SQDataTypeEnum.TChar:
                         {
-                            var l = ReadCount();
-                            if (l == -1)
+                            var count = ReadCount();
+                            if (count == -1)
                             {
                                 if (currentValue != null)
                                 {
                                     mismatch = MismatchMessage(property);
                                 }
                             }
-                            else if (l == 0)
+                            else if (count == 0)
                             {
                                 if (currentValue == null || (currentValue as char[]).Length != 0)
                                 {
@@ -758,38 +758,38 @@ namespace GarneVel
                             }
                             else
                             {
-                                var original = ReadChars(l);
+                                var original = ReadChars(count);
                                 if (currentValue == null || ((char[]) currentValue).Length != original.Length || ArrayComparer.ArrayDiffers((char[]) currentValue, original))
                                 {
                                     mismatch = MismatchMessage(property);
                                 }
                             }
-                            l = ReadCount();
-                            if (l == -1)
+                            count = ReadCount();
+                            if (count == -1)
                             {
                                 newValue = null;
                             }
-                            else if (l == 0)
+                            else if (count == 0)
                             {
                                 newValue = new char[] {};
                             }
                             else
                             {
-                                newValue = ReadChars(l);
+                                newValue = ReadChars(count);
                             }
                             break;
                         }
                         case SQDataTypeEnum.TInt:
                         {
-                            var l = ReadCount();
-                            if (l == -1)
+                            var count = ReadCount();
+                            if (count == -1)
                             {
                                 if (currentValue != null)
                                 {
                                     mismatch = MismatchMessage(property);
                                 }
                             }
-                            else if (l == 0)
+                            else if (count == 0)
                             {
                                 if (currentValue == null || (currentValue as int[]).Length != 0)
                                 {
@@ -798,24 +798,24 @@ namespace GarneVel
                             }
                             else
                             {
-                                var original = ReadIntArray(l);
+                                var original = ReadIntArray(count);
                                 if (currentValue == null || ((int[]) currentValue).Length != original.Length || ArrayComparer.ArrayDiffers((int[]) currentValue, original))
                                 {
                                     mismatch = MismatchMessage(property);
                                 }
                             }
-                            l = ReadCount();
-                            if (l == -1)
+                            count = ReadCount();
+                            if (count == -1)
                             {
                                 newValue = null;
                             }
-                            else if (l == 0)
+                            else if (count == 0)
                             {
                                 newValue = new int[] {};
                             }
                             else
                             {
-                                newValue = ReadIntArray(l);
+                                newValue = ReadIntArray(count);
                             }
                             break;
                         }
@@ -1083,15 +1083,15 @@ namespace GarneVel
                                 if (property.ItemType.IsValueType || property.ItemTypeName == "String")
                                 {
 
-                                    var l = ReadCount();
-                                    if (l == -1)
+                                    var count = ReadCount();
+                                    if (count == -1)
                                     {
                                         if (currentValue != null)
                                         {
                                             mismatch = MismatchMessage(property);
                                         }
                                     }
-                                    else if (l == 0)
+                                    else if (count == 0)
                                     {
                                         if (currentValue == null || (currentValue as System.Collections.IList).Count != 0)
                                         {
@@ -1106,12 +1106,12 @@ namespace GarneVel
                                             mismatch = MismatchMessage(property);
                                         }
                                     }
-                                    l = ReadCount();
-                                    if (l == -1)
+                                    count = ReadCount();
+                                    if (count == -1)
                                     {
                                         newValue = null;
                                     }
-                                    else if (l == 0)
+                                    else if (count == 0)
                                     {
                                         newValue = property.CreateList(0) as System.Collections.IList;
                                     }
